@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class AnimatorAction : MonoBehaviour
+{
+    public void RefreshBackPack()
+    {
+        ViewBackpackLogic.BackPackRefresh();
+    }
+}

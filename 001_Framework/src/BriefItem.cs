@@ -1,0 +1,5 @@
+public class BriefItem
+{
+    public string itemId = "";
+    public int num = 0;
+}

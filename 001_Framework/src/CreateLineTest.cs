@@ -1,0 +1,6 @@
+using UnityEngine;
+using Framework;
+using DG.Tweening;
+
+public class CreateLineTest : MonoBehaviour {
+}

@@ -1,0 +1,7 @@
+[System.Serializable]
+public class Flag : DataBase
+{
+       public string name;
+       public string namedesc;
+       public string icon;
+}

@@ -1,0 +1,7 @@
+[System.Serializable]
+public class Flageffects : DataBase
+{
+       public string uID;
+       public string description;
+       public int rank;
+}

@@ -1,0 +1,6 @@
+public class GiftItem
+{
+    public string itemType;
+    public string itemId;
+    public int num;
+}

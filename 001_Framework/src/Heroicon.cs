@@ -1,0 +1,6 @@
+[System.Serializable]
+public class Heroicon : DataBase
+{
+       public string heroIcon;
+       public string heroPic;
+}

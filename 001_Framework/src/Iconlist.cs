@@ -1,0 +1,7 @@
+[System.Serializable]
+public class Iconlist : DataBase
+{
+       public string uID;
+       public string description;
+       public string foldername;
+}

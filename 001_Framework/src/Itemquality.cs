@@ -1,0 +1,7 @@
+[System.Serializable]
+public class Itemquality : DataBase
+{
+       public string qualityName;
+       public string bottom;
+       public string corner;
+}

@@ -1,0 +1,6 @@
+[System.Serializable]
+public class Languagelist : DataBase
+{
+       public string banner;
+       public string name;
+}

@@ -1,0 +1,6 @@
+[System.Serializable]
+public class Physicalexertiontype : DataBase
+{
+       public int number;
+       public string typename;
+}

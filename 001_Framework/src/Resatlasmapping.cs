@@ -1,0 +1,7 @@
+using System.Collections.Generic;
+[System.Serializable]
+public class Resatlasmapping : DataBase
+{
+       public List<string> respath;
+       public bool preLoad;
+}

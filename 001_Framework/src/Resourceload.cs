@@ -1,0 +1,6 @@
+[System.Serializable]
+public class Resourceload : DataBase
+{
+       public string loadTime;
+       public string resDir;
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Framework;
+
+public class SeverMessage
+{
+    public string systemChatContent;
+    public string systemChatPara;
+}

@@ -1,0 +1,7 @@
+[System.Serializable]
+public class Sound : DataBase
+{
+       public string uID;
+       public string description;
+       public string foldername;
+}

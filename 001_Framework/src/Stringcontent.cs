@@ -1,0 +1,5 @@
+[System.Serializable]
+public class Stringcontent : DataBase
+{
+       public string content;
+}

@@ -1,0 +1,10 @@
+using Behavior;
+using Framework;
+using LitJson;
+
+public class SystemDataInfo : DataBase
+{
+    public string id;
+    public string version;
+    public string exporTime;
+}

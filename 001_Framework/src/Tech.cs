@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+[System.Serializable]
+public class Tech : DataBase
+{
+       public string remarks;
+       public int techTreeID;
+       public int branchID;
+       public string name;
+       public string description;
+       public List<string> precedingTechList;
+       public int maxPoints;
+       public List<string> limitation;
+       public string iconId;
+       public List<string> datatype;
+}

@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+[System.Serializable]
+public class Weixinsignreward : DataBase 
+{
+       public List<string> signreward;
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class WorldEffectManager : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}
