@@ -27,7 +27,7 @@ namespace TransportStructLib
         {
             writer.WriteString16(skillID);
             writer.WriteInt32(skillLevel);
-            writer.WriteInt32(skillType);
+            writer.WriteByte((byte)skillType);
             writer.WriteByte((byte)skillState);
             if (!skillState.Equals(TransSkillState.normal))
             {

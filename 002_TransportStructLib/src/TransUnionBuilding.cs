@@ -16,7 +16,7 @@ namespace TransportStructLib
         public int constructionSize;
         public TransUBuildingType buildType;
         public TransUBuildingState buildState;
-        public TransBuildingTimer timer;
+        public TransBuildingTimer timer = new TransBuildingTimer();
 
         public int position = -1;
 
