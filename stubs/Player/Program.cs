@@ -1,0 +1,388 @@
+// The Player: stands in for Unity's run-time part, the touch screen and the display. It makes the first scene's objects,
+// runs the engine stand-in's loop (UnityEngine.PlayerLoopRunner) and reads typed lines from standard input:
+//   tap NAME          a click on the active object named NAME (Button, Toggle, or its pointer handlers)
+//   type NAME TEXT    types TEXT into the active InputField named NAME (onValueChanged per character, then onEndEdit)
+//   show              prints the open UI: names, texts and control states of the active objects
+//   wait SECONDS      runs frames for that many simulated seconds
+//   quit              stops (so does the end of the input)
+// NAME may be a path ("Dialog/BtnOk") to tell objects of one name apart.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Debug = UnityEngine.Debug;
+
+public class Program
+{
+    // Frames run after each command so that its events settle.
+    const int SettleFrames = 5;
+
+    public static void Main(string[] args)
+    {
+        Console.OutputEncoding = Encoding.UTF8;
+        PlayerLoopRunner.Begin();
+        MakeFirstScene();
+        RunFrames(SettleFrames);
+
+        string line;
+        while (!PlayerLoopRunner.quitRequested && (line = Console.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line.Length == 0)
+            {
+                continue;
+            }
+            int space = line.IndexOf(' ');
+            string command = space < 0 ? line : line.Substring(0, space);
+            string rest = space < 0 ? "" : line.Substring(space + 1).Trim();
+            if (command == "quit")
+            {
+                break;
+            }
+            try
+            {
+                switch (command)
+                {
+                    case "tap":
+                        Tap(rest);
+                        break;
+                    case "type":
+                        TypeText(rest);
+                        break;
+                    case "show":
+                        Show();
+                        break;
+                    case "wait":
+                        float seconds;
+                        if (float.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+                        {
+                            RunFrames((int)Math.Round(seconds / PlayerLoopRunner.frameTime));
+                        }
+                        else
+                        {
+                            Console.WriteLine("wait needs seconds, e.g. wait 1.5");
+                        }
+                        continue;
+                    default:
+                        Console.WriteLine("unknown command: " + command + " (tap NAME, type NAME TEXT, show, wait SECONDS, quit)");
+                        continue;
+                }
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+            RunFrames(SettleFrames);
+        }
+        PlayerPrefs.Save();
+        PlayerLoopRunner.Quit();
+    }
+
+    // Runs frames of simulated time, paced at real time so that replies from the network arrive as they would.
+    public static void RunFrames(int count)
+    {
+        Stopwatch clock = Stopwatch.StartNew();
+        for (int i = 1; i <= count && !PlayerLoopRunner.quitRequested; i++)
+        {
+            PlayerLoopRunner.Step();
+            int ahead = (int)(i * PlayerLoopRunner.frameTime * 1000f - clock.ElapsedMilliseconds);
+            if (ahead > 0)
+            {
+                Thread.Sleep(ahead);
+            }
+        }
+    }
+
+    // The first scene: the objects Unity would load from it, with their components. The game's boot objects go here.
+    public static void MakeFirstScene()
+    {
+        // the game's boot objects: the main loop, the timers, the scene switch and the start (Global opens the login screen)
+        GameObject main = new GameObject("Main");
+        main.AddComponent<MainLoop>();
+        main.AddComponent<GameTimerManager>();
+        main.AddComponent<ASceneManager>();
+        // the UI root, its camera (the screens open under it) and the event system; the scene's references are set
+        // before the objects wake, as a scene load does
+        GameObject ui = new GameObject("UIRoot");
+        ui.SetActive(false);
+        ui.AddComponent<Canvas>();
+        ui.AddComponent<DialogManager>();
+        Framework.AUIManager uiManager = ui.AddComponent<Framework.AUIManager>();
+        uiManager.uiCamera = new GameObject("UICamera").AddComponent<Camera>();
+        uiManager.uiCamera.transform.SetParent(ui.transform, false);
+        uiManager.eventSystem = new GameObject("EventSystem").AddComponent<EventSystem>();
+        ui.SetActive(true);
+        main.AddComponent<Global>();
+    }
+
+    // ---- finding ----
+
+    static bool Matches(GameObject go, string name)
+    {
+        if (name.IndexOf('/') < 0)
+        {
+            return go.name == name;
+        }
+        string[] parts = name.Split('/');
+        Transform t = go.transform;
+        for (int i = parts.Length - 1; i >= 0; i--)
+        {
+            if (t == null || t.name != parts[i])
+            {
+                return false;
+            }
+            t = t.parent;
+        }
+        return true;
+    }
+
+    // The active object of that name; of several, the one made last (the topmost dialog's).
+    static GameObject FindActive(string name, Type mustHave)
+    {
+        GameObject found = null;
+        foreach (GameObject go in PlayerLoopRunner.AllSceneObjects())
+        {
+            if (go.activeInHierarchy && Matches(go, name) && (mustHave == null || go.GetComponent(mustHave) != null))
+            {
+                found = go;
+            }
+        }
+        return found;
+    }
+
+    // ---- tap ----
+
+    static T Handler<T>(GameObject go) where T : class
+    {
+        for (Transform t = go.transform; t != null; t = t.parent)
+        {
+            foreach (Component c in t.GetComponents<Component>())
+            {
+                Behaviour b = c as Behaviour;
+                if (c is T && (b == null || b.isActiveAndEnabled))
+                {
+                    return c as T;
+                }
+            }
+        }
+        return null;
+    }
+
+    public static void Tap(string name)
+    {
+        GameObject go = FindActive(name, null);
+        if (go == null)
+        {
+            Console.WriteLine("no active object named " + name);
+            return;
+        }
+        if (!Reachable(go))
+        {
+            Console.WriteLine(name + " does not take touches (CanvasGroup blocks raycasts)");
+            return;
+        }
+        PointerEventData data = new PointerEventData(EventSystem.current);
+        data.position = new Vector2(Screen.width / 2f, Screen.height / 2f);
+        data.pressPosition = data.position;
+        data.pointerEnter = go;
+        data.pointerPress = go;
+        data.rawPointerPress = go;
+        data.pressEventCamera = null;
+
+        Selectable selectable = go.GetComponent<Selectable>();
+        if (selectable != null && !selectable.IsInteractable())
+        {
+            Console.WriteLine(name + " is not interactable");
+        }
+        IPointerDownHandler down = Handler<IPointerDownHandler>(go);
+        if (down != null)
+        {
+            down.OnPointerDown(data);
+        }
+        IPointerUpHandler up = Handler<IPointerUpHandler>(go);
+        if (up != null)
+        {
+            up.OnPointerUp(data);
+        }
+        IPointerClickHandler click = Handler<IPointerClickHandler>(go);
+        if (click != null)
+        {
+            click.OnPointerClick(data);
+        }
+        if (down == null && up == null && click == null)
+        {
+            Console.WriteLine(name + " has nothing that takes a tap");
+        }
+    }
+
+    static bool Reachable(GameObject go)
+    {
+        for (Transform t = go.transform; t != null; t = t.parent)
+        {
+            CanvasGroup g = t.GetComponent<CanvasGroup>();
+            if (g != null && g.enabled && !g.blocksRaycasts)
+            {
+                return false;
+            }
+            if (g != null && g.enabled && g.ignoreParentGroups)
+            {
+                return true;
+            }
+        }
+        return true;
+    }
+
+    // ---- type ----
+
+    public static void TypeText(string rest)
+    {
+        int space = rest.IndexOf(' ');
+        string name = space < 0 ? rest : rest.Substring(0, space);
+        string text = space < 0 ? "" : rest.Substring(space + 1);
+        GameObject go = FindActive(name, typeof(InputField));
+        if (go == null)
+        {
+            Console.WriteLine("no active InputField named " + name);
+            return;
+        }
+        InputField field = go.GetComponent<InputField>();
+        if (!field.IsInteractable() || field.readOnly)
+        {
+            Console.WriteLine(name + " is not interactable");
+            return;
+        }
+        field.ActivateInputField();
+        field.text = "";
+        string typed = "";
+        foreach (char c in text)
+        {
+            if (field.characterLimit > 0 && typed.Length >= field.characterLimit)
+            {
+                break;
+            }
+            char accepted = field.onValidateInput != null ? field.onValidateInput(typed, typed.Length, c) : Validate(field, typed, c);
+            if (accepted == '\0')
+            {
+                continue;
+            }
+            typed += accepted;
+            field.text = typed;
+        }
+        field.DeactivateInputField();
+    }
+
+    // InputField's own validation of a typed character ('\0' = refused).
+    static char Validate(InputField field, string text, char c)
+    {
+        InputField.CharacterValidation v = field.characterValidation;
+        if (field.contentType == InputField.ContentType.IntegerNumber || field.contentType == InputField.ContentType.Pin)
+        {
+            v = InputField.CharacterValidation.Integer;
+        }
+        else if (field.contentType == InputField.ContentType.DecimalNumber)
+        {
+            v = InputField.CharacterValidation.Decimal;
+        }
+        else if (field.contentType == InputField.ContentType.Alphanumeric)
+        {
+            v = InputField.CharacterValidation.Alphanumeric;
+        }
+        switch (v)
+        {
+            case InputField.CharacterValidation.Integer:
+                return char.IsDigit(c) || (c == '-' && text.Length == 0) ? c : '\0';
+            case InputField.CharacterValidation.Decimal:
+                return char.IsDigit(c) || (c == '-' && text.Length == 0) || (c == '.' && text.IndexOf('.') < 0) ? c : '\0';
+            case InputField.CharacterValidation.Alphanumeric:
+                return char.IsLetterOrDigit(c) ? c : '\0';
+            default:
+                return c;
+        }
+    }
+
+    // ---- show ----
+
+    static void Show()
+    {
+        List<GameObject> roots = new List<GameObject>();
+        foreach (GameObject go in PlayerLoopRunner.RootObjects())
+        {
+            if (go.activeInHierarchy && go.GetComponentInChildren<Canvas>() != null)
+            {
+                roots.Add(go);
+            }
+        }
+        if (roots.Count == 0)
+        {
+            foreach (GameObject go in PlayerLoopRunner.RootObjects())
+            {
+                if (go.activeInHierarchy)
+                {
+                    roots.Add(go);
+                }
+            }
+        }
+        StringBuilder sb = new StringBuilder();
+        foreach (GameObject root in roots)
+        {
+            Describe(root, 0, sb);
+        }
+        if (sb.Length == 0)
+        {
+            sb.Append("(nothing open)\n");
+        }
+        Console.Write(sb.ToString());
+    }
+
+    static void Describe(GameObject go, int depth, StringBuilder sb)
+    {
+        sb.Append(' ', depth * 2).Append(go.name);
+        InputField input = go.GetComponent<InputField>();
+        Text text = go.GetComponent<Text>();
+        if (input != null)
+        {
+            sb.Append(" [input \"").Append(input.text).Append("\"]");
+        }
+        else if (text != null && text.enabled)
+        {
+            sb.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
+        }
+        Button button = go.GetComponent<Button>();
+        if (button != null)
+        {
+            sb.Append(button.IsInteractable() ? " [button]" : " [button, disabled]");
+        }
+        Toggle toggle = go.GetComponent<Toggle>();
+        if (toggle != null)
+        {
+            sb.Append(toggle.isOn ? " [toggle on]" : " [toggle off]");
+        }
+        Slider slider = go.GetComponent<Slider>();
+        if (slider != null)
+        {
+            sb.Append(" [slider ").Append(slider.value.ToString(CultureInfo.InvariantCulture)).Append(" of ")
+                .Append(slider.minValue.ToString(CultureInfo.InvariantCulture)).Append("..")
+                .Append(slider.maxValue.ToString(CultureInfo.InvariantCulture)).Append(']');
+        }
+        Dropdown dropdown = go.GetComponent<Dropdown>();
+        if (dropdown != null)
+        {
+            string caption = dropdown.value < dropdown.options.Count ? dropdown.options[dropdown.value].text : "";
+            sb.Append(" [dropdown \"").Append(caption).Append("\"]");
+        }
+        sb.Append('\n');
+        for (int i = 0; i < go.transform.childCount; i++)
+        {
+            GameObject child = go.transform.GetChild(i).gameObject;
+            if (child.activeSelf)
+            {
+                Describe(child, depth + 1, sb);
+            }
+        }
+    }
+}
