@@ -1,0 +1,343 @@
+// Part of the game's server stand-in: the state it keeps in memory: the game servers of the list, the accounts
+// (registered over HTTP), and each account's player (role) on a game server with its cities and buildings.
+// Every handler works on it under the lock Players.sync.
+using System;
+using System.Collections.Generic;
+
+namespace GameServer
+{
+    /// <summary>
+    /// One game server of the server list (HttpServerList): the client logs in to its serverId.
+    /// </summary>
+    public class ServerInfo
+    {
+        public int serverId;
+        public int serverIndex;
+        public string serverName;
+
+        public ServerInfo(int serverId, int serverIndex, string serverName)
+        {
+            this.serverId = serverId;
+            this.serverIndex = serverIndex;
+            this.serverName = serverName;
+        }
+    }
+
+    /// <summary>
+    /// An account of the account server: its name and password, the external account (Facebook id) bound to it,
+    /// and the game server it last chose (HttpChangeServer or login).
+    /// </summary>
+    public class Account
+    {
+        public string uname;
+        public string password;
+        public string fbId = "";
+        public int currentServerId;
+    }
+
+    /// <summary>
+    /// A timer as the client reads it (BuildingTimer): its type, its start (Unix seconds) and its length (seconds).
+    /// </summary>
+    public class TimerState
+    {
+        public string type;
+        public long start;
+        public long last;
+
+        public TimerState(string type, long start, long last)
+        {
+            this.type = type;
+            this.start = start;
+            this.last = last;
+        }
+    }
+
+    /// <summary>
+    /// A build or research queue of a city: its name (timerType), its timer and the building it works on (0 = free).
+    /// </summary>
+    public class BuildQueue
+    {
+        public string timerType;
+        public long start;
+        public long last;
+        public long buildingDataBaseID;
+
+        public BuildQueue(string timerType)
+        {
+            this.timerType = timerType;
+        }
+    }
+
+    /// <summary>
+    /// The "armytrain" component of a barracks: its state, the troop in training and how many.
+    /// </summary>
+    public class ArmyTrainState
+    {
+        public int state;
+        public string armyID = "";
+        public int trainCount;
+    }
+
+    public class Building
+    {
+        public int cityId;
+        public long dataBaseId;
+        public string buildingID;
+        public int level;
+        public string slotId;
+        public int serverState;
+        public List<TimerState> timers = new List<TimerState>();
+        // Components (null when the building has none of that kind).
+        public ArmyTrainState armyTrain;
+    }
+
+    /// <summary>
+    /// Troops of one kind in one state (defending, marching ...) in a city.
+    /// </summary>
+    public class Army
+    {
+        public string id;
+        public int count;
+        public byte state;
+        public TimerState timer = new TimerState("", 0, 0);
+    }
+
+    public class City
+    {
+        public int id;
+        public long uid;
+        public int position;
+        public int allPower;
+        public int usedPower;
+        public int maxBuildQueueCount;
+        public int maxResearchQueueCount;
+        public long foodConsuming;
+        public int maxMarchCount;
+        public int fireState;
+        public int[] maxTrainingCount = new int[5];
+        public Dictionary<string, long> resources = new Dictionary<string, long>();
+        public List<BuildQueue> buildQueues = new List<BuildQueue>();
+        public List<BuildQueue> researchQueues = new List<BuildQueue>();
+        public List<string> unlockedLands = new List<string>();
+        public List<Building> buildings = new List<Building>();
+        // armies[army id] = the troops of that kind, one entry per state
+        public Dictionary<string, List<Army>> armies = new Dictionary<string, List<Army>>();
+
+        public Building GetBuilding(string buildingID)
+        {
+            foreach (Building building in buildings)
+            {
+                if (building.buildingID == buildingID)
+                {
+                    return building;
+                }
+            }
+            return null;
+        }
+    }
+
+    /// <summary>
+    /// A player (role): one account on one game server. joyId and shortID are both its id.
+    /// </summary>
+    public class Player
+    {
+        public long id;
+        public string account;
+        public int serverId;
+        public string name;
+        public byte gender;
+        public byte iconType;
+        public byte iconId = 1;
+        public string iconName = "";
+        public int level = 1;
+        public long exp;
+        public long fightingForce;
+        public long unionId;
+        public bool isKing;
+        public bool isMayor;
+        public TimerState unionCD;
+        public int countryId;
+        public int money;
+        public int krypton;
+        public int gem;
+        public int copper;
+        public int silver;
+        public int skillPoints;
+        public List<string> guides = new List<string>();
+        public bool joinedUnionOnce;
+        public int maxExpeditionQueueCount;
+        public long createTime;
+        public int timeZoneDifference;
+        public int attackMonstLimit;
+        public int attackMonstCount;
+        public int attackMonstBuyLimit;
+        public TimerState attackMonstTimer;
+        public TimerState expendTimer;
+        public int stamina;
+        public int staminaMax;
+        // When the stamina point now recovering began (meaningful while stamina < staminaMax).
+        public long staminaTime;
+        public List<City> cities = new List<City>();
+    }
+
+    public static class Players
+    {
+        public static readonly object sync = new object();
+
+        public static List<ServerInfo> servers = new List<ServerInfo>
+        {
+            new ServerInfo(101, 1, "S1"),
+            new ServerInfo(102, 2, "S2"),
+        };
+
+        public static Dictionary<string, Account> accounts = new Dictionary<string, Account>();
+        public static List<Player> players = new List<Player>();
+
+        static long nextPlayerId = 100001;
+        static long nextDataBaseId = 1;
+
+        public static long Now()
+        {
+            return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        }
+
+        public static ServerInfo FindServer(int serverId)
+        {
+            foreach (ServerInfo server in servers)
+            {
+                if (server.serverId == serverId)
+                {
+                    return server;
+                }
+            }
+            return null;
+        }
+
+        public static Player FindPlayer(string account, int serverId)
+        {
+            foreach (Player player in players)
+            {
+                if (player.account == account && player.serverId == serverId)
+                {
+                    return player;
+                }
+            }
+            return null;
+        }
+
+        public static Player FindPlayer(long id)
+        {
+            foreach (Player player in players)
+            {
+                if (player.id == id)
+                {
+                    return player;
+                }
+            }
+            return null;
+        }
+
+        public static List<Player> PlayersOf(string account)
+        {
+            List<Player> list = new List<Player>();
+            foreach (Player player in players)
+            {
+                if (player.account == account)
+                {
+                    list.Add(player);
+                }
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// A new player of the account on the server: level 1, named after the account, some gold and resources,
+        /// full stamina, one city with a headquarters and a barracks.
+        /// </summary>
+        public static Player NewPlayer(Account account, int serverId, long now)
+        {
+            Player player = new Player();
+            player.id = nextPlayerId++;
+            player.account = account.uname;
+            player.serverId = serverId;
+            player.name = account.uname;
+            player.money = GameRules.startGold;
+            player.maxExpeditionQueueCount = 1;
+            player.createTime = now;
+            player.attackMonstLimit = GameRules.attackMonstLimit;
+            player.attackMonstCount = GameRules.attackMonstLimit;
+            player.attackMonstBuyLimit = GameRules.attackMonstBuyLimit;
+            player.stamina = GameRules.staminaMax;
+            player.staminaMax = GameRules.staminaMax;
+            player.staminaTime = now;
+            player.cities.Add(NewCity(player, 1));
+            players.Add(player);
+            return player;
+        }
+
+        static City NewCity(Player player, int cityId)
+        {
+            City city = new City();
+            city.id = cityId;
+            city.uid = nextDataBaseId++;
+            int n = players.Count;
+            city.position = (100 + (n % 50) * 4) + (100 + (n / 50) * 4) * GameRules.worldCalcWidth;
+            city.allPower = GameRules.startPower;
+            city.maxBuildQueueCount = 1;
+            city.maxResearchQueueCount = 1;
+            city.maxMarchCount = 1;
+            for (int i = 0; i < city.maxTrainingCount.Length; i++)
+            {
+                city.maxTrainingCount[i] = GameRules.startTrainingCount;
+            }
+            foreach (KeyValuePair<string, long> pair in GameRules.startResources)
+            {
+                city.resources[pair.Key] = pair.Value;
+            }
+            city.buildQueues.Add(new BuildQueue(GameRules.buildQueueType));
+            city.researchQueues.Add(new BuildQueue(GameRules.researchQueueType));
+            foreach (string[] start in GameRules.startBuildings)
+            {
+                Building building = new Building();
+                building.cityId = cityId;
+                building.dataBaseId = nextDataBaseId++;
+                building.buildingID = start[0];
+                building.slotId = start[1];
+                building.level = 1;
+                if (building.buildingID == "SoldiersCamp")
+                {
+                    building.armyTrain = new ArmyTrainState();
+                }
+                city.buildings.Add(building);
+            }
+            return city;
+        }
+
+        /// <summary>
+        /// Gives back the stamina points recovered since staminaTime (one each GameRules.staminaRecoverSeconds).
+        /// </summary>
+        public static void RecoverStamina(Player player, long now)
+        {
+            if (player.stamina >= player.staminaMax)
+            {
+                player.staminaTime = now;
+                return;
+            }
+            long points = (now - player.staminaTime) / GameRules.staminaRecoverSeconds;
+            if (points <= 0)
+            {
+                return;
+            }
+            if (player.stamina + points >= player.staminaMax)
+            {
+                player.stamina = player.staminaMax;
+                player.staminaTime = now;
+            }
+            else
+            {
+                player.stamina += (int)points;
+                player.staminaTime += points * GameRules.staminaRecoverSeconds;
+            }
+        }
+    }
+}

@@ -1,0 +1,164 @@
+// Part of the game's server stand-in: the game socket (settings "gameServer", host:port on 127.0.0.1) and its framing.
+// A frame is an Int32 length (big-endian) then that many bytes:
+//   client to server: Int32 message id, then the request's fields;
+//   server to client: Byte channel (0 = reply to a request, 1 = push), Int32 message id, then the message.
+// Each request id has its handler in SocketServer.handlers; a request with no handler is logged and not answered.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using NetLibrary.src;
+
+namespace GameServer
+{
+    public delegate void RequestHandler(Session session, ProtocolStream reader);
+
+    public static class SocketServer
+    {
+        public const byte ChannelReply = 0;
+        public const byte ChannelPush = 1;
+
+        // request id -> its handler
+        public static Dictionary<int, RequestHandler> handlers = new Dictionary<int, RequestHandler>
+        {
+            { Login.ID, Login.OnLogin },
+        };
+
+        /// <summary>
+        /// Listens on the "gameServer" address and serves each connection on a thread of its own.
+        /// </summary>
+        public static void Run()
+        {
+            string address = NetConfig.Get("gameServer");
+            int colon = address.LastIndexOf(':');
+            TcpListener listener = new TcpListener(IPAddress.Parse(address.Substring(0, colon)), int.Parse(address.Substring(colon + 1)));
+            listener.Start();
+            Program.Log("socket on " + address);
+            while (true)
+            {
+                TcpClient client = listener.AcceptTcpClient();
+                client.NoDelay = true;
+                Session session = new Session(client);
+                Thread thread = new Thread(session.Serve);
+                thread.IsBackground = true;
+                thread.Start();
+            }
+        }
+    }
+
+    /// <summary>
+    /// One connection of a client, and the player who logged in on it (null before the login).
+    /// </summary>
+    public class Session
+    {
+        public Player player;
+
+        TcpClient client;
+        NetworkStream stream;
+        readonly object sendLock = new object();
+
+        public Session(TcpClient client)
+        {
+            this.client = client;
+            stream = client.GetStream();
+        }
+
+        public void Serve()
+        {
+            Program.Log("connection from " + client.Client.RemoteEndPoint);
+            try
+            {
+                while (true)
+                {
+                    byte[] head = ReadExactly(4);
+                    int length = (head[0] << 24) | (head[1] << 16) | (head[2] << 8) | head[3];
+                    ProtocolStream reader = new ProtocolStream(ReadExactly(length));
+                    int id = reader.ReadInt32();
+                    RequestHandler handler;
+                    if (!SocketServer.handlers.TryGetValue(id, out handler))
+                    {
+                        Program.Log("unhandled request " + id);
+                        continue;
+                    }
+                    try
+                    {
+                        lock (Players.sync)
+                        {
+                            handler(this, reader);
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        Program.Log("request " + id + " failed: " + e);
+                    }
+                }
+            }
+            catch (EndOfStreamException)
+            {
+            }
+            catch (IOException)
+            {
+            }
+            Program.Log("connection closed" + (player != null ? " (player " + player.id + ")" : ""));
+            client.Close();
+        }
+
+        byte[] ReadExactly(int count)
+        {
+            byte[] bytes = new byte[count];
+            int read = 0;
+            while (read < count)
+            {
+                int n = stream.Read(bytes, read, count - read);
+                if (n <= 0)
+                {
+                    throw new EndOfStreamException();
+                }
+                read += n;
+            }
+            return bytes;
+        }
+
+        /// <summary>
+        /// The reply to request id: write puts the message's fields.
+        /// </summary>
+        public void Reply(int id, Action<ProtocolStream> write)
+        {
+            Send(SocketServer.ChannelReply, id, write);
+        }
+
+        /// <summary>
+        /// A push (id 10000 and up) that the client did not ask for.
+        /// </summary>
+        public void Push(int id, Action<ProtocolStream> write)
+        {
+            Send(SocketServer.ChannelPush, id, write);
+        }
+
+        public void Send(byte channel, int id, Action<ProtocolStream> write)
+        {
+            ProtocolStream body = new ProtocolStream();
+            body.WriteByte(channel);
+            body.WriteInt32(id);
+            write(body);
+            byte[] payload = body.ToArray();
+            ProtocolStream frame = new ProtocolStream();
+            frame.WriteInt32(payload.Length);
+            frame.WriteBytes(payload);
+            byte[] bytes = frame.ToArray();
+            try
+            {
+                lock (sendLock)
+                {
+                    stream.Write(bytes, 0, bytes.Length);
+                }
+            }
+            catch (IOException)
+            {
+                Program.Log("send " + id + " failed: connection closed");
+            }
+        }
+    }
+}
