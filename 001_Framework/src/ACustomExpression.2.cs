@@ -308,6 +308,17 @@ public static partial class ACustomExpression
 		return 0;
 	}
 
+	//隐藏/显示界面上的节点：(界面名, 节点名)
+	public static object HideUINode(params object[] args){
+		AUIManager.HideUINode(args[0] as string, args[1] as string);
+		return 0;
+	}
+
+	public static object ShowUINode(params object[] args){
+		AUIManager.ShowUINode(args[0] as string, args[1] as string);
+		return 0;
+	}
+
 	public static object Jump2CoordianteFromChat(object[] args){
 		
 		if (!MapTool.IsTileOutOfBound (AChatManager.gotoCoordinate)) {
@@ -690,7 +701,7 @@ public static partial class ACustomExpression
 			}
 			return false;
 		case 4:
-			if (belong == WorldBaseObject.WorldObjectBelong.null1 || belong == WorldBaseObject.WorldObjectBelong.emeny) {
+			if (belong == WorldBaseObject.WorldObjectBelong.none || belong == WorldBaseObject.WorldObjectBelong.emeny) {
 				return true;
 			}
 			return false;

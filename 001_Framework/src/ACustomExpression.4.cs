@@ -3,9 +3,8 @@ using System.Linq;
 using UnityEngine;
 using Framework;
 using DG.Tweening;
-using LT.Tools;
 
-public static class ACustomExpression
+public static partial class ACustomExpression
 {
 
     /// <summary>
@@ -136,7 +135,7 @@ public static class ACustomExpression
     public static object GuideTechResearch(object[] args)
     {
         ProtoExpression.CheckArgCount("GuideTechResearch", args, new string[0]);
-        BGuide.Instance.GuideTechResearch();
+        BGuide.Instance.GuideTechResearch(null, null);
         return 0;
     }
     /// <summary>
@@ -181,7 +180,7 @@ public static class ACustomExpression
     public static object GuideLearnSkill(object[] args)
     {
         ProtoExpression.CheckArgCount("GuideLearnSkill", args, new string[0]);
-        BGuide.Instance.GuideLearnSkill();
+        BGuide.Instance.GuideLearnSkill(null);
         return 0;
     }
     /// <summary>
@@ -272,7 +271,7 @@ public static class ACustomExpression
     public static object GuideOpenBackpack(object[] args)
     {
         ProtoExpression.CheckArgCount("GuideOpenBackpack", args, new string[0]);
-        BGuide.Instance.GuideOpenBackpack();
+        BGuide.Instance.GuideOpenBackpack(null);
         return 0;
     }
     /// <summary>
@@ -339,7 +338,7 @@ public static class ACustomExpression
             var armyDic = armygroup.Value;
             foreach (var army in armyDic)
             {
-                if (army.Key == ZaldeVexConst.ArmyState.HOME && army.Value.count > 0)
+                if (army.Key == ZaldeVexConst.ArmyState.defend && army.Value.count > 0)
                 {
                     return true;
                 }

@@ -1,5 +1,4 @@
 using Framework;
-using LT2Comm;
 using System;
 using UnityEngine.UI;
 public static partial class ACustomExpression

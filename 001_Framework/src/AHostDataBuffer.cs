@@ -311,6 +311,20 @@ public class AHostDataBuffer : Singleton<AHostDataBuffer>
     }
 
     /// <summary>
+    /// 本城的科技中心的建筑信息，没有科技中心时为 null
+    /// </summary>
+    public BuildingInfo GetResearchCenterBuildingInfo()
+    {
+        foreach (KeyValuePair<long, BuildingInfo> item in BuildingDataDic)
+        {
+            BuildingInfo info = item.Value;
+            if (info != null && info.buildingID == Building.researchCenter)
+                return info;
+        }
+        return null;
+    }
+
+    /// <summary>
     /// 刷新医院和保障所建筑的红十字
     /// </summary>
     public void RefreshHospitalAndRepair()

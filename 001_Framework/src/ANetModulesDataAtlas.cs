@@ -1,6 +1,5 @@
 using Framework;
 using UnityEngine;
-using RedAlert.Script.UI.Common;
 
 public partial class ANetModulesDataAtlas
 {

@@ -930,7 +930,7 @@ public class ATiledMap : MonoBehaviour
     {
         worldMap.gridRow = int.Parse(worldMap.properties.gridRow);
         worldMap.gridCol = int.Parse(worldMap.properties.gridCol);
-        worldMap.factor = double.Parse(worldMap.properties.factor);
+        worldMap.factor = float.Parse(worldMap.properties.factor);
 
         worldMap.tilewidth = worldMap.tilewidth / worldMap.factor;
         worldMap.tileheight = worldMap.tileheight / worldMap.factor;
@@ -2090,12 +2090,12 @@ public class ATiledMap : MonoBehaviour
         public int height;
         public int width;
         public List<WorldMapLayer> layers;
-        public double tileheight;
-        public double tilewidth;
+        public float tileheight;
+        public float tilewidth;
         public List<WorldMapTileSet> tilesets;
         public int gridRow;
         public int gridCol;
-        public double factor;
+        public float factor;
         public WorldMapProperty properties;
         public int calcHeight = 801;
         public int calcWidth = 801;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Framework;
-using GameData;
 using UnityEngine;
 
 public class ATiledMapOptimize : ATiledMap 

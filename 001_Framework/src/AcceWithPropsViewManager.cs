@@ -1,8 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Behavior;
-using HotData;
-using com.ootii.Messages;
 using Framework;
 using XLua;
 

@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using UnityEngine.Assertions;
 using DG.Tweening;
-using LT2WebServer;
 using Framework;
-using LT2Comm;
 
 
 public class ActivityInfoCellRushSevenDay : ListViewCell

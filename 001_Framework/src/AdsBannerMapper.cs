@@ -1,9 +1,7 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 using Framework;
-using LT2Comm;
 
 /// <summary>
 /// 广告条显示

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using Framework;
-using LT2Comm;
 using UnityEngine;
 using UnityEngine.UI;
 /// <summary>

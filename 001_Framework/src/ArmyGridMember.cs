@@ -1,5 +1,4 @@
 using UnityEngine;
-using LT2D;
 using Framework;
 
 public class ArmyGridMember

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Framework;
 using System;
-using Ionic.Zlib;
 
 public class ArmyTroopProto
 {

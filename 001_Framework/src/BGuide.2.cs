@@ -1,12 +1,10 @@
 using Framework;
-using ProtoBuf;
-using SimpleJSON;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public partial class BGuide : MonoBehaviour
+public partial class TaskGuide : MonoBehaviour
 {
     public IEnumerator guideCG(int id)
     {
@@ -17,7 +15,7 @@ public partial class BGuide : MonoBehaviour
                 string name = "cgworld5";
                 Action action = delegate ()
                 {
-                    hangupGuideStepUnexpect();
+                    HangupGuideStepUnexpect();
                 };
                 CGWorldManager.PlayWorldWarCG(name, action);
                 HangupGuideStep();
@@ -34,7 +32,7 @@ public partial class BGuide : MonoBehaviour
                 string name = "cgworld6";
                 Action action = delegate ()
                 {
-                    hangupGuideStepUnexpect();
+                    HangupGuideStepUnexpect();
                 };
                 CGWorldManager.PlayWorldWarCG(name, action);
                 HangupGuideStep();
@@ -51,7 +49,7 @@ public partial class BGuide : MonoBehaviour
                 string name = "cgworld7";
                 Action action = delegate ()
                 {
-                    hangupGuideStepUnexpect();
+                    HangupGuideStepUnexpect();
                 };
                 CGWorldManager.PlayWorldWarCG(name, action);
                 HangupGuideStep();
@@ -68,7 +66,7 @@ public partial class BGuide : MonoBehaviour
                 string name = "cgworld8";
                 Action action = delegate ()
                 {
-                    hangupGuideStepUnexpect();
+                    HangupGuideStepUnexpect();
                 };
                 CGWorldManager.PlayWorldWarCG(name, action);
                 HangupGuideStep();
@@ -85,7 +83,7 @@ public partial class BGuide : MonoBehaviour
                 string name = "cgworld9";
                 Action action = delegate ()
                 {
-                    hangupGuideStepUnexpect();
+                    HangupGuideStepUnexpect();
                 };
                 CGWorldManager.PlayWorldWarCG(name, action);
                 HangupGuideStep();
@@ -102,7 +100,7 @@ public partial class BGuide : MonoBehaviour
                 string name = "cgworld10";
                 Action action = delegate ()
                 {
-                    hangupGuideStepUnexpect();
+                    HangupGuideStepUnexpect();
                 };
                 CGWorldManager.PlayWorldWarCG(name, action);
                 HangupGuideStep();
@@ -121,9 +119,9 @@ public partial class BGuide : MonoBehaviour
                     Dialog guideCGDialog2 = AUIManager.OpenDialog("default/Game/Prefabs/UIView/cgStrongLight");
                     guideCGDialog2.AddOpened(delegate (Dialog va)
                     {
-                        CGStrongLightManager.PlayNewGuideStrongLightCG(delegate ()
+                        CGStrongLightManager.PlayStrongLightCG(delegate ()
                         {
-                            hangupGuideStepUnexpect();
+                            HangupGuideStepUnexpect();
                         }, null);
                     });
                     HangupGuideStep();
@@ -131,7 +129,7 @@ public partial class BGuide : MonoBehaviour
                 case GuideStep.step02:
                     Action action = delegate ()
                     {
-                        hangupGuideStepUnexpect();
+                        HangupGuideStepUnexpect();
                     };
                     CGStrongLightManager.PlayStrongLightCG(action, null);
                     HangupGuideStep();
@@ -140,7 +138,7 @@ public partial class BGuide : MonoBehaviour
                     string name = "cgworld2-1";
                     Action action2 = delegate ()
                     {
-                        hangupGuideStepUnexpect();
+                        HangupGuideStepUnexpect();
                     };
                     CGWorldManager.PlayWorldWarCG(name, action2);
                     HangupGuideStep();
@@ -163,7 +161,7 @@ public partial class BGuide : MonoBehaviour
                     Dialog guideCGDialog2 = AUIManager.OpenDialog("default/Game/Prefabs/UIView/cgStrongLight");
                     guideCGDialog2.AddOpened(delegate (Dialog va)
                     {
-                        hangupGuideStepUnexpect();
+                        HangupGuideStepUnexpect();
                     });
                     CGStrongLightManager.InformServerCGDone();
                     HangupGuideStep();
@@ -171,7 +169,7 @@ public partial class BGuide : MonoBehaviour
                 case GuideStep.step02:
                     Action action = delegate ()
                     {
-                        hangupGuideStepUnexpect();
+                        HangupGuideStepUnexpect();
                     };
                     CGStrongLightManager.PlayStrongLightCG2World(action);
                     HangupGuideStep();
@@ -196,14 +194,14 @@ public partial class BGuide : MonoBehaviour
                     Dialog guideCGDialog1 = AUIManager.OpenDialog(content);
                     guideCGDialog1.AddOpened(delegate (Dialog va)
                     {
-                        hangupGuideStepUnexpect();
+                        HangupGuideStepUnexpect();
                     });
                     HangupGuideStep();
                     break;
                 case GuideStep.step02:
                     Action action = delegate ()
                     {
-                        hangupGuideStepUnexpect();
+                        HangupGuideStepUnexpect();
                     };
                     CGFightRewardManager.PlayRewardCG(action);
                     HangupGuideStep();
@@ -211,7 +209,7 @@ public partial class BGuide : MonoBehaviour
                 case GuideStep.step03:
                     Action action1 = delegate ()
                     {
-                        hangupGuideStepUnexpect();
+                        HangupGuideStepUnexpect();
                     };
                     CGFightRewardManager.GetFightReward(action1);
                     HangupGuideStep();
@@ -233,7 +231,7 @@ public partial class BGuide : MonoBehaviour
                 var targetTransform = castle.castleGo.transform;
                 Action action = delegate ()
                 {
-                    hangupGuideStepUnexpect();
+                    HangupGuideStepUnexpect();
                 };
                 CGWorldTools.MoveCameraToCastle(targetTransform, action);
                 HangupGuideStep();
@@ -251,7 +249,7 @@ public partial class BGuide : MonoBehaviour
                     var targetTransform = castle.castleGo.transform;
                     Action action = delegate ()
                     {
-                        hangupGuideStepUnexpect();
+                        HangupGuideStepUnexpect();
                     };
                     CGWorldTools.FocusOnCastle(targetTransform, action);
                     HangupGuideStep();
@@ -271,7 +269,7 @@ public partial class BGuide : MonoBehaviour
             {
                 Action action = delegate ()
                 {
-                    hangupGuideStepUnexpect();
+                    HangupGuideStepUnexpect();
                 };
                 CGWorldTools.LoseFocus(action);
                 HangupGuideStep();
@@ -288,7 +286,7 @@ public partial class BGuide : MonoBehaviour
             {
                 Action action = delegate ()
                 {
-                    hangupGuideStepUnexpect();
+                    HangupGuideStepUnexpect();
                 };
                 CGWorldTools.SetFocus(cameraPos, action);
                 HangupGuideStep();
@@ -315,13 +313,13 @@ public partial class BGuide : MonoBehaviour
                             yield return new WaitForSeconds(targetCastleWaitTime / 1000f);
                             if (i < targetCastleIds.Length - 1)
                             {
-                                CGWorldTools.TransferCastle(targetCastle);
+                                CGWorldTools.TransferCastle(targetCastle, null);
                             }
                             else
                             {
                                 CGWorldTools.TransferCastle(targetCastle, delegate ()
                                 {
-                                    hangupGuideStepUnexpect();
+                                    HangupGuideStepUnexpect();
                                 });
                             }
                         }
@@ -347,7 +345,7 @@ public partial class BGuide : MonoBehaviour
                     if (!ViewHUDLogic.Instance.isOut)
                     {
                         SetPlayerInput(false);
-                        BGuide bGuide = this;
+                        TaskGuide bGuide = this;
                         string gameObjectPath = "HUD(Clone)";
                         string buttonName = "hud_task_btn";
                         int num = 0;
@@ -364,7 +362,7 @@ public partial class BGuide : MonoBehaviour
                     SetPlayerInput(false);
                     action = delegate
                     {
-                        hangupGuideStepUnexpect();
+                        HangupGuideStepUnexpect();
                     };
                     GuideFindSlotAndBuild(buildingName, action);
                     this.HangupGuideStep();
@@ -373,14 +371,14 @@ public partial class BGuide : MonoBehaviour
                     {
                         SetPlayerInput(false);
                         yield return new WaitForSeconds(guideStepInterval);
-                        BGuide bGuide = this;
+                        TaskGuide bGuide = this;
                         string gameObjectPath = "buildView(Clone)";
                         string buttonName = "btn_building2";
                         int num = 0;
                         int num2 = 200;
                         action = delegate
                         {
-                            hangupGuideStepUnexpect();
+                            HangupGuideStepUnexpect();
                         };
                         bGuide.ClickButton(gameObjectPath, buttonName, num, num2, action);
                         HangupGuideStep();

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using static Framework.Dialog;
 using UnityEngine.EventSystems;
 
-public partial class BGuide : MonoBehaviour
+public partial class TaskGuide : MonoBehaviour
 {
     /// <summary>
     /// 这个值会影响到引导特效的循环时间
@@ -37,6 +37,8 @@ public partial class BGuide : MonoBehaviour
     /// </summary>
     [SerializeField]
     GuideStep guideStep = GuideStep.prepare;
+
+    private TaskStep taskStep = TaskStep.prepare;
 
     /// <summary>
     /// 几步引导的执行，当前引导的步数
@@ -89,14 +91,16 @@ public partial class BGuide : MonoBehaviour
                     SetPlayerInput(false);
                     yield return new WaitForSeconds(guideStepInterval);
 
-                    while (CGWorldManager.instance.cameraFollow.currentShowArea != GameDataMgr.cityMapDataInfo.GetUISpotIntAttribute("arenaBænock001_03", "attribute1"))
+                    bool focusLost = false;
+                    CGWorldTools.LoseFocus(() => focusLost = true);
+                    while (!focusLost)
                     {
                         yield return null;
                     }
                     yield return new WaitForSeconds(guideStepInterval * 5f);
 
 
-                    yield return Dialogue("brainwash001_3", GameDataMgr.sgTable.GetDataWithID("1291").text2, "GameUI_Icon_Blacksmith2", "icon_arsenal", dailogtalk);
+                    Dialogue("brainwash001_3", dailogtalk, "1291", "GameUI_Icon_Blacksmith2", () => SetGuideStep(GuideStep.step02));
                     WaitPlayerInput();
 
                     break;
@@ -104,14 +108,15 @@ public partial class BGuide : MonoBehaviour
                     SetPlayerInput(false);
                     yield return new WaitForSeconds(guideStepInterval);
 
-                    RestorePreGuide(true);
-                    yield return Dialogue("brainwash001_4", GameDataMgr.sgTable.GetDataWithID("1510").text2, "GameUI_Icon_Blacksmith2", "icon_arsenal", dailogtalk);
+                    GuideCloseAllDialogs();
+                    Dialogue("brainwash001_4", dailogtalk, "1510", "GameUI_Icon_Blacksmith2", () => SetGuideStep(GuideStep.step03));
                     WaitPlayerInput();
                     break;
                 case GuideStep.step03:
                     GuideCloseAllDialogs();
 
-                    GuideClickButton("HUD", "btn_World", () => { WaitPlayerInput(); });
+                    ClickButton("HUD(Clone)", "btn_world", 0, 200, () => { SetGuideStep(GuideStep.step04); });
+                    WaitPlayerInput();
                     break;
                 case GuideStep.step04:
                     yield return new WaitForSeconds(guideStepInterval);
@@ -121,7 +126,7 @@ public partial class BGuide : MonoBehaviour
                         yield return new WaitForSeconds(guideStepInterval * 3f);
 
                         SetGuideStep(GuideStep.prepare);
-                        LTLua.popDialogue();
+                        ActiveGuideComplete();
                     }
                     break;
             }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Framework;
-using Behavior;
 using LitJson;
 using Framework;
 

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using L4HGame;
 using Framework;
 
 public class BuildArea

@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using Framework;
 using DG.Tweening;
 using System.Text;
+using Talritec.UI;
 
 public class ButtonBuilding : Button
 {
@@ -552,7 +553,7 @@ public class ButtonBuilding : Button
 					up.gameObject.SetActive(true);
 				}
 
-				bb.targetPick = ATargetPickManager.instance.SpawnPick(ZaldeVexConst.PickType.normal, 0, bb.transform, 100, ADataAtlasManager.GetDataWithTypeById<Iconlist>("freeBtn"));
+				bb.targetPick = ATargetPickManager.instance.SpawnPick(PickType.normal, 0, bb.transform, 100, ADataAtlasManager.GetDataWithTypeById<Iconlist>("freeBtn"));
 				bb.onClick.RemoveAllListeners();
 				ButtonAddEvent(bb, () =>
 				{
@@ -600,7 +601,7 @@ public class ButtonBuilding : Button
 					Destroy(bb.targetPick.gameObject);
 				}
 
-				bb.targetPick = ATargetPickManager.instance.SpawnPick(ZaldeVexConst.PickType.normal, 0, bb.transform, 100, ADataAtlasManager.GetDataWithTypeById<Iconlist>("freeBtn"));
+				bb.targetPick = ATargetPickManager.instance.SpawnPick(PickType.normal, 0, bb.transform, 100, ADataAtlasManager.GetDataWithTypeById<Iconlist>("freeBtn"));
 				bb.onClick.RemoveAllListeners();
 				ButtonAddEvent(bb, () => 
 				{
@@ -705,7 +706,7 @@ public class ButtonBuilding : Button
 						{
 							if (bb.targetPick == null)
 							{
-								bb.targetPick = ATargetPickManager.instance.SpawnPick(ZaldeVexConst.PickType.normal, 0, bb.transform, 100, ADataAtlasManager.GetDataWithTypeById<Iconlist>(productDic[curInfo.buildingID]));
+								bb.targetPick = ATargetPickManager.instance.SpawnPick(PickType.normal, 0, bb.transform, 100, ADataAtlasManager.GetDataWithTypeById<Iconlist>(productDic[curInfo.buildingID]));
 								CheckStateToCloseModuleView(dateBaseID);
 							}
 
@@ -750,7 +751,7 @@ public class ButtonBuilding : Button
 							{
 								Destroy(bb.targetPick.gameObject);
 							}
-							bb.targetPick = ATargetPickManager.instance.SpawnPick(ZaldeVexConst.PickType.normal, 0, bb.transform, 100, ADataAtlasManager.GetDataWithTypeById<Iconlist>(productDic[curInfo.buildingID]));
+							bb.targetPick = ATargetPickManager.instance.SpawnPick(PickType.normal, 0, bb.transform, 100, ADataAtlasManager.GetDataWithTypeById<Iconlist>(productDic[curInfo.buildingID]));
 							CheckStateToCloseModuleView(dateBaseID);
 							bb.onClick.RemoveAllListeners();
 							NormalButtonEvent(bb);
@@ -795,7 +796,7 @@ public class ButtonBuilding : Button
 						{
 							if (bb.targetPick == null)
 							{
-								bb.targetPick = ATargetPickManager.instance.SpawnPick(ZaldeVexConst.PickType.normal, 0, bb.transform, 100, ADataAtlasManager.GetDataWithTypeById<Iconlist>("trainingCompletedBtn"));
+								bb.targetPick = ATargetPickManager.instance.SpawnPick(PickType.normal, 0, bb.transform, 100, ADataAtlasManager.GetDataWithTypeById<Iconlist>("trainingCompletedBtn"));
 								CheckStateToCloseModuleView(dateBaseID);
 							}
 
@@ -877,7 +878,7 @@ public class ButtonBuilding : Button
 							var productingGemId = productedGem[0];
 							var dataBaseId = dateBaseID;
 							var targetPickIcon = ADataAtlasManager.GetDataWithTypeById<Iconlist>(ADataAtlasManager.GetDataWithTypeById<Item>(productingGemId).iconId);
-							bb.targetPick = ATargetPickManager.instance.SpawnPick(ZaldeVexConst.PickType.normal, 0, bb.transform, 100, targetPickIcon);
+							bb.targetPick = ATargetPickManager.instance.SpawnPick(PickType.normal, 0, bb.transform, 100, targetPickIcon);
 							bb.onClick.RemoveAllListeners();
 							ButtonAddEvent(bb, () =>
 							{
@@ -955,7 +956,7 @@ public class ButtonBuilding : Button
 
 							if (bb.targetPick == null)
 							{
-								bb.targetPick = ATargetPickManager.instance.SpawnPick(ZaldeVexConst.PickType.normal, 0, bb.transform, 100, ADataAtlasManager.GetDataWithTypeById<Iconlist>("equipIntensifyCompletedBtn"));
+								bb.targetPick = ATargetPickManager.instance.SpawnPick(PickType.normal, 0, bb.transform, 100, ADataAtlasManager.GetDataWithTypeById<Iconlist>("equipIntensifyCompletedBtn"));
 								CheckStateToCloseModuleView(dateBaseID);
 							}
 							bb.onClick.RemoveAllListeners();
@@ -1048,7 +1049,7 @@ public class ButtonBuilding : Button
 						{
 							if (bb.targetPick == null)
 							{
-								bb.targetPick = ATargetPickManager.instance.SpawnPick(ZaldeVexConst.PickType.normal, 0, bb.transform, 100, ADataAtlasManager.GetDataWithTypeById<Iconlist>(productDic[curInfo.buildingID]));
+								bb.targetPick = ATargetPickManager.instance.SpawnPick(PickType.normal, 0, bb.transform, 100, ADataAtlasManager.GetDataWithTypeById<Iconlist>(productDic[curInfo.buildingID]));
 								CheckStateToCloseModuleView(dateBaseID);
 							}
 							bb.onClick.RemoveAllListeners();
@@ -1332,11 +1333,11 @@ public class ButtonBuilding : Button
 			{
 				if (bb.targetPick == null)
 				{
-					bb.targetPick = ATargetPickManager.instance.SpawnPick(ZaldeVexConst.PickType.normal, 0, bb.transform, 100, ADataAtlasManager.GetDataWithTypeById<Iconlist>("helpAllBtn"));
+					bb.targetPick = ATargetPickManager.instance.SpawnPick(PickType.normal, 0, bb.transform, 100, ADataAtlasManager.GetDataWithTypeById<Iconlist>("helpAllBtn"));
 				}
 				
 				bb.onClick.RemoveAllListeners();
-				ButtonAddEvent(bb, () => { ACustomExpression.Helpall(); });
+				ButtonAddEvent(bb, () => { ACustomExpression.Helpall(null); });
 			}
 			else
 			{

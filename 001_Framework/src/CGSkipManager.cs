@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using Framework;
 using UnityEngine.UI;
-using Spine.Unity;
 using System.Collections.Generic;
 
 public class CGSkipManager : UIViewDataBind

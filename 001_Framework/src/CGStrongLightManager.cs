@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using Framework;
 using UnityEngine.UI;
-using Spine.Unity;
 using System.Collections.Generic;
 
 /// <summary>

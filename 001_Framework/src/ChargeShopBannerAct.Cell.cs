@@ -1,4 +1,3 @@
-using DataModel;
 using Framework;
 using UnityEngine;
 using UnityEngine.Events;

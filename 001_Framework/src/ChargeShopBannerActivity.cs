@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DataModel;
 using Framework;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,8 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using ArabicSupport;
-using Behavior.TencentSdk;
 using XLua;
 
 [Hotfix]
@@ -12,9 +10,9 @@ public class ChargeShopBannerAny : UIViewDataBind
     private Button buyBtn;
     private InputField inputField;
 
-    public override IEnumerator Bind(DataBind dataBind)
+    public override System.Collections.Generic.IEnumerator<float> Bind(DataBind dataBind)
     {
-        yield return null;
+        yield return 0;
         switch (dataBind.key)
         {
             case "purchaseButton":

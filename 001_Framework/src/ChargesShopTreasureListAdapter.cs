@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Framework;
+using Talritec.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

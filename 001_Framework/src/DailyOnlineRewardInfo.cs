@@ -1,3 +1,4 @@
+using Framework;
 /// <summary>
 /// 每日在线奖励
 /// </summary>

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using Framework;
-using WorldMapDefine;
-using Net;
 
 public class ParticleSetting : MonoBehaviour 
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Net;
 using Framework;
 using UnityEngine;
 
@@ -66,6 +65,7 @@ public class GameTimer
     public BuildingTimer innerTimer;
     public object userData;
     protected bool needDestory = false;
+    private bool isEnded = false;
 
     public GameTimer(string type, string dataBaseId, BuildingTimer buildingTimer, object param)
     {
@@ -126,6 +126,12 @@ public class GameTimer
 
     public void OnEnd()
     {
+        // 到时的计时器在 Update 里已结束一次，GameTimerManager 移除它时不再重复结束
+        if (isEnded)
+        {
+            return;
+        }
+        isEnded = true;
         if (GameTimerManager.OnEndDelegateDic.ContainsKey(timerType))
         {
             GameTimerManager.OnEndDelegateDic[timerType](this);

@@ -4,6 +4,12 @@ using Framework;
 
 public class FavoriteCoordinate {
     public static byte requestType = 0;
+    //requestType values: add a favourite, or edit one
+    public static class RequestTypeChoose
+    {
+        public const byte ADD = 0;
+        public const byte EDIT = 1;
+    }
 
     public int position;
     public string name;

@@ -4,4 +4,5 @@ public class Flag : DataBase
        public string name;
        public string namedesc;
        public string icon;
+       public int nId;
 }

@@ -29,12 +29,10 @@ public class GoHome : MonoBehaviour
         ANetModulesDataAtlas.currentWorldObject = AWorldMapLogic.instance.myMainCastle.worldObject;
 
         //获取主城大地图的位置
-        Vector2 worldPosition = MapTool.Coordinate2WorldXY(
-            new Vector2(AWorldMapLogic.instance.myMainCastle.worldObject.GetPositionX(),
-            AWorldMapLogic.instance.myMainCastle.worldObject.GetPositionY()));
+        Vector2 worldPosition = MapTool.Tile2World(AWorldMapLogic.instance.myMainCastle.tilePos);
 
         //主城对应摄像机位置的为第一次运动的目标
-        Vector2 castlePosition2D = MapTool.WorldXY2CameraXY(worldPosition);
+        Vector2 castlePosition2D = worldPosition;
 
         //获取第一次的目标坐标
         Vector2 firstJumpPosition2D = new Vector2(castlePosition2D.x - FirstMoveDistance, castlePosition2D.y);

@@ -12,4 +12,5 @@ public class Guide : DataBase
        public int operateType;
        public int weak;
        public int CG;
+       public int state;
 }

@@ -51,7 +51,7 @@ public class HudExpeditionAdapter : ListViewAdapter
             return a.troop.TroopId - b.troop.TroopId;
         });
 
-        string tech27Showname = Framework.ZaldeVexTools.GetStringContentFormat(Framework.ADataAtlasManager.GetDataWithTypeById<Tech>("Tech27").name);
+        string tech27Showname = Framework.ZaldeVexTools.GetStringContentFormat(ADataAtlasManager.GetDataWithTypeById<Tech>("Tech27").name);
         for (; count < maxTroopCount; count++)
         {
             string tips = Framework.ZaldeVexTools.GetStringContentFormat("tips_vipopenmoretroops", tech27Showname, count.ToString(), Framework.ZaldeVexTools.GetStringContentFormat("trops_" + (count + 1).ToString() + "_tips"));

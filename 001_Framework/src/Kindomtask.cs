@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Behavior.TencentSdk;
 using Framework;
 
 public class Kindomtask : DataBase

@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using com.ootii.Messages;
-using Behavior.TencentSdk;
-using JsonFx;
 using XLua;
 
 

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using Framework;
-using Math;
 using System.Linq;
 
 class LTManorManager : Framework.Singleton<LTManorManager>

@@ -82,7 +82,7 @@ internal class LTSkillManager : Framework.Singleton<LTSkillManager> {
 		if (activeProgress != activeProgress2) {
 			return activeProgress2.CompareTo(activeProgress);
 		}
-		return skill2.SkillData.nId.CompareTo(skill.SkillData.nId);
+		return skill2.SkillData.id.CompareTo(skill.SkillData.id);
 	}
 
 	public string GetTypeDesc(int skillType) {

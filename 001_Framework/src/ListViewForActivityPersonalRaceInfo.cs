@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using System.Collections;
-using LT2.sdk;
 using Framework;
 using DG.Tweening;
 

@@ -1,9 +1,7 @@
 using UnityEngine;
 using Framework;
-using DataAtlas;
 using System.Collections.Generic;
 using LitJson;
-using LT2Library;
 
 public class MainLoop : MonoBehaviour
 {

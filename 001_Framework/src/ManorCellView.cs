@@ -1,3 +1,4 @@
+using Framework;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -91,7 +91,7 @@ public static class MapTool
     {
         Vector2 coordinate = Vector2.one;
         coordinate.x = position % worldMapCalcWidth;
-        coordinate.y = position / worldMapCalcHeight;
+        coordinate.y = position / worldMapCalcWidth;
         return coordinate;
     }
     /// <summary>

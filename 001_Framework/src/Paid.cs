@@ -1,4 +1,3 @@
-using Behavior;
 using Framework;
 using LitJson;
 

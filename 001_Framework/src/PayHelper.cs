@@ -1,4 +1,3 @@
-using LT2Library;
 using UnityEngine;
 using System;
 using UnityEngine.Purchasing;

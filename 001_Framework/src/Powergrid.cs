@@ -1,5 +1,4 @@
 using Framework;
-using Behavior;
 using LitJson;
 using UnityEngine;
 

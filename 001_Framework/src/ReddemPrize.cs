@@ -284,7 +284,7 @@ public class ViewUnionStoreCell : ListViewCell
     {
         string id = unionGoods[cellIndex].id;
         Item crtItem = ADataAtlasManager.GetDataWithTypeById<Item>(id);
-        int iconUID = crtItem.iconId;
+        string iconUID = crtItem.iconId;
         Iconlist crtIcon = ADataAtlasManager.GetDataWithTypeById<Iconlist>(iconUID);
         if (crtIcon == null)
         {
@@ -292,7 +292,7 @@ public class ViewUnionStoreCell : ListViewCell
             return;
         }
         string foldername = crtIcon.foldername;
-        int iconuid = crtIcon.uID;
+        string iconuid = crtIcon.uID;
         myImage.sprite = AResource.LoadSpriteFromPrefab(foldername, iconuid);
     }
 
@@ -302,7 +302,7 @@ public class ViewUnionStoreCell : ListViewCell
         Itemquality crtQuality = ADataAtlasManager.GetDataWithTypeById<Itemquality>(crtItem.itemLevel.ToString());
         Iconlist crtIconList = ADataAtlasManager.GetDataWithTypeById<Iconlist>(crtQuality.bottom);
         string foldername = crtIconList.foldername;
-        int iconuid = crtIconList.uID;
+        string iconuid = crtIconList.uID;
         myImage.sprite = AResource.LoadSpriteFromPrefab(foldername, iconuid);
     }
 
@@ -462,7 +462,7 @@ public class ViewUnionStoreItemAdapter : ListViewAdapter
     {
         string id = UnionInfo.shopGoodsInfoList[cellindex].id;
         Item crtItem = ADataAtlasManager.GetDataWithTypeById<Item>(id);
-        int iconUID = crtItem.iconId;
+        string iconUID = crtItem.iconId;
         Iconlist crtIcon = ADataAtlasManager.GetDataWithTypeById<Iconlist>(iconUID);
         if (crtIcon == null)
         {
@@ -470,7 +470,7 @@ public class ViewUnionStoreItemAdapter : ListViewAdapter
             return;
         }
         string foldername = crtIcon.foldername;
-        int iconuid = crtIcon.uID;
+        string iconuid = crtIcon.uID;
         myImage.sprite = AResource.LoadSpriteFromPrefab(foldername, iconuid);
     }
 
@@ -480,7 +480,7 @@ public class ViewUnionStoreItemAdapter : ListViewAdapter
         Itemquality crtQuality = ADataAtlasManager.GetDataWithTypeById<Itemquality>(crtItem.itemLevel.ToString());
         Iconlist crtIconList = ADataAtlasManager.GetDataWithTypeById<Iconlist>(crtQuality.bottom);
         string foldername = crtIconList.foldername;
-        int iconuid = crtIconList.uID;
+        string iconuid = crtIconList.uID;
         myImage.sprite = AResource.LoadSpriteFromPrefab(foldername, iconuid);
     }
 }

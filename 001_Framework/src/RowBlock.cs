@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Framework;
-using LT2Comm;
-using Message;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Behavior;
 using Framework;
 using LitJson;
 

@@ -1,8 +1,6 @@
 using Framework;
 using UnityEngine;
 using UnityEngine.UI;
-using LibEmu;
-using CachingPools;
 
 public class ShopBannerMapper : MonoBehaviour
 {

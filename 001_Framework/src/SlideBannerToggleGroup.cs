@@ -3,9 +3,7 @@ using UnityEngine.UI;
 
 using DG.Tweening;
 using Framework;
-using LibEmu;
 
-using CachingPools;
 
     public class SlideBannerToggleGroup : MonoBehaviour
     {

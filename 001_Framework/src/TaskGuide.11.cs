@@ -35,7 +35,7 @@ public partial class TaskGuide : MonoBehaviour
                     {
                         AUIManager _AUIManager = AUIManager.Instance;
                         // 打开一键收取资源页面
-                        _AUIManager.OpenDialog("ResourcesUI");
+                        AUIManager.OpenDialog("ResourcesUI");
                     });
                     HangupGuideStep();
                     break;

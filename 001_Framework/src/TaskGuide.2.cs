@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using CallbackDefs;
 using DG.Tweening;
 using Framework;
 using LitJson;
@@ -270,7 +269,7 @@ public partial class TaskGuide : MonoBehaviour
 
     private IEnumerator GuideGotoWorldCoroutine()
     {
-        while(TaskGuide.Instance.guideStep != GuideStep.none && !ZaldeVexConst.isAtCity)
+        while(TaskGuide.Instance.guideStep != GuideStep.none && !ASceneManager.Instance.isInCity)
         {
             yield return null;
         }

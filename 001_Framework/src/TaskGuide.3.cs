@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using DG.Tweening;
 using Framework;
-using LT.Tween;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Debug = UnityEngine.Debug;
-using Message = Framework.Message;
 using System.Collections;
 
 /// <summary>
@@ -18,19 +16,13 @@ public partial class TaskGuide : MonoBehaviour
 {
 	#region Guide
 
-	public float sparkLoopTime = 3f;
+	// sparkLoopTime, activeGuide, guideStep, taskStep, guideStepInterval, arrowGo, guideMask: declared in BGuide.cs (the same guide)
 
-	private Guide activeGuide = null;
 
-	[SerializeField] private GuideStep guideStep = GuideStep.prepare;
 
-	private TaskStep taskStep = TaskStep.prepare;
 
-	private float guideStepInterval = 0.3f;
 
-	private GameObject arrowGo = null;
 
-	private GuideMask guideMask = null;
 
 	#endregion
 
@@ -858,7 +850,7 @@ public partial class TaskGuide : MonoBehaviour
 					DOTween.Play("ViewMonthSignDayCanvas(Clone)");
 				}
 
-				SetArrow();
+				arrowGo = SetArrow(rt.gameObject, 60, ZaldeVexConst.ArrowDirection.Up);
 				SetGuideMask(rt);
 				break;
 			}
@@ -888,7 +880,7 @@ public partial class TaskGuide : MonoBehaviour
 			}
 			else
 			{
-				SetArrow();
+				arrowGo = SetArrow(rt.gameObject, 60, ZaldeVexConst.ArrowDirection.Up);
 				SetGuideMask(rt);
 				break;
 			}
@@ -1185,7 +1177,7 @@ public partial class TaskGuide : MonoBehaviour
 				{
 					instance.TriggerSubBtn("2");
 					Transform btnT = tran.FindChild("Btn_OnlineReawrdCenter");
-					btnT.GetComponent<Button>().onClick.Trigger();
+					btnT.GetComponent<Button>().onClick.Invoke();
 					GuideSparkCommon();
 					SetGuideMask(btnT as RectTransform);
 					break;
@@ -1782,7 +1774,7 @@ public partial class TaskGuide : MonoBehaviour
 				view.ShowTips(prefabName, name, content, ZaldeVex.Locale.GetTextFont(), headIcon);
 				var alertCloseBtn= view.GetComponent<Button>();
 				alertCloseBtn.onClick.RemoveAllListeners();
-				alertCloseBtn.onClick.Add(view.OnClickCloseButton);
+				alertCloseBtn.onClick.AddListener(view.OnClickCloseButton);
 				break;
 			}
 		}

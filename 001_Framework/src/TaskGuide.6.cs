@@ -3,12 +3,8 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using Framework;
-using LT.Tools;
 using DG.Tweening;
-using LT.GamePlay.ViewController;
-using LT.Tools.Logic;
 using UnityEngine.Events;
-using PackageAnim;
 
 public partial class TaskGuide : MonoBehaviour
 {
@@ -41,7 +37,7 @@ public partial class TaskGuide : MonoBehaviour
                 {
                     MoveToBuilding(buildingInfo, () =>
                     {
-                        ClickBuildingBubble(buildingInfo, 0, 200);
+                        ClickBuildingBubble(buildingInfo, 0, 200, null);
                     });
 
                     HangupGuideStep();

@@ -42,7 +42,7 @@ public partial class TaskGuide : MonoBehaviour
 				{
 					ClickButton("ArmyTroopView(Clone)", "Btn_conscription", 0, 200, delegate
 					{
-						SetPlayerInput(in_game: true);
+						SetPlayerInput(true);
 						HangupGuideStep();
 					});
 					HangupGuideStep();
@@ -56,7 +56,7 @@ public partial class TaskGuide : MonoBehaviour
 					{
 						ClickToggle("ArmyTroopConscriptionView(Clone)", "auto_toggle", 0, 200, delegate
 						{
-							SetPlayerInput(in_game: true);
+							SetPlayerInput(true);
 							HangupGuideStep();
 						});
 						HangupGuideStep();
@@ -71,7 +71,7 @@ public partial class TaskGuide : MonoBehaviour
 				{
 					ClickButton("ArmyTroopConscriptionView(Clone)", "Btn_soldierconscription", 0, 200, delegate
 					{
-						SetPlayerInput(in_game: true);
+						SetPlayerInput(true);
 						HangupGuideStep();
 					});
 					HangupGuideStep();
@@ -105,7 +105,7 @@ public partial class TaskGuide : MonoBehaviour
 				{
 					ClickButton("HUD(Clone)", "btn_soldierBtn", 0, 200, delegate
 					{
-						SetPlayerInput(in_game: true);
+						SetPlayerInput(true);
 						HangupGuideStep();
 					});
 					WaitPlayerInput();
@@ -117,7 +117,7 @@ public partial class TaskGuide : MonoBehaviour
 				{
 					ClickToggle("New1000SoldierBackPackView(Clone)", "btn_soldier_fragment_title", 1, 400, delegate
 					{
-						SetPlayerInput(in_game: true);
+						SetPlayerInput(true);
 						HangupGuideStep();
 					});
 					HangupGuideStep();
@@ -132,7 +132,7 @@ public partial class TaskGuide : MonoBehaviour
 					{
 						ClickButton(cellTrans, 0, 200, delegate
 						{
-							SetPlayerInput(in_game: true);
+							SetPlayerInput(true);
 							HangupGuideStep();
 						});
 						HangupGuideStep();
@@ -149,7 +149,7 @@ public partial class TaskGuide : MonoBehaviour
 				{
 					ClickButton("New1000soldierFragmentSourceView(Clone)", "btn_decompose", 0, 200, delegate
 					{
-						SetPlayerInput(in_game: true);
+						SetPlayerInput(true);
 						HangupGuideStep();
 					});
 					HangupGuideStep();
@@ -161,7 +161,7 @@ public partial class TaskGuide : MonoBehaviour
 				{
 					ClickButton("New1000generaGetSkillExpView(Clone)", "btn_use", 0, 200, delegate
 					{
-						SetPlayerInput(in_game: true);
+						SetPlayerInput(true);
 						HangupGuideStep();
 					});
 					HangupGuideStep();
@@ -195,7 +195,7 @@ public partial class TaskGuide : MonoBehaviour
 			switch (guideStep)
 			{
 			case GuideStep.step01:
-				SetPlayerInput(in_game: false);
+				SetPlayerInput(false);
 				CGMoveCameraToPos(-713f, -504f, 2f, delegate
 				{
 					HangupGuideStep();
@@ -204,7 +204,7 @@ public partial class TaskGuide : MonoBehaviour
 				HangupGuideStep();
 				break;
 			case GuideStep.step02:
-				SetPlayerInput(in_game: false);
+				SetPlayerInput(false);
 				CGMapManager.instance.Play("car1", isWaitStep: true, delegate
 				{
 					HangupGuideStep();
@@ -225,7 +225,7 @@ public partial class TaskGuide : MonoBehaviour
 			switch (guideStep)
 			{
 			case GuideStep.step01:
-				SetPlayerInput(in_game: false);
+				SetPlayerInput(false);
 				CGMoveCameraToPos(-754f, 1091f, 2f, delegate
 				{
 					HangupGuideStep();
@@ -234,7 +234,7 @@ public partial class TaskGuide : MonoBehaviour
 				HangupGuideStep();
 				break;
 			case GuideStep.step02:
-				SetPlayerInput(in_game: false);
+				SetPlayerInput(false);
 				CGMoveCameraToPos(-1926f, -98f, 2f, delegate
 				{
 					HangupGuideStep();
@@ -243,7 +243,7 @@ public partial class TaskGuide : MonoBehaviour
 				HangupGuideStep();
 				break;
 			case GuideStep.step03:
-				SetPlayerInput(in_game: false);
+				SetPlayerInput(false);
 				CGMapManager.instance.Play("car2", isWaitStep: true, delegate
 				{
 					HangupGuideStep();
@@ -264,7 +264,7 @@ public partial class TaskGuide : MonoBehaviour
 			switch (guideStep)
 			{
 			case GuideStep.step01:
-				SetPlayerInput(in_game: false);
+				SetPlayerInput(false);
 				CGMapManager.instance.Play("pao1");
 				CGMapManager.instance.Play("pao2");
 				CGMapManager.instance.Play("pao3", isWaitStep: true, delegate
@@ -275,7 +275,7 @@ public partial class TaskGuide : MonoBehaviour
 				HangupGuideStep();
 				break;
 			case GuideStep.step02:
-				SetPlayerInput(in_game: false);
+				SetPlayerInput(false);
 				CGMoveCameraToPos(-713f, -504f, 3f, delegate
 				{
 					HangupGuideStep();
@@ -284,7 +284,7 @@ public partial class TaskGuide : MonoBehaviour
 				HangupGuideStep();
 				break;
 			case GuideStep.step03:
-				SetPlayerInput(in_game: false);
+				SetPlayerInput(false);
 				CGMapManager.instance.Boom(delegate
 				{
 					HangupGuideStep();
@@ -293,7 +293,7 @@ public partial class TaskGuide : MonoBehaviour
 				HangupGuideStep();
 				break;
 			case GuideStep.step04:
-				SetPlayerInput(in_game: false);
+				SetPlayerInput(false);
 				CGMapManager.instance.myScrollRect.content.DOShakePosition(1.5f, 12f, 12, 90f, false).OnComplete(delegate
 				{
 					HangupGuideStep();
@@ -314,7 +314,7 @@ public partial class TaskGuide : MonoBehaviour
 			switch (guideStep)
 			{
 			case GuideStep.step01:
-				SetPlayerInput(in_game: false);
+				SetPlayerInput(false);
 				CGMoveCameraToPos(-1926f, -98f, 2f, delegate
 				{
 					HangupGuideStep();
@@ -323,7 +323,7 @@ public partial class TaskGuide : MonoBehaviour
 				HangupGuideStep();
 				break;
 			case GuideStep.step02:
-				SetPlayerInput(in_game: false);
+				SetPlayerInput(false);
 				CGMapManager.instance.Play("plane", isWaitStep: true, delegate
 				{
 					HangupGuideStep();
@@ -332,7 +332,7 @@ public partial class TaskGuide : MonoBehaviour
 				HangupGuideStep();
 				break;
 			case GuideStep.step04:
-				SetPlayerInput(in_game: false);
+				SetPlayerInput(false);
 				CGMapManager.instance.myScrollRect.content.DOShakePosition(1.5f, 12f, 12, 90f, false).OnComplete(delegate
 				{
 					HangupGuideStep();
@@ -341,7 +341,7 @@ public partial class TaskGuide : MonoBehaviour
 				HangupGuideStep();
 				break;
 			case GuideStep.step05:
-				SetPlayerInput(in_game: false);
+				SetPlayerInput(false);
 				CGMapManager.instance.PlaySoundId("huanhu");
 				AGuide.GuideCGToCity(delegate
 				{
@@ -362,7 +362,7 @@ public partial class TaskGuide : MonoBehaviour
 			switch (guideStep)
 			{
 			case GuideStep.step01:
-				SetPlayerInput(in_game: false);
+				SetPlayerInput(false);
 				MoveToBuilding(buildingInfo, delegate
 				{
 					HangupGuideStep();

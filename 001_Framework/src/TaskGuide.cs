@@ -428,7 +428,7 @@ public partial class TaskGuide : MonoBehaviour
                 else
                 {
                     fun2 += () => GuideBuilding(buildingID);
-                    GuideDialog("generalTips_yesORno", "20000059");
+                    GuideDialog("generalTips_yesORno", "", "20000059");
                 }
                 yield return new WaitUntil(() => IsCurrentDialogValid("generalTips_yesORno"));
                 yield return new WaitUntil(() => IsCurrentDialogOpend());

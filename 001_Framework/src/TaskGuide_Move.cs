@@ -76,7 +76,7 @@ partial class TaskGuide : MonoBehaviour
                             SetPlayerInput(false);
                             //寻找目标物体
                             yield return new WaitForSeconds(guideStepInterval + 0.5f);
-                            GuideWorldMoveToNear(worldObjType, targetLevel, WorldBaseObject.WorldObjectBelong.Self, ()=>
+                            GuideWorldMoveToNear(worldObjType, targetLevel, WorldBaseObject.WorldObjectBelong.mine, ()=>
                             {
                                 SetGuideStep(GuideStep.step03);
                                 //目标物体移动到中心位置

@@ -12,4 +12,8 @@ public class Tech : DataBase
        public List<string> limitation;
        public string iconId;
        public List<string> datatype;
+       public int skillType;
+       public int number;
+       public int power;
+       public int cdTime;
 }

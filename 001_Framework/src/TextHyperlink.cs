@@ -97,7 +97,7 @@ public class TextHyperlink : RtlText, IPointerClickHandler
                 AChatManager.gotoCoordinate = new Vector2(int.Parse(posArray[0]), int.Parse(posArray[1]));
             }
             //调用跳转
-            ACustomExpression.Jump2CoordianteFromChat();
+            ACustomExpression.Jump2CoordianteFromChat(null);
         }
         else if (info.eventType == HylinkEventType.URL)
         {

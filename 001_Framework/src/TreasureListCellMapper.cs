@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Framework;
+using Talritec.UI;
 
 public class TreasureListCellMapper: ListViewCell   
 {

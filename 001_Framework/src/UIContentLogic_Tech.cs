@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Framework;
 using UnityEngine.UI;
+using Talritec.UI;
 
 /// <summary>
 /// 研究界面字段处理逻辑

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using LT2D;
 using Framework;
 
 public class UnionBattleInfo

@@ -1,4 +1,3 @@
-using LT2D;
 using Framework;
 
 public class UnionTargetMember

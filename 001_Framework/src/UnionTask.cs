@@ -2,15 +2,15 @@ using Framework;
 using System;
 using System.Collections.Generic;
 
-public class UnionTask
+public partial class UnionTask
 {
     public static List<UnionTask> unionTasks = new List<UnionTask>();
 
     public static int availablePrizeCount = 0;
 
-    public static Action OnUnionTaskUpdate;
+    public static System.Action OnUnionTaskUpdate;
 
-    public static Action OnUnionTaskAvailablePrizeCountUpdate;
+    public static System.Action OnUnionTaskAvailablePrizeCountUpdate;
 
     #region instance property
 

@@ -3,8 +3,6 @@ using System.Collections;
 using Framework;
 using System;
 using System.Collections.Generic;
-using ProtoBuf;
-using ArabicSupport;
 using UnityEngine.UI;
 
 public class ViewActivityCumulateLogic : UIViewDataBind
@@ -94,7 +92,7 @@ public class ViewActivityCumulateLogic : UIViewDataBind
             case "title_minor":
                 break;
             case "num_mypoint":
-                int point = ANetModulesDataAtlas.activityInfo.activityRankInfoList[0].myScore;  //我的积分，这是单价活动的积分
+                long point = ANetModulesDataAtlas.activityInfo.activityRankInfoList[0].myScore;  //我的积分，这是单价活动的积分
                 dataBind.Text.text = point.ToString();
                 break;
             case "num_myranking":

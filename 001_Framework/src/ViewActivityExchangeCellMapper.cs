@@ -18,9 +18,9 @@ public class ViewActivityExchangeCellMapper : UIViewDataBind
     public int actId;
     public string rewardId;
 
-    public override IEnumerator Bind(DataBind dataBind)
+    public override IEnumerator<float> Bind(DataBind dataBind)
     {
-        yield return null;
+        yield return 0;
         switch (dataBind.key)
         {
             case "boxbtn":

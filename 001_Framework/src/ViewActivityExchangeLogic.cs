@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Framework;
 using UnityEngine;
 using UnityEngine.UI;
-using com.ootii.Messages;
 using XLua;
 
 /// <summary>
@@ -15,9 +14,9 @@ public class ViewActivityExchangeLogic : UIViewDataBind
 {
     public static ViewActivityExchangeLogic instance;
 
-    public override IEnumerator Bind(DataBind dataBind)
+    public override IEnumerator<float> Bind(DataBind dataBind)
     {
-        yield return null;
+        yield return 0;
         switch (dataBind.key)
         {
             case "title":

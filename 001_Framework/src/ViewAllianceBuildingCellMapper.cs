@@ -41,7 +41,7 @@ public class ViewAllianceBuildingCellMapper : UIViewDataBind
                     jumpButton = dataBind.GetComponent<Button>();
 
                     //建筑未建造时不允许点击跳转
-                    if (uBuildingInfo.buildState != UnionBuilding.UBuildingState.Unopened
+                    if (uBuildingInfo.buildState != UnionBuilding.UBuildingState.Lock
                         && uBuildingInfo.buildState != UnionBuilding.UBuildingState.CanBuild)
                     {
                         jumpButton.onClick.AddListener(() =>
@@ -68,7 +68,7 @@ public class ViewAllianceBuildingCellMapper : UIViewDataBind
                 break;
             case "panel_coordinate":
                 {
-                    if (uBuildingInfo.buildState != UnionBuilding.UBuildingState.Unopened
+                    if (uBuildingInfo.buildState != UnionBuilding.UBuildingState.Lock
                         && uBuildingInfo.buildState != UnionBuilding.UBuildingState.CanBuild)
                     {
                          dataBind.gameObject.SetActive(true);
@@ -81,7 +81,7 @@ public class ViewAllianceBuildingCellMapper : UIViewDataBind
                 break;
             case "Coordinate_X":
                 {
-                    if (uBuildingInfo.buildState != UnionBuilding.UBuildingState.Unopened
+                    if (uBuildingInfo.buildState != UnionBuilding.UBuildingState.Lock
                         && uBuildingInfo.buildState != UnionBuilding.UBuildingState.CanBuild)
                     {
                         if (uBuildingInfo.position != -1)
@@ -95,7 +95,7 @@ public class ViewAllianceBuildingCellMapper : UIViewDataBind
                 break;
             case "Coordinate_Y":
                 {
-                    if (uBuildingInfo.buildState != UnionBuilding.UBuildingState.Unopened
+                    if (uBuildingInfo.buildState != UnionBuilding.UBuildingState.Lock
                       && uBuildingInfo.buildState != UnionBuilding.UBuildingState.CanBuild)
                     {
                         if (uBuildingInfo.position != -1)
@@ -108,7 +108,7 @@ public class ViewAllianceBuildingCellMapper : UIViewDataBind
                 break;
             case "panel_unopen":
                 {
-                    SetBuildStateOR(dataBind, UnionBuilding.UBuildingState.Unopened,
+                    SetBuildStateOR(dataBind, UnionBuilding.UBuildingState.Lock,
                         UnionBuilding.UBuildingState.Construction);
                 }
                 break;

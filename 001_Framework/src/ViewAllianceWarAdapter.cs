@@ -11,7 +11,7 @@ public class ViewAllianceWarAdapter : ListViewAdapter
 	public override void FillItemData (GameObject item, int cellindex)
 	{
         int temp = UnionInfo.battleInfoList[cellindex].type;
-        if (temp == (int)BattleInfo.BattleType.PVP)
+        if (temp == (int)UnionBattleInfo.UnionBattleType.PVP)
         {
             AllianceWarSingleCellMapper logic = item.GetComponent<AllianceWarSingleCellMapper>();
             if (logic == null)

@@ -137,7 +137,7 @@ public class ViewAppointLogic : UIViewDataBind
 	public void OnAppointSuccess()
 	{
 		AUIManager.SetDialogActive("SpinnerSun", false);
-		ViewMyUnionLogic.Instance.RefreshDataBind("name_allianceMaster", null);
+		ViewMyUnionLogic.Instance.RefreshDataBind("name_allianceMaster");
 		ACommonDialogUtils.Instance.ShowInternationalTip("msg_appoint_success", delegate(Dialog d)
 		{
 			AUIManager.CloseDialog("allianceAppointOffice", false);

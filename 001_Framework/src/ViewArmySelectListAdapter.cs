@@ -20,7 +20,7 @@ public class ViewArmySelectListAdapter : ListViewAdapter
 		ViewArmySelectListAdapter.clickTroopSlotId = troopSlotId;
 		if (ANetModulesDataAtlas.userTroops.ContainsKey(troopId) && ANetModulesDataAtlas.userTroops[troopId].TroopSlotDict.ContainsKey((int)troopSlotId))
 		{
-			ViewArmySelectListAdapter.clickCard = CardsManager.GetArmyWithId((int)ANetModulesDataAtlas.userTroops[troopId].TroopSlotDict[(int)troopSlotId].ArmyId);
+			ViewArmySelectListAdapter.clickCard = CardsManager.GetArmyWithId(ANetModulesDataAtlas.userTroops[troopId].TroopSlotDict[(int)troopSlotId].ArmyId);
 		}
 	}
 

@@ -2,7 +2,6 @@ using System;
 using UnityEngine.UI;
 using Framework;
 using UnityEngine;
-using Activity;
 
 public class ViewBlackMarketCellMapper : ListViewCell {
     protected override bool IsBindOnAwake {

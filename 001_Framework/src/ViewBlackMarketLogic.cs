@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
-public class ViewBlackMarketLogic : Framework.UIViewDataBind
+public class ViewBlackMarketLogic : UIViewDataBind
 {
     public const int MARKET_UI_SHOW_LIST = 0;
     public const int MARKET_UI_SHOW_BUY = 1;

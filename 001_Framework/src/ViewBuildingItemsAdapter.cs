@@ -4,9 +4,6 @@ using DG.Tweening;
 using Framework;
 using UnityEngine;
 using UnityEngine.UI;
-using GameCachedData;
-using LT.Tutorial;
-using LT2Logic;
 using UnityEngine.Events;
 
 public class ViewBuildingItemsAdapter : ListDataAdapter
@@ -104,7 +101,7 @@ public class ViewBuildingItemsAdapter : ListDataAdapter
         }
 
         buildingCell.buildingDesc.text = ZaldeVexTools.GetStringContentFormat(buildingList[cellindex].buildSketch);
-        CommonData.Iconlist buildingIcon = ADataAtlasManager.GetDataWithTypeById<CommonData.Iconlist>(buildingList[cellindex].buildingIconID);
+        Iconlist buildingIcon = ADataAtlasManager.GetDataWithTypeById<Iconlist>(buildingList[cellindex].buildingIconID);
         ZaldeVexTools.SetImageSprite(buildingCell.buildingIcon, buildingIcon);
         buildingCell.buildingName.text = RedAlertTools.GetStringContentSafe(buildingList[cellindex].buildingName);
 

@@ -1,13 +1,9 @@
-using ASUI;
 using Framework;
 using System.Collections;
 using System.Collections.Generic;
 
 using UnityEngine;
 using UnityEngine.UI;
-using UIHelper;
-using Bibred;
-using Bibred.Map;
 
 public class ViewCollageLogic : UIViewDataBind
 {

@@ -5,7 +5,6 @@ using System.Net.Sockets;
 using UnityEngine.UI;
 using Framework;
 #if UNITY_WP8
-using nsCareWebServiceClient;
 #endif
 
 public class ViewConfirmBuildFortressLogic : UIViewDataBind

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Framework;
-using NetMessage;
 
 public class ViewConfirmJoinUnionLogic : UIViewDataBind
 {

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using NetMessage;
 using Framework;
-using AppDefine;
 
 public class ViewCountryFlagAdapter : ListViewAdapter
 {

@@ -1,6 +1,4 @@
 using Framework;
-using NetMessage;
-using NetWork;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

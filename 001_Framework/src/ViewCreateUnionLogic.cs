@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using NetMessage;
 using Framework;
 using System.Text.RegularExpressions;
 

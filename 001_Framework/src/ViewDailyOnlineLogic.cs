@@ -122,7 +122,7 @@ public class ViewDailyOnlineLogic : UIViewDataBind
     /// </summary>
     public static IEnumerator<float> SetDailyOnlineRewardCor()
     {
-        while (string.IsNullOrEmpty(ANetModulesDataAtlas.dailyOnlineRewardInfo.onlineRewardId) || CGMapManager.instance != null)
+        while (string.IsNullOrEmpty(ANetModulesDataAtlas.dailyOnlineRewardInfo.onlineRewardId) || CGWorldManager.instance != null)
         {
             yield return Timing.WaitForSeconds(0.5f);
         }
@@ -132,7 +132,7 @@ public class ViewDailyOnlineLogic : UIViewDataBind
     static Timer timer;
     public static void SetDailyOnlineReward()
     {
-        if (CityMapManager.instance != null && CGMapManager.instance == null && ANetModulesDataAtlas.dailyOnlineRewardInfo.onlineRewardId != "0")
+        if (CityMapManager.instance != null && CGWorldManager.instance == null && ANetModulesDataAtlas.dailyOnlineRewardInfo.onlineRewardId != "0")
         {
             if (ANetModulesDataAtlas.dailyOnlineRewardInfo.isOver == 1)
             {

@@ -6,7 +6,6 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityEngine;
 using MovementEffects;
-using SimpleJSON;
 
 
 public class ViewDefenseLogic : UIViewDataBind

@@ -446,7 +446,7 @@ public class ViewDetailLogic: UIViewDataBind
             case "TitaniumPlant":
                 if (index == 0)
                 {
-                    extraValue = buildingInfo.componentDic["production"].resOutput - tempValue;
+                    extraValue = ((Production)buildingInfo.componentDic["production"]).resOutput - tempValue;
                     if (extraValue > 0)
                     {
                         tempString = ((long)tempValue).ToString() + "<color=#12f900ff>+" + ((long)extraValue).ToString() + "</color>";

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Framework;
 using System;
-using LoGame;
 
 public class ViewDetailMoreInfoLogic : UIViewDataBind
 {

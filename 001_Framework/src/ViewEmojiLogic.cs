@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
 using Framework;
-using Framework.Sentence;
 using System.Text.RegularExpressions;
 
 public class ViewEmojiLogic : UIViewDataBind {

@@ -1,4 +1,3 @@
-using DataMappings;
 using DG.Tweening;
 using Framework;
 using System.Collections.Generic;

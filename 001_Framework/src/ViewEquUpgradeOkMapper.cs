@@ -3,8 +3,6 @@ using Framework;
 using UnityEngine;
 using UnityEngine.UI;
 
-using GameConfigs.Language;
-using Framework.ViewLogic;
 
 public class ViewEquUpgradeOkMapper : ListViewCell
 {

@@ -1,11 +1,7 @@
 using System;
 using Framework;
-using DataConfigs;
-using GameConfigs;
-using GameConfigs.Language;
 using UnityEngine;
 using UnityEngine.UI;
-using Framework.ViewLogic;
 using System.Collections.Generic;
 
 public class ViewExpeditionTroopLogic : UIViewDataBind

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Framework;
-using FastBuilder;
 using UnityEngine.EventSystems;
 
 public class ViewFacebookInvitation : UIViewDataBind

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Framework;
-using FastBuilder;
 
 public class ViewFightEarningCellMapper : ListViewCell
 {

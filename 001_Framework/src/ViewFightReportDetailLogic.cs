@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Framework;
-using FastBuilder;
 
 public class ViewFightReportDetailLogic : UIViewDataBind
 {

@@ -3,8 +3,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using Framework;
-using com.abysm.GomlibProtocols;
-using com.abysm.GMessage.Role;
 
 public class ViewForceDetailAdapter : ListViewAdapter {
 	//用于存储兵种兵数
@@ -82,7 +80,7 @@ public class ViewForceDetailAdapter : ListViewAdapter {
 			foreach (KeyValuePair<ZaldeVexConst.ArmyState, RoleArmy> subitem in item.Value) {
 				ZaldeVexConst.ArmyState state = subitem.Key;
 				RoleArmy roleArmy = subitem.Value;
-				if (state == ZaldeVexConst.ArmyState.unlock|| state == ZaldeVexConst.ArmyState.upgrading ) {
+				if (state == ZaldeVexConst.ArmyState.defend|| state == ZaldeVexConst.ArmyState.upgrading ) {
 					if(roleArmy.count > 0) {
 						Army army = ADataAtlasManager.GetDataWithTypeById<Army>(roleArmy.ID);
 						switch ((ZaldeVexConst.ArmyType)army.armyType) {

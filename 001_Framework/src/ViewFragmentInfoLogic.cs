@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using Framework;
 using System;
-using Framework.objectPool;
 
 /// <summary>
 /// 界面UI管理类

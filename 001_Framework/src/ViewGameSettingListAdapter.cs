@@ -25,7 +25,7 @@ public class ViewGameSettingListAdapter : ListViewAdapter
 
     public override void Initialize()
     {
-        isOn = LT2Binding.Services.Facebook.FacebookHelper.Instance.IsOpen();
+        isOn = GameSwitch.GetSocialCenterSwitch();
         needOpenIndex.Clear();
         for (int i = 0; i < listview.cellprefab.transform.childCount; i++)
         {

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Framework;
 using UnityEngine.UI;
 using DG.Tweening;
+using Talritec.UI;
 
 /*************Unity菌类自带命名空间以上，程序自定义命名空间以下****************/
 //通用的道具使用对话框

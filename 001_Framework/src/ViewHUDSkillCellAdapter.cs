@@ -28,7 +28,7 @@ public class ViewHUDSkillCellAdapter : ListDataAdapter
         RoleSkill roleSkill;
         foreach (var item in techs)
         {
-            if (item.Value.techTreeID == "2" && item.Value.skillType == 0)
+            if (item.Value.techTreeID == 2 && item.Value.skillType == 0)
             {
                 if (ANetModulesDataAtlas.roleSkillInfo.roleSkillDic.TryGetValue(item.Key, out roleSkill))
                 {

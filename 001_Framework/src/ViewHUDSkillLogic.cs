@@ -42,7 +42,7 @@ public class ViewHUDSkillLogic : UIViewDataBind
         }
     }
 
-    public override IEnumerator Bind(DataBind dataBind)
+    public override IEnumerator<float> Bind(DataBind dataBind)
     {
         switch (dataBind.key)
         {
@@ -209,7 +209,7 @@ public class ViewHUDSkillLogic : UIViewDataBind
                 Tech tech = ADataAtlasManager.GetDataWithTypeById<Tech>(selectedSkillID);
                 string skillName = ADataAtlasManager.GetDataWithTypeById<Stringcontent>(tech.name).content;
                 View view = ADataAtlasManager.GetDataWithTypeById<View>("Specialeffects_props");
-                GameObject tipView = AUIManager.ShowTip(view.path + view.uID);
+                GameObject tipView = AUIManager.ShowTip(view.path + view.uID).gameObject;
                 tipView.GetComponentsInChildren<Text>(true)[0].text = string.Format(ZaldeVexTools.GetStringContentFormat("AfterUseSkillTips"), skillName);
                 break;
             default:

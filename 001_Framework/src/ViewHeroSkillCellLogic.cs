@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using System.Collections;
 using Framework;
 using System.Collections.Generic;
+using Talritec.UI;
 
 /// <summary>
 /// 角色技能界面 技能格逻辑脚本类

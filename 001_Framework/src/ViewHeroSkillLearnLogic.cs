@@ -4,6 +4,7 @@ using System.Collections;
 using Framework;
 using System.Collections.Generic;
 using DG.Tweening;
+using Talritec.UI;
 
 /// <summary>
 /// 角色技能界面逻辑脚本

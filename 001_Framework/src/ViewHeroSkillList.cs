@@ -1,6 +1,7 @@
 using Framework;
 using UnityEngine;
 using UnityEngine.UI;
+using Talritec.UI;
 
 public class ViewHeroSkillList : LayoutGroup
 {

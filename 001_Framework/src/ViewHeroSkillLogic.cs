@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Framework;
 using UnityEngine;
 using UnityEngine.UI;
+using Talritec.UI;
 
 public class ViewHeroSkillLogic : UIViewDataBind
 {
@@ -41,7 +42,7 @@ public class ViewHeroSkillLogic : UIViewDataBind
                 break;
 
             case "num_gold":
-                dataBind.Text.text = ADataAtlasManager.GetDataWithTypeById<Shop>(ADataAtlasManager.GetDataWithTypeById<Framework.Item>("userSkill_resetting").goldPrice).normalPrice.ToString();
+                dataBind.Text.text = ADataAtlasManager.GetDataWithTypeById<Shop>(ADataAtlasManager.GetDataWithTypeById<Item>("userSkill_resetting").goldPrice).normalPrice.ToString();
                 break;
 
 

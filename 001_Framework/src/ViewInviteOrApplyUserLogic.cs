@@ -3,7 +3,6 @@ using Framework;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using HedgehogTeam.EasyTouch;
 
 public class ViewInviteOrApplyUserLogic : UIViewDataBind
 {
@@ -176,7 +175,7 @@ public class ViewInviteOrApplyUserLogic : UIViewDataBind
         UnionInfo.SendInviteMessage(ANetModulesDataAtlas.selectedUser.joyId);
         ACommonDialogUtils.Instance.ShowInternationalTip("invitation_msg_sent", d =>
         {
-            ViewUnionInvitationLogic.Instance.listViewInstance.RemoveAtIndex(ANetModulesDataAtlas.selectedIndex, true);
+            ViewUnionInvitationLogic.Instance.listViewInstance.RemoveAtIndex(ANetModulesDataAtlas.selectedIndex);
             AUIManager.CloseDialog("alliancePlayerInfoView");
         }, null, "");
     }

@@ -1,6 +1,5 @@
 using Framework;
 using System.Collections.Generic;
-using LT.Tools;
 
 public class ViewSystemReportListAdapter : ListViewAdapter
 {

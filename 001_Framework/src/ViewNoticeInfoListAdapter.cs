@@ -1,7 +1,6 @@
 using Facebook.MiniJSON;
 using Framework;
 using UnityEngine;
-using Corps;
 using DG.Tweening;
 
 

@@ -278,7 +278,7 @@ public class ViewOccupationLabelLogic : UIViewDataBind
 		case WorldBaseObject.WorldObjectBelong.allys:
 			text.color = new Color (174 / 255f, 1f, 0f);
 			break;
-		case WorldBaseObject.WorldObjectBelong.faction:
+		case WorldBaseObject.WorldObjectBelong.mine:
 			text.color = new Color (76 / 255f, 244 / 255f, 1f);
 			break;
 		default:

@@ -140,8 +140,8 @@ public class ViewPowerConsoleAdapter : ListDataAdapter
 			else
 			{
 				cell.panelLock.SetActive(false);
-				if (AUILogic.GetBuildingState(0, data.buildingPowerInfo.dataBaseId) != BuildingDisplayStateType.BDST_UpdateRunning &&
-				    AUILogic.GetBuildingState(0, data.buildingPowerInfo.dataBaseId) != BuildingDisplayStateType.BDST_BuildRunning)
+				if ((BuildingDisplayStateType)AUILogic.GetBuildingState(0, data.buildingPowerInfo.dataBaseId) != BuildingDisplayStateType.BDST_UpdateRunning &&
+				    (BuildingDisplayStateType)AUILogic.GetBuildingState(0, data.buildingPowerInfo.dataBaseId) != BuildingDisplayStateType.BDST_BuildRunning)
 				{
 					cell.panelRun.SetActive(false);
 					int prePowerLoad = data.buildingPowerInfo.powerLoad;

@@ -2,7 +2,6 @@ using System;
 using Framework;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 
 public class ViewPowerConsoleCellMapper : ListViewCell
 {

@@ -2,9 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using RedAlert;
-using AppDto;
 using System;
-using PelvaVio;
 using UnityEngine.UI;
 using Framework;
 

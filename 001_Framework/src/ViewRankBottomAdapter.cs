@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Framework;
-using AppDto;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Framework;
-using LT.Tools;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,4 @@
 using Framework;
-using ArabicSupport;
-using LT2Comm;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Framework;
-using LT2Comm;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -110,7 +109,7 @@ public class ViewResearchAccelerateLogic : UIViewDataBind {
 				priceAccelerate = dataBind.GetComponent<Text>();
 				if (ANetModulesDataAtlas.currentBuilding.timersSize > 0)
 				{
-					long researchTimerLeftSeconds = timerY.leftSeconds;
+					long researchTimerLeftSeconds = (long)timerY.leftSeconds;
 					priceAccelerate.text = ZaldeVexTools.TimeChgMoney(researchTimerLeftSeconds,ZaldeVexTools.GetFreeResearchTime()) + "";
 					if (ZaldeVexTools.TimeChgMoney(researchTimerLeftSeconds, ZaldeVexTools.GetFreeResearchTime()) > ANetModulesDataAtlas.userInfo.money)//金币小于需要时间
 					{

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Framework;
 using UnityEngine;
 using UnityEngine.UI;
+using Talritec.UI;
 
 public class ViewResearchMaxLevelLogic : UIViewDataBind {
 

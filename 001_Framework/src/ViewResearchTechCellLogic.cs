@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Framework;
 using UnityEngine.EventSystems;
+using Talritec.UI;
 
 public class ViewResearchTechCellLogic :UIViewDataBind
 {

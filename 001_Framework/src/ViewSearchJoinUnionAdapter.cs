@@ -2,11 +2,9 @@ using UnityEngine;
 using System.Collections;
 using Framework;
 using System.Collections.Generic;
-using Message;
 using RedAlert;
 using LitJson;
 using UnityEngine.UI;
-using ProtoBuf;
 
 public class ViewSearchJoinUnionAdapter : ListViewAdapter
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Framework;
-using MiniJSON;
 
 public class ViewSecondConfirmLogic :UIViewDataBind
 {

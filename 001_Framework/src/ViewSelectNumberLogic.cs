@@ -4,7 +4,6 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using Framework;
-using Framework.EventSystem;
 
 /// <summary>
 /// X 选择兵力资源等

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Framework;
-using Framework.EventSystem;
 using DG.Tweening;
 
 /// <summary>

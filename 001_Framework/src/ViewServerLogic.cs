@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using SimpleJSON;
 using Framework;
 
 public class ViewServerLogic : UIViewDataBind
@@ -71,9 +70,9 @@ public class ViewServerLogic : UIViewDataBind
 					{
 						GetDataBind("tag_sign2").gameObject.SetActive(true);
 					}
-					myImage = GetDataBind("toggle_server2").GetComponent<MyImage>();
+					var myImage = GetDataBind("toggle_server2").GetComponent<MyImage>();
 					myImage.SetGray(false);
-					index = ServerListInfo[key].state;
+					var index = ServerListInfo[key].state;
 					SetState(index,myImage,2);
 			}
 			else

@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Framework;
-using SimpleJSON;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 using DG.Tweening;
 
 

@@ -1,4 +1,5 @@
 using Framework;
+using Talritec.UI;
 using DG.Tweening;
 using System.Collections;
 using MovementEffects;

@@ -20,7 +20,7 @@ public class ViewUnionDonationRankWeekAdapter : ListViewAdapter
 		if (view.needRefreshWeek) {
 			donationWeekRankList = new List<UnionMemberInfo> (UnionInfo.UserUnion.memberList);
 			donationWeekRankList.Sort ((leftMember, rightMember) => {
-				return rightMember.scoreWeekly - leftMember.scoreWeekly;
+				return rightMember.scoreWeekly.CompareTo(leftMember.scoreWeekly);
 			});
 			view.listViewWeek.RefreshData ();
 			view.needRefreshWeek = false;

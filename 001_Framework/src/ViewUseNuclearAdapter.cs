@@ -96,7 +96,7 @@ public class ViewUseNuclearAdapter : ListDataAdapter
         foreach (KeyValuePair<long, GameItem> item in ANetModulesDataAtlas.userInfo.itemDic)
         {
             Item nowItem = ADataAtlasManager.GetDataWithTypeById<Item>(item.Value.id);
-            if (item.Value.itemType == EGameItemType.eGameItemTypeProps && nowItem != null && nowItem.itemType == (int)EToolsType.TYPE_PROPS_AFTER_ADVANCED_BUILDINGCOOL)
+            if (item.Value.itemType == ZaldeVexConst.ItemType.props && nowItem != null && nowItem.itemType == (int)EToolsType.TYPE_PROPS_AFTER_ADVANCED_BUILDINGCOOL)
             {
                 itemList.Add(new MultiProps(nowItem, item.Value));
             }

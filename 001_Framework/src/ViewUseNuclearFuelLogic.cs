@@ -1,6 +1,5 @@
 using DG.Tweening;
 using Framework;
-using LT2Net;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

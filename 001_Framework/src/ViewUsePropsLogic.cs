@@ -1,6 +1,4 @@
 using Framework;
-using Framework.UI;
-using LT2Net;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

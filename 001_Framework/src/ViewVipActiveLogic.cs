@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using MiniJSON;
 using Framework;
 public class ViewVipActiveLogic : UIViewDataBind {
 	public static ViewVipActiveLogic instance;

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using MiniJSON;
 using Framework;
 using DG.Tweening;
 public class ViewViplevelUpShowLogic : UIViewDataBind {

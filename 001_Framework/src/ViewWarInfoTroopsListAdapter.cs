@@ -151,7 +151,7 @@ public class ViewWarInfoTroopsListAdapter : ListViewAdapter
 							mapper2.iconOpen = open;
 						}
 
-						mapper2.RefreshDataBind(null);
+						mapper2.RefreshDataBind();
 
 					}
 					return true;
@@ -178,7 +178,7 @@ public class ViewWarInfoTroopsListAdapter : ListViewAdapter
 							mapper2.iconOpen = open;
 						}
 
-						mapper2.RefreshDataBind(null);
+						mapper2.RefreshDataBind();
 
 					}
 					return true;

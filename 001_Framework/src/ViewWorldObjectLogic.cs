@@ -1845,7 +1845,7 @@ public class ViewWorldObjectLogic : UIViewDataBind
 			delegate(Vector2 tilepos)
 			{
 				WorldFoundtionGestureEvent.Instance.endPlacePos = tilepos;
-				bool isBlackLand = (bool)ACustomExpression.IsCoordInBlackLand();
+				bool isBlackLand = (bool)ACustomExpression.IsCoordInBlackLand(null);
 				if (isBlackLand)
 					ACustomExpression.ShowNormalSecondConfirmView("secondConfirmation_normal", "atlas_removalconfirm", "msg_moving_city_conditions");
 				else
@@ -1868,7 +1868,7 @@ public class ViewWorldObjectLogic : UIViewDataBind
             delegate (Vector2 tilepos)
             {
                 WorldFoundtionGestureEvent.Instance.endPlacePos = tilepos;
-                bool isBlackLand = (bool)ACustomExpression.IsCoordInBlackLand();
+                bool isBlackLand = (bool)ACustomExpression.IsCoordInBlackLand(null);
                 if (isBlackLand)
                     ACustomExpression.ShowNormalSecondConfirmView("secondConfirmation_normal", "move_castle_item", "msg_moving_city_conditions");
                 else

@@ -177,7 +177,7 @@ public class WorldBufferManager
     /// <summary>
     /// 返回缓存池中可以使用的格子
     /// </summary>
-    public WorldBufferCell GetBufferCell(string typestr, WorldBaseObject objectInfo, bool updateCache)
+    public WorldBufferCell GetBufferCell(string typestr, WorldBaseObject objectInfo, bool updateCache = true)
     {
         if (updateCache)
         {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Framework;
 using System;
 using UnityEngine;
-using GameFramework;
 using LitJson;
 using UnityEngine.UI;
 

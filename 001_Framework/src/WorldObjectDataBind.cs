@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using UnityEngine.Video;
 using DG.Tweening;
-using ECT;
 using Framework;
 using UnityEngine.UI;
 

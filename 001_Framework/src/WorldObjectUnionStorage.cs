@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Framework;
 using System;
-using TableTool;
 /// <summary>
 /// 联盟采集点
 /// </summary>

@@ -41,10 +41,10 @@ public class WorldUnionDefenseBuilding : WorldUnionBaseBuilding
         if (worldUICompoent != null)
         {
             string effectPath = "default/Game/Prefabs/WorldMap/armyAttacked";
-            GameObject icon = Instantiate(AResource.Load<Object>(effectPath)) as GameObject;
+            GameObject icon = Object.Instantiate(AResource.Load<Object>(effectPath)) as GameObject;
             icon.transform.SetParent(worldUICompoent.transform);
             icon.transform.localPosition = Vector2.zero;
-            Destroy(icon, 1);
+            Object.Destroy(icon, 1);
         }
     }
 

@@ -76,7 +76,7 @@ public class ViewAccelerateWithPropsLogic : UIViewDataBind
 		}
 
 		if (currentTimer != null) {
-			leftTime = currentTimer.leftSeconds;
+			leftTime = (int)currentTimer.leftSeconds;
 		} else {
 			leftTime = 0;
 		}

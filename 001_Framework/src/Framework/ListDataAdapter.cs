@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ObjectPool;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using DG.Tweening;

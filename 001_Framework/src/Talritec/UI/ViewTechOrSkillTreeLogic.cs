@@ -1,5 +1,4 @@
 using Framework;
-using LT.Framework;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

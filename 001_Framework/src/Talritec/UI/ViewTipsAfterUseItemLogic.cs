@@ -1,5 +1,4 @@
 using Framework;
-using LT.Framework;
 using UnityEngine;
 
 namespace Talritec.UI

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Framework;
-using RedAlert.Script.UI.Common;
 using UnityEngine;
 
 namespace RedAlert.Script.Game.UIView

@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+[System.Serializable]
+public class Allianceresearch : DataBase
+{
+       public List<string> resources;
+       public int resExp;
+       public int persContr;
+}

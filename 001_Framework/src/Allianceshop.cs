@@ -1,0 +1,7 @@
+[System.Serializable]
+public class Allianceshop : DataBase
+{
+       public int allianceLv;
+       public int persContr;
+       public int allianceContr;
+}

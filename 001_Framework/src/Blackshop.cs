@@ -1,0 +1,6 @@
+[System.Serializable]
+public class Blackshop : DataBase
+{
+       public int randomtype;
+       public float discount;
+}

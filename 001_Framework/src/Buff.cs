@@ -1,0 +1,6 @@
+[System.Serializable]
+public class Buff : DataBase
+{
+       public string buffName;
+       public int buffdatatype;
+}

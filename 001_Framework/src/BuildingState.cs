@@ -1,0 +1,7 @@
+/// <summary>
+/// 建筑在服务器上的状态（BuildingInfo.serverState）
+/// </summary>
+public enum BuildingState
+{
+    IN_CONSTRUCT = 1,
+}

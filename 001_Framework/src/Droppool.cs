@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+[System.Serializable]
+public class Droppool : DataBase
+{
+       public List<string> itemWeight;
+}

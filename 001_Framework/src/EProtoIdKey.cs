@@ -1,0 +1,7 @@
+/// <summary>
+/// Request ids.
+/// </summary>
+public enum EProtoIdKey
+{
+    AUTON_LOADING = 316
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Result codes of the server's replies.
+/// </summary>
+public enum ERROR
+{
+    OK = 0
+}

@@ -1,0 +1,7 @@
+[System.Serializable]
+public class Emojilist : DataBase
+{
+       public string uID;
+       public string foldername;
+       public int type;
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Request ids.
+/// </summary>
+public enum GameMsg
+{
+    Req_SkillOperate = 315
+}

@@ -1,0 +1,71 @@
+using System;
+using Framework;
+using UnityEngine;
+
+/// <summary>
+/// 游戏入口：读配置表，打开登录界面；保存服务器时间；返回登录
+/// </summary>
+public class Global : MonoBehaviour
+{
+    public static Global instance;
+
+    /// <summary>
+    /// 服务器时间（秒），登录时由服务器给出，之后每秒递增
+    /// </summary>
+    public static long serverLiveTime;
+
+    public static long serverTimeJava
+    {
+        get { return serverLiveTime; }
+    }
+
+    public static DateTime serverTime
+    {
+        get { return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(serverLiveTime).ToLocalTime(); }
+    }
+
+    public bool isNeedbind = false;
+    public bool isGoBackLogin = false;
+
+    float secondTime = 0f;
+
+    void Awake()
+    {
+        instance = this;
+        DontDestroyOnLoad(gameObject);
+    }
+
+    void Start()
+    {
+        ADataAtlasManager.Initialize();
+        ACustomExpression.Init();
+        OpenLogin();
+    }
+
+    void Update()
+    {
+        secondTime += Time.deltaTime;
+        while (secondTime >= 1f)
+        {
+            secondTime -= 1f;
+            serverLiveTime++;
+        }
+    }
+
+    void OpenLogin()
+    {
+        View view = ADataAtlasManager.GetDataWithTypeById<View>("login");
+        AUIManager.OpenDialog(view.path + view.uID);
+    }
+
+    /// <summary>
+    /// 断开游戏服，关闭所有界面，回到登录界面
+    /// </summary>
+    public void GoBackLogin()
+    {
+        isGoBackLogin = true;
+        ANetManager.Close();
+        AUIManager.CloseAllDialogs();
+        OpenLogin();
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// 安卓充值：通过 Unity IAP 向 Google Play 下单（支付结果由 Unity IAP 回调，收据交给服务器验证）
+/// </summary>
+public class GooglePayHelper : PayHelper
+{
+    protected override void _InnerPay(PayInfo payInfo)
+    {
+        m_Controller.InitiatePurchase(payInfo.productID);
+    }
+
+}

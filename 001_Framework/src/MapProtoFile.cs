@@ -1,0 +1,7 @@
+/// <summary>
+/// Ids of the map pushes (channel 1).
+/// </summary>
+public enum MapProtoFile
+{
+    NPCCity = 10101
+}

@@ -1,0 +1,53 @@
+using System.Collections.Generic;
+using Framework;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The commander's own info card (head, name, statistics): allDetails are the statistics that the
+/// effect list (ViewHeroEffListAdapter) shows for the player himself.
+/// </summary>
+public class ViewInvitationUserInfoLogic : UIViewDataBind
+{
+    private static ViewInvitationUserInfoLogic instance;
+
+    public static ViewInvitationUserInfoLogic Instance
+    {
+        get { return instance; }
+    }
+
+    public List<Detail> allDetails = new List<Detail>();
+
+    public override void Awake()
+    {
+        instance = this;
+        base.Awake();
+    }
+
+    public override IEnumerator<float> Bind(DataBind dataBind)
+    {
+        UserInfo userInfo = ANetModulesDataAtlas.userInfo;
+        switch (dataBind.key)
+        {
+            case "heroHead":
+                ZaldeVexTools.GetHeadIcon(dataBind.MyImage, userInfo.iconId, userInfo.iconType, userInfo.iconName);
+                break;
+            case "heroName":
+                dataBind.Text.text = userInfo.userName;
+                break;
+        }
+        yield break;
+    }
+
+    public override void OnSpawn()
+    {
+        instance = this;
+        base.OnSpawn();
+    }
+
+    public override void OnDeSpawn()
+    {
+        base.OnDeSpawn();
+        instance = null;
+    }
+}

@@ -1,0 +1,26 @@
+using Framework;
+using UnityEngine.UI;
+
+/// <summary>
+/// 另一版本的引导（TaskGuide.3）里等待的界面；本版本没有打开它的地方，打开时记下实例
+/// </summary>
+public class ViewProductionSrc : UIViewDataBind
+{
+    public static ViewProductionSrc instance;
+
+    [UIBind("btn_output")]
+    public Button btnSrcOutput;
+    [UIBind("btn_reinforce")]
+    public Button btnReInforce;
+
+    public override void Awake()
+    {
+        instance = this;
+        base.Awake();
+    }
+
+    public override void Destroy()
+    {
+        instance = null;
+    }
+}

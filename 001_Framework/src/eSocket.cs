@@ -1,0 +1,7 @@
+/// <summary>
+/// The channel of the replies to the game's requests.
+/// </summary>
+public enum eSocket
+{
+    Game = 0
+}
