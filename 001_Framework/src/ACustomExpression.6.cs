@@ -11,7 +11,15 @@ public static partial class ACustomExpression
     {
         ProtoExpression.CheckArgCount("ShowView", args, new string[] { "viewId", "layer" });
         View view = ADataAtlasManager.GetDataWithTypeById<View>(args[0].ToString());
-        AUIManager.OpenDialog(view.path + view.uID, null, null);
+        // the second argument is the tab the view opens on ("default": the prefab's own)
+        string tabName = args[1].ToString();
+        AUIManager.OpenDialog(view.path + view.uID, null, (d) =>
+        {
+            if (tabName != "default")
+            {
+                d.tabName = tabName;
+            }
+        });
         return 0;
     }
 

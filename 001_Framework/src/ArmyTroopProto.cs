@@ -5,6 +5,20 @@ using System;
 
 public class ArmyTroopProto
 {
+    // The player's soldier cards (all at login, then the changed ones): Int32 count, then each as Cards.ReadFromNet reads it.
+    [NetAttribute((byte)1, (byte)0, 10114)]
+    public static void ReceiveMoudle_Armys(NetStream reader)
+    {
+        int count = reader.ReadInt32();
+        for (int i = 0; i < count; i++)
+        {
+            Cards card = new Cards();
+            card.ReadFromNet(reader);
+            ANetModulesDataAtlas.userArmys[card.cardId] = card;
+            EventDispatcher.TriggerEvent("ArmyDataChanged", (int)card.troopId, (int)card.troopSlotId);
+        }
+    }
+
     [NetAttribute((byte)1, (byte)0, 10115)]
     public static void ReceiveMoudle_AllTroop(NetStream reader)
     {

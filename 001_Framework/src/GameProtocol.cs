@@ -7,7 +7,7 @@ public static class GameProtocol
 {
     public const int GATEWAY = 0;
 
-    public const int CS_UNION_UI = 317;
+    public const int CS_UNION_UI = 0x33;
     public const int CS_CREATE_UNION = 318;
     public const int CS_UNION_BATTLE_INFOS = 319;
     public const int CS_UNION_BUILDING_Operate = 320;

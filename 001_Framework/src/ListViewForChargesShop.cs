@@ -64,7 +64,7 @@ public static class ListViewForChargesShop
     /// </summary>
     public static void BuyShopEntry(Banner banner, ShopChargeInfo chargeInfo)
     {
-        if (banner == null || chargeInfo == null || buyingPayInfo != null)
+        if (banner == null || chargeInfo == null)
         {
             return;
         }
@@ -81,6 +81,24 @@ public static class ListViewForChargesShop
         };
         buyingPayInfo = payInfo;
         PayHelper.Instance.Pay(payInfo);
+    }
+
+    //  推送：充值商城的数据（登录后服务器发来）
+    public const int SC_CHARGES_SHOP = 10043;
+
+    [Net(1, 0, SC_CHARGES_SHOP)]
+    public static void ReadChargesShop(NetStream reader)
+    {
+        ANetModulesDataAtlas.chargesShopData.ReadFromNet(reader);
+    }
+
+    /// <summary>
+    /// 商城的商品到了：初始化支付器（商品表 productlist）
+    /// </summary>
+    [Net(1, 1, SC_CHARGES_SHOP)]
+    public static void ChargesShopDoEvent()
+    {
+        PayHelper.Instance.Initialize();
     }
 
     /// <summary>

@@ -135,6 +135,19 @@ public static class LoginManager
         }
         Global.instance.isGoBackLogin = false;
         AUIManager.CloseDialog("login");
+        // the tech/skill level table (CityMapManager.Initalize builds it too, when the city map is laid out)
+        Singleton<AHostDataBuffer>.Instance.InitalizeTechUpgradeMapper();
+        // the skill collection of the ArmySkill rows (the push after the login fills in what the player has)
+        Singleton<LTSkillManager>.Instance.Initalize();
+        // the skill fragments follow the items (ANotifications.onItemChange) from the login's push of the items on
+        FragmentManager.Instance.Initialize();
+        FragmentManager.Instance.fragmentList.Clear();
         AUIManager.OpenDialog("default/Game/Prefabs/UIView/HUD", null);
+        // the city map (the city scene's map object): lay out the current city once the HUD is open
+        if (CityMapManager.instance == null)
+        {
+            UnityEngine.Object.Instantiate(AResource.Load<GameObject>("default/Game/Prefabs/City/cityMap"));
+        }
+        CityMapManager.instance.Initalize(null);
     }
 }

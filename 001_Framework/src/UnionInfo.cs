@@ -1472,6 +1472,7 @@ public class UnionInfo
     public static void ReadUserUnionInfo(NetStream reader)
     {
         UserUnion.ReadFromNet(reader);
+        ANetModulesDataAtlas.userInfo.unionId = UserUnion.unionId;
     }
 
     [Net(1, 1, GameProtocol.SC_UNION_INFO)]
@@ -1754,6 +1755,8 @@ public class UnionInfo
     public static void ReadExitUnionHander(NetStream reader)
     {
         string msg = reader.ReadString16();
+        ANetModulesDataAtlas.userInfo.unionId = 0;
+        UserUnion = new UnionInfo();
     }
 
     [Net(1, 1, GameProtocol.SC_EXIT_UNION)]

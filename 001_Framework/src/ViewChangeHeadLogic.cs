@@ -77,6 +77,10 @@ public class ViewChangeHeadLogic : UIViewDataBind {
     public static void RecieveChangeHeadMessage(NetStream reader) {
         ADebug.Log("[ChangeHead responsed]");
         ChangeResult = reader.ReadByte();
+        if (ChangeResult == 0) {
+            ANetModulesDataAtlas.userInfo.iconType = 0;
+            ANetModulesDataAtlas.userInfo.iconId = ViewChangeHeadListAdapter.selectIconId;
+        }
     }
 
     [NetAttribute((sbyte) NetNodeType.Game, (int) NetPeerGame.PEER_EVENT, (int) NetMessageGame.NET_IAMGE_CHANGE)]

@@ -245,6 +245,10 @@ public class ViewGeneraUseLogic : UIViewDataBind
                         {
                             preValue = long.Parse(this.fixedItemInfo.effectAfterUse);
                         }
+                        else
+                        {
+                            preValue = this.fixedItemInfo.giftpoints;
+                        }
                         select_slider.onValueChanged.AddListener(ShowResListener);
                         select_slider.value = 1;
                         text.text = string.Format("{0:0,0}", preValue);
@@ -402,13 +406,17 @@ public class ViewGeneraUseLogic : UIViewDataBind
                     }
                     DOTween.Sequence().AppendInterval(1.3f).AppendCallback(delegate ()
                     {
+                        if (itemCell == null)
+                        {
+                            return;     // the backpack was refreshed: the cell is gone
+                        }
                         itemCell.cellIcon.color = Color.white;
                         itemCell.cellIcon.transform.localScale = Vector3.one;
                     }).Play();
                 }
                 DOTween.Sequence().AppendInterval(1.1f).AppendCallback(delegate ()
                 {
-                    if (ViewGeneraUseLogic.isNeedRefreshBackpack)
+                    if (ViewGeneraUseLogic.isNeedRefreshBackpack || gameItem == null)
                     {
                         ViewBackpackLogic.BackPackRefresh();
                     }

@@ -1165,6 +1165,8 @@ public class ViewLevelUpLogic : UIViewDataBind
                 break;
 
             case "icon_list":
+                ListView conditionList = dataBind.GetComponentInChildren<ListView>();
+                conditionList.Adapter = conditionList.gameObject.AddComponentSafe<ViewLevelUpListAdapter>();
                 break;
 
             case "illustrate_panel":
@@ -1285,7 +1287,7 @@ public class ViewLevelUpLogic : UIViewDataBind
 
         nextLevelInfoType = building.nextLevelType;
 
-        float t = 0;
+        float t = 1;
         if (ANetModulesDataAtlas.cityBuildingBuff.Count > 0)
         {
             t = ANetModulesDataAtlas.cityBuildingBuff[0];

@@ -222,6 +222,10 @@ public class ViewMonthCardInfoLogic : UIViewDataBind
 		ADebug.Log("[GetMonthInfo responsed]");
 		//解析数据
 		getMonthInfoResult = reader.ReadByte();
+		if(getMonthInfoResult == 0)
+		{
+			ANetModulesDataAtlas.monthCardInfo.ReadFromNet(reader);
+		}
 	}
 
     /// <summary>
@@ -267,6 +271,10 @@ public class ViewMonthCardInfoLogic : UIViewDataBind
 		ADebug.Log("[ReceiveMonthCardReward responsed]");
 		//解析数据
 		receiveMonthResult = reader.ReadByte();
+		if(receiveMonthResult == 0)
+		{
+			ANetModulesDataAtlas.monthCardInfo.ReadFromNet(reader);
+		}
 	}
 
     /// <summary>
@@ -279,6 +287,7 @@ public class ViewMonthCardInfoLogic : UIViewDataBind
 		{
 		case (byte)0:
 			{
+				RefreshDialog();
 				if(ListViewForChargesShop.instance != null)
 				{
 					ListViewForChargesShop.instance.RefreshDialog();

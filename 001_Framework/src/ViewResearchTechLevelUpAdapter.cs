@@ -20,7 +20,7 @@ public class ViewResearchTechLevelUpAdapter : ListDataAdapter
             string desc = RedAlertTools.GetStringContentSafe(ADataAtlasManager.GetDataWithTypeById<Tech>(res.techID).name);
             researchCellList.Add(new ResearchCellData(null, desc, true, false, true, false));
         }
-        foreach (string str in tp.techLimit)
+        foreach (string str in tp != null ? tp.techLimit : new List<string>())
         {
 
             string[] s2;

@@ -250,5 +250,32 @@ public class ViewStorageBoxMaterialAdapter : Framework.ListDataAdapter
         row = Mathf.CeilToInt(mineralList.Count / 4f);
          return row;
     }     
+
+    public override void FillItemData(GameObject item, int cellindex)
+    {
+        ViewStorageBoxCellMapper tempMapper = item.GetComponent<ViewStorageBoxCellMapper>();
+        int i = 0;
+        for (; cellindex * 4 + i < mineralList.Count && i < 4; i++)
+        {
+            BackpackInnerItem inner = mineralList[cellindex * 4 + i];
+            Itemquality quality = ADataAtlasManager.GetDataWithTypeById<Itemquality>(inner.item.itemLevel.ToString());
+            ZaldeVexTools.SetImageSprite(tempMapper.cellBG[i], ADataAtlasManager.GetDataWithTypeById<Iconlist>(quality.bottom));
+            ZaldeVexTools.SetImageSprite(tempMapper.cellIcon[i], ADataAtlasManager.GetDataWithTypeById<Iconlist>(inner.item.iconId));
+            ZaldeVexTools.SetImageSprite(tempMapper.cellNumBG[i], ADataAtlasManager.GetDataWithTypeById<Iconlist>(quality.corner));
+            tempMapper.cellNum[i].text = inner.gameItem.count.ToString();
+            tempMapper.panelCell[i].SetActive(true);
+            tempMapper.panelComposed[i].SetActive(true);
+            tempMapper.panelEquiped[i].SetActive(false);
+            GameItem gameItem = inner.gameItem;
+            tempMapper.materialClickCell[i] = delegate
+            {
+                selectedMaterial = gameItem;
+            };
+        }
+        for (; i < 4; i++)
+        {
+            tempMapper.panelCell[i].SetActive(false);
+        }
+    }
 }
 #endif

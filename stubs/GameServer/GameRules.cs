@@ -28,11 +28,12 @@ namespace GameServer
             { "alloy", 500 },
         };
 
-        // building id, slot id
+        // building id, slot id (the client's Basebuildingslot ids; the city map names its slots NN_<slot id>)
         public static string[][] startBuildings = new string[][]
         {
-            new string[] { "CityCenter", "slot_1" },
-            new string[] { "SoldiersCamp", "slot_2" },
+            new string[] { "CityCenter", "1" },
+            new string[] { "SoldiersCamp", "2" },
+            new string[] { "TechCenter", "5" },
         };
 
         // Feature switches (GameSwitch): key, on or off, order.
@@ -44,6 +45,16 @@ namespace GameServer
             new Switch("GPMODE", false, 4),
             new Switch("PDMODE", false, 5),
             new Switch("KOCHAVA", false, 6),
+            // the rows of the game settings list (ViewGameSettingListAdapter shows the switched-on ones, in the cell's order)
+            new Switch("setting_soundeffect", true, 20),
+            new Switch("setting_music", true, 21),
+            new Switch("setting_buildname", true, 22),
+            new Switch("setting_language", true, 23),
+            new Switch("setting_account", true, 24),
+            new Switch("setting_notification", true, 25),
+            new Switch("setting_certification", true, 26),
+            new Switch("setting_officialaccounts", true, 27),
+            new Switch("setting_privacy", true, 28),
         };
 
         // Game settings (GameConfig), by the client's names; decimals are sent as text.

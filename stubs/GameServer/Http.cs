@@ -220,8 +220,9 @@ namespace GameServer
         }
 
         /// <summary>
-        /// HttpChangeServer (ViewAccountManagementListCellMapper, before it logs in with that role): the account of role uid
-        /// chooses the role's server. The client only waits for the answer.
+        /// HttpChangeServer (ViewAccountManagementListCellMapper before it logs in with another role; ViewAccountManaSerListInfoMapper
+        /// before it makes a role on another server): the account of role uid chooses server serverId, where its next login goes.
+        /// The client only waits for the answer.
         /// </summary>
         static string ChangeServer(Dictionary<string, string> args)
         {
@@ -230,11 +231,14 @@ namespace GameServer
             long.TryParse(Arg(args, "uid"), out uid);
             int.TryParse(Arg(args, "serverId"), out serverId);
             Player player = Players.FindPlayer(uid);
-            if (player == null || player.serverId != serverId)
+            if (player == null || Players.FindServer(serverId) == null)
             {
-                return Status("-1", "no role " + uid + " on server " + serverId);
+                return Status("-1", "no role " + uid + " or no server " + serverId);
             }
-            Players.accounts[player.account].currentServerId = serverId;
+            Account account = Players.accounts[player.account];
+            account.currentServerId = serverId;
+            account.nextServerId = serverId;
+            Program.Log("account " + account.uname + " chose server " + serverId);
             Dictionary<string, object> content = new Dictionary<string, object>();
             content["uid"] = uid;
             content["serverId"] = serverId;
@@ -248,13 +252,15 @@ namespace GameServer
         /// <summary>
         /// HttpPlayerAccounts (ViewAccountManagementLogic.GetBindInfoFromWeb, read as FaceBookInfomation): the roles of the
         /// accounts bound to an external account. type 0: fbIdOrJoyId is the external id; type 1: it is a player's id,
-        /// and the answer is the roles bound to the same external account as that player's (none when it is not bound).
+        /// and the answer is the roles bound to the same external account as that player's (none when it is not bound),
+        /// that player's own first.
         /// </summary>
         static string PlayerAccounts(Dictionary<string, string> args)
         {
             string type = Arg(args, "type");
             string id = Arg(args, "fbIdOrJoyId");
             string fbId = "";
+            Player asking = null;
             if (type == "0")
             {
                 fbId = id;
@@ -263,10 +269,10 @@ namespace GameServer
             {
                 long playerId;
                 long.TryParse(id, out playerId);
-                Player player = Players.FindPlayer(playerId);
-                if (player != null)
+                asking = Players.FindPlayer(playerId);
+                if (asking != null)
                 {
-                    fbId = Players.accounts[player.account].fbId;
+                    fbId = Players.accounts[asking.account].fbId;
                 }
             }
             List<Dictionary<string, object>> roles = new List<Dictionary<string, object>>();
@@ -288,6 +294,17 @@ namespace GameServer
                     {
                         roles.Add(RoleInfo(account, player));
                     }
+                }
+            }
+            // asked by a player: that player's own role comes first (the client keeps the answer only then)
+            if (asking != null)
+            {
+                int own = roles.FindIndex(r => (long)r["uid"] == asking.id);
+                if (own > 0)
+                {
+                    Dictionary<string, object> role = roles[own];
+                    roles.RemoveAt(own);
+                    roles.Insert(0, role);
                 }
             }
             Dictionary<string, object> root = new Dictionary<string, object>();

@@ -28,6 +28,13 @@ namespace GameServer
                 session.Reply(ID, (w) => w.WriteByte(0));
                 return;
             }
+            if (account.nextServerId != 0)
+            {
+                // the account chose another role's server (HttpChangeServer) before going back to the login
+                Program.Log("login " + uname + ": to server " + account.nextServerId + " chosen by the account");
+                serverId = account.nextServerId;
+                account.nextServerId = 0;
+            }
             if (Players.FindServer(serverId) == null)
             {
                 // The client logs in to server 0 when it has not read the server list: take the first server.
@@ -44,6 +51,7 @@ namespace GameServer
             account.currentServerId = serverId;
             Players.RecoverStamina(player, now);
             session.player = player;
+            Troops.Ensure(player);
             Program.Log("login " + uname + ": player " + player.id);
             session.Reply(ID, (w) =>
             {
@@ -59,6 +67,13 @@ namespace GameServer
                     WriteCity(w, city, now);
                 }
             });
+            Items.PushAll(session);
+            Troops.PushAll(session, player);
+            Alliance.PushOnLogin(session);
+            Heroes.AfterLogin(session, player);
+            Research.PushTechs(session, player);
+            Shop.PushChargesShop(session);
+            Chat.OnLogin(session);
         }
 
         /// <summary>
@@ -272,11 +287,30 @@ namespace GameServer
             {
                 components++;
             }
+            if (b.research != null)
+            {
+                components++;
+            }
+            if (b.production)
+            {
+                components++;
+            }
             w.WriteInt32(components);
             if (b.armyTrain != null)
             {
                 w.WriteString16("armytrain");
                 WriteArmyTrain(w, b.armyTrain);
+            }
+            if (b.research != null)
+            {
+                w.WriteString16("research");
+                w.WriteByte((byte)b.research.state);
+                w.WriteString16(b.research.techID);
+            }
+            if (b.production)
+            {
+                w.WriteString16("production");
+                CityRequests.WriteProduction(w, b, now);
             }
         }
 

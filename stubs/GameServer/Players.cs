@@ -33,6 +33,8 @@ namespace GameServer
         public string password;
         public string fbId = "";
         public int currentServerId;
+        // the server that HttpChangeServer chose for the account's next login (0: the one the client asks for)
+        public int nextServerId;
     }
 
     /// <summary>
@@ -78,6 +80,15 @@ namespace GameServer
         public int trainCount;
     }
 
+    /// <summary>
+    /// The "research" component of a tech center: its state (0 free, 1 researching) and the tech being researched.
+    /// </summary>
+    public class ResearchState
+    {
+        public int state;
+        public string techID = "";
+    }
+
     public class Building
     {
         public int cityId;
@@ -89,6 +100,10 @@ namespace GameServer
         public List<TimerState> timers = new List<TimerState>();
         // Components (null when the building has none of that kind).
         public ArmyTrainState armyTrain;
+        public ResearchState research;
+        // A resource building (City.cs): when its store began filling (its output since then is collected).
+        public bool production;
+        public long productionSince;
     }
 
     /// <summary>
@@ -152,6 +167,8 @@ namespace GameServer
         public int level = 1;
         public long exp;
         public long fightingForce;
+        public GameSettings settings = new GameSettings();
+        public Dictionary<string, VerificationState> verifications = new Dictionary<string, VerificationState>();
         public long unionId;
         public bool isKing;
         public bool isMayor;
@@ -162,7 +179,13 @@ namespace GameServer
         public int gem;
         public int copper;
         public int silver;
-        public int skillPoints;
+        public int skillPoints = Heroes.startSkillPoints;
+        // the hero's skills: skill id -> level
+        public Dictionary<string, int> roleSkills = new Dictionary<string, int>();
+        // the skill collection: skill id -> skill fragments put into it
+        public Dictionary<string, int> armySkillStudy = new Dictionary<string, int>();
+        // the hero's skills in effect (used from the HUD): skill id -> its timer
+        public Dictionary<string, TimerState> roleSkillTimers = new Dictionary<string, TimerState>();
         public List<string> guides = new List<string>();
         public bool joinedUnionOnce;
         public int maxExpeditionQueueCount;
@@ -178,6 +201,29 @@ namespace GameServer
         // When the stamina point now recovering began (meaningful while stamina < staminaMax).
         public long staminaTime;
         public List<City> cities = new List<City>();
+        // techs[tech id] = its level (researched in the tech center: Research.cs)
+        public Dictionary<string, int> techs = new Dictionary<string, int>();
+        // The backpack and storage box (Items.cs).
+        public List<ItemState> items = new List<ItemState>();
+        // The black market and the month cards (Shop.cs).
+        public ShopState shop = new ShopState();
+        // Soldier cards and troop groups (Troops.cs; made by Troops.Ensure).
+        public List<CardState> cards;
+        public List<TroopGroupState> troops;
+    }
+
+    /// <summary>
+    /// One stack of an item the player holds (the client's GameItem): props, an equipment or a material.
+    /// </summary>
+    public class ItemState
+    {
+        public long dataBaseId;
+        public string id;
+        public long count;
+        // 0 props, 1 equipment, 2 material (the client's ZaldeVexConst.ItemType)
+        public byte itemType;
+        // 0 unequipped, 1 equipped (ZaldeVexConst.EquipState)
+        public byte equipState;
     }
 
     public static class Players
@@ -195,6 +241,11 @@ namespace GameServer
 
         static long nextPlayerId = 100001;
         static long nextDataBaseId = 1;
+
+        public static long NextDataBaseId()
+        {
+            return nextDataBaseId++;
+        }
 
         public static long Now()
         {
@@ -271,6 +322,7 @@ namespace GameServer
             player.staminaMax = GameRules.staminaMax;
             player.staminaTime = now;
             player.cities.Add(NewCity(player, 1));
+            Items.GiveStartItems(player);
             players.Add(player);
             return player;
         }
@@ -304,6 +356,10 @@ namespace GameServer
                 building.buildingID = start[0];
                 building.slotId = start[1];
                 building.level = 1;
+                if (building.buildingID == "TechCenter")
+                {
+                    building.research = new ResearchState();
+                }
                 if (building.buildingID == "SoldiersCamp")
                 {
                     building.armyTrain = new ArmyTrainState();

@@ -24,6 +24,44 @@ namespace GameServer
         public static Dictionary<int, RequestHandler> handlers = new Dictionary<int, RequestHandler>
         {
             { Login.ID, Login.OnLogin },
+            { CityRequests.CS_BUILD, CityRequests.OnBuild },
+            { CityRequests.CS_LEVEL_UP, CityRequests.OnLevelUp },
+            { CityRequests.CS_ACCELERATE, CityRequests.OnAccelerate },
+            { CityRequests.CS_CANCEL_BUILD, CityRequests.OnCancelBuild },
+            { CityRequests.CS_CANCEL_LEVEL_UP, CityRequests.OnCancelLevelUp },
+            { CityRequests.CS_REMOVE, CityRequests.OnRemove },
+            { CityRequests.CS_CANCEL_REMOVE, CityRequests.OnCancelRemove },
+            { CityRequests.CS_COLLECT, CityRequests.OnCollect },
+            { CityRequests.CS_UNLOCK_LAND, CityRequests.OnUnlockLand },
+            { Research.CS_RESEARCH, Research.OnResearch },
+            { Research.CS_CANCEL_RESEARCH, Research.OnCancel },
+            { Troops.CS_TROOP_OPERATION, Troops.OnTroopOperation },
+            { Troops.CS_CONSCRIPTION, Troops.OnConscription },
+            { Troops.CS_ARMY_FIRE, Troops.OnArmyFire },
+            { Troops.CS_SOLDIER_UPGRADE_SPEEDUP, Troops.OnSoldierUpgradeSpeedUp },
+            { Troops.CS_ADVANCE_CARD, Troops.OnAdvanceCard },
+            { Shop.CS_BUY_RECHARGES_SHOP_ITEM, Shop.OnBuyRechargesShopItem },
+            { Shop.CS_BLACK_MARKET, Shop.OnBlackMarket },
+            { Shop.CS_MONTH_CARD_INFO, Shop.OnMonthCardInfo },
+            { Shop.CS_MONTH_CARD_BUY, Shop.OnMonthCardBuy },
+            { Shop.CS_MONTH_CARD_RECEIVE, Shop.OnMonthCardReceive },
+            { Items.USE_ITEM, Items.OnUse },
+            { Items.EQUIP_ON_OR_UNLOAD, Items.OnEquip },
+            { Heroes.CS_RENAME, Heroes.OnRename },
+            { Heroes.CS_IMAGE_CHANGE, Heroes.OnChangeHead },
+            { Heroes.CS_SKILL_LEARN, Heroes.OnSkillLearn },
+            { Heroes.CS_SKILL_RESET, Heroes.OnSkillReset },
+            { Heroes.CS_SKILL_STUDY, Heroes.OnSkillStudy },
+            { Heroes.CS_SKILL_USE, Heroes.OnSkillUse },
+            { AccountRequests.GameSettingId, AccountRequests.OnGameSetting },
+            { AccountRequests.SignId, AccountRequests.OnSign },
+            { AccountRequests.CheckCodeId, AccountRequests.OnCheckCode },
+            { Alliance.CS_CREATE_UNION, Alliance.OnCreate },
+            { Alliance.CS_UNION_UI, Alliance.OnUnionUI },
+            { Chat.CS_CHAT_SEND, Chat.OnSend },
+            { Chat.CS_CHAT_HISTORY, Chat.OnHistory },
+            { Chat.CS_MAIL_REWARD, Chat.OnMailReward },
+            { Chat.CS_MAIL_OPERATE, Chat.OnMailOperate },
         };
 
         /// <summary>
@@ -155,7 +193,7 @@ namespace GameServer
                     stream.Write(bytes, 0, bytes.Length);
                 }
             }
-            catch (IOException)
+            catch (Exception e) when (e is IOException || e is ObjectDisposedException)
             {
                 Program.Log("send " + id + " failed: connection closed");
             }

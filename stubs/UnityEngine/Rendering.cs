@@ -311,6 +311,8 @@ namespace UnityEngine
         public Matrix4x4 transform;
     }
 
+    // A Canvas lives on a RectTransform; a root canvas covers the screen (RectTransform.rect).
+    [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
         public Camera worldCamera;

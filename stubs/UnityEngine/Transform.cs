@@ -476,6 +476,12 @@ namespace UnityEngine
                 Vector2 ps = ParentSize();
                 float w = (m_AnchorMax.x - m_AnchorMin.x) * ps.x + m_SizeDelta.x;
                 float h = (m_AnchorMax.y - m_AnchorMin.y) * ps.y + m_SizeDelta.y;
+                if (m_Parent == null && m_GameObject != null && m_GameObject.GetComponent<Canvas>() != null)
+                {
+                    // a root canvas is the size of the screen
+                    w = Screen.width;
+                    h = Screen.height;
+                }
                 return new Rect(-m_Pivot.x * w, -m_Pivot.y * h, w, h);
             }
         }

@@ -17,10 +17,65 @@ namespace Framework.Tests
     public static class TestGame
     {
         static bool serverStarted;
+        static string resources;
+        static int socketPort;
+
+        /// <summary>
+        /// The shipped Resources, with the settings file pointing at ports of this run's own (so that runs side by side
+        /// do not meet): the views and data are linked, the settings are copied.
+        /// </summary>
+        static string Resources()
+        {
+            if (resources != null)
+            {
+                return resources;
+            }
+            string shipped = ShippedResources();
+            string root = Path.Combine(Path.GetTempPath(), "framework-tests-" + Guid.NewGuid().ToString("N"));
+            foreach (string dir in Directory.GetDirectories(shipped, "*", SearchOption.AllDirectories))
+            {
+                Directory.CreateDirectory(Path.Combine(root, Path.GetRelativePath(shipped, dir)));
+            }
+            foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
+            {
+                File.CreateSymbolicLink(Path.Combine(root, Path.GetRelativePath(shipped, file)), file);
+            }
+            int httpPort = FreePort();
+            socketPort = FreePort();
+            string config = Path.Combine(root, "default", "config", "netconfig.txt");
+            string text = File.ReadAllText(Path.Combine(shipped, "default", "config", "netconfig.txt"))
+                .Replace("127.0.0.1:18080", "127.0.0.1:" + httpPort).Replace("127.0.0.1:18090", "127.0.0.1:" + socketPort);
+            File.Delete(config);
+            File.WriteAllText(config, text);
+            resources = root;
+            return root;
+        }
+
+        static string ShippedResources()
+        {
+            DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!Directory.Exists(Path.Combine(dir.FullName, "001_Framework", "Resources")))
+            {
+                dir = dir.Parent;
+            }
+            return Path.Combine(dir.FullName, "001_Framework", "Resources");
+        }
+
+        static int FreePort()
+        {
+            TcpListener listener = new TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
 
         public static void Boot()
         {
+            // a new game: the last one's connection goes with it
+            ANetManager.Close();
             PlayerLoopRunner.Reset();
+            EngineSettings.resourcesFolder = Resources();
             EngineSettings.dataFolder = Path.Combine(Path.GetTempPath(), "framework-tests-" + Guid.NewGuid().ToString("N"));
             PlayerLoopRunner.Begin();
             Program.MakeFirstScene();
@@ -34,7 +89,8 @@ namespace Framework.Tests
                 return;
             }
             serverStarted = true;
-            Thread thread = new Thread(() => GameServer.Program.Main(new string[0]));
+            string config = Path.Combine(Resources(), "default", "config", "netconfig.txt");
+            Thread thread = new Thread(() => GameServer.Program.Main(new string[] { "--config", config }));
             thread.IsBackground = true;
             thread.Start();
             Stopwatch clock = Stopwatch.StartNew();
@@ -42,7 +98,7 @@ namespace Framework.Tests
             {
                 try
                 {
-                    using (TcpClient client = new TcpClient("127.0.0.1", 18090))
+                    using (TcpClient client = new TcpClient("127.0.0.1", socketPort))
                     {
                         return;
                     }

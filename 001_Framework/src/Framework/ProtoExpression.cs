@@ -186,6 +186,14 @@ namespace Framework
 
             public Node Parse()
             {
+                string word = text.Trim();
+                if (word == "true" || word == "false")
+                {
+                    // a condition left empty is read as "true" (RowBlock, Banner)
+                    ValueNode constant = new ValueNode();
+                    constant.value = word == "true";
+                    return constant;
+                }
                 Node first = ParseCall();
                 SkipSpaces();
                 if (pos >= text.Length)

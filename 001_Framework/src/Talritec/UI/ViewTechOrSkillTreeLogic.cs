@@ -130,6 +130,7 @@ namespace Talritec.UI
         {
             Techupgrade techupgrade;
             Singleton<AHostDataBuffer>.Instance.GetTechUpgradeByTechIDAndTeckLevel(techID, techLevel + 1, out techupgrade);
+            if (techupgrade == null) return false;
             foreach (var tempString in techupgrade.techLimit)
             {
                 string[] tempArray = tempString.Split(':');

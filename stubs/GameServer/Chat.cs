@@ -1,0 +1,278 @@
+// Part of the game's server stand-in: chat (world and alliance channels) and the mail box (system mails with rewards).
+// Messages are kept for the server's life; each new one is pushed (SC_CHAT_MSGS) to the players online who may read it.
+// Wire form of one message: ChatInfo.Chat.ReadFormNet; of a message list: AChatManager.ChatMsgsHandler.
+using System.Collections.Generic;
+using System.Text;
+using NetLibrary.src;
+
+namespace GameServer
+{
+    public static class Chat
+    {
+        public const int CS_CHAT_SEND = 711;
+        public const int CS_CHAT_HISTORY = 712;
+        public const int SC_CHAT_MSGS = 713;
+        public const int CS_MAIL_REWARD = 731;
+        public const int CS_MAIL_OPERATE = 732;
+
+        public const byte CHANNEL_WORLD = 1;
+        public const byte CHANNEL_ALLIANCE = 2;
+        public const byte CHANNEL_MAIL = 4;
+        // the longest text a message may carry (the kind character included)
+        public const int maxTextLength = 200;
+        // the gold of the welcome mail
+        public static int welcomeMailGold = 100;
+        // messages sent at login and per history request
+        public const int pageCount = 30;
+
+        public class Message
+        {
+            public long msgId;
+            public byte channel;
+            public long groupId;
+            public byte reportType;
+            public long speakerId;
+            public long unionId;
+            public string unionName = "";
+            public string speakerName = "";
+            public byte headPic;
+            public long time;
+            public string title = "";
+            public string text = "";
+            // a mail's owner and its reward (gold), taken once
+            public long ownerId;
+            public int rewardGold;
+            public bool taken;
+        }
+
+        static long lastMsgId;
+        public static List<Message> messages = new List<Message>();
+        public static List<Session> online = new List<Session>();
+
+        /// <summary>
+        /// After the login: the session gets pushes; it receives the latest world and alliance messages and its mails
+        /// (a new player first gets the welcome mail with its reward).
+        /// </summary>
+        public static void OnLogin(Session s)
+        {
+            if (!online.Contains(s))
+            {
+                online.Add(s);
+            }
+            Player p = s.player;
+            bool hasMail = false;
+            foreach (Message m in messages)
+            {
+                if (m.channel == CHANNEL_MAIL && m.ownerId == p.id)
+                {
+                    hasMail = true;
+                }
+            }
+            if (!hasMail)
+            {
+                Message mail = NewMessage(CHANNEL_MAIL, 0, null, "0welcome_mail_content");
+                mail.ownerId = p.id;
+                mail.reportType = 1;
+                mail.title = "welcome_mail_title";
+                mail.rewardGold = welcomeMailGold;
+            }
+            List<Message> list = new List<Message>();
+            foreach (Message m in messages)
+            {
+                if (CanRead(p, m))
+                {
+                    list.Add(m);
+                }
+            }
+            if (list.Count > pageCount * 2)
+            {
+                list.RemoveRange(0, list.Count - pageCount * 2);
+            }
+            s.Push(SC_CHAT_MSGS, (w) => WriteMessages(w, list));
+        }
+
+        static bool CanRead(Player p, Message m)
+        {
+            if (m.channel == CHANNEL_MAIL)
+            {
+                return m.ownerId == p.id;
+            }
+            if (m.channel == CHANNEL_ALLIANCE)
+            {
+                return p.unionId != 0 && m.unionId == p.unionId;
+            }
+            return true;
+        }
+
+        static Message NewMessage(byte channel, long groupId, Player speaker, string text)
+        {
+            Message m = new Message();
+            m.msgId = ++lastMsgId;
+            m.channel = channel;
+            m.groupId = groupId;
+            m.time = Players.Now();
+            m.text = text;
+            if (speaker != null)
+            {
+                m.speakerId = speaker.id;
+                m.speakerName = speaker.name;
+                m.headPic = speaker.iconId;
+                m.unionId = speaker.unionId;
+                Union union = speaker.unionId != 0 ? Alliance.Find(speaker.unionId) : null;
+                m.unionName = union != null ? union.name : "";
+            }
+            messages.Add(m);
+            return m;
+        }
+
+        /// <summary>
+        /// Request: Byte channel, Int64 groupId, String16 text (its first character is the kind). An empty text, one too
+        /// long, or the alliance channel without an alliance is dropped; otherwise everyone who may read it gets it.
+        /// </summary>
+        public static void OnSend(Session s, ProtocolStream r)
+        {
+            byte channel = r.ReadByte();
+            long groupId = r.ReadInt64();
+            string text = r.ReadString16();
+            Player p = s.player;
+            if (text == null || text.Length <= 1 || text.Length > maxTextLength || text.Substring(1).Trim().Length == 0)
+            {
+                Program.Log("chat from " + p.id + ": empty or too long, dropped");
+                return;
+            }
+            if (channel == 0)
+            {
+                channel = CHANNEL_WORLD;
+            }
+            if (channel != CHANNEL_WORLD && channel != CHANNEL_ALLIANCE)
+            {
+                Program.Log("chat from " + p.id + ": channel " + channel + " not served");
+                return;
+            }
+            if (channel == CHANNEL_ALLIANCE && p.unionId == 0)
+            {
+                Program.Log("chat from " + p.id + ": no alliance");
+                return;
+            }
+            Message m = NewMessage(channel, channel == CHANNEL_ALLIANCE ? p.unionId : 0, p, text);
+            List<Message> one = new List<Message>();
+            one.Add(m);
+            foreach (Session other in online.ToArray())
+            {
+                if (other.player != null && CanRead(other.player, m))
+                {
+                    other.Push(SC_CHAT_MSGS, (w) => WriteMessages(w, one));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Request: Byte channel, Int64 beforeMsgId (0 = the latest), Int64 targetId, Int32 count. Reply: the messages of the
+        /// channel before that id that the player may read (at most count).
+        /// </summary>
+        public static void OnHistory(Session s, ProtocolStream r)
+        {
+            byte channel = r.ReadByte();
+            long before = r.ReadInt64();
+            r.ReadInt64();
+            int count = r.ReadInt32();
+            List<Message> list = new List<Message>();
+            foreach (Message m in messages)
+            {
+                if (m.channel == channel && CanRead(s.player, m) && (before == 0 || m.msgId <= before))
+                {
+                    list.Add(m);
+                }
+            }
+            if (count >= 0 && list.Count > count)
+            {
+                list.RemoveRange(0, list.Count - count);
+            }
+            s.Reply(CS_CHAT_HISTORY, (w) => WriteMessages(w, list));
+        }
+
+        /// <summary>
+        /// Request: Int64 msgId (0 = every mail). The player's untaken mail rewards are added (gold); reply: Byte 0,
+        /// Int32 count, Int64 each taken msgId; then the new gold (SC_CHANGE_GOLD is not known here, the user info push is).
+        /// </summary>
+        public static void OnMailReward(Session s, ProtocolStream r)
+        {
+            long msgId = r.ReadInt64();
+            Player p = s.player;
+            List<long> taken = new List<long>();
+            foreach (Message m in messages)
+            {
+                if (m.channel == CHANNEL_MAIL && m.ownerId == p.id && !m.taken && m.rewardGold > 0 && (msgId == 0 || m.msgId == msgId))
+                {
+                    m.taken = true;
+                    p.money += m.rewardGold;
+                    taken.Add(m.msgId);
+                }
+            }
+            Program.Log("mail reward for " + p.id + ": " + taken.Count + " mails, gold now " + p.money);
+            s.Reply(CS_MAIL_REWARD, (w) =>
+            {
+                w.WriteByte(0);
+                w.WriteInt32(taken.Count);
+                foreach (long id in taken)
+                {
+                    w.WriteInt64(id);
+                }
+            });
+        }
+
+        /// <summary>
+        /// Request: Byte operate (0 read, 1 delete, 2 lock), Int32 count, Int64 each msgId. Deleting removes the player's mails.
+        /// </summary>
+        public static void OnMailOperate(Session s, ProtocolStream r)
+        {
+            byte operate = r.ReadByte();
+            int count = r.ReadInt32();
+            List<long> ids = new List<long>();
+            for (int i = 0; i < count; i++)
+            {
+                ids.Add(r.ReadInt64());
+            }
+            if (operate == 1)
+            {
+                int removed = messages.RemoveAll((m) => m.channel == CHANNEL_MAIL && m.ownerId == s.player.id && ids.Contains(m.msgId));
+                Program.Log("mail delete for " + s.player.id + ": " + removed);
+            }
+        }
+
+        static void WriteMessages(ProtocolStream w, List<Message> list)
+        {
+            w.WriteInt16(0);
+            w.WriteInt32(list.Count);
+            foreach (Message m in list)
+            {
+                w.WriteByte(m.channel);
+                w.WriteInt64(m.groupId);
+                w.WriteInt64(m.msgId);
+                w.WriteByte(0);
+                w.WriteByte(m.reportType);
+                w.WriteInt32(m.speakerId != 0 ? 1 : 0);
+                if (m.speakerId != 0)
+                {
+                    w.WriteInt64(m.speakerId);
+                    w.WriteInt64(m.unionId);
+                    w.WriteString16(m.unionName);
+                    w.WriteByte(0);
+                    w.WriteByte(0);
+                    w.WriteString16(m.speakerName);
+                    w.WriteByte(m.headPic);
+                    w.WriteByte(0);
+                    w.WriteString16("");
+                }
+                w.WriteInt64(m.time);
+                w.WriteString16(m.title);
+                byte[] text = Encoding.UTF8.GetBytes(m.text);
+                w.WriteInt32(text.Length);
+                w.WriteBytes(text);
+                w.WriteInt32(0);
+                w.WriteString16("");
+            }
+            w.WriteInt32(0);
+        }
+    }
+}

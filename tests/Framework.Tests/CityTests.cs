@@ -1,0 +1,277 @@
+using System;
+using GameServer;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Framework.Tests
+{
+    /// <summary>
+    /// The city map and its buildings: build on a free slot, upgrade, speed up (free and with gold), cancel, remove,
+    /// collect a resource building's output, unlock a locked area, against the server stand-in.
+    /// </summary>
+    public class CityTests : IDisposable
+    {
+        static int accounts;
+
+        public void Dispose()
+        {
+            ANetManager.Close();
+        }
+
+        static void LoginNewAccount()
+        {
+            ANetManager.Close();
+            TestGame.StartServer();
+            TestGame.Boot();
+            Assert.True(TestGame.RunUntil(() => ViewServerLogic.ServerListInfo != null, 10f));
+            accounts++;
+            Program.Tap("btn_register");
+            Program.TypeText("input_account city" + DateTime.Now.Ticks % 100000 + "x" + accounts);
+            Program.TypeText("inout_passwrod secret1");
+            Program.TypeText("input_sure secret1");
+            Program.Tap("Btn_sure");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("HUD") && CityMapManager.instance != null, 20f));
+        }
+
+        static GameServer.City ServerCity()
+        {
+            return Players.FindPlayer(ANetModulesDataAtlas.userInfo.joyId).cities[0];
+        }
+
+        static CityInfo City()
+        {
+            return ANetModulesDataAtlas.cityDic[ANetModulesDataAtlas.currentCityId];
+        }
+
+        static long Resource(string key)
+        {
+            return City().resouceDic[key];
+        }
+
+        static BuildingInfo BuildingOn(string slotId)
+        {
+            foreach (BuildingInfo info in City().buildingDataDic.Values)
+            {
+                if (info.slotId == slotId)
+                {
+                    return info;
+                }
+            }
+            return null;
+        }
+
+        // taps the building on the map (named by its dataBaseId under the slot layer)
+        static void TapBuilding(string slotId)
+        {
+            Program.Tap("slotLayer/" + BuildingOn(slotId).dataBaseId);
+        }
+
+        // the building's function list, then one of its buttons
+        static void TapModule(string slotId, string button)
+        {
+            TapBuilding(slotId);
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("modulesDialog") && TestGame.Find(button) != null, 5f));
+            Program.Tap(button);
+        }
+
+        static void WaitForPush()
+        {
+            CityInfo before = City();
+            Assert.True(TestGame.RunUntil(() => City() != before, 5f));
+        }
+
+        [Fact]
+        public void TheCityMapShowsTheBuildingsOfTheCity()
+        {
+            LoginNewAccount();
+            Assert.NotNull(BuildingOn("1"));
+            Assert.NotNull(TestGame.Find("cityMap(Clone)"));
+            Assert.Equal("slotLayer", TestGame.Find(BuildingOn("1").dataBaseId.ToString()).transform.parent.name);
+            // the free slots show where to build
+            Assert.NotNull(TestGame.Find("03_3").transform.Find("buildAreadEffect(Clone)"));
+        }
+
+        [Fact]
+        public void ABuildOnAFreeSlotSpendsItsCostAndTheFreeSpeedUpEndsIt()
+        {
+            LoginNewAccount();
+            Program.Tap("03_3");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("buildView"), 5f));
+            Assert.Equal("Farm", TestGame.Find("building_name").GetComponent<Text>().text);
+
+            Program.Tap("btn_build");
+            Assert.True(TestGame.RunUntil(() => BuildingOn("3") != null, 5f));
+            Assert.Equal(0, BuildingOn("3").level);
+            Assert.Equal(4800, Resource("oil"));
+            Assert.Equal(1900, Resource("metal"));
+            Assert.Equal(BuildingOn("3").dataBaseId, City().buildQueueList[0].buildingDataBaseID);
+            // 20 seconds: within the free time
+            Assert.Equal(2, BuildingOn("3").serverState);
+            Assert.NotNull(TestGame.Find(BuildingOn("3").dataBaseId.ToString()));
+
+            Program.Tap("btn_close");
+            TapBuilding("3");
+            Assert.True(TestGame.RunUntil(() => BuildingOn("3").level == 1, 5f));
+            Assert.Equal(0, BuildingOn("3").serverState);
+            Assert.Equal(0, City().buildQueueList[0].buildingDataBaseID);
+        }
+
+        [Fact]
+        public void AnUpgradeFromTheLevelUpDialogAndTheGoldSpeedUp()
+        {
+            LoginNewAccount();
+            TapModule("1", "btn_levelUp");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("levelUpDialog"), 5f));
+            Assert.Equal("Command Center", TestGame.Find("build_name").GetComponent<Text>().text);
+            Assert.Equal("00:10:00", TestGame.Find("building_duration").GetComponent<Text>().text);
+            Assert.Equal("Barracks Lv.1", TestGame.Find("text_need_buildname").GetComponent<Text>().text);
+
+            Program.Tap("btn_training");
+            Assert.True(TestGame.RunUntil(() => BuildingOn("1").serverState == 1, 5f));
+            Assert.Equal(4000, Resource("food"));
+            Assert.Equal(4000, Resource("oil"));
+            Assert.Equal(1, BuildingOn("1").level);
+
+            int gold = ANetModulesDataAtlas.userInfo.money;
+            TapModule("1", "btn_accGold");
+            Assert.True(TestGame.RunUntil(() => BuildingOn("1").level == 2, 5f));
+            Assert.Equal(gold - CityRequests.TimeGold(600), ANetModulesDataAtlas.userInfo.money);
+            Assert.Equal(0, City().buildQueueList[0].buildingDataBaseID);
+        }
+
+        [Fact]
+        public void CancellingAnUpgradeGivesTheCostBack()
+        {
+            LoginNewAccount();
+            TapModule("1", "btn_levelUp");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("levelUpDialog"), 5f));
+            Program.Tap("btn_training");
+            Assert.True(TestGame.RunUntil(() => BuildingOn("1").serverState == 1, 5f));
+
+            TapModule("1", "btn_cancel");
+            Assert.True(TestGame.RunUntil(() => BuildingOn("1").serverState == 0, 5f));
+            Assert.Equal(5000, Resource("food"));
+            Assert.Equal(1, BuildingOn("1").level);
+            Assert.Equal(0, City().buildQueueList[0].buildingDataBaseID);
+        }
+
+        [Fact]
+        public void ARemovalStartsAndCanBeCancelled()
+        {
+            LoginNewAccount();
+            TapModule("2", "btn_remove");
+            Assert.True(TestGame.RunUntil(() => AUILogic.GetBuildingState(0, BuildingOn("2").dataBaseId, "") != 0, 5f));
+            Assert.Equal("REMOVE", BuildingOn("2").TimerArray[0].type);
+
+            TapModule("2", "btn_cancelRemove");
+            Assert.True(TestGame.RunUntil(() => BuildingOn("2").TimerArray.Length == 0, 5f));
+            Assert.NotNull(BuildingOn("2"));
+        }
+
+        [Fact]
+        public void AResourceBuildingBuiltWithGoldIsCollected()
+        {
+            LoginNewAccount();
+            Program.Tap("04_4");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("buildView"), 5f));
+            Program.Tap("btn_buildFast");
+            Assert.True(TestGame.RunUntil(() => BuildingOn("4") != null && BuildingOn("4").level == 1, 5f));
+            Assert.True(BuildingOn("4").componentDic.ContainsKey("production"));
+            Program.Tap("btn_close");
+
+            // an hour of output waits in the farm
+            lock (Players.sync)
+            {
+                foreach (GameServer.Building b in ServerCity().buildings)
+                {
+                    if (b.slotId == "4")
+                    {
+                        b.productionSince -= 3600;
+                    }
+                }
+            }
+            long food = Resource("food");
+            TapBuilding("4");
+            Assert.True(TestGame.RunUntil(() => Resource("food") > food, 5f));
+            Assert.InRange(Resource("food") - food, 3600, 3610);
+        }
+
+        [Fact]
+        public void ABuildWithTooFewResourcesIsRefused()
+        {
+            LoginNewAccount();
+            lock (Players.sync)
+            {
+                ServerCity().resources["oil"] = 100;
+            }
+            Program.Tap("03_3");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("buildView"), 5f));
+            Program.Tap("btn_build");
+            WaitForPush();
+            Assert.Null(BuildingOn("3"));
+            Assert.Equal(100, Resource("oil"));
+            Assert.Equal(2000, Resource("metal"));
+        }
+
+        [Fact]
+        public void AnUpgradeWhileTheBuildQueueIsBusyIsRefused()
+        {
+            LoginNewAccount();
+            TapModule("1", "btn_levelUp");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("levelUpDialog"), 5f));
+            Program.Tap("btn_training");
+            Assert.True(TestGame.RunUntil(() => BuildingOn("1").serverState == 1, 5f));
+
+            // the barracks can't start while the command center holds the only queue
+            ANetModulesDataAtlas.currentBuilding = BuildingOn("2");
+            ViewLevelUpLogic.SendLevelUpMessage(0);
+            WaitForPush();
+            Assert.Equal(1, BuildingOn("2").level);
+            Assert.Equal(0, BuildingOn("2").serverState);
+            Assert.Equal(4000, Resource("food"));
+        }
+
+        [Fact]
+        public void ALockedAreaIsUnlockedForGold()
+        {
+            LoginNewAccount();
+            Assert.Null(TestGame.Find("06_6"));
+            Program.Tap("openable");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("secondConfirmation"), 5f));
+            Assert.Equal("100", TestGame.Find("prize_accelerate").GetComponent<Text>().text);
+
+            Program.Tap("btn_accelerate");
+            Assert.True(TestGame.RunUntil(() => City().unlockBaselandList.Contains("land1"), 5f));
+            Assert.Equal(400, ANetModulesDataAtlas.userInfo.money);
+            Assert.NotNull(TestGame.Find("06_6"));
+            Assert.Null(TestGame.Find("openable"));
+        }
+
+        [Fact]
+        public void AnAreaIsNotUnlockedWithTooLittleGold()
+        {
+            LoginNewAccount();
+            lock (Players.sync)
+            {
+                Players.FindPlayer(ANetModulesDataAtlas.userInfo.joyId).money = 50;
+            }
+            Program.Tap("openable");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("secondConfirmation"), 5f));
+            Program.Tap("btn_accelerate");
+            WaitForPush();
+            Assert.DoesNotContain("land1", City().unlockBaselandList);
+            Assert.Equal(50, ANetModulesDataAtlas.userInfo.money);
+            Assert.Null(TestGame.Find("06_6"));
+        }
+
+        [Fact]
+        public void TheServerPricesTimeAsTheClientDoes()
+        {
+            LoginNewAccount();
+            foreach (long seconds in new long[] { 30, 600, 7200, 100000 })
+            {
+                Assert.Equal(ZaldeVexTools.TimeChgMoney(seconds), CityRequests.TimeGold(seconds));
+            }
+        }
+    }
+}
