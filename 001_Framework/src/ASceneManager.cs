@@ -38,6 +38,16 @@ public class ASceneManager : MonoBehaviour
         Instance = this;
     }
 
+    void Start()
+    {
+        // the world scene is laid out once at start (the map's maths are needed before the world opens)
+        if (WorldMapRoot != null && ATiledMap.Instance != null)
+        {
+            AWorldMapLogic.instance.Initialize();
+            ATiledMap.Instance.Initialize();
+        }
+    }
+
     public void Switch2World(Action onComplete, bool isFull)
     {
         if (isFull)
@@ -85,6 +95,11 @@ public class ASceneManager : MonoBehaviour
 
     void SetWorld(bool toWorld)
     {
+        if (isInWorld && !toWorld && ATiledMap.Instance != null)
+        {
+            AWorldMapLogic.instance.ExitWorldMap();
+            ATiledMap.Instance.ExitWorldMap();
+        }
         isInWorld = toWorld;
         isInCity = !toWorld;
         if (WorldMapRoot != null)
@@ -95,6 +110,15 @@ public class ASceneManager : MonoBehaviour
         if (CityMapManager.cityMap != null)
         {
             CityMapManager.cityMap.gameObject.SetActive(!toWorld);
+        }
+        if (MainWorldCamera != null)
+        {
+            MainWorldCamera.GetComponent<CameraGestureEvent>().enabled = toWorld;
+        }
+        if (toWorld && isWorldReady && ATiledMap.Instance != null)
+        {
+            AWorldMapLogic.instance.EnterWorldMap();
+            ATiledMap.Instance.EnterWorldMap();
         }
     }
 }

@@ -73,6 +73,7 @@ public static class ResearchNet
         }
         ANotifications.OnGoldChange();
         ANotifications.OnResouceOnceChange();
+        ANotifications.OnBuildQueueChanged();
         if (AUIManager.openedDialogs.ContainsKey("researchTechView"))
         {
             ViewTechOrSkillTreeLogic.instance.TechTreeRefresh();

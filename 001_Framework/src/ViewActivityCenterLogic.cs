@@ -10,6 +10,8 @@ public class ViewActivityCenterLogic : UIViewDataBind
     // (a reply comes back on the game channel with the id of its request).
     public const int CS_ACTIVITY_DETAIL_INFO = 701;
     public const int CS_ACTIVITY_REWARD = 702;
+    // The push of the activity list (ActivitySummaryInfo each), after the login and when an activity changes.
+    public const int SC_ACTIVITY_LIST = 10201;
 
     public static ViewActivityCenterLogic instance;
     //  当前打开的活动类型（ActivityInfo 的活动类型常量，如 "FirstCharge"）
@@ -31,6 +33,37 @@ public class ViewActivityCenterLogic : UIViewDataBind
     public void RefreshDialog()
     {
         RefreshDataBind();
+        ListView list = GetComponentInChildren<ListView>();
+        if (list != null)
+        {
+            list.RefreshData(null);
+        }
+    }
+
+    /// <summary>
+    /// 活动列表的推送：Int32 数量，然后每个活动（ActivitySummaryInfo.ReadFromNet）
+    /// </summary>
+    [Net(1, NetRoleType.Self, SC_ACTIVITY_LIST)]
+    static void ActivityListHandler(NetStream reader)
+    {
+        List<ActivitySummaryInfo> list = ANetModulesDataAtlas.activityInfo.activitySummaryInfoList;
+        list.Clear();
+        int count = reader.ReadInt32();
+        for (int i = 0; i < count; i++)
+        {
+            ActivitySummaryInfo info = new ActivitySummaryInfo();
+            info.ReadFromNet(reader);
+            list.Add(info);
+        }
+    }
+
+    [Net(1, NetRoleType.Other, SC_ACTIVITY_LIST)]
+    static void ActivityListDoEvent(NetStream reader)
+    {
+        if (instance != null)
+        {
+            instance.RefreshDialog();
+        }
     }
 
     /// <summary>
@@ -71,8 +104,15 @@ public class ViewActivityCenterLogic : UIViewDataBind
         info.name = reader.ReadString16();
         info.ReadFromNet(reader);
         ANetModulesDataAtlas.activityInfo.activityDetailInfoMapper[type] = info;
+        detailType = type;
     }
 
+    // the type of the last activity detail that came
+    static string detailType;
+
+    /// <summary>
+    /// 活动详情到达：打开（或重新打开）该类活动的界面（View 行 "activity" + 类型，如 activityVigorSupply）
+    /// </summary>
     [Net(0, NetRoleType.Other, CS_ACTIVITY_DETAIL_INFO)]
     static void ActivityDetailInfoDoEvent(NetStream reader)
     {
@@ -80,6 +120,16 @@ public class ViewActivityCenterLogic : UIViewDataBind
         {
             instance.RefreshDialog();
         }
+        View view = ADataAtlasManager.GetDataWithTypeById<View>("activity" + detailType);
+        if (view == null)
+        {
+            return;
+        }
+        if (AUIManager.openedDialogs.ContainsKey(view.viewName))
+        {
+            AUIManager.CloseDialog(view.viewName, false);
+        }
+        AUIManager.OpenDialog(view.path + view.uID);
     }
 
     /// <summary>

@@ -29,6 +29,8 @@ public class ViewChatLogic : UIViewDataBind
     private GameObject panelVoice;
     private GameObject panelNotice;
     private GameObject panelBtnGroup;
+    private GameObject panelWorld;
+    private GameObject panelUnion;
 
     public override IEnumerator<float> Bind(DataBind dataBind)
     {
@@ -51,6 +53,14 @@ public class ViewChatLogic : UIViewDataBind
                 break;
             case "panel_btnGroup":
                 panelBtnGroup = dataBind.gameObject;
+                break;
+            case "panel_world":
+                panelWorld = dataBind.gameObject;
+                panelWorld.SetActive(AChatManager.currentGroupId == 0 && AChatManager.channel != ZaldeVexConst.CHANNEL_ALLIANCE);
+                break;
+            case "panel_union":
+                panelUnion = dataBind.gameObject;
+                panelUnion.SetActive(AChatManager.currentGroupId == 0 && AChatManager.channel == ZaldeVexConst.CHANNEL_ALLIANCE);
                 break;
         }
         yield break;
@@ -114,6 +124,27 @@ public class ViewChatLogic : UIViewDataBind
         {
             panelBtnGroup.SetActive(isBtnGroupOpen);
         }
+    }
+
+    /// <summary>
+    /// 频道页签（世界/联盟）
+    /// </summary>
+    public void ShowWorld()
+    {
+        SwitchChannel(ZaldeVexConst.CHANNEL_WORLD);
+    }
+
+    public void ShowUnion()
+    {
+        SwitchChannel(ZaldeVexConst.CHANNEL_ALLIANCE);
+    }
+
+    void SwitchChannel(byte chatChannel)
+    {
+        AChatManager.channel = chatChannel;
+        AChatManager.currentGroupId = 0;
+        RefreshTitle();
+        RefreshDataBind();
     }
 
     public static void TurnToKeyboard()

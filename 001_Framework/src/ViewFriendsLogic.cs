@@ -32,6 +32,8 @@ public class ViewFriendsLogic : UIViewDataBind
 
     private GameObject bindFacebookButton;
 
+    private InputField inputFriend;
+
     public override void Awake()
     {
         instance = this;
@@ -41,7 +43,7 @@ public class ViewFriendsLogic : UIViewDataBind
     public override void OnEnable()
     {
         base.OnEnable();
-        ANotifications.OnFriendsUpdatedHandler += RequestFriends;
+        ANotifications.OnFriendsUpdatedHandler += RefreshFriends;
         ANotifications.OnFriendOperationsUpdatedHandler += RefreshFriends;
         RequestFriends();
     }
@@ -49,7 +51,7 @@ public class ViewFriendsLogic : UIViewDataBind
     public override void OnDisable()
     {
         base.OnDisable();
-        ANotifications.OnFriendsUpdatedHandler -= RequestFriends;
+        ANotifications.OnFriendsUpdatedHandler -= RefreshFriends;
         ANotifications.OnFriendOperationsUpdatedHandler -= RefreshFriends;
     }
 
@@ -71,6 +73,9 @@ public class ViewFriendsLogic : UIViewDataBind
                 break;
             case "btn_bindfacebook":
                 bindFacebookButton = dataBind.gameObject;
+                break;
+            case "input_friend":
+                inputFriend = dataBind.GetComponent<InputField>();
                 break;
         }
         yield break;
@@ -155,6 +160,20 @@ public class ViewFriendsLogic : UIViewDataBind
     public void InviteFBFriends()
     {
         FacebookHelper.Instance.MobieAppInvite();
+    }
+
+    /// <summary>
+    /// 按输入的玩家 id 或名字申请加为游戏好友
+    /// </summary>
+    public void AddGameFriend()
+    {
+        string who = inputFriend == null || inputFriend.text == null ? "" : inputFriend.text.Trim();
+        if (who.Length == 0)
+        {
+            return;
+        }
+        inputFriend.text = "";
+        FriendBase.RequestAdd("game", who);
     }
 
     public void AgreeFriend()

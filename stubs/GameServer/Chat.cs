@@ -1,7 +1,10 @@
 // Part of the game's server stand-in: chat (world and alliance channels) and the mail box (system mails with rewards).
 // Messages are kept for the server's life; each new one is pushed (SC_CHAT_MSGS) to the players online who may read it.
 // Wire form of one message: ChatInfo.Chat.ReadFormNet; of a message list: AChatManager.ChatMsgsHandler.
+// Requests (ids as in AChatManager): 711 send, 712 history (reply 712), 731 take mail rewards (reply 731), 732 read/delete/lock mails.
+// Push 713: new messages; at the login the latest chat messages and every mail of the player.
 using System.Collections.Generic;
+using System.Security.Cryptography;
 using System.Text;
 using NetLibrary.src;
 
@@ -18,6 +21,10 @@ namespace GameServer
         public const byte CHANNEL_WORLD = 1;
         public const byte CHANNEL_ALLIANCE = 2;
         public const byte CHANNEL_MAIL = 4;
+        // a system mail (ViewSystemListAdapter): title and text are Stringcontent ids, the reward is its attachment
+        public const byte MAIL_SYSTEM = 7;
+        // the key of the attachments' 3DES (the client's DesDecrypt.key)
+        public const string attachmentKey = "UmVkQWxlcnRDaGF0QXR0YWNobWVudEt5";
         // the longest text a message may carry (the kind character included)
         public const int maxTextLength = 200;
         // the gold of the welcome mail
@@ -48,6 +55,8 @@ namespace GameServer
         static long lastMsgId;
         public static List<Message> messages = new List<Message>();
         public static List<Session> online = new List<Session>();
+        // the players who got the welcome mail (once each, even when they delete it)
+        static HashSet<long> welcomed = new HashSet<long>();
 
         /// <summary>
         /// After the login: the session gets pushes; it receives the latest world and alliance messages and its mails
@@ -55,39 +64,36 @@ namespace GameServer
         /// </summary>
         public static void OnLogin(Session s)
         {
+            Player p = s.player;
+            // a player's earlier connection is over
+            online.RemoveAll((other) => other != s && other.player != null && other.player.id == p.id);
             if (!online.Contains(s))
             {
                 online.Add(s);
             }
-            Player p = s.player;
-            bool hasMail = false;
-            foreach (Message m in messages)
+            if (welcomed.Add(p.id))
             {
-                if (m.channel == CHANNEL_MAIL && m.ownerId == p.id)
-                {
-                    hasMail = true;
-                }
-            }
-            if (!hasMail)
-            {
-                Message mail = NewMessage(CHANNEL_MAIL, 0, null, "0welcome_mail_content");
+                Message mail = NewMessage(CHANNEL_MAIL, 0, null, "welcome_mail_content");
                 mail.ownerId = p.id;
-                mail.reportType = 1;
+                mail.reportType = MAIL_SYSTEM;
                 mail.title = "welcome_mail_title";
                 mail.rewardGold = welcomeMailGold;
             }
+            // the latest chat messages, and every mail
             List<Message> list = new List<Message>();
+            List<Message> mails = new List<Message>();
             foreach (Message m in messages)
             {
                 if (CanRead(p, m))
                 {
-                    list.Add(m);
+                    (m.channel == CHANNEL_MAIL ? mails : list).Add(m);
                 }
             }
             if (list.Count > pageCount * 2)
             {
                 list.RemoveRange(0, list.Count - pageCount * 2);
             }
+            list.AddRange(mails);
             s.Push(SC_CHAT_MSGS, (w) => WriteMessages(w, list));
         }
 
@@ -154,6 +160,14 @@ namespace GameServer
                 Program.Log("chat from " + p.id + ": no alliance");
                 return;
             }
+            Post(p, channel, text);
+        }
+
+        /// <summary>
+        /// A new message of the speaker on the channel: kept, and pushed to everyone online who may read it.
+        /// </summary>
+        public static Message Post(Player p, byte channel, string text)
+        {
             Message m = NewMessage(channel, channel == CHANNEL_ALLIANCE ? p.unionId : 0, p, text);
             List<Message> one = new List<Message>();
             one.Add(m);
@@ -164,6 +178,7 @@ namespace GameServer
                     other.Push(SC_CHAT_MSGS, (w) => WriteMessages(w, one));
                 }
             }
+            return m;
         }
 
         /// <summary>
@@ -193,7 +208,7 @@ namespace GameServer
 
         /// <summary>
         /// Request: Int64 msgId (0 = every mail). The player's untaken mail rewards are added (gold); reply: Byte 0,
-        /// Int32 count, Int64 each taken msgId; then the new gold (SC_CHANGE_GOLD is not known here, the user info push is).
+        /// Int32 count, Int64 each taken msgId; then the city push that carries the new gold.
         /// </summary>
         public static void OnMailReward(Session s, ProtocolStream r)
         {
@@ -219,6 +234,11 @@ namespace GameServer
                     w.WriteInt64(id);
                 }
             });
+            if (taken.Count > 0 && p.cities.Count > 0)
+            {
+                // the new gold comes with the city push (SC_CITY carries the gold)
+                Research.PushCity(s, p, p.cities[0], Players.Now());
+            }
         }
 
         /// <summary>
@@ -237,6 +257,21 @@ namespace GameServer
             {
                 int removed = messages.RemoveAll((m) => m.channel == CHANNEL_MAIL && m.ownerId == s.player.id && ids.Contains(m.msgId));
                 Program.Log("mail delete for " + s.player.id + ": " + removed);
+            }
+        }
+
+        static byte[] Encrypt(string text)
+        {
+            using (TripleDES des = TripleDES.Create())
+            {
+                des.Key = System.Convert.FromBase64String(attachmentKey);
+                des.Mode = CipherMode.ECB;
+                des.Padding = PaddingMode.PKCS7;
+                byte[] plain = Encoding.UTF8.GetBytes(text);
+                using (ICryptoTransform encryptor = des.CreateEncryptor())
+                {
+                    return encryptor.TransformFinalBlock(plain, 0, plain.Length);
+                }
             }
         }
 
@@ -269,7 +304,10 @@ namespace GameServer
                 byte[] text = Encoding.UTF8.GetBytes(m.text);
                 w.WriteInt32(text.Length);
                 w.WriteBytes(text);
-                w.WriteInt32(0);
+                // the attachment (a list of GiftItem, JSON, 3DES): only while the reward is not taken
+                byte[] attachment = m.rewardGold > 0 && !m.taken ? Encrypt("[{\"itemType\":\"gold\",\"itemId\":\"gold\",\"num\":" + m.rewardGold + "}]") : new byte[0];
+                w.WriteInt32(attachment.Length);
+                w.WriteBytes(attachment);
                 w.WriteString16("");
             }
             w.WriteInt32(0);

@@ -49,6 +49,7 @@ namespace GameServer
             new Switch("setting_soundeffect", true, 20),
             new Switch("setting_music", true, 21),
             new Switch("setting_buildname", true, 22),
+            new Switch("setting_code", true, 29),
             new Switch("setting_language", true, 23),
             new Switch("setting_account", true, 24),
             new Switch("setting_notification", true, 25),

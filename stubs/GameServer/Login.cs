@@ -74,6 +74,7 @@ namespace GameServer
             Research.PushTechs(session, player);
             Shop.PushChargesShop(session);
             Chat.OnLogin(session);
+            Events.AfterLogin(session, player);
         }
 
         /// <summary>

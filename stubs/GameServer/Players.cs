@@ -205,6 +205,21 @@ namespace GameServer
         public Dictionary<string, int> techs = new Dictionary<string, int>();
         // The backpack and storage box (Items.cs).
         public List<ItemState> items = new List<ItemState>();
+        // the codes this player has redeemed (Events.OnRedeemCode)
+        public HashSet<string> redeemedCodes = new HashSet<string>();
+        // the activities (Events): when they started for this player; the stamina supply's two rewards (RewardState:
+        // 1 can be claimed, 2 claimed); the first charge tiers reached
+        public long activityStart;
+        public int[] vigorSupply = new int[] { 1, 1 };
+        public int firstChargeRewardIndex;
+        // the online reward to claim next ("0": none left) and when its countdown started
+        public string onlineRewardId = "1";
+        public long onlineRewardStart;
+        // the month sign-in: days signed, and the day (Unix days) of the last one
+        public int signCount;
+        public long lastSignDay;
+        // the treasure cases out in the city (random event event.case)
+        public int eventCases = 1;
         // The black market and the month cards (Shop.cs).
         public ShopState shop = new ShopState();
         // Soldier cards and troop groups (Troops.cs; made by Troops.Ensure).

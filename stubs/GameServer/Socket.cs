@@ -24,6 +24,14 @@ namespace GameServer
         public static Dictionary<int, RequestHandler> handlers = new Dictionary<int, RequestHandler>
         {
             { Login.ID, Login.OnLogin },
+            { World.CS_VISIBLE_OBJECTS, World.OnVisibleObjects },
+            { World.CS_SMALL_MAP, World.OnSmallMap },
+            { Events.CS_REDEEM_CODE, Events.OnRedeemCode },
+            { Events.CS_SCENE_EVENT_REWARD, Events.OnSceneEventReward },
+            { Events.CS_SIGN_IN_REWARD, Events.OnSignIn },
+            { Events.CS_DAILY_ONLINE_REWARD, Events.OnDailyOnlineReward },
+            { Events.CS_ACTIVITY_DETAIL_INFO, Events.OnActivityDetail },
+            { Events.CS_ACTIVITY_REWARD, Events.OnActivityReward },
             { CityRequests.CS_BUILD, CityRequests.OnBuild },
             { CityRequests.CS_LEVEL_UP, CityRequests.OnLevelUp },
             { CityRequests.CS_ACCELERATE, CityRequests.OnAccelerate },
@@ -62,6 +70,7 @@ namespace GameServer
             { Chat.CS_CHAT_HISTORY, Chat.OnHistory },
             { Chat.CS_MAIL_REWARD, Chat.OnMailReward },
             { Chat.CS_MAIL_OPERATE, Chat.OnMailOperate },
+            { Friends.CS_FRIEND_OPERATION, Friends.OnOperation },
         };
 
         /// <summary>

@@ -117,6 +117,22 @@ public class Program
         uiManager.uiCamera.transform.SetParent(ui.transform, false);
         uiManager.eventSystem = new GameObject("EventSystem").AddComponent<EventSystem>();
         ui.SetActive(true);
+        // the world map (a scene in Unity; here a prefab placed inactive) and its camera
+        ASceneManager scenes = main.GetComponent<ASceneManager>();
+        scenes.WorldMapRoot = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("default/Game/Prefabs/World/worldMap"));
+        scenes.WorldMapRoot.SetActive(false);
+        GameObject worldCamera = new GameObject("WorldCamera");
+        worldCamera.SetActive(false);
+        worldCamera.tag = "MainCamera";
+        Camera worldView = worldCamera.AddComponent<Camera>();
+        worldView.orthographic = false;
+        worldView.fieldOfView = 30f;
+        CameraGestureEvent gestures = worldCamera.AddComponent<CameraGestureEvent>();
+        gestures.aniScope = new Vector2(-60f, -60f);
+        gestures.scaleRange = new Vector2(-40f, -120f);
+        gestures.enabled = false;
+        worldCamera.SetActive(true);
+        scenes.MainWorldCamera = worldCamera;
         main.AddComponent<Global>();
     }
 

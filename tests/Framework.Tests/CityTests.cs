@@ -197,6 +197,28 @@ namespace Framework.Tests
         }
 
         [Fact]
+        public void AnUpgradeLackingResourcesBuysThemWithGoldAfterAsking()
+        {
+            LoginNewAccount();
+            lock (Players.sync)
+            {
+                ServerCity().resources["food"] = 500;
+            }
+            City().resouceDic["food"] = 500;
+            TapModule("1", "btn_levelUp");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("levelUpDialog"), 5f));
+            Program.Tap("btn_training");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("secondConfirmation"), 5f));
+            int price = ZaldeVexTools.ResourceChgMoney("food", 500);
+            Assert.Equal(price.ToString(), TestGame.Find("prize_accelerate").GetComponent<Text>().text);
+
+            Program.Tap("btn_accelerate");
+            Assert.True(TestGame.RunUntil(() => BuildingOn("1").serverState == 1, 5f));
+            Assert.Equal(500 - price, ANetModulesDataAtlas.userInfo.money);
+            Assert.Equal(0, Resource("food"));
+        }
+
+        [Fact]
         public void ABuildWithTooFewResourcesIsRefused()
         {
             LoginNewAccount();

@@ -182,7 +182,7 @@ namespace Framework.Tests
             Program.Tap("panel_use/btn_use");
 
             Assert.True(TestGame.RunUntil(() => TestGame.Find("prop_num") != null && TestGame.Find("prop_num").GetComponent<Text>().text == "2", 5f));
-            Assert.Equal("8,000", TestGame.Find("resPropsView(Clone)").transform.Find("food_num").GetComponent<Text>().text);
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("resPropsView(Clone)").transform.Find("food_num").GetComponent<Text>().text == "8,000", 5f));
             Assert.Equal(2, ServerCount(player, "food_1000"));
         }
 

@@ -166,8 +166,7 @@ namespace Framework.Tests
 
             Assert.Equal(500 - int.Parse(first.costValue), ServerGold(player));
             Assert.Equal(before + long.Parse(first.goodsData), ServerCount(player, first.goodsId));
-            Program.RunFrames(2);
-            Assert.False(TestGame.Find("list").transform.Find("0/Panel_valueGoods/btn_exchange").GetComponent<Button>().enabled);
+            Assert.True(TestGame.RunUntil(() => !TestGame.Find("list").transform.Find("0/Panel_valueGoods/btn_exchange").GetComponent<Button>().enabled, 5f));
         }
 
         [Fact]

@@ -1,0 +1,333 @@
+using System;
+using System.Collections.Generic;
+using Framework;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Framework.Tests
+{
+    /// <summary>
+    /// Chat (HUD btn_chat -> chat_mainView: world and alliance channels) and the mail box's system mail, against the server stand-in.
+    /// </summary>
+    public class SocialTests : IDisposable
+    {
+        static int serial;
+
+        public void Dispose()
+        {
+            ANetManager.Close();
+        }
+
+        static string Unique(string prefix)
+        {
+            serial++;
+            return prefix + (DateTime.Now.Ticks % 100000) + serial;
+        }
+
+        // Registers a new account, reaches the HUD and opens the chat from the HUD's button; gives the server's player.
+        static GameServer.Player OpenChat()
+        {
+            TestGame.StartServer();
+            ANetManager.Close();
+            TestGame.Boot();
+            Assert.True(TestGame.RunUntil(() => ViewServerLogic.ServerListInfo != null, 10f));
+            Program.Tap("btn_register");
+            Program.TypeText("input_account " + Unique("talker"));
+            Program.TypeText("inout_passwrod secret1");
+            Program.TypeText("input_sure secret1");
+            Program.Tap("Btn_sure");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("HUD"), 20f));
+            if (TestGame.Find("tips_text") != null)
+            {
+                Program.Tap("btn_ok");
+            }
+            Program.Tap("btn_chat");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("chat_mainView"), 5f));
+            lock (GameServer.Players.sync)
+            {
+                return GameServer.Players.FindPlayer(ANetModulesDataAtlas.userInfo.joyId);
+            }
+        }
+
+        static int MessagesOf(long speakerId)
+        {
+            lock (GameServer.Players.sync)
+            {
+                return GameServer.Chat.messages.FindAll((m) => m.speakerId == speakerId).Count;
+            }
+        }
+
+        // A cell of the chat list showing the text.
+        static bool Shows(string panel, string text)
+        {
+            Transform content = TestGame.Find("chat_mainView(Clone)").transform.Find(panel + "/content");
+            foreach (Text t in content.GetComponentsInChildren<Text>())
+            {
+                if (t.text == text)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        static GameServer.Player OtherPlayer()
+        {
+            lock (GameServer.Players.sync)
+            {
+                GameServer.Account account = new GameServer.Account();
+                account.uname = Unique("other");
+                return GameServer.Players.NewPlayer(account, GameServer.Players.servers[0].serverId, GameServer.Players.Now());
+            }
+        }
+
+        [Fact]
+        public void AWorldMessageIsSentAndShownInTheWorldChannel()
+        {
+            GameServer.Player me = OpenChat();
+            string text = Unique("hello world ");
+            Program.TypeText("input_chat " + text);
+            Program.Tap("btn_send");
+            Assert.True(TestGame.RunUntil(() => Shows("panel_world", text), 5f));
+            Assert.Equal(1, MessagesOf(me.id));
+            Assert.Equal("", TestGame.Find("input_chat").GetComponent<InputField>().text);
+        }
+
+        [Fact]
+        public void AnEmptyMessageIsNotSent()
+        {
+            GameServer.Player me = OpenChat();
+            Program.TypeText("input_chat    ");
+            Program.Tap("btn_send");
+            TestGame.RunUntil(() => false, 0.5f);
+            Assert.Equal(0, MessagesOf(me.id));
+            // The server drops one too (the client sends the kind character before the text).
+            AChatManager.SendChatMsg(ZaldeVexConst.CHANNEL_WORLD, 0, ViewChatLogic.TEXT_NORMAL + " ");
+            TestGame.RunUntil(() => false, 0.5f);
+            Assert.Equal(0, MessagesOf(me.id));
+        }
+
+        [Fact]
+        public void AnotherPlayersWorldMessageIsPushedToTheOpenChat()
+        {
+            OpenChat();
+            GameServer.Player other = OtherPlayer();
+            lock (GameServer.Players.sync)
+            {
+                GameServer.Chat.Post(other, GameServer.Chat.CHANNEL_WORLD, "0hi from " + other.name);
+            }
+            Assert.True(TestGame.RunUntil(() => Shows("panel_world", "hi from " + other.name), 5f));
+        }
+
+        [Fact]
+        public void AllianceChatReachesOnlyTheAlliance()
+        {
+            GameServer.Player me = OpenChat();
+            // Without an alliance the alliance channel takes nothing.
+            Program.Tap("tab_union");
+            Assert.Equal("Alliance", TestGame.Find("title").GetComponent<Text>().text);
+            Program.TypeText("input_chat nobody hears");
+            Program.Tap("btn_send");
+            TestGame.RunUntil(() => false, 0.5f);
+            Assert.Equal(0, MessagesOf(me.id));
+
+            lock (GameServer.Players.sync)
+            {
+                GameServer.Alliance.Create(me, Unique("Owls"), "OWL");
+            }
+            string text = Unique("hello allies ");
+            Program.TypeText("input_chat " + text);
+            Program.Tap("btn_send");
+            Assert.True(TestGame.RunUntil(() => Shows("panel_union", text), 5f));
+            lock (GameServer.Players.sync)
+            {
+                GameServer.Chat.Message sent = GameServer.Chat.messages.Find((m) => m.speakerId == me.id);
+                Assert.Equal(GameServer.Chat.CHANNEL_ALLIANCE, sent.channel);
+                Assert.Equal(me.unionId, sent.unionId);
+            }
+            // Another player's alliance message is not pushed to a player of another alliance.
+            GameServer.Player other = OtherPlayer();
+            lock (GameServer.Players.sync)
+            {
+                GameServer.Alliance.Create(other, Unique("Bats"), "BAT");
+                GameServer.Chat.Post(other, GameServer.Chat.CHANNEL_ALLIANCE, "0secret of " + other.name);
+                GameServer.Chat.Post(other, GameServer.Chat.CHANNEL_WORLD, "0public of " + other.name);
+            }
+            Program.Tap("tab_world");
+            Assert.True(TestGame.RunUntil(() => Shows("panel_world", "public of " + other.name), 5f));
+            Assert.DoesNotContain(AChatManager.UnionChatInfo.chatMsgs, (c) => c.msgText == "0secret of " + other.name);
+        }
+    
+
+        // Registers a new account, reaches the HUD and opens the mail box from the HUD's button; gives the server's player.
+        static GameServer.Player OpenMail()
+        {
+            GameServer.Player me = OpenChat();
+            Program.Tap("chat_mainView(Clone)/btn_close");
+            Program.Tap("btn_mail");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("mail_view"), 5f));
+            return me;
+        }
+
+        // The player's welcome mail as the client holds it (null when it is not there).
+        static ChatInfo.Chat WelcomeMail(GameServer.Player me)
+        {
+            long msgId;
+            lock (GameServer.Players.sync)
+            {
+                msgId = GameServer.Chat.messages.Find((m) => m.ownerId == me.id).msgId;
+            }
+            return AChatManager.ReportInfo.chatMsgs.Find((c) => c.msgId == msgId);
+        }
+
+        [Fact]
+        public void TheWelcomeMailIsListedAndItsGoldIsCollectedOnce()
+        {
+            GameServer.Player me = OpenMail();
+            Assert.Equal("Welcome, commander", TestGame.Find("mail_view(Clone)").transform.Find("panel_system/content/0/cell_scroll/grid/mail_Title").GetComponent<Text>().text);
+            Assert.True(ViewMailLogic.IsHaveItem(WelcomeMail(me)));
+            int gold = ANetModulesDataAtlas.userInfo.money;
+            Program.Tap("btn_getAll");
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.userInfo.money == gold + GameServer.Chat.welcomeMailGold, 5f));
+            Assert.False(ViewMailLogic.IsHaveItem(WelcomeMail(me)));
+            // A second collect gives nothing more.
+            Program.Tap("btn_getAll");
+            TestGame.RunUntil(() => false, 0.5f);
+            lock (GameServer.Players.sync)
+            {
+                Assert.Equal(gold + GameServer.Chat.welcomeMailGold, me.money);
+            }
+        }
+
+        [Fact]
+        public void SelectedMailsAreDeletedOnTheServerToo()
+        {
+            GameServer.Player me = OpenMail();
+            Program.Tap("btn_edit");
+            Program.Tap("btn_selectAll");
+            long msgId = WelcomeMail(me).msgId;
+            Program.Tap("btn_deleteAll");
+            Assert.DoesNotContain(AChatManager.ReportInfo.chatMsgs, (c) => c.msgId == msgId);
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("text_remind") != null, 2f));
+            Assert.True(TestGame.RunUntil(() =>
+            {
+                lock (GameServer.Players.sync)
+                {
+                    return !GameServer.Chat.messages.Exists((m) => m.ownerId == me.id);
+                }
+            }, 5f));
+        }
+    
+
+        // Opens the friends screen from the HUD's button (the account registered and logged in by OpenChat).
+        static void OpenFriends()
+        {
+            Program.Tap("chat_mainView(Clone)/btn_close");
+            Program.Tap("btn_friends");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("friendsView"), 5f));
+        }
+
+        static string FriendCell(int index, string child)
+        {
+            return "friendsView(Clone)/list_friends/content/" + index + "/" + child;
+        }
+
+        // The object at a path from the root of a screen ("friendsView(Clone)/...") or null.
+        static GameObject At(string path)
+        {
+            int slash = path.IndexOf('/');
+            GameObject root = TestGame.Find(path.Substring(0, slash));
+            Transform found = root != null ? root.transform.Find(path.Substring(slash + 1)) : null;
+            return found != null && found.gameObject.activeInHierarchy ? found.gameObject : null;
+        }
+
+        static bool ServerFriends(GameServer.Player a, GameServer.Player b)
+        {
+            lock (GameServer.Players.sync)
+            {
+                return GameServer.Friends.friends.ContainsKey(a.id) && GameServer.Friends.friends[a.id].Contains(b.id)
+                    && GameServer.Friends.friends.ContainsKey(b.id) && GameServer.Friends.friends[b.id].Contains(a.id);
+            }
+        }
+
+        static bool ServerApplied(GameServer.Player from, GameServer.Player to)
+        {
+            lock (GameServer.Players.sync)
+            {
+                return GameServer.Friends.applicants.ContainsKey(to.id) && GameServer.Friends.applicants[to.id].Contains(from.id);
+            }
+        }
+
+        [Fact]
+        public void AnApplicationIsAgreedAndBothAreFriends()
+        {
+            GameServer.Player me = OpenChat();
+            GameServer.Player other = OtherPlayer();
+            lock (GameServer.Players.sync)
+            {
+                Assert.True(GameServer.Friends.Apply(other, me));
+            }
+            OpenFriends();
+            // cells: 0 "My friends", 1 "Friend requests", 2 the applicant, 3 "Facebook friends"
+            Assert.True(TestGame.RunUntil(() => At(FriendCell(2, "btn_agree")) != null, 5f));
+            Assert.Equal(other.name, At(FriendCell(2, "cell_name")).GetComponent<Text>().text);
+            Program.Tap(FriendCell(2, "btn_agree"));
+            Assert.True(TestGame.RunUntil(() => At(FriendCell(1, "btn_delete")) != null, 5f));
+            Assert.Equal(other.name, At(FriendCell(1, "cell_name")).GetComponent<Text>().text);
+            Assert.True(ServerFriends(me, other));
+            Assert.False(ServerApplied(other, me));
+            Assert.Empty(FriendBase.applicants);
+        }
+
+        [Fact]
+        public void ARefusedApplicationIsGoneAndAFriendIsDeleted()
+        {
+            GameServer.Player me = OpenChat();
+            GameServer.Player applicant = OtherPlayer();
+            GameServer.Player friend = OtherPlayer();
+            lock (GameServer.Players.sync)
+            {
+                GameServer.Friends.Apply(applicant, me);
+                GameServer.Friends.Apply(friend, me);
+                GameServer.Friends.Apply(me, friend);
+            }
+            Assert.True(ServerFriends(me, friend));
+            OpenFriends();
+            // cells: 0, 1 the friend, 2 "Friend requests", 3 the applicant, 4
+            Assert.True(TestGame.RunUntil(() => At(FriendCell(3, "btn_refuse")) != null, 5f));
+            Program.Tap(FriendCell(3, "btn_refuse"));
+            Assert.True(TestGame.RunUntil(() => !ServerApplied(applicant, me) && FriendBase.applicants.Count == 0, 5f));
+            Assert.False(ServerFriends(me, applicant));
+            Program.Tap(FriendCell(1, "btn_delete"));
+            Assert.True(TestGame.RunUntil(() => !ServerFriends(me, friend) && FriendBase.friends.Count == 0, 5f));
+            Assert.Null(At(FriendCell(1, "btn_delete")));
+        }
+
+        [Fact]
+        public void AFoundPlayerGetsTheApplicationAndWrongNamesAreRefused()
+        {
+            GameServer.Player me = OpenChat();
+            GameServer.Player other = OtherPlayer();
+            OpenFriends();
+            Program.TypeText("input_friend " + other.name);
+            Program.Tap("btn_addFriend");
+            Assert.True(TestGame.RunUntil(() => ServerApplied(me, other), 5f));
+            // Again, oneself, no one, an empty input: nothing changes.
+            Program.TypeText("input_friend " + other.id);
+            Program.Tap("btn_addFriend");
+            Program.TypeText("input_friend " + me.name);
+            Program.Tap("btn_addFriend");
+            Program.TypeText("input_friend nobody" + other.id);
+            Program.Tap("btn_addFriend");
+            Program.TypeText("input_friend   ");
+            Program.Tap("btn_addFriend");
+            TestGame.RunUntil(() => false, 0.5f);
+            lock (GameServer.Players.sync)
+            {
+                Assert.Single(GameServer.Friends.applicants[other.id]);
+                Assert.False(GameServer.Friends.applicants.ContainsKey(me.id) && GameServer.Friends.applicants[me.id].Count > 0);
+            }
+        }
+    }
+}
