@@ -11,8 +11,6 @@ namespace Framework.Tests
     /// </summary>
     public class ResearchTests : IDisposable
     {
-        static int accounts;
-
         public void Dispose()
         {
             ANetManager.Close();
@@ -20,17 +18,7 @@ namespace Framework.Tests
 
         static void LoginNewAccount()
         {
-            ANetManager.Close();
-            TestGame.StartServer();
-            TestGame.Boot();
-            Assert.True(TestGame.RunUntil(() => ViewServerLogic.ServerListInfo != null, 10f));
-            accounts++;
-            Program.Tap("btn_register");
-            Program.TypeText("input_account research" + DateTime.Now.Ticks % 100000 + "x" + accounts);
-            Program.TypeText("inout_passwrod secret1");
-            Program.TypeText("input_sure secret1");
-            Program.Tap("Btn_sure");
-            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("HUD"), 20f));
+            TestGame.RegisterAndLogIn("research");
         }
 
         static GameServer.Player ServerPlayer()

@@ -111,6 +111,27 @@ namespace Framework.Tests
             throw new TimeoutException("the server stand-in did not start");
         }
 
+        static int accounts;
+
+        /// <summary>
+        /// A new game on the server stand-in: registers a new account on the login screen, which logs in and opens the HUD.
+        /// </summary>
+        public static string RegisterAndLogIn(string prefix)
+        {
+            StartServer();
+            Boot();
+            Assert.True(RunUntil(() => ViewServerLogic.ServerListInfo != null, 10f));
+            accounts++;
+            string account = prefix + DateTime.Now.Ticks % 100000 + "x" + accounts;
+            Program.Tap("btn_register");
+            Program.TypeText("input_account " + account);
+            Program.TypeText("inout_passwrod secret1");
+            Program.TypeText("input_sure secret1");
+            Program.Tap("Btn_sure");
+            Assert.True(RunUntil(() => Framework.AUIManager.IsDialogOpen("HUD"), 20f));
+            return account;
+        }
+
         /// <summary>
         /// Runs frames until the condition holds (true) or the seconds pass (false).
         /// </summary>

@@ -12,8 +12,6 @@ namespace Framework.Tests
     /// </summary>
     public class WorldTests : IDisposable
     {
-        static int accounts;
-
         public void Dispose()
         {
             ANetManager.Close();
@@ -21,17 +19,7 @@ namespace Framework.Tests
 
         static void LoginNewAccount()
         {
-            ANetManager.Close();
-            TestGame.StartServer();
-            TestGame.Boot();
-            Assert.True(TestGame.RunUntil(() => ViewServerLogic.ServerListInfo != null, 10f));
-            accounts++;
-            Program.Tap("btn_register");
-            Program.TypeText("input_account world" + DateTime.Now.Ticks % 100000 + "x" + accounts);
-            Program.TypeText("inout_passwrod secret1");
-            Program.TypeText("input_sure secret1");
-            Program.Tap("Btn_sure");
-            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("HUD"), 20f));
+            TestGame.RegisterAndLogIn("world");
         }
 
         static Vector2 MyCityTile()
