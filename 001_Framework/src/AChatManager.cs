@@ -23,6 +23,8 @@ public static class AChatManager
     public const int CS_REPORT_GET = 734;
     public const int CS_REDPACKET_INFO = 741;
     public const int CS_REDPACKET_ROB = 742;
+    //  推送：我发出和抢到的红包（RoleRedpacket）
+    public const int SC_REDPACKET_ROLE = 743;
 
     // CS_CHAT_GROUP operations
     public const byte GROUP_CREATE = 0;
@@ -130,6 +132,12 @@ public static class AChatManager
         foreach (ChatInfo.Chat chat in netChatInfo.listChatInfo)
         {
             AddChat(chat);
+        }
+        //  打开着的群聊：按新的消息重排
+        if (GroupChatListView.instance != null)
+        {
+            GroupChatListView.instance.chatMsgs.Clear();
+            GroupChatListView.instance.Initialize();
         }
     }
 
@@ -510,12 +518,20 @@ public static class AChatManager
     /// </summary>
     public static void SendRobRedpacketMsg()
     {
+        // 点中的红包消息：正文为 TEXT_REDPACKET 加红包 id
+        currentRPId = long.Parse(ViewChatLogic.clickChatInfo.msgText.Substring(1));
         long redpacketId = currentRPId;
         ANetManager.SocketGameSend((NetStream writer) =>
         {
             writer.WriteInt32(CS_REDPACKET_ROB);
             writer.WriteInt64(redpacketId);
         });
+    }
+
+    [Net(1, NetRoleType.Self, SC_REDPACKET_ROLE)]
+    static void RoleRedpacketHandler(NetStream reader)
+    {
+        ANetModulesDataAtlas.userRedpacket.ReadFromNet(reader);
     }
 
     [Net(0, NetRoleType.Self, CS_REDPACKET_ROB)]

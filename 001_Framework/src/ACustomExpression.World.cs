@@ -41,4 +41,16 @@ public static partial class ACustomExpression
         return 0;
     }
     #endregion
+
+    #region Territory
+    /// <summary>
+    /// 领土界面：请求自己的城市与领地(230)及产出(229)，两个回包都到后 LTManorProto 打开 PowerView：OpenManor()
+    /// </summary>
+    public static object OpenManor(object[] args)
+    {
+        ProtoExpression.CheckArgCount("OpenManor", args);
+        ManorGroupView.SendOpenRequest();
+        return 0;
+    }
+    #endregion
 }

@@ -26,6 +26,20 @@ public static class AGuide
     /// </summary>
     public static Vector2 selectedTile = -Vector2.one;
 
+    /// <summary>
+    /// 告诉服务器一段引导完成了（服务器记下，下次登录时随登录回包发回）
+    /// </summary>
+    public const int CS_GUIDE_COMPLETED = 751;
+
+    public static void SendGuideCompletedMessage(string guideId)
+    {
+        ANetManager.SocketGameSend((NetStream writer) =>
+        {
+            writer.WriteInt32(CS_GUIDE_COMPLETED);
+            writer.WriteString16(guideId);
+        });
+    }
+
     public static bool isRunning
     {
         get { return TaskGuide.Instance.IsGuideRunning(); }

@@ -19,6 +19,12 @@ public class ArmyTroopProto
         }
     }
 
+    [NetAttribute((byte)1, (byte)1, 10114)]
+    public static void ReceiveMoudle_ArmysEvent(NetStream reader)
+    {
+        ANotifications.OnChangeArmyReceived();
+    }
+
     [NetAttribute((byte)1, (byte)0, 10115)]
     public static void ReceiveMoudle_AllTroop(NetStream reader)
     {

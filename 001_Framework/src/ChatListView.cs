@@ -19,6 +19,9 @@ public class ChatListView : MonoBehaviour
     public GameObject timeCellPrefab;
     public GameObject meCellPrefab;
     public GameObject theyCellPrefab;
+    // 红包消息（ViewChatLogic.TEXT_REDPACKET）的单元格
+    public GameObject meRedPacketPrefab;
+    public GameObject theyRedPacketPrefab;
     // 顶部"加载更多"的提示
     public GameObject updateParent;
     public float cellSpacing = 10f;
@@ -319,6 +322,10 @@ public class ChatListView : MonoBehaviour
     {
         bool isMe = chat.speakerId == ANetModulesDataAtlas.userInfo.joyId;
         GameObject prefab = isMe ? meCellPrefab : theyCellPrefab;
+        if (chat.msgText.StartsWith(ViewChatLogic.TEXT_REDPACKET) && meRedPacketPrefab != null)
+        {
+            prefab = isMe ? meRedPacketPrefab : theyRedPacketPrefab;
+        }
         if (prefab == null)
         {
             return;

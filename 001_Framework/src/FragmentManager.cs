@@ -22,7 +22,7 @@ public class FragmentManager {
 		ANotifications.onItemChange += ANotifications_OnFragment;
         ANotifications.onPackageChange -= ANotifications_OnFragment;
 		ANotifications.onPackageChange += ANotifications_OnFragment;
-		
+		UpdateFromGameItem(ANetModulesDataAtlas.userInfo.itemDic);
 	}
 
     protected void ANotifications_OnFragment()

@@ -39,6 +39,8 @@ public class Global : MonoBehaviour
     {
         ADataAtlasManager.Initialize();
         ACustomExpression.Init();
+        // 表情的图（聊天里的表情代码）
+        RichTextManager.Instance.Init();
         OpenLogin();
     }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Framework;
 
 public class HonorProcess {
@@ -10,5 +11,26 @@ public class HonorProcess {
         completeIndex = ((HighPerformanceNetStream)reader).ReadInt32();
         receivedIndex = ((HighPerformanceNetStream)reader).ReadInt32();
         currentProcess = ((HighPerformanceNetStream)reader).ReadInt32();
+    }
+
+    // The push of the achievements' progress (before the honor wall's answer and a claim's). The tree names no id;
+    // the server stand-in sends the same number.
+    public const int SC_HONOR_PROCESS_LIST = 10207;
+
+    /// <summary>
+    /// Int32 count, then each HonorProcess
+    /// </summary>
+    [Net(1, NetRoleType.Self, SC_HONOR_PROCESS_LIST)]
+    static void HonorProcessListHandler(NetStream reader)
+    {
+        Dictionary<string, HonorProcess> dic = ANetModulesDataAtlas.userInfo.honorProcessDic;
+        dic.Clear();
+        int count = reader.ReadInt32();
+        for (int i = 0; i < count; i++)
+        {
+            HonorProcess process = new HonorProcess();
+            process.ReadFromNet(reader);
+            dic[process.honorID] = process;
+        }
     }
 }

@@ -149,5 +149,7 @@ public static class LoginManager
             UnityEngine.Object.Instantiate(AResource.Load<GameObject>("default/Game/Prefabs/City/cityMap"));
         }
         CityMapManager.instance.Initalize(null);
+        // the new player's guide: from the first step that the server has not been told is finished
+        TaskGuide.Instance.StartNewbieGuide();
     }
 }

@@ -39,4 +39,13 @@ public class LuckTable {
 			alreadyOpenItems.Add (info); // 已开启物品的列表
 		}
 	}
+
+	// The push of the lucky turntable's state: after the login and a spin. The tree names no id; the server stand-in
+	// sends the same number.
+	public const int SC_LUCK_TABLE = 10209;
+
+	[Net(1, NetRoleType.Self, SC_LUCK_TABLE)]
+	static void LuckTableHandler (NetStream reader) {
+		ANetModulesDataAtlas.luckytableInfo.ReadFromNet (reader);
+	}
 }

@@ -187,4 +187,82 @@ public class MissionList
 		}
 		return this.baseMissionMapper.TryGetValue(missionID, out mi) || this.allianceMissionMapper.TryGetValue(missionID, out mi) || this.gloryMissionMapper.TryGetValue(missionID, out mi) || this.countryMissionMapper.TryGetValue(missionID, out mi);
 	}
+
+	// The push of the tasks, after the login and after a task's reward is claimed. The tree names no id; the
+	// server stand-in sends the same number.
+	public const int SC_MISSION_LIST = 10205;
+
+	/// <summary>
+	/// Int32 number of branches; each: String16 branchId ("Main", "Base" ...), Int32 count, then each MissionInfo
+	/// </summary>
+	[Net(1, NetRoleType.Self, SC_MISSION_LIST)]
+	private static void MissionListHandler(NetStream reader)
+	{
+		MissionList list = ANetModulesDataAtlas.missionList;
+		int branchCount = reader.ReadInt32();
+		for (int i = 0; i < branchCount; i++)
+		{
+			string branchId = reader.ReadString16();
+			list.ClearListWithID(branchId);
+			int count = reader.ReadInt32();
+			for (int j = 0; j < count; j++)
+			{
+				MissionInfo mission = new MissionInfo();
+				mission.ReadFromNet(reader);
+				list.AddListWithID(branchId, mission);
+			}
+		}
+	}
+
+	[Net(1, NetRoleType.Other, SC_MISSION_LIST)]
+	private static void MissionListDoEvent(NetStream reader)
+	{
+		if (ViewTaskLogic.instance != null)
+		{
+			ViewTaskLogic.instance.RefreashDialog();
+		}
+		if (ViewHUDLogic.Instance != null)
+		{
+			ViewHUDLogic.Instance.RefreshDataBind("task_text");
+		}
+	}
+
+	// The push of the daily tasks: points, the tasks open today and the chests' states (1 can be opened, 2 opened).
+	public const int SC_DAILY_MISSION_LIST = 10206;
+
+	/// <summary>
+	/// Int32 points gained today; Int32 count, then each MissionInfo; Int32 chests, then each: String16 id, Int32 state
+	/// </summary>
+	[Net(1, NetRoleType.Self, SC_DAILY_MISSION_LIST)]
+	private static void DailyMissionListHandler(NetStream reader)
+	{
+		MissionList list = ANetModulesDataAtlas.missionList;
+		list.gainTotalPoints = reader.ReadInt32();
+		list.dailyMissionMapper.Clear();
+		int count = reader.ReadInt32();
+		for (int i = 0; i < count; i++)
+		{
+			MissionInfo mission = new MissionInfo();
+			mission.ReadFromNet(reader);
+			list.dailyMissionMapper[mission.missonId] = mission;
+		}
+		list.dailyTaskTreasureBoxInfo.Clear();
+		int boxCount = reader.ReadInt32();
+		for (int i = 0; i < boxCount; i++)
+		{
+			string id = reader.ReadString16();
+			list.dailyTaskTreasureBoxInfo[id] = reader.ReadInt32();
+		}
+	}
+
+	[Net(1, NetRoleType.Other, SC_DAILY_MISSION_LIST)]
+	private static void DailyMissionListDoEvent(NetStream reader)
+	{
+		if (ViewTaskDailyLogic.instance != null)
+		{
+			ViewTaskDailyLogic.instance.ClearAllTaskDailyCell();
+			ViewTaskDailyLogic.instance.StartBegin();
+			ViewTaskDailyLogic.instance.RefreshDataBind();
+		}
+	}
 }

@@ -86,7 +86,8 @@ public partial class TaskGuide : MonoBehaviour
             if (btn != null)
             {
                 btn.gameObject.SetActive(true);
-                btn.onClick.AddListener(() =>
+                // 箭头和遮罩指着选择按钮，点它结束这段对话
+                ClickButton(btn.GetComponent<RectTransform>(), (int)ZaldeVexConst.ArrowDirection.Up, 60, () =>
                 {
                     HangupGuideStep();
                     if (!string.IsNullOrEmpty(chooseOperate))

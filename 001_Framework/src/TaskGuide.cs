@@ -184,6 +184,7 @@ public partial class TaskGuide : MonoBehaviour
     /// </summary>
     public void ActiveGuideComplete()
     {
+        CompleteActiveGuide();
     }
 
     void SetGuideStep(GuideStep step)

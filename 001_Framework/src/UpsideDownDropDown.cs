@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// A drop-down whose list (template) opens above it. Show(index) picks the option at index and shows it as the caption.
+/// A drop-down whose list (template) opens above it. Show(index) picks the option at index (its onValueChanged runs) and shows it as the caption.
 /// </summary>
 public class UpsideDownDropDown : Dropdown
 {
@@ -12,7 +12,12 @@ public class UpsideDownDropDown : Dropdown
         {
             return;
         }
-        value = Mathf.Clamp(index, 0, options.Count - 1);
+        int picked = Mathf.Clamp(index, 0, options.Count - 1);
+        if (picked == value)
+        {
+            onValueChanged.Invoke(picked);
+        }
+        value = picked;
         RefreshShownValue();
     }
 }

@@ -75,6 +75,42 @@ public class ViewBuyPowerLogic : UIViewDataBind
         });
     }
 
+    // The push of the stamina purchases: after the login and a purchase. The tree names no id; the server stand-in
+    // sends the same number.
+    public const int SC_STAMINA_BUY_INFO = 10208;
+
+    static byte buyStaminaResult;
+
+    /// <summary>
+    /// 购买体力的回复：Byte 结果（0 成功，1 金币不足，2 今日次数已用完）
+    /// </summary>
+    [Net(0, NetRoleType.Self, (int)NetChannel.C2G_BuyStamina)]
+    static void BuyStaminaHandler(NetStream reader)
+    {
+        buyStaminaResult = reader.ReadByte();
+        ADebug.Log("BuyStamina result " + buyStaminaResult);
+    }
+
+    /// <summary>
+    /// 体力购买信息：Int32 今日已购次数，Int32 每日次数上限，然后是体力（Stamina.ReadFormNet）
+    /// </summary>
+    [Net(1, NetRoleType.Self, SC_STAMINA_BUY_INFO)]
+    static void StaminaBuyInfoHandler(NetStream reader)
+    {
+        ANetModulesDataAtlas.stamina.bugTimes = reader.ReadInt32();
+        ANetModulesDataAtlas.stamina.maxTimes = reader.ReadInt32();
+        ANetModulesDataAtlas.stamina.ReadFormNet(reader);
+    }
+
+    [Net(1, NetRoleType.Other, SC_STAMINA_BUY_INFO)]
+    static void StaminaBuyInfoDoEvent(NetStream reader)
+    {
+        if (instance != null)
+        {
+            RefreashView(reader);
+        }
+    }
+
     public static void RefreashView(NetStream reader = null)
     {
         instance.StartBegin();

@@ -5,11 +5,12 @@ using UnityEngine.UI;
 
 /// <summary>
 /// 聊天界面：世界/联盟/群聊的输入（键盘、语音、公告三种输入方式）与发送，和点中消息时记下的消息与位置。
-/// 消息正文的第一个字符是种类：0 普通文字，1 分享的战报，2 分享的侦察报告（其后为报告 id）。
+/// 消息正文的第一个字符是种类：0 普通文字，1 分享的战报，2 分享的侦察报告（其后为报告 id），3 红包（其后为红包 id）。
 /// </summary>
 public class ViewChatLogic : UIViewDataBind
 {
     public const string TEXT_NORMAL = "0";
+    public const string TEXT_REDPACKET = "3";
 
     public static ViewChatLogic instance;
     //  点中的消息与点击位置（弹出操作菜单用）
@@ -61,6 +62,9 @@ public class ViewChatLogic : UIViewDataBind
             case "panel_union":
                 panelUnion = dataBind.gameObject;
                 panelUnion.SetActive(AChatManager.currentGroupId == 0 && AChatManager.channel == ZaldeVexConst.CHANNEL_ALLIANCE);
+                break;
+            case "panel_group":
+                dataBind.gameObject.SetActive(AChatManager.currentGroupId != 0);
                 break;
         }
         yield break;

@@ -142,7 +142,7 @@ public class ViewDefenseLogic : UIViewDataBind
     {
         instance = this;
         wall = (Wall)currentBuildingInfo.componentDic["wall"];
-        currentCity = ANetModulesDataAtlas.cityDic[0];
+        currentCity = ANetModulesDataAtlas.cityDic[ANetModulesDataAtlas.currentCityId];
         dateBaseID = currentBuildingInfo.dataBaseId;
         Dialog dialog = gameObject.GetComponent<Dialog>();
         if (wall.state == 0 && currentCity.fireState == 0)

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The material synthesis dialog: joins count of the picked material (ViewStorageBox's selectedMaterial) into the next level's material.
-/// Its button runs the "SendSynthesisMessage" expression.
+/// Its button runs the "Synthesis" expression.
 /// </summary>
 public class ViewEquSynthesis : UIViewDataBind
 {

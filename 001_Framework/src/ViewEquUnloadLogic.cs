@@ -3,8 +3,8 @@ using Framework;
 using UnityEngine;
 
 /// <summary>
-/// The equipment slot dialog ("EquUnloadView"): the slot picked on the commander (selectedEquType), the equipment
-/// that can be made for it (ViewEquMakeListLogic's list) and taking the worn one off.
+/// The equipment slot dialog ("EquUnloadView"): the slot picked on the commander (selectedEquType); its "btn_make"
+/// module opens the equipment that can be made for it (ViewEquMakeListLogic's list).
 /// </summary>
 public class ViewEquUnloadLogic : UIViewDataBind
 {

@@ -20,6 +20,11 @@ public class ViewFragmentInfoLogic : UIViewDataBind {
 	
 	public override IEnumerator<float> Bind(DataBind dataBind)
 	{
+		// the dialog binds once as it opens, before ShowFragmentInfo gives it its fragment (and binds again)
+		if (fragmentData == null)
+		{
+			yield break;
+		}
 
 		switch (dataBind.key)
 		{

@@ -35,8 +35,33 @@ public class ViewInvitationUserInfoLogic : UIViewDataBind
             case "heroName":
                 dataBind.Text.text = userInfo.userName;
                 break;
+            case "eff_list":
+                ListViewPro effList = dataBind.GetComponent<ListViewPro>();
+                effList.Adapter = effList.gameObject.AddComponentSafe<ViewHeroEffListAdapter>();
+                break;
+            case "honor_list":
+                ListView honorList = dataBind.GetComponent<ListView>();
+                honorList.Adapter = honorList.gameObject.AddComponentSafe<ViewHeroInfoHonorAdapter>();
+                break;
         }
         yield break;
+    }
+
+    /// <summary>
+    /// Asks the server for the commander's statistics and medals (321); they fill the effect list and the honour wall.
+    /// </summary>
+    public override void StartBegin()
+    {
+        UnionInfo.OnOtherPlayerDetailUpdate = OnDetail;
+        UnionInfo.SendGetOtherPlayerDetail(ANetModulesDataAtlas.userInfo.joyId);
+    }
+
+    void OnDetail()
+    {
+        UnionInfo.OnOtherPlayerDetailUpdate = null;
+        allDetails = new List<Detail>(UnionInfo.selectedUnionPlayerInfo.Details);
+        RefreshDataBind("eff_list");
+        RefreshDataBind("honor_list");
     }
 
     public override void OnSpawn()

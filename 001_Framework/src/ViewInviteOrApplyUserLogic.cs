@@ -84,7 +84,7 @@ public class ViewInviteOrApplyUserLogic : UIViewDataBind
                 }
                 else if (ANetModulesDataAtlas.applyORinvition == 2)
                 {
-                    if (ANetModulesDataAtlas.selectedMember.iconType == 0)
+                    if (ANetModulesDataAtlas.selectedUser.iconType == 0)
                     {
                         Heroicon hic = ADataAtlasManager.GetDataWithTypeById<Heroicon>(ANetModulesDataAtlas.selectedUser.iconId);
                         Iconlist icl = ADataAtlasManager.GetDataWithTypeById<Iconlist>(hic.heroIcon);

@@ -65,8 +65,11 @@ public class ViewRedPacketRecordLogic : UIViewDataBind
     public void Refresh()
     {
         RefreshDataBind();
-        if (recordList != null)
+        // 列表可能在 Bind 之前就已按旧的详情填好
+        recordList = GetDataBind("record_list").GetComponent<ListView>();
+        if (recordList.Adapter != null)
         {
+            recordList.Adapter.Initialize();
             recordList.RefreshData();
         }
     }

@@ -124,6 +124,7 @@ public class ViewSearchListAdapter : ListViewAdapter
         }
         if (listview != null)
         {
+            Initialize();
             listview.RefreshData();
         }
     }
@@ -146,6 +147,7 @@ public class ViewSearchListAdapter : ListViewAdapter
     {
         if (instance != null && instance.listview != null)
         {
+            instance.Initialize();
             instance.listview.RefreshData();
         }
     }

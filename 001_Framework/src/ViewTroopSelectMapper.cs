@@ -157,6 +157,11 @@ public class ViewTroopSelectMapper : UIViewDataBind
 
     private void SetArmySlot(GameObject parent, int troopId, int slotId)
     {
+        // a cell filled again (the list refreshed) shows the slot once
+        foreach (Transform child in parent.transform)
+        {
+            Destroy(child.gameObject);
+        }
         ArmyTroopGroupCell cell = ArmyTroopGroupCell.Create(troopId, slotId);
         cell.SetToggleEnable(true);
         ZaldeVexTools.SetParent(cell.transform, parent.transform);

@@ -58,8 +58,8 @@ public class ViewUnionDonationRankLogic : UIViewDataBind
         listViewDay = dataBind.transform.FindChild("Grid").GetComponent<ListView>();
         ViewUnionDonationRankDayAdapter dayAdapter = listViewDay.gameObject.AddComponent<ViewUnionDonationRankDayAdapter>();
         listViewDay.Adapter = dayAdapter;
-        dayAdapter.RefreshList();
         needRefreshDay = true;
+        dayAdapter.RefreshList();
         listViewDay.transform.parent.gameObject.SetActive(true);
         break;
 

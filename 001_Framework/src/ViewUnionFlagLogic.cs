@@ -91,6 +91,13 @@ public class ViewUnionFlagLogic : UIViewDataBind
 	public override void StartEnd ()
 	{
 		RefreshFlag (UnionInfo.UserUnion.flagIcon);
+		if (ANetModulesDataAtlas.unionFlagList.Count == 0) {
+			foreach (Iconlist icon in ADataAtlasManager.GetDataWithType<Iconlist> ().Values) {
+				if (icon.id.StartsWith ("allianceFlag_")) {
+					ANetModulesDataAtlas.unionFlagList.Add (icon.id);
+				}
+			}
+		}
 		listViewInstance.Adapter = listViewInstance.gameObject.AddComponent<ViewUnionFlagAdapter> ();
 	}
 

@@ -53,7 +53,7 @@ public class ViewUnionStoreItemLogic : UIViewDataBind
         if (ViewUnionStoreLogic.Instance.panelStore.activeInHierarchy) //商店面板激活
         {
             goodsList = UnionInfo.shopGoodsInfoList;
-            this.itemPrize = ViewUnionStoreCell.selectedCell.unionGoods[ANetModulesDataAtlas.selectedIndex].alliancePrice;
+            this.itemPrize = ViewUnionStoreCell.selectedCell.unionGoods[ANetModulesDataAtlas.selectedIndex].personPrice;
             this.buyMaxCount = Mathf.Max((int)(this.personalDonation / this.itemPrize), 1);
         }
         else

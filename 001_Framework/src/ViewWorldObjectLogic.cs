@@ -181,6 +181,7 @@ public class ViewWorldObjectLogic : UIViewDataBind
 
 	public override void Awake()
 	{
+		instance = this;
 		base.Awake();
 		InitializeModuleTable();
 	}

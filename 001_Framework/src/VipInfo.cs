@@ -25,4 +25,19 @@ public class VipInfo {
         exp = 0;
         state = 0;
     }
+
+    // The push of the VIP state (after the login). The tree names no id; the server stand-in sends the same number.
+    public const int SC_VIP_INFO = 10210;
+
+    [Net(1, NetRoleType.Self, SC_VIP_INFO)]
+    static void VipInfoHandler(NetStream reader)
+    {
+        ANetModulesDataAtlas.vipInfo.ReadFromNet(reader);
+    }
+
+    [Net(1, NetRoleType.Other, SC_VIP_INFO)]
+    static void VipInfoDoEvent(NetStream reader)
+    {
+        ANotifications.OnVipChanged();
+    }
 }

@@ -18,6 +18,10 @@ public abstract class WorldBaseGarrison : WorldBaseObject
             }
             buildTimer.ReadFromNet(reader);
         }
+        else
+        {
+            buildTimer = null;
+        }
 
         base.ReadFromNet(reader);
 

@@ -105,7 +105,7 @@ public class WorldMovingCity : WorldBaseObject
         if (migrationResult == (int)MigrationEnum.REQUEST_SUCCESS)
         {
             oldCastlePostion = reader.ReadInt32();
-            int targetPos = reader.ReadInt32();
+            ANetModulesDataAtlas.cityDic[ANetModulesDataAtlas.currentCityId].position = reader.ReadInt32();
         }
     }
     /// <summary>
@@ -116,7 +116,7 @@ public class WorldMovingCity : WorldBaseObject
     {
         if (migrationResult == (int)MigrationEnum.REQUEST_SUCCESS)
         {
-            AUIManager.CloseDialog("modulesDialogWorld12");
+            AUIManager.CloseDialog("modulesDialogWorld");
             Move2NewCity();   
         }
     }
@@ -178,7 +178,7 @@ public class WorldMovingCity : WorldBaseObject
     {
         int coordinate = ANetModulesDataAtlas.cityDic[ANetModulesDataAtlas.currentCityId].position;
         Vector2 coordinate_new = MapTool.Position2Coordinate(coordinate);
-        AWorldMapLogic.instance.MainCityPositionUpdate(0, coordinate, false);
+        AWorldMapLogic.instance.MainCityPositionUpdate(ANetModulesDataAtlas.currentCityId, coordinate, false);
         Vector2 vec1 = MapTool.Tile2World(coordinate_new);
         Vector3 newpos = vec1 + new Vector2(0f, -(float)(ATiledMap.Instance.worldMap.tileheight / 2d)) ;
         Action reachNewHomeCallBack = () =>

@@ -13,6 +13,21 @@ public class WorldPathLogic : MonoBehaviour
     private float length = -1f;
     private float startX;
 
+    // 每帧：部队沿路线前进（路线持有本物体，路线结束时一起销毁）
+    void Update()
+    {
+        if (lInfo == null)
+        {
+            return;
+        }
+        if (lInfo.lineObj == null)
+        {
+            lInfo.lineObj = gameObject;
+            lInfo.lineLogic = this;
+        }
+        lInfo.Update(Time.deltaTime);
+    }
+
     public void SetProgress(float progress)
     {
         if (meshTransA == null || meshTransB == null)

@@ -215,6 +215,7 @@ public class ViewAccelerateWithPropsLogic : UIViewDataBind
 	}
 
 	public void RefreashDialogFull(){
+		if (!AUIManager.IsDialogOpen ("AcceWithPropsDialog")) return;	// closed (the work became free or ended) before this delayed refresh
 		Destroy ();
 		StartBegin ();
 		RefreshDataBind ();

@@ -17,6 +17,7 @@ namespace GameServer
         public const int SC_CHAT_MSGS = 713;
         public const int CS_MAIL_REWARD = 731;
         public const int CS_MAIL_OPERATE = 732;
+        public const int CS_GM_MAIL = 152;
 
         public const byte CHANNEL_WORLD = 1;
         public const byte CHANNEL_ALLIANCE = 2;
@@ -55,6 +56,8 @@ namespace GameServer
         static long lastMsgId;
         public static List<Message> messages = new List<Message>();
         public static List<Session> online = new List<Session>();
+        // what players wrote to the game masters
+        public static List<string> gmMails = new List<string>();
         // the players who got the welcome mail (once each, even when they delete it)
         static HashSet<long> welcomed = new HashSet<long>();
 
@@ -94,14 +97,24 @@ namespace GameServer
                 list.RemoveRange(0, list.Count - pageCount * 2);
             }
             list.AddRange(mails);
-            s.Push(SC_CHAT_MSGS, (w) => WriteMessages(w, list));
+            List<ChatGroups.Group> groups = ChatGroups.GroupsOf(p.id);
+            s.Push(SC_CHAT_MSGS, (w) => WriteMessages(w, list, groups));
+            RedPackets.PushRole(s);
         }
 
         static bool CanRead(Player p, Message m)
         {
+            if (BlockList.Blocks(p.id, m.speakerId))
+            {
+                return false;
+            }
             if (m.channel == CHANNEL_MAIL)
             {
                 return m.ownerId == p.id;
+            }
+            if (m.channel == ChatGroups.CHANNEL_GROUP)
+            {
+                return ChatGroups.IsMember(p.id, m.groupId);
             }
             if (m.channel == CHANNEL_ALLIANCE)
             {
@@ -150,7 +163,12 @@ namespace GameServer
             {
                 channel = CHANNEL_WORLD;
             }
-            if (channel != CHANNEL_WORLD && channel != CHANNEL_ALLIANCE)
+            if (channel == ChatGroups.CHANNEL_GROUP && !ChatGroups.IsMember(p.id, groupId))
+            {
+                Program.Log("chat from " + p.id + ": not in group " + groupId);
+                return;
+            }
+            if (channel != CHANNEL_WORLD && channel != CHANNEL_ALLIANCE && channel != ChatGroups.CHANNEL_GROUP)
             {
                 Program.Log("chat from " + p.id + ": channel " + channel + " not served");
                 return;
@@ -160,7 +178,7 @@ namespace GameServer
                 Program.Log("chat from " + p.id + ": no alliance");
                 return;
             }
-            Post(p, channel, text);
+            Post(p, channel, channel == ChatGroups.CHANNEL_GROUP ? groupId : 0, text);
         }
 
         /// <summary>
@@ -168,7 +186,12 @@ namespace GameServer
         /// </summary>
         public static Message Post(Player p, byte channel, string text)
         {
-            Message m = NewMessage(channel, channel == CHANNEL_ALLIANCE ? p.unionId : 0, p, text);
+            return Post(p, channel, 0, text);
+        }
+
+        public static Message Post(Player p, byte channel, long groupId, string text)
+        {
+            Message m = NewMessage(channel, channel == CHANNEL_ALLIANCE ? p.unionId : groupId, p, text);
             List<Message> one = new List<Message>();
             one.Add(m);
             foreach (Session other in online.ToArray())
@@ -242,6 +265,23 @@ namespace GameServer
         }
 
         /// <summary>
+        /// Request: String16 the player's message to the game masters, String16 the game's channel. Kept (mails to the GM
+        /// team) when it has text, at most 200 characters. Reply: Byte result (0 kept).
+        /// </summary>
+        public static void OnGMMail(Session s, ProtocolStream r)
+        {
+            string content = r.ReadString16();
+            string channel = r.ReadString16();
+            byte result = (byte)(content == null || content.Trim().Length == 0 || content.Length > maxTextLength ? 1 : 0);
+            if (result == 0)
+            {
+                gmMails.Add(s.player.name + " (" + channel + "): " + content);
+            }
+            Program.Log("mail to the GM from player " + s.player.id + ": result " + result);
+            s.Reply(CS_GM_MAIL, (w) => w.WriteByte(result));
+        }
+
+        /// <summary>
         /// Request: Byte operate (0 read, 1 delete, 2 lock), Int32 count, Int64 each msgId. Deleting removes the player's mails.
         /// </summary>
         public static void OnMailOperate(Session s, ProtocolStream r)
@@ -275,7 +315,27 @@ namespace GameServer
             }
         }
 
+        /// <summary>
+        /// A group made, grown or renamed: its members online (but the one who did it, who has the reply) get it.
+        /// </summary>
+        public static void PushGroup(ChatGroups.Group group, long doneBy)
+        {
+            List<ChatGroups.Group> one = new List<ChatGroups.Group> { group };
+            foreach (Session other in online.ToArray())
+            {
+                if (other.player != null && other.player.id != doneBy && group.members.Contains(other.player.id))
+                {
+                    other.Push(SC_CHAT_MSGS, (w) => WriteMessages(w, new List<Message>(), one));
+                }
+            }
+        }
+
         static void WriteMessages(ProtocolStream w, List<Message> list)
+        {
+            WriteMessages(w, list, new List<ChatGroups.Group>());
+        }
+
+        static void WriteMessages(ProtocolStream w, List<Message> list, List<ChatGroups.Group> groups)
         {
             w.WriteInt16(0);
             w.WriteInt32(list.Count);
@@ -310,7 +370,11 @@ namespace GameServer
                 w.WriteBytes(attachment);
                 w.WriteString16("");
             }
-            w.WriteInt32(0);
+            w.WriteInt32(groups.Count);
+            foreach (ChatGroups.Group g in groups)
+            {
+                ChatGroups.Write(w, g);
+            }
         }
     }
 }

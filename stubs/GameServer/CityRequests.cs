@@ -1,6 +1,7 @@
 // Part of the game's server stand-in: the city's buildings: build (request 3), upgrade (4), speed up (9), cancel a build
-// (24) or an upgrade (25), remove (15) and cancel the removal (83), collect a resource building's output (7), unlock a
-// locked area (90).
+// (24) or an upgrade (25), remove (15) and cancel the removal (83), collect a resource building's output (7) and a
+// barracks' trained soldiers (6), unlock a locked area (90), hire the second build queue (73), repair the city wall
+// (14) and put out the city's fire (22).
 // After each, and when a build, upgrade or removal ends, the server pushes the whole city and the player's gold
 // (Research.SC_CITY 10009, the client's ResearchNet.ReadCity). The building table mirrors the client's Building and Buildinglevel rows.
 using System;
@@ -33,11 +34,25 @@ namespace GameServer
         }
     }
 
+    /// <summary>
+    /// The "wall" component of the city wall (Fence): its state (0 whole, 1 damaged), durability now and at most.
+    /// </summary>
+    public class WallState
+    {
+        public int state;
+        public int value;
+        public int totalValue;
+    }
+
     public static class CityRequests
     {
         public const int CS_BUILD = 3;
         public const int CS_LEVEL_UP = 4;
         public const int CS_COLLECT = 7;
+        public const int CS_COLLECT_TROOPS = 6;
+        public const int CS_HIRE_QUEUE = 73;
+        public const int CS_REPAIR_WALL = 14;
+        public const int CS_PUT_OUT_FIRE = 22;
         public const int CS_ACCELERATE = 9;
         public const int CS_REMOVE = 15;
         public const int CS_CANCEL_BUILD = 24;
@@ -47,6 +62,18 @@ namespace GameServer
 
         // A build or upgrade with this many seconds or fewer left may be finished free (the building's state 2).
         public const long freeSeconds = 300;
+        // The wall: its durability, what a new player's wall has left, what a repair gives back, the seconds until the
+        // next repair (the building's REPAIR timer), and the gold to put out the city's fire (the client shows 50 and 50).
+        public const int wallDurability = 1000;
+        public const int damagedWallDurability = 850;
+        public const int wallRepairAmount = 50;
+        public const long wallRepairSeconds = 60;
+        public const int putOutFireGold = 50;
+
+        // What a new player's first barracks holds trained, waiting to be collected: army id, soldiers.
+        public static string[] startTrained = new string[] { "Army_1", "10" };
+        // The name (timerType) of the build queue bought with gold (ViewHUDHireLogic's "QUEUE").
+        public const string hiredQueueType = "QUEUE";
         // The removal of a building takes this many seconds a level.
         public const long removeSecondsPerLevel = 30;
 
@@ -202,16 +229,33 @@ namespace GameServer
             return false;
         }
 
+        // The first idle build queue (a hired one only while its hire lasts).
         static BuildQueue FreeQueue(City city)
         {
             foreach (BuildQueue queue in city.buildQueues)
             {
-                if (queue.buildingDataBaseID == 0)
+                if (queue.buildingDataBaseID == 0 && (queue.timerType != hiredQueueType || queue.start + queue.last > Players.Now()))
                 {
                     return queue;
                 }
             }
             return null;
+        }
+
+        // Frees the building's queue. The hired queue's start and last are its hire, which go on.
+        static void ReleaseQueue(City city, long dataBaseId)
+        {
+            BuildQueue queue = QueueOf(city, dataBaseId);
+            if (queue == null)
+            {
+                return;
+            }
+            if (queue.timerType != hiredQueueType)
+            {
+                queue.start = 0;
+                queue.last = 0;
+            }
+            queue.buildingDataBaseID = 0;
         }
 
         static BuildQueue QueueOf(City city, long dataBaseId)
@@ -245,8 +289,11 @@ namespace GameServer
             b.serverState = seconds <= freeSeconds ? 2 : 1;
             if (queue != null)
             {
-                queue.start = now;
-                queue.last = seconds;
+                if (queue.timerType != hiredQueueType)
+                {
+                    queue.start = now;
+                    queue.last = seconds;
+                }
                 queue.buildingDataBaseID = b.dataBaseId;
             }
         }
@@ -273,13 +320,7 @@ namespace GameServer
                 }
             }
             b.serverState = 0;
-            BuildQueue queue = QueueOf(city, b.dataBaseId);
-            if (queue != null)
-            {
-                queue.start = 0;
-                queue.last = 0;
-                queue.buildingDataBaseID = 0;
-            }
+            ReleaseQueue(city, b.dataBaseId);
         }
 
         // Ends every work whose time is up, and makes a work whose time left is within the free time free (state 2).
@@ -290,6 +331,10 @@ namespace GameServer
             {
                 foreach (Building b in new List<Building>(city.buildings))
                 {
+                    if (b.timers.RemoveAll((t) => t.type == "REPAIR" && t.start + t.last <= now) > 0)
+                    {
+                        changed = true;
+                    }
                     TimerState timer = WorkTimer(b);
                     if (timer == null)
                     {
@@ -615,13 +660,7 @@ namespace GameServer
                 }
                 b.timers.Remove(timer);
                 b.serverState = 0;
-                BuildQueue queue = QueueOf(city, b.dataBaseId);
-                if (queue != null)
-                {
-                    queue.start = 0;
-                    queue.last = 0;
-                    queue.buildingDataBaseID = 0;
-                }
+                ReleaseQueue(city, b.dataBaseId);
                 if (timerType == "CREATE")
                 {
                     city.buildings.Remove(b);
@@ -679,13 +718,7 @@ namespace GameServer
             {
                 b.timers.Remove(timer);
                 b.serverState = 0;
-                BuildQueue queue = QueueOf(city, b.dataBaseId);
-                if (queue != null)
-                {
-                    queue.start = 0;
-                    queue.last = 0;
-                    queue.buildingDataBaseID = 0;
-                }
+                ReleaseQueue(city, b.dataBaseId);
             }
             Program.Log("cancel removal " + dataBaseId + ": " + result);
             s.Reply(CS_CANCEL_REMOVE, (w) => w.WriteByte(result));
@@ -763,6 +796,188 @@ namespace GameServer
                 city.unlockedLands.Add(landId);
             }
             Program.Log("unlock " + landId + ": " + (refused ?? "ok"));
+            PushCity(s, city, now);
+        }
+
+        /// <summary>
+        /// Request 6: Int32 city id, Int64 barracks. Reply: Byte result (0 collected, 1 nothing trained) and, when
+        /// collected, Int64 barracks. The soldiers join their card and the city's defending army; the cards and the
+        /// city are pushed.
+        /// </summary>
+        public static void OnCollectTroops(Session s, ProtocolStream r)
+        {
+            r.ReadInt32();
+            long dataBaseId = r.ReadInt64();
+            Player p = s.player;
+            long now = Players.Now();
+            Building b;
+            City city = CityOf(p, dataBaseId, out b);
+            ArmyTrainState train = b == null ? null : b.armyTrain;
+            byte result = (byte)(train != null && train.state == 2 ? 0 : 1);
+            List<CardState> cards = new List<CardState>();
+            if (result == 0)
+            {
+                Troops.Ensure(p);
+                foreach (CardState card in p.cards)
+                {
+                    if (card.id == train.armyID)
+                    {
+                        card.count += train.trainCount;
+                        cards.Add(card);
+                    }
+                }
+                List<Army> armies;
+                if (!city.armies.TryGetValue(train.armyID, out armies))
+                {
+                    armies = new List<Army>();
+                    city.armies[train.armyID] = armies;
+                }
+                Army defending = armies.Find((a) => a.state == 0);
+                if (defending == null)
+                {
+                    defending = new Army();
+                    defending.id = train.armyID;
+                    armies.Add(defending);
+                }
+                defending.count += train.trainCount;
+            }
+            Program.Log("collect troops " + dataBaseId + ": " + (result == 0 ? train.trainCount + " " + train.armyID : "nothing trained"));
+            s.Reply(CS_COLLECT_TROOPS, (w) =>
+            {
+                w.WriteByte(result);
+                if (result == 0)
+                {
+                    w.WriteInt64(dataBaseId);
+                }
+            });
+            if (result == 0)
+            {
+                train.state = 0;
+                train.armyID = "";
+                train.trainCount = 0;
+                Troops.PushCards(s, cards);
+                PushCity(s, city, now);
+            }
+        }
+
+        /// <summary>
+        /// Request 73: Int32 city id. Hires the second build queue ("QUEUE") for GameRules.specialBuildQueueTime seconds
+        /// for GameRules.specialBuildQueueCost gold; hired again, its time is lengthened. No reply is read: the city is pushed.
+        /// </summary>
+        public static void OnHireQueue(Session s, ProtocolStream r)
+        {
+            int cityId = r.ReadInt32();
+            Player p = s.player;
+            long now = Players.Now();
+            City city = FindCity(p, cityId);
+            string refused = null;
+            if (p.money < GameRules.specialBuildQueueCost)
+            {
+                refused = "too little gold";
+            }
+            else
+            {
+                p.money -= GameRules.specialBuildQueueCost;
+                BuildQueue hired = city.buildQueues.Find((q) => q.timerType == hiredQueueType);
+                if (hired == null)
+                {
+                    hired = new BuildQueue(hiredQueueType);
+                    city.buildQueues.Add(hired);
+                }
+                if (hired.start + hired.last <= now)
+                {
+                    hired.start = now;
+                    hired.last = 0;
+                }
+                hired.last += GameRules.specialBuildQueueTime;
+            }
+            Program.Log("hire build queue: " + (refused ?? "ok"));
+            PushCity(s, city, now);
+        }
+
+        public static WallState DamagedWall()
+        {
+            WallState wall = new WallState();
+            wall.state = 1;
+            wall.value = damagedWallDurability;
+            wall.totalValue = wallDurability;
+            return wall;
+        }
+
+        /// <summary>
+        /// Mirrors Wall.ReadFromNet: Byte state, Int32 durability, Int32 at most.
+        /// </summary>
+        public static void WriteWall(ProtocolStream w, WallState wall)
+        {
+            w.WriteByte((byte)wall.state);
+            w.WriteInt32(wall.value);
+            w.WriteInt32(wall.totalValue);
+        }
+
+        /// <summary>
+        /// Request 14: Int32 city id, Int64 wall, Int32 fix type, Byte type. Gives the wall wallRepairAmount durability
+        /// back and starts its REPAIR timer (no repair until it ends). Reply: Byte result (0 repaired, 1 not a damaged
+        /// wall, 2 the last repair is too recent). Then the city is pushed.
+        /// </summary>
+        public static void OnRepairWall(Session s, ProtocolStream r)
+        {
+            r.ReadInt32();
+            long dataBaseId = r.ReadInt64();
+            r.ReadInt32();
+            r.ReadByte();
+            long now = Players.Now();
+            Building b;
+            City city = CityOf(s.player, dataBaseId, out b);
+            byte result = 0;
+            if (b == null || b.wall == null || b.wall.value >= b.wall.totalValue)
+            {
+                result = 1;
+            }
+            else if (b.timers.Exists((t) => t.type == "REPAIR"))
+            {
+                result = 2;
+            }
+            if (result == 0)
+            {
+                b.wall.value = Math.Min(b.wall.totalValue, b.wall.value + wallRepairAmount);
+                b.wall.state = b.wall.value < b.wall.totalValue ? 1 : 0;
+                b.timers.Add(new TimerState("REPAIR", now, wallRepairSeconds));
+                Schedule(s, wallRepairSeconds);
+            }
+            Program.Log("repair wall " + dataBaseId + ": " + result);
+            s.Reply(CS_REPAIR_WALL, (w) => w.WriteByte(result));
+            if (city != null)
+            {
+                PushCity(s, city, now);
+            }
+        }
+
+        /// <summary>
+        /// Request 22: Int32 city id. Puts out the city's fire for putOutFireGold gold. Reply: Byte result (0 put out,
+        /// 1 no fire, 2 too little gold). Then the city is pushed.
+        /// </summary>
+        public static void OnPutOutFire(Session s, ProtocolStream r)
+        {
+            int cityId = r.ReadInt32();
+            Player p = s.player;
+            long now = Players.Now();
+            City city = FindCity(p, cityId);
+            byte result = 0;
+            if (city.fireState == 0)
+            {
+                result = 1;
+            }
+            else if (p.money < putOutFireGold)
+            {
+                result = 2;
+            }
+            if (result == 0)
+            {
+                p.money -= putOutFireGold;
+                city.fireState = 0;
+            }
+            Program.Log("put out fire: " + result);
+            s.Reply(CS_PUT_OUT_FIRE, (w) => w.WriteByte(result));
             PushCity(s, city, now);
         }
     }

@@ -3,7 +3,11 @@
 // activity's detail (701) and claiming its reward (702): the stamina supply (VigorSupply) and the first charge;
 // the daily online reward (push SC_DAILY_ONLINE_REWARD, read by DailyOnlineRewardNet; claimed with 66); the month
 // sign-in (push SC_SIGN_IN_INFO, read by ViewSignInLogic.SignInInfoHandler; signing in with 703); the city's random
-// events (push SC_SCENE_EVENTS, read by SceneEventNet; a treasure case claimed with 189).
+// events (push SC_SCENE_EVENTS, read by SceneEventNet; a treasure case claimed with 189); buying stamina with gold
+// (307, ViewBuyPowerLogic; the purchases pushed as SC_STAMINA_BUY_INFO); the rankings (59, ViewHeroInfoRanwLogic); the
+// lucky turntable (its state pushed as SC_LUCK_TABLE, read by LuckTable.LuckTableHandler; a spin with 96) and the lucky
+// chest its ticket opens (shuffled with 114, a box opened with 115, given up with 116); the VIP state (push SC_VIP_INFO,
+// read by VipInfo.VipInfoHandler).
 using System.Collections.Generic;
 using NetLibrary.src;
 
@@ -23,6 +27,43 @@ namespace GameServer
         public const int CS_SCENE_EVENT_REWARD = 189;
         public const int SC_SCENE_EVENTS = 10204;
         public const string caseEvent = "event.case";
+        public const int CS_BUY_STAMINA = 307;
+        public const int CS_RANK_GET = 59;
+        public const int CS_TURN_START = 96;
+        public const int SC_VIP_INFO = 10210;
+        // the client's Item.itemType of a VIP time prop (vip_day_1: Items.OnUse activates VIP for its days)
+        public const int vipDayItemType = 11;
+        public const int SC_LUCK_TABLE = 10209;
+        // The lucky turntable (the client's Turntable row): its id and twelve prizes ("item,id,count" to the backpack,
+        // "resource,resource,amount" to the first city); spins a day.
+        public const string turntableId = "turntable_1";
+        public static string[] turntablePrizes = new string[]
+        {
+            "item,food_1000,1", "item,oil_1000,1", "item,metal_1000,1", "item,steel_1,2", "food,food,500", "oil,oil,500",
+            "metal,metal,500", "item,food_1000,2", "item,oil_1000,2", "item,lucky_ticket,1", "item,steel_1,5", "metal,metal,1000",
+        };
+        // the prize that opens the lucky chest instead of going to the backpack
+        public const string luckyTicket = "lucky_ticket";
+        public const int CS_CHEST_SHUFFLE = 114;
+        public const int CS_CHEST_TURN_CARD = 115;
+        public const int CS_CHEST_GIVE_UP = 116;
+        // The lucky chest's nine boxes: "count|item id"; an item of type 99 (multiple_2) doubles the next box opened.
+        public static string[] chestItems = new string[]
+        {
+            "1|food_1000", "1|oil_1000", "1|metal_1000", "2|steel_1", "1|multiple_2", "2|food_1000", "2|oil_1000",
+            "5|steel_1", "1|add_physicalStrength_50",
+        };
+        public const string chestMultiple = "multiple_2";
+        public const int turntableSpinsADay = 1;
+        static System.Random random = new System.Random();
+        // the rankings (the client's Rankinglist rows): 1 the commanders by power, 2 the alliances by donation
+        public const int rankCommanderPower = 1;
+        public const int rankAlliancePower = 2;
+        public const int SC_STAMINA_BUY_INFO = 10208;
+        // a purchase: its gold (the client's Item add_physicalStrength_50 goldPrice), the stamina it gives, purchases a day
+        public const int staminaGold = 50;
+        public const int staminaBought = 50;
+        public const int staminaBuysADay = 5;
         // what a treasure case in the city gives: resource, amount
         public const string caseResource = "food";
         public const long caseAmount = 500;
@@ -71,6 +112,7 @@ namespace GameServer
         {
             { "WELCOME2026", new string[][] { new string[] { "food_1000", "2" } } },
             { "METALGIFT", new string[][] { new string[] { "metal_1000", "1" } } },
+            { "VIPTRIAL", new string[][] { new string[] { "vip_day_1", "1" } } },
         };
 
         /// <summary>
@@ -121,6 +163,188 @@ namespace GameServer
             PushOnlineReward(s, p, now);
             PushSignIn(s, p, now);
             PushSceneEvents(s, p);
+            Tasks.PushTasks(s, p);
+            Tasks.PushDaily(s, p);
+            PushStaminaBuys(s, p, now);
+            PushLuckTable(s, p, now);
+            PushVip(s, p);
+        }
+
+        /// <summary>
+        /// VipInfo.ReadFromNet: Byte level, Int32 VIP points, Byte 1 while VIP is active (then its timer "VIP") or 0.
+        /// </summary>
+        public static void PushVip(Session s, Player p)
+        {
+            long now = Players.Now();
+            s.Push(SC_VIP_INFO, (w) =>
+            {
+                w.WriteByte((byte)p.vipLevel);
+                w.WriteInt32(p.vipExp);
+                w.WriteByte((byte)(p.vipUntil > now ? 1 : 0));
+                if (p.vipUntil > now)
+                {
+                    Login.WriteBuildingTimer(w, new TimerState("VIP", p.vipStart, p.vipUntil - p.vipStart), now);
+                }
+            });
+        }
+
+        /// <summary>
+        /// A VIP time prop used (Items.OnUse): VIP runs days more (from now if it had run out); the VIP state is pushed.
+        /// </summary>
+        public static void ActivateVip(Session s, Player p, long days)
+        {
+            long now = Players.Now();
+            if (p.vipUntil <= now)
+            {
+                p.vipStart = now;
+                p.vipUntil = now;
+            }
+            p.vipUntil += days * 24 * 3600;
+            PushVip(s, p);
+        }
+
+        // the turntable's spins left today
+        static int SpinsLeft(Player p, long now)
+        {
+            if (p.turntableDay != Day(now))
+            {
+                p.turntableDay = Day(now);
+                p.turntableSpins = 0;
+            }
+            return turntableSpinsADay - p.turntableSpins;
+        }
+
+        /// <summary>
+        /// LuckTable.ReadFromNet: Int32 turntableNum, String16 turntableId, Int32 spins left, Int32 state (0 the
+        /// turntable, 1 the chest, 2 the chest shuffled), Int32 count and each chest item ("count|item id", none on the
+        /// turntable), Int32 count and each box opened: Int32 position, String16 its item.
+        /// </summary>
+        public static void PushLuckTable(Session s, Player p, long now)
+        {
+            int left = SpinsLeft(p, now);
+            s.Push(SC_LUCK_TABLE, (w) =>
+            {
+                w.WriteInt32(1);
+                w.WriteString16(turntableId);
+                w.WriteInt32(left);
+                w.WriteInt32(p.chestState);
+                w.WriteInt32(p.chestState == 0 ? 0 : chestItems.Length);
+                if (p.chestState != 0)
+                {
+                    foreach (string item in chestItems)
+                    {
+                        w.WriteString16(item);
+                    }
+                }
+                w.WriteInt32(p.chestOpened.Count);
+                foreach (int pos in p.chestOpened)
+                {
+                    w.WriteInt32(pos);
+                    w.WriteString16(chestItems[p.chestOrder[pos]]);
+                }
+            });
+        }
+
+        /// <summary>
+        /// 96 (ViewLuckyTurnTabelLogic.SendTurnStartMessage): String16 turntableId. The prize drawn (one of
+        /// turntablePrizes) is given (SC_ITEMS or the city pushed) and the turntable pushed, then the answer Byte 0 and
+        /// String16 the prize; or the answer Byte 1 (unknown turntable or no spins left today).
+        /// </summary>
+        public static void OnTurnStart(Session s, ProtocolStream r)
+        {
+            string id = r.ReadString16();
+            Player p = s.player;
+            long now = Players.Now();
+            if (id != turntableId || p.chestState != 0 || SpinsLeft(p, now) <= 0)
+            {
+                Program.Log("turntable " + id + ": no spin");
+                s.Reply(CS_TURN_START, (w) => w.WriteByte(1));
+                return;
+            }
+            // the draw: random, seeded by the player and his spins so far
+            string prize = turntablePrizes[new System.Random((int)p.id + p.turntableSpinsEver).Next(turntablePrizes.Length)];
+            p.turntableSpins++;
+            p.turntableSpinsEver++;
+            p.lastTurntablePrize = prize;
+            string[] parts = prize.Split(',');
+            if (parts[1] == luckyTicket)
+            {
+                p.chestState = 1;
+                p.chestOpened.Clear();
+            }
+            else if (parts[0] == "item")
+            {
+                Items.PushItems(s, new List<ItemState> { Items.Give(p, parts[1], long.Parse(parts[2])) });
+            }
+            else
+            {
+                City city = p.cities[0];
+                city.resources[parts[1]] = city.resources[parts[1]] + long.Parse(parts[2]);
+                CityRequests.PushCity(s, city, now);
+            }
+            PushLuckTable(s, p, now);
+            s.Reply(CS_TURN_START, (w) =>
+            {
+                w.WriteByte(0);
+                w.WriteString16(prize);
+            });
+        }
+
+        // today's stamina purchases (started again on a new day)
+        static int StaminaBuys(Player p, long now)
+        {
+            if (p.staminaBuyDay != Day(now))
+            {
+                p.staminaBuyDay = Day(now);
+                p.staminaBuys = 0;
+            }
+            return p.staminaBuys;
+        }
+
+        /// <summary>
+        /// ViewBuyPowerLogic.StaminaBuyInfoHandler: Int32 bought today, Int32 a day, then the stamina (Login.WriteStamina).
+        /// </summary>
+        public static void PushStaminaBuys(Session s, Player p, long now)
+        {
+            int buys = StaminaBuys(p, now);
+            s.Push(SC_STAMINA_BUY_INFO, (w) =>
+            {
+                w.WriteInt32(buys);
+                w.WriteInt32(staminaBuysADay);
+                Login.WriteStamina(w, p, now);
+            });
+        }
+
+        /// <summary>
+        /// 307 (ViewBuyPowerLogic.SendBuyStaminaMessage): no fields. Answer Byte 0 (bought: gold spent, stamina added,
+        /// the city with the gold and the purchases pushed), 1 (too little gold) or 2 (no purchases left today).
+        /// </summary>
+        public static void OnBuyStamina(Session s, ProtocolStream r)
+        {
+            Player p = s.player;
+            long now = Players.Now();
+            byte result = 0;
+            if (StaminaBuys(p, now) >= staminaBuysADay)
+            {
+                result = 2;
+            }
+            else if (p.money < staminaGold)
+            {
+                result = 1;
+            }
+            if (result != 0)
+            {
+                Program.Log("buy stamina: refused (" + result + ")");
+                s.Reply(CS_BUY_STAMINA, (w) => w.WriteByte(result));
+                return;
+            }
+            Players.RecoverStamina(p, now);
+            p.money -= staminaGold;
+            p.stamina += staminaBought;
+            p.staminaBuys++;
+            s.Reply(CS_BUY_STAMINA, (w) => w.WriteByte(0));
+            CityRequests.PushCity(s, p.cities[0], now);
+            PushStaminaBuys(s, p, now);
         }
 
         /// <summary>
@@ -231,6 +455,7 @@ namespace GameServer
             if (item != null)
             {
                 Items.PushItems(s, new List<ItemState> { item });
+                Tasks.DailyDone(s, p, "daily_sign");
             }
         }
 
@@ -399,6 +624,167 @@ namespace GameServer
                 }
             }
             return null;
+        }
+
+        /// <summary>
+        /// 59 (ViewHeroInfoRanwLogic.SendRankGetMessage): Int32 rankId, Int32 how many. Answer Byte 0, then the ranking of
+        /// the players (or alliances) of the player's server: Int32 the player's place (0 none), Int32 count, then each
+        /// as Rank.ReadFromNet (UnionRank.ReadFromNet) reads it; or Byte 1 for an unknown ranking.
+        /// </summary>
+        public static void OnRankGet(Session s, ProtocolStream r)
+        {
+            int rankId = r.ReadInt32();
+            int num = r.ReadInt32();
+            Player me = s.player;
+            if (rankId == rankCommanderPower)
+            {
+                List<Player> list = new List<Player>();
+                foreach (Player p in Players.players)
+                {
+                    if (p.serverId == me.serverId)
+                    {
+                        list.Add(p);
+                    }
+                }
+                list.Sort((a, b) => a.fightingForce != b.fightingForce ? b.fightingForce.CompareTo(a.fightingForce) : a.id.CompareTo(b.id));
+                int count = System.Math.Min(num, list.Count);
+                s.Reply(CS_RANK_GET, (w) =>
+                {
+                    w.WriteByte(0);
+                    w.WriteInt32(list.IndexOf(me) + 1);
+                    w.WriteInt32(count);
+                    for (int i = 0; i < count; i++)
+                    {
+                        Player p = list[i];
+                        Union union = Alliance.Find(p.unionId);
+                        w.WriteInt64(p.id);
+                        w.WriteString16(p.name);
+                        w.WriteByte(p.iconType);
+                        w.WriteByte(p.iconId);
+                        w.WriteString16(p.iconName);
+                        w.WriteInt32(union != null ? 1 : 0);
+                        if (union != null)
+                        {
+                            w.WriteString16(union.name);
+                            w.WriteString16(union.shortName);
+                        }
+                        w.WriteInt32((int)p.fightingForce);
+                    }
+                });
+            }
+            else if (rankId == rankAlliancePower)
+            {
+                List<Union> list = new List<Union>(Alliance.unions);
+                list.Sort((a, b) => a.donation != b.donation ? b.donation.CompareTo(a.donation) : a.id.CompareTo(b.id));
+                int count = System.Math.Min(num, list.Count);
+                Union mine = Alliance.Find(me.unionId);
+                s.Reply(CS_RANK_GET, (w) =>
+                {
+                    w.WriteByte(0);
+                    w.WriteInt32(mine == null ? 0 : list.IndexOf(mine) + 1);
+                    w.WriteInt32(count);
+                    for (int i = 0; i < count; i++)
+                    {
+                        Union union = list[i];
+                        Player master = null;
+                        foreach (UnionMember m in union.members)
+                        {
+                            if (m.rank == 1)
+                            {
+                                master = Players.FindPlayer(m.playerId);
+                            }
+                        }
+                        w.WriteInt64(union.id);
+                        w.WriteString16(union.name);
+                        w.WriteString16(union.shortName);
+                        w.WriteString16(union.flagIcon);
+                        w.WriteString16(master == null ? "" : master.name);
+                        w.WriteInt64(union.donation);
+                    }
+                });
+            }
+            else
+            {
+                Program.Log("rank " + rankId + ": no such ranking");
+                s.Reply(CS_RANK_GET, (w) => w.WriteByte(1));
+            }
+        }
+
+        /// <summary>
+        /// 114 (ViewLuckyChestLogic.SendShuffleMessage): no fields. The chest's boxes are shuffled (state 2) and the
+        /// turntable pushed, then the answer Byte 0; or Byte 1 (no chest, or shuffled already).
+        /// </summary>
+        public static void OnChestShuffle(Session s, ProtocolStream r)
+        {
+            Player p = s.player;
+            if (p.chestState != 1)
+            {
+                Program.Log("lucky chest: nothing to shuffle");
+                s.Reply(CS_CHEST_SHUFFLE, (w) => w.WriteByte(1));
+                return;
+            }
+            p.chestState = 2;
+            p.chestOrder = new List<int>();
+            for (int i = 0; i < chestItems.Length; i++)
+            {
+                p.chestOrder.Insert(random.Next(p.chestOrder.Count + 1), i);
+            }
+            PushLuckTable(s, p, Players.Now());
+            s.Reply(CS_CHEST_SHUFFLE, (w) => w.WriteByte(0));
+        }
+
+        /// <summary>
+        /// 115 (ViewLuckyChestLogic.SendTurnCardMessage): Int32 position (0..8). The first box is free, the n-th costs
+        /// 2^(n-2) gems. Its item is given (times the multiplier opened just before it; SC_ITEMS), the turntable pushed,
+        /// then the answer Byte 0; or Byte 1 (not shuffled, a wrong or opened position, too few gems).
+        /// </summary>
+        public static void OnChestTurnCard(Session s, ProtocolStream r)
+        {
+            int pos = r.ReadInt32();
+            Player p = s.player;
+            int cost = p.chestOpened.Count == 0 ? 0 : 1 << (p.chestOpened.Count - 1);
+            if (p.chestState != 2 || pos < 0 || pos >= chestItems.Length || p.chestOpened.Contains(pos) || p.gem < cost)
+            {
+                Program.Log("lucky chest: box " + pos + " cannot be opened");
+                s.Reply(CS_CHEST_TURN_CARD, (w) => w.WriteByte(1));
+                return;
+            }
+            int times = 1;
+            if (p.chestOpened.Count > 0)
+            {
+                string last = chestItems[p.chestOrder[p.chestOpened[p.chestOpened.Count - 1]]];
+                if (last.Split('|')[1] == chestMultiple)
+                {
+                    times = 2;
+                }
+            }
+            p.gem -= cost;
+            p.chestOpened.Add(pos);
+            string[] item = chestItems[p.chestOrder[pos]].Split('|');
+            if (item[1] != chestMultiple)
+            {
+                Items.PushItems(s, new List<ItemState> { Items.Give(p, item[1], long.Parse(item[0]) * times) });
+            }
+            PushLuckTable(s, p, Players.Now());
+            s.Reply(CS_CHEST_TURN_CARD, (w) => w.WriteByte(0));
+        }
+
+        /// <summary>
+        /// 116 (ViewLuckyChestLogic.SendGiveUpMessage): no fields. The chest is closed (back to the turntable), the
+        /// turntable pushed, then the answer Byte 0; or Byte 1 (no chest).
+        /// </summary>
+        public static void OnChestGiveUp(Session s, ProtocolStream r)
+        {
+            Player p = s.player;
+            if (p.chestState == 0)
+            {
+                s.Reply(CS_CHEST_GIVE_UP, (w) => w.WriteByte(1));
+                return;
+            }
+            p.chestState = 0;
+            p.chestOpened.Clear();
+            PushLuckTable(s, p, Players.Now());
+            s.Reply(CS_CHEST_GIVE_UP, (w) => w.WriteByte(0));
         }
     }
 }

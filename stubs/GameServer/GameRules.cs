@@ -34,6 +34,7 @@ namespace GameServer
             new string[] { "CityCenter", "1" },
             new string[] { "SoldiersCamp", "2" },
             new string[] { "TechCenter", "5" },
+            new string[] { "Fence", "7" },
         };
 
         // Feature switches (GameSwitch): key, on or off, order.
@@ -45,6 +46,8 @@ namespace GameServer
             new Switch("GPMODE", false, 4),
             new Switch("PDMODE", false, 5),
             new Switch("KOCHAVA", false, 6),
+            // the new player's guide after the login (TaskGuide.StartNewbieGuide)
+            new Switch("newbieGuide", true, 7),
             // the rows of the game settings list (ViewGameSettingListAdapter shows the switched-on ones, in the cell's order)
             new Switch("setting_soundeffect", true, 20),
             new Switch("setting_music", true, 21),
@@ -56,6 +59,7 @@ namespace GameServer
             new Switch("setting_certification", true, 26),
             new Switch("setting_officialaccounts", true, 27),
             new Switch("setting_privacy", true, 28),
+            new Switch("setting_shield", true, 30),
         };
 
         // Game settings (GameConfig), by the client's names; decimals are sent as text.

@@ -1,7 +1,8 @@
 // Part of the game's server stand-in: the player's items (backpack and storage box). Requests 13 (use an item,
 // answered by ViewGeneraUseLogic.ItemUseHandler), the sale of an item to the alliance (sub-command 25 of the alliance
 // request, answered by UnionInfo.ReadUnionUI) and 34 (put an equipment on or take it off, answered by
-// ViewStorageBoxLogic.EquipOnOrUnloadHandler); the push SC_ITEMS (UserItems.ReadItems) of the stacks that changed,
+// ViewStorageBoxLogic.EquipOnOrUnloadHandler), 35 (make an equipment, ViewEquMakeLogic.EquMakeHandler) and 36 (upgrade one
+// with materials, ViewEquRefitLogic.EquRefitHandler); the push SC_ITEMS (UserItems.ReadItems) of the stacks that changed,
 // and the city (CityRequests.PushCity) after a resource prop fills it.
 // Each writer mirrors, field by field, the reader named in its comment.
 using System.Collections.Generic;
@@ -13,6 +14,8 @@ namespace GameServer
     {
         public const int USE_ITEM = 13;
         public const int EQUIP_ON_OR_UNLOAD = 34;
+        public const int EQUIP_MAKE = 35;
+        public const int EQUIP_REFIT = 36;
         public const byte UNION_UI_SALE_ITEM = 25;
         public const int SC_ITEMS = 10010;
 
@@ -43,6 +46,8 @@ namespace GameServer
         public static Dictionary<string, ItemRule> rules = new Dictionary<string, ItemRule>
         {
             { "food_1000", new ItemRule(0, 1, "food", 1000, 10, 0) },
+            { "vip_day_1", new ItemRule(0, Events.vipDayItemType, "", 1, 0, 0) },
+            { "redpacket_1", new ItemRule(0, RedPackets.REDPACKET_ITEM_TYPE, "", 0, 0, 0) },
             { "oil_1000", new ItemRule(0, 1, "oil", 1000, 10, 0) },
             { "metal_1000", new ItemRule(0, 1, "metal", 1000, 20, 0) },
             { "steel_1", new ItemRule(2, 0, "", 0, 0, 0) },
@@ -51,6 +56,17 @@ namespace GameServer
             { "box_starter", new ItemRule(0, 4, "", 0, 0, 0) { box = new string[][] { new string[] { "food_1000", "2" }, new string[] { "steel_1", "5" } } } },
             { "skillFragment_1", new ItemRule(6, 0, "", 0, 0, 0) },   // a skill fragment (Heroes.OnSkillStudy)
         };
+
+        // What an equipment gives (a Buff row id) for each of its levels; its top level (the forge has three material slots).
+        public static Dictionary<string, string[]> equipBuffs = new Dictionary<string, string[]>
+        {
+            { "equip_arm_1", new string[] { "buff_troopAttack", "0.05" } },
+            { "equip_head_1", new string[] { "buff_troopDefence", "0.03" } },
+        };
+        public const int EQUIP_MAX_LEVEL = 3;
+        // Making an equipment takes this many of this material; upgrading one from level L takes L+1 of it.
+        public const string EQUIP_MATERIAL = "steel_1";
+        public const long EQUIP_MAKE_COST = 5;
 
         // A new player's items: id, count.
         public static string[][] startItems = new string[][]
@@ -63,6 +79,7 @@ namespace GameServer
             new string[] { "equip_head_1", "1" },
             new string[] { "box_starter", "1" },
             new string[] { "skillFragment_1", "15" },
+            new string[] { "redpacket_1", "2" },
         };
 
         public static void GiveStartItems(Player p)
@@ -85,6 +102,7 @@ namespace GameServer
                 item.dataBaseId = Players.NextDataBaseId();
                 item.id = id;
                 item.itemType = rules[id].kind;
+                item.level = 1;
                 p.items.Add(item);
             }
             item.count += count;
@@ -145,8 +163,42 @@ namespace GameServer
                     w.WriteInt64(item.count);
                     w.WriteByte(item.itemType);
                     w.WriteByte(item.equipState);
+                    if (item.itemType == 1)
+                    {
+                        WriteEquipment(w, item);
+                    }
                 }
             });
+        }
+
+        /// <summary>
+        /// After an equipment's equipState in SC_ITEMS: its buffs at its level and at the next (Int32 count, then each
+        /// String16 buff id, String16 effect), then the materials its upgrade takes (Int32 count, String16 each).
+        /// </summary>
+        static void WriteEquipment(ProtocolStream w, ItemState item)
+        {
+            string[] buff = equipBuffs[item.id];
+            bool top = item.level >= EQUIP_MAX_LEVEL;
+            w.WriteInt32(1);
+            w.WriteString16(buff[0]);
+            w.WriteString16(BuffEffect(buff[1], item.level));
+            w.WriteInt32(top ? 0 : 1);
+            if (!top)
+            {
+                w.WriteString16(buff[0]);
+                w.WriteString16(BuffEffect(buff[1], item.level + 1));
+            }
+            int materials = top ? 0 : item.level + 1;
+            w.WriteInt32(materials);
+            for (int i = 0; i < materials; i++)
+            {
+                w.WriteString16(EQUIP_MATERIAL);
+            }
+        }
+
+        static string BuffEffect(string perLevel, int level)
+        {
+            return (decimal.Parse(perLevel, System.Globalization.CultureInfo.InvariantCulture) * level).ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -193,6 +245,10 @@ namespace GameServer
                 city.resources[rule.resType] = have + rule.effect * count;
             }
             Take(s, item, count);
+            if (rule.itemType == Events.vipDayItemType)
+            {
+                Events.ActivateVip(s, p, rule.effect * count);
+            }
             if (got.Count > 0)
             {
                 PushItems(s, got);
@@ -272,6 +328,84 @@ namespace GameServer
             PushItems(s, changed);
             Program.Log("equip " + item.id + (on == 1 ? " on" : " off"));
             s.Reply(EQUIP_ON_OR_UNLOAD, (w) => w.WriteByte(0));
+        }
+
+        /// <summary>
+        /// Request 35: Int32 city id, String16 Equip id. Makes the equipment (level 1) for EQUIP_MAKE_COST of EQUIP_MATERIAL.
+        /// Reply: Byte result (0 ok, 1 no such equipment, 2 too few materials), if 0 Int64 the new equipment's databaseId.
+        /// </summary>
+        public static void OnMake(Session s, ProtocolStream r)
+        {
+            r.ReadInt32();
+            string id = r.ReadString16();
+            Player p = s.player;
+            ItemState material = Find(p, EQUIP_MATERIAL);
+            byte result = !equipBuffs.ContainsKey(id) ? (byte)1 : material == null || material.count < EQUIP_MAKE_COST ? (byte)2 : (byte)0;
+            Program.Log("make " + id + ": " + result);
+            if (result != 0)
+            {
+                s.Reply(EQUIP_MAKE, (w) => w.WriteByte(result));
+                return;
+            }
+            Take(s, material, EQUIP_MAKE_COST);
+            ItemState made = Give(p, id, 1);
+            PushItems(s, new List<ItemState> { made });
+            s.Reply(EQUIP_MAKE, (w) =>
+            {
+                w.WriteByte(0);
+                w.WriteInt64(made.dataBaseId);
+            });
+        }
+
+        /// <summary>
+        /// Request 36: Int32 city id, Int64 equipment databaseId, Int32 count, Int64 each picked material's databaseId
+        /// (a stack may come more than once). The materials must be what the upgrade takes (WriteEquipment); they are
+        /// spent and the equipment goes up a level. Reply: Byte result (0 ok, 1 no such equipment or at its top level,
+        /// 2 not the materials it takes).
+        /// </summary>
+        public static void OnRefit(Session s, ProtocolStream r)
+        {
+            r.ReadInt32();
+            long dataBaseId = r.ReadInt64();
+            int count = r.ReadInt32();
+            Dictionary<long, long> picked = new Dictionary<long, long>();
+            for (int i = 0; i < count; i++)
+            {
+                long materialId = r.ReadInt64();
+                long n;
+                picked.TryGetValue(materialId, out n);
+                picked[materialId] = n + 1;
+            }
+            Player p = s.player;
+            ItemState equipment = Find(p, dataBaseId);
+            byte result = 0;
+            if (equipment == null || equipment.itemType != 1 || equipment.level >= EQUIP_MAX_LEVEL)
+            {
+                result = 1;
+            }
+            else if (count != equipment.level + 1)
+            {
+                result = 2;
+            }
+            foreach (KeyValuePair<long, long> pair in picked)
+            {
+                ItemState material = Find(p, pair.Key);
+                if (material == null || material.id != EQUIP_MATERIAL || material.count < pair.Value)
+                {
+                    result = result == 0 ? (byte)2 : result;
+                }
+            }
+            Program.Log("refit " + dataBaseId + ": " + result);
+            if (result == 0)
+            {
+                foreach (KeyValuePair<long, long> pair in picked)
+                {
+                    Take(s, Find(p, pair.Key), pair.Value);
+                }
+                equipment.level++;
+                PushItems(s, new List<ItemState> { equipment });
+            }
+            s.Reply(EQUIP_REFIT, (w) => w.WriteByte(result));
         }
     }
 }

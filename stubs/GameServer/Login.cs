@@ -296,6 +296,10 @@ namespace GameServer
             {
                 components++;
             }
+            if (b.wall != null)
+            {
+                components++;
+            }
             w.WriteInt32(components);
             if (b.armyTrain != null)
             {
@@ -312,6 +316,11 @@ namespace GameServer
             {
                 w.WriteString16("production");
                 CityRequests.WriteProduction(w, b, now);
+            }
+            if (b.wall != null)
+            {
+                w.WriteString16("wall");
+                CityRequests.WriteWall(w, b.wall);
             }
         }
 

@@ -101,6 +101,7 @@ namespace GameServer
         // Components (null when the building has none of that kind).
         public ArmyTrainState armyTrain;
         public ResearchState research;
+        public WallState wall;
         // A resource building (City.cs): when its store began filling (its output since then is collected).
         public bool production;
         public long productionSince;
@@ -220,11 +221,39 @@ namespace GameServer
         public long lastSignDay;
         // the treasure cases out in the city (random event event.case)
         public int eventCases = 1;
+        // the tasks the player has now (Tasks.cs; null: the first ones)
+        public List<string> tasks;
+        // the daily tasks (Tasks.cs): the day (Unix days) they count for, times each was done, the chests opened
+        public long dailyDay;
+        public Dictionary<string, int> dailyProgress = new Dictionary<string, int>();
+        public HashSet<string> dailyChestsOpened = new HashSet<string>();
+        // the achievements: id -> stages claimed (Tasks.cs)
+        public Dictionary<string, int> honorsClaimed = new Dictionary<string, int>();
+        // stamina bought with gold (Events.OnBuyStamina): the day (Unix days) and how many times that day
+        public long staminaBuyDay;
+        public int staminaBuys;
+        // the lucky turntable (Events.OnTurnStart): the day (Unix days) and spins that day, the last prize drawn
+        public long turntableDay;
+        public int turntableSpins;
+        public int turntableSpinsEver;
+        public string lastTurntablePrize;
+        // the lucky chest: 0 none, 1 open, 2 shuffled; which of Events.chestItems is at each position; positions opened
+        public int chestState;
+        public List<int> chestOrder;
+        public List<int> chestOpened = new List<int>();
+        // the VIP level and points (Events.PushVip)
+        public int vipLevel = 1;
+        public int vipExp;
+        // VIP is active from vipStart until vipUntil (Unix seconds)
+        public long vipStart;
+        public long vipUntil;
         // The black market and the month cards (Shop.cs).
         public ShopState shop = new ShopState();
         // Soldier cards and troop groups (Troops.cs; made by Troops.Ensure).
         public List<CardState> cards;
         public List<TroopGroupState> troops;
+        // The quick conscription reserve left (Troops.OnConscription op 1).
+        public long conscriptionRemain;
     }
 
     /// <summary>
@@ -239,6 +268,8 @@ namespace GameServer
         public byte itemType;
         // 0 unequipped, 1 equipped (ZaldeVexConst.EquipState)
         public byte equipState;
+        // an equipment's level (raised in the forge, Items.OnRefit)
+        public int level;
     }
 
     public static class Players
@@ -338,6 +369,7 @@ namespace GameServer
             player.staminaTime = now;
             player.cities.Add(NewCity(player, 1));
             Items.GiveStartItems(player);
+            SpeedUp.GiveStartItems(player);
             players.Add(player);
             return player;
         }
@@ -348,7 +380,8 @@ namespace GameServer
             city.id = cityId;
             city.uid = nextDataBaseId++;
             int n = players.Count;
-            city.position = (100 + (n % 50) * 4) + (100 + (n / 50) * 4) * GameRules.worldCalcWidth;
+            // rows 5 tiles apart: y never ends in 8 (monsters) nor x in 5 (the map's fields)
+            city.position = (100 + (n % 50) * 4) + (100 + (n / 50) * 5) * GameRules.worldCalcWidth;
             city.allPower = GameRules.startPower;
             city.maxBuildQueueCount = 1;
             city.maxResearchQueueCount = 1;
@@ -377,7 +410,17 @@ namespace GameServer
                 }
                 if (building.buildingID == "SoldiersCamp")
                 {
+                    // the first barracks holds soldiers trained and waiting to be collected (CityRequests.OnCollectTroops)
                     building.armyTrain = new ArmyTrainState();
+                    building.armyTrain.state = 2;
+                    building.armyTrain.armyID = CityRequests.startTrained[0];
+                    building.armyTrain.trainCount = int.Parse(CityRequests.startTrained[1]);
+                }
+                if (building.buildingID == "Fence")
+                {
+                    // the city was attacked: its wall is damaged and it burns (CityRequests: repair 14, put out 22)
+                    building.wall = CityRequests.DamagedWall();
+                    city.fireState = 1;
                 }
                 city.buildings.Add(building);
             }

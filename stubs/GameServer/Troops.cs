@@ -1,9 +1,12 @@
 // Part of the game's server stand-in: the player's soldiers (cards, one per kind of soldier) and troop groups, and the
-// requests that change them: put a soldier kind in a troop slot (246), conscript soldiers (247), dismiss soldiers (21),
-// speed up a soldier upgrade (164). Soldiers of a kind are counted on their card and, in step, in the city's defending
-// armies (what CityInfo reads at login). Pushes: the troop groups (10115 all, 10116 one) and the cards (10114).
+// requests that change them: put a soldier kind in a troop slot (246), conscript soldiers (247: in time, or at once
+// from the quick conscription reserve), dismiss soldiers (21), speed up a soldier upgrade (164), rank up a card (245),
+// put army skills in a card's skill slots (242). Soldiers of a kind are counted on their card and, in step, in the
+// city's defending armies (what CityInfo reads at login). Pushes: the troop groups (10115 all, 10116 one), the cards
+// (10114) and the quick conscription reserve (10121).
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using NetLibrary.src;
 
 namespace GameServer
@@ -20,6 +23,11 @@ namespace GameServer
         public int level = 1;
         public byte troopId;
         public byte troopSlotId;
+        // soldiers being conscripted and their timer (null when none)
+        public int consNumber;
+        public TimerState consTimer;
+        // the skills in the card's three skill slots ("" = none), each at level 1
+        public string[] skills = new string[] { "", "", "" };
     }
 
     /// <summary>
@@ -40,9 +48,11 @@ namespace GameServer
         public const int CS_ARMY_FIRE = 21;
         public const int CS_SOLDIER_UPGRADE_SPEEDUP = 164;
         public const int CS_ADVANCE_CARD = 245;
+        public const int CS_SKILL_OPERATION = 242;
         public const int SC_CARDS = 10114;
         public const int SC_ALL_TROOPS = 10115;
         public const int SC_ONE_TROOP = 10116;
+        public const int SC_PLAYER_PARAMS = 10121;
 
         // City army states (ZaldeVexConst.ArmyState).
         const byte ArmyDefend = 0;
@@ -71,6 +81,10 @@ namespace GameServer
             { "Army_2", new string[] { "Frag_2:10", "Frag_2:20" } },
         };
 
+        // Seconds that conscripting one soldier takes; the quick conscription reserve a new player starts with.
+        public const int consSeconds = 1;
+        public const long quickConscriptionLimit = 1000;
+
         // Gold for each started minute of a soldier upgrade left.
         public const int goldPerMinute = 1;
 
@@ -85,6 +99,7 @@ namespace GameServer
                 return;
             }
             p.cards = new List<CardState>();
+            p.conscriptionRemain = quickConscriptionLimit;
             foreach (string[] start in startCards)
             {
                 CardState card = new CardState();
@@ -176,7 +191,9 @@ namespace GameServer
         public static void PushAll(Session s, Player p)
         {
             Ensure(p);
+            FinishConscriptions(s, p, false);
             PushCards(s, p.cards);
+            PushConscriptionRemain(s, p);
             s.Push(SC_ALL_TROOPS, (w) =>
             {
                 w.WriteInt32(p.troops.Count);
@@ -208,15 +225,19 @@ namespace GameServer
                     w.WriteInt32(100);          // staminaLimit
                     w.WriteByte(card.troopId);
                     w.WriteByte(card.troopSlotId);
-                    w.WriteInt32(0);            // consNumber
-                    w.WriteString16("0");       // consTime
-                    w.WriteInt32(0);            // timers
+                    w.WriteInt32(card.consNumber);
+                    w.WriteString16(consSeconds.ToString());
+                    w.WriteInt32(card.consTimer == null ? 0 : 1);
+                    if (card.consTimer != null)
+                    {
+                        Login.WriteBuildingTimer(w, card.consTimer, now);
+                    }
                     for (int i = 0; i < 3; i++)
                     {
-                        w.WriteInt32(i + 1);    // skill slot: index, isLock, skillId, skillLevel
+                        w.WriteInt32(i + 1);    // skill slot: index, isLock (1 usable), skillId, skillLevel
                         w.WriteByte(1);
-                        w.WriteString16("");
-                        w.WriteInt32(0);
+                        w.WriteString16(card.skills[i]);
+                        w.WriteInt32(card.skills[i] == "" ? 0 : 1);
                     }
                 }
             });
@@ -251,7 +272,7 @@ namespace GameServer
             }
         }
 
-        static void PushTroop(Session s, Player p, TroopGroupState troop)
+        public static void PushTroop(Session s, Player p, TroopGroupState troop)
         {
             s.Push(SC_ONE_TROOP, (w) => WriteTroop(w, p, troop));
         }
@@ -324,10 +345,13 @@ namespace GameServer
         }
 
         /// <summary>
-        /// 247: Byte op; op 0 (conscript) or 1 (quick conscript): Int32 count, then String16 card id and Int32 soldiers each;
-        /// op 2 (cancel): String16 card id. Soldiers come at once; each costs its trainCost from the current city.
-        /// Reply: Byte result (0 ok, 1 bad card or count, 2 too few resources, 3 nothing to cancel); if 0: Byte op.
-        /// Pushes the changed cards and their troop groups.
+        /// 247: Byte op; op 0 (conscript in time) or 1 (quick: at once, from the reserve): Int32 count, then String16 card
+        /// id and Int32 soldiers each; op 2 (cancel): String16 card id. Op 0 pays each soldier's trainCost and starts the
+        /// card's ARMY_CONSTRIPT timer (consSeconds a soldier; its troop is Conscripting meanwhile). Op 1 on a card being
+        /// conscripted brings that many of its soldiers now (paid already), on another card pays and brings them; both
+        /// take them from the quick conscription reserve. Cancel gives back the cost of the soldiers not come yet.
+        /// Reply: Byte result (0 ok, 1 bad card or count, 2 too few resources, 3 nothing to cancel, 4 reserve too small);
+        /// if 0: Byte op. Pushes the changed cards, their troop groups and the reserve.
         /// </summary>
         public static void OnConscription(Session s, ProtocolStream r)
         {
@@ -337,30 +361,51 @@ namespace GameServer
             byte op = r.ReadByte();
             if (op == 2)
             {
-                r.ReadString16();
-                s.Reply(CS_CONSCRIPTION, (w) => w.WriteByte(3));
+                CardState cancelled = FindCard(p, r.ReadString16());
+                if (cancelled == null || cancelled.consTimer == null)
+                {
+                    s.Reply(CS_CONSCRIPTION, (w) => w.WriteByte(3));
+                    return;
+                }
+                foreach (KeyValuePair<string, long> pair in Cost(cancelled.id, cancelled.consNumber))
+                {
+                    city.resources[pair.Key] += pair.Value;
+                }
+                cancelled.consNumber = 0;
+                EndConscription(s, p, cancelled);
+                s.Reply(CS_CONSCRIPTION, (w) =>
+                {
+                    w.WriteByte(0);
+                    w.WriteByte(op);
+                });
                 return;
             }
             int n = r.ReadInt32();
             Dictionary<CardState, int> wanted = new Dictionary<CardState, int>();
             Dictionary<string, long> cost = new Dictionary<string, long>();
+            long total = 0;
             byte result = 0;
             for (int i = 0; i < n; i++)
             {
                 CardState card = FindCard(p, r.ReadString16());
                 int count = r.ReadInt32();
-                if (card == null || count <= 0 || wanted.ContainsKey(card) || card.count + count > card.limitCount)
+                bool running = card != null && card.consTimer != null;
+                if (card == null || count <= 0 || wanted.ContainsKey(card) || (running && (op == 0 || count > card.consNumber))
+                    || (!running && card.count + count > card.limitCount))
                 {
                     result = 1;
                     continue;
                 }
                 wanted[card] = count;
-                foreach (string item in trainCost[card.id])
+                total += count;
+                if (!running)
                 {
-                    string[] pair = item.Split(':');
-                    long value;
-                    cost.TryGetValue(pair[0], out value);
-                    cost[pair[0]] = value + long.Parse(pair[1]) * count;
+                    foreach (KeyValuePair<string, long> pair in Cost(card.id, count))
+                    {
+                        long value;
+                        cost.TryGetValue(pair.Key, out value);
+                        cost[pair.Key] = value + pair.Value;
+                    }
                 }
             }
             if (result == 0 && wanted.Count == 0)
@@ -379,6 +424,10 @@ namespace GameServer
                     }
                 }
             }
+            if (result == 0 && op == 1 && total > p.conscriptionRemain)
+            {
+                result = 4;
+            }
             if (result != 0)
             {
                 Program.Log("conscription refused: " + result);
@@ -389,28 +438,155 @@ namespace GameServer
             {
                 city.resources[pair.Key] -= pair.Value;
             }
+            long now = Players.Now();
             List<TroopGroupState> troops = new List<TroopGroupState>();
             foreach (KeyValuePair<CardState, int> pair in wanted)
             {
-                pair.Key.count += pair.Value;
-                CityArmy(city, pair.Key.id, ArmyDefend, true).count += pair.Value;
-                TroopGroupState troop = FindTroop(p, pair.Key.troopId);
+                CardState card = pair.Key;
+                TroopGroupState troop = FindTroop(p, card.troopId);
+                if (op == 0)
+                {
+                    card.consNumber = pair.Value;
+                    card.consTimer = new TimerState("ARMY_CONSTRIPT", now, pair.Value * consSeconds);
+                    if (troop != null && troop.state == 0)
+                    {
+                        troop.state = TroopConscripting;
+                    }
+                    ScheduleConscription(s, pair.Value * consSeconds);
+                }
+                else
+                {
+                    card.count += pair.Value;
+                    CityArmy(city, card.id, ArmyDefend, true).count += pair.Value;
+                    if (card.consTimer != null)
+                    {
+                        card.consNumber -= pair.Value;
+                        card.consTimer.last -= pair.Value * consSeconds;
+                    }
+                }
                 if (troop != null && !troops.Contains(troop))
                 {
                     troops.Add(troop);
                 }
             }
-            Program.Log("conscription: " + wanted.Count + " kinds");
+            if (op == 1)
+            {
+                p.conscriptionRemain -= total;
+            }
+            Program.Log("conscription " + op + ": " + wanted.Count + " kinds");
             s.Reply(CS_CONSCRIPTION, (w) =>
             {
                 w.WriteByte(0);
                 w.WriteByte(op);
             });
+            Research.PushCity(s, p, city, now);
             PushCards(s, new List<CardState>(wanted.Keys));
             foreach (TroopGroupState troop in troops)
             {
                 PushTroop(s, p, troop);
             }
+            if (op == 1)
+            {
+                PushConscriptionRemain(s, p);
+                FinishConscriptions(s, p, true);
+            }
+        }
+
+        const byte TroopConscripting = 6;
+
+        // The resources that count soldiers of a kind cost.
+        static Dictionary<string, long> Cost(string armyId, int count)
+        {
+            Dictionary<string, long> cost = new Dictionary<string, long>();
+            foreach (string item in trainCost[armyId])
+            {
+                string[] pair = item.Split(':');
+                cost[pair[0]] = long.Parse(pair[1]) * count;
+            }
+            return cost;
+        }
+
+        /// <summary>
+        /// Ends the card's conscription: its soldiers left come, its troop is free again. Pushes the card and the troop.
+        /// </summary>
+        static void EndConscription(Session s, Player p, CardState card)
+        {
+            card.count += card.consNumber;
+            if (card.consNumber > 0)
+            {
+                CityArmy(p.cities[0], card.id, ArmyDefend, true).count += card.consNumber;
+            }
+            card.consNumber = 0;
+            card.consTimer = null;
+            Research.PushCity(s, p, p.cities[0], Players.Now());
+            PushCards(s, new List<CardState> { card });
+            TroopGroupState troop = FindTroop(p, card.troopId);
+            if (troop == null)
+            {
+                return;
+            }
+            foreach (string id in troop.armyIds)
+            {
+                CardState other = FindCard(p, id);
+                if (other != null && other.consTimer != null)
+                {
+                    return;
+                }
+            }
+            if (troop.state == TroopConscripting)
+            {
+                troop.state = 0;
+            }
+            PushTroop(s, p, troop);
+        }
+
+        /// <summary>
+        /// Ends the conscriptions whose time is up (or, with all set, whose soldiers have all come quickly).
+        /// </summary>
+        static void FinishConscriptions(Session s, Player p, bool all)
+        {
+            long now = Players.Now();
+            foreach (CardState card in p.cards)
+            {
+                if (card.consTimer != null && (card.consTimer.start + card.consTimer.last <= now || (all && card.consNumber == 0)))
+                {
+                    EndConscription(s, p, card);
+                }
+            }
+        }
+
+        // Looks again when a conscription's time is up.
+        static void ScheduleConscription(Session s, long seconds)
+        {
+            Timer timer = null;
+            timer = new Timer((state) =>
+            {
+                lock (Players.sync)
+                {
+                    if (s.player != null)
+                    {
+                        FinishConscriptions(s, s.player, false);
+                    }
+                }
+                timer.Dispose();
+            }, null, seconds * 1000 + 200, Timeout.Infinite);
+        }
+
+        /// <summary>
+        /// Push SC_PLAYER_PARAMS (LTSkillProto.ReceiveMoudle_PlayerParams): Int32 count, then Byte param, Int64 value each:
+        /// the quick conscription reserve (PlayerParam.ConscriptionRemain 1) and its limit (2).
+        /// </summary>
+        static void PushConscriptionRemain(Session s, Player p)
+        {
+            long remain = p.conscriptionRemain;
+            s.Push(SC_PLAYER_PARAMS, (w) =>
+            {
+                w.WriteInt32(2);
+                w.WriteByte(1);
+                w.WriteInt64(remain);
+                w.WriteByte(2);
+                w.WriteInt64(quickConscriptionLimit);
+            });
         }
 
         /// <summary>
@@ -455,6 +631,8 @@ namespace GameServer
                 card.count = Math.Max(0, card.count - count);
             }
             Program.Log("dismissed " + count + " " + armyId);
+            // the city's armies first: the reply's handler counts them again
+            Research.PushCity(s, p, city, Players.Now());
             s.Reply(CS_ARMY_FIRE, (w) => w.WriteByte(0));
             if (card != null && state == ArmyDefend)
             {
@@ -500,6 +678,7 @@ namespace GameServer
             city.armies[armyId].Remove(upgrading);
             CityArmy(city, armyId, ArmyDefend, true).count += upgrading.count;
             Program.Log("soldier upgrade of " + armyId + " finished for " + gold + " gold");
+            Research.PushCity(s, p, city, Players.Now());
             s.Reply(CS_SOLDIER_UPGRADE_SPEEDUP, (w) => w.WriteByte(0));
         }
 
@@ -545,6 +724,55 @@ namespace GameServer
             Program.Log("card " + card.id + ": rank " + card.rank + ", level " + card.level);
             s.Reply(CS_ADVANCE_CARD, (w) => w.WriteByte(0));
             Items.PushItems(s, new List<ItemState> { fragment });
+            PushCards(s, new List<CardState> { card });
+        }
+    
+        /// <summary>
+        /// 242: Byte op, String16 skill id, String16 card id; op 0 (equip): Int32 slot (1..3). Equips an active army skill
+        /// (Heroes: all its fragments studied) that the card does not hold yet in an empty slot of an activated card;
+        /// op 1 takes it off. Reply: Byte result (0 ok, 1 no such card, slot or skill, or not allowed); if 0: Byte op.
+        /// Pushes the card.
+        /// </summary>
+        public static void OnSkillOperation(Session s, ProtocolStream r)
+        {
+            Player p = s.player;
+            Ensure(p);
+            byte op = r.ReadByte();
+            string skillId = r.ReadString16();
+            CardState card = FindCard(p, r.ReadString16());
+            int slot = op == 0 ? r.ReadInt32() : 0;
+            int held = card == null ? -1 : Array.IndexOf(card.skills, skillId);
+            int studied;
+            p.armySkillStudy.TryGetValue(skillId, out studied);
+            bool ok = card != null && card.level > 0;
+            if (op == 0)
+            {
+                ok = ok && slot >= 1 && slot <= 3 && card.skills[slot - 1] == "" && held < 0
+                    && Heroes.armySkillFragments.ContainsKey(skillId) && studied >= Heroes.armySkillFragments[skillId];
+            }
+            else
+            {
+                ok = ok && op == 1 && held >= 0;
+            }
+            if (!ok)
+            {
+                s.Reply(CS_SKILL_OPERATION, (w) => w.WriteByte(1));
+                return;
+            }
+            if (op == 0)
+            {
+                card.skills[slot - 1] = skillId;
+            }
+            else
+            {
+                card.skills[held] = "";
+            }
+            Program.Log("card " + card.id + " skills: " + string.Join(",", card.skills));
+            s.Reply(CS_SKILL_OPERATION, (w) =>
+            {
+                w.WriteByte(0);
+                w.WriteByte(op);
+            });
             PushCards(s, new List<CardState> { card });
         }
     }

@@ -4,6 +4,12 @@
 //   type NAME TEXT    types TEXT into the active InputField named NAME (onValueChanged per character, then onEndEdit)
 //   show              prints the open UI: names, texts and control states of the active objects
 //   wait SECONDS      runs frames for that many simulated seconds
+//   drag DX DY        on the world map: a finger put on the screen's centre, moved DX, DY pixels (right, up), lifted
+//   pinch SCALE       on the world map: two fingers set the camera's zoom, 0 (nearest) .. 1 (farthest)
+//   taptile X Y       on the world map: a tap where the tile X, Y is on the screen
+//   key KEY           presses a key of the keyboard for one frame (a KeyCode name, e.g. F5)
+//   gui LABEL         clicks the button of that label in the immediate-mode GUI (OnGUI) of the next frame
+//   guitype TEXT      types TEXT into the immediate-mode GUI's text field of the next frame
 //   quit              stops (so does the end of the input)
 // NAME may be a path ("Dialog/BtnOk") to tell objects of one name apart.
 using System;
@@ -57,6 +63,20 @@ public class Program
                     case "show":
                         Show();
                         break;
+                    case "key":
+                        Input.keysDown.Add((KeyCode)Enum.Parse(typeof(KeyCode), rest));
+                        break;
+                    case "gui":
+                        GUI.pendingClick = rest;
+                        break;
+                    case "guitype":
+                        GUI.pendingText = rest;
+                        break;
+                    case "drag":
+                    case "pinch":
+                    case "taptile":
+                        WorldGesture(command, rest);
+                        break;
                     case "wait":
                         float seconds;
                         if (float.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
@@ -69,7 +89,7 @@ public class Program
                         }
                         continue;
                     default:
-                        Console.WriteLine("unknown command: " + command + " (tap NAME, type NAME TEXT, show, wait SECONDS, quit)");
+                        Console.WriteLine("unknown command: " + command + " (tap NAME, type NAME TEXT, show, wait SECONDS, key KEY, gui LABEL, guitype TEXT, quit)");
                         continue;
                 }
             }
@@ -117,6 +137,8 @@ public class Program
         uiManager.uiCamera.transform.SetParent(ui.transform, false);
         uiManager.eventSystem = new GameObject("EventSystem").AddComponent<EventSystem>();
         ui.SetActive(true);
+        // the debug window of a development build: hidden until its key (F5) or its touch sequence
+        new GameObject("Debug_Window").AddComponent<Debug_Window>().ShowWindow = false;
         // the world map (a scene in Unity; here a prefab placed inactive) and its camera
         ASceneManager scenes = main.GetComponent<ASceneManager>();
         scenes.WorldMapRoot = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("default/Game/Prefabs/World/worldMap"));
@@ -129,9 +151,17 @@ public class Program
         worldView.fieldOfView = 30f;
         CameraGestureEvent gestures = worldCamera.AddComponent<CameraGestureEvent>();
         gestures.aniScope = new Vector2(-60f, -60f);
-        gestures.scaleRange = new Vector2(-40f, -120f);
+        // the zoom's nearest and farthest: the world opens at the farthest (aniScope), as the zoom starts (scale 1)
+        gestures.scaleRange = new Vector2(-40f, -60f);
         gestures.enabled = false;
+        // the world's touches: what a ray from the camera hits (not the UI), and who takes the taps and drags
+        ScreenRaycaster raycaster = worldCamera.AddComponent<ScreenRaycaster>();
+        raycaster.Cameras = new Camera[] { worldView, worldView };
+        raycaster.IgnoreLayerMasks = new LayerMask[] { 1 << ALayerMask.UI, 1 << ALayerMask.UI };
+        worldCamera.AddComponent<WorldGestureEvent>();
+        worldCamera.AddComponent<WorldFoundtionGestureEvent>();
         worldCamera.SetActive(true);
+        new GameObject("FingerGestures").AddComponent<FingerGestures>();
         scenes.MainWorldCamera = worldCamera;
         main.AddComponent<Global>();
     }
@@ -253,6 +283,107 @@ public class Program
         return true;
     }
 
+    // ---- world gestures: FingerGestures' part. A gesture carries the ray cast of its screen point (ScreenRaycaster)
+    // and goes to every enabled GestureActionListener, as the scene's gesture recognizers send it. ----
+
+    public static void WorldGesture(string command, string rest)
+    {
+        string[] args = rest.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        float[] v = new float[args.Length];
+        for (int i = 0; i < args.Length; i++)
+        {
+            if (!float.TryParse(args[i], NumberStyles.Float, CultureInfo.InvariantCulture, out v[i]))
+            {
+                v = new float[0];
+                break;
+            }
+        }
+        if (v.Length != (command == "pinch" ? 1 : 2))
+        {
+            Console.WriteLine("usage: drag DX DY, pinch SCALE, taptile X Y");
+            return;
+        }
+        Camera cam = Camera.main;
+        ScreenRaycaster raycaster = cam.GetComponent<ScreenRaycaster>();
+        CameraGestureEvent camera = cam.GetComponent<CameraGestureEvent>();
+        if (raycaster == null || camera == null || !camera.isActiveAndEnabled)
+        {
+            Console.WriteLine("the world map is not on the screen");
+            return;
+        }
+        if (FingerGestures.Instance == null || !FingerGestures.Instance.gameObject.activeInHierarchy)
+        {
+            Console.WriteLine("the world takes no touches now");
+            return;
+        }
+        Vector2 centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
+        if (command == "pinch")
+        {
+            camera.SetScale(Mathf.Clamp01(v[0]));
+        }
+        else if (command == "drag")
+        {
+            // the finger slows down before it lifts (so the map glides on only a little)
+            const int steps = 10;
+            for (int i = 0; i <= steps; i++)
+            {
+                float done = 1f - (1f - (float)i / steps) * (1f - (float)i / steps);
+                DragGesture drag = NewGesture<DragGesture>(raycaster, centre + new Vector2(v[0], v[1]) * done);
+                drag.Phase = i == 0 ? ContinuousGesturePhase.Started : i == steps ? ContinuousGesturePhase.Ended : ContinuousGesturePhase.Updated;
+                SendGesture(drag);
+                PlayerLoopRunner.Step();
+            }
+        }
+        else
+        {
+            Vector2 tile = new Vector2(v[0], v[1]);
+            Vector3 point = MapTool.Tile2World(tile) + new Vector2(0f, -(float)MapTool.tileHeight / 2f);
+            Vector3 screen = cam.WorldToScreenPoint(point);
+            if (screen.z <= 0f || screen.x < 0f || screen.y < 0f || screen.x > Screen.width || screen.y > Screen.height)
+            {
+                Console.WriteLine("tile " + v[0] + "," + v[1] + " is not on the screen: drag " + (int)(centre.x - screen.x) + " "
+                    + (int)(centre.y - screen.y) + " brings it to the centre");
+                return;
+            }
+            SendGesture(NewGesture<TapGesture>(raycaster, screen));
+        }
+    }
+
+    static T NewGesture<T>(ScreenRaycaster raycaster, Vector2 position) where T : Gesture, new()
+    {
+        T gesture = new T();
+        gesture.Position = position;
+        raycaster.Raycast(raycaster.Cameras[0], position, raycaster.IgnoreLayerMasks[0], out gesture.Raycast);
+        Transform hit = gesture.Raycast.Hit3D.transform;
+        gesture.StartSelection = hit == null ? null : hit.gameObject;
+        return gesture;
+    }
+
+    static void SendGesture(Gesture gesture)
+    {
+        foreach (GameObject go in PlayerLoopRunner.AllSceneObjects())
+        {
+            if (!go.activeInHierarchy)
+            {
+                continue;
+            }
+            foreach (GestureActionListener listener in go.GetComponents<GestureActionListener>())
+            {
+                if (listener.enabled)
+                {
+                    if (gesture is TapGesture)
+                    {
+                        listener.GestureOnTap(gesture);
+                    }
+                    else
+                    {
+                        listener.GestureOnDrag(gesture);
+                    }
+                }
+            }
+        }
+    }
+
     // ---- type ----
 
     public static void TypeText(string rest)
@@ -347,6 +478,10 @@ public class Program
         foreach (GameObject root in roots)
         {
             Describe(root, 0, sb);
+        }
+        if (GUI.drawn.Count > 0)
+        {
+            sb.Append("GUI: ").Append(string.Join(" | ", GUI.drawn)).Append('\n');
         }
         if (sb.Length == 0)
         {

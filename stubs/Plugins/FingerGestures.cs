@@ -1,6 +1,6 @@
 // Stand-in for FingerGestures (touch gesture library, global namespace): the gesture data types, the
-// FingerGestures singleton component and ScreenRaycaster. No touch screen here: nothing recognizes gestures,
-// and the engine stand-in has no 3D physics, so a raycast finds nothing.
+// FingerGestures singleton component and ScreenRaycaster (a real ray cast at the scene's box colliders). No touch
+// screen here: nothing recognizes gestures; the Player's drag/pinch/taptile commands make them.
 using UnityEngine;
 
 public enum ContinuousGesturePhase
@@ -63,10 +63,10 @@ public class ScreenRaycaster : MonoBehaviour
     public Camera[] Cameras;
     public LayerMask[] IgnoreLayerMasks = new LayerMask[2];
 
-    // Casts a ray from the camera through the screen point; answers whether it hit a collider.
+    // Casts a ray from the camera through the screen point at the colliders of the layers not ignored; answers whether it hit one.
     public bool Raycast(Camera cam, Vector2 screenPos, LayerMask ignoreMask, out ScreenRaycastData hitData)
     {
         hitData = new ScreenRaycastData();
-        return false;
+        return cam != null && Physics.Raycast(cam.ScreenPointToRay(screenPos), out hitData.Hit3D, float.PositiveInfinity, ~ignoreMask.value);
     }
 }

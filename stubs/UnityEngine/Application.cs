@@ -333,10 +333,12 @@ namespace UnityEngine
         Mouse1 = 324
     }
 
-    // No real input device: the Player stands in for touches by firing UI events directly.
+    // No real input device: the Player stands in for touches by firing UI events directly, and for a key press by
+    // putting the key in keysDown for one frame.
     public static class Input
     {
         public static Vector3 mousePosition = Vector3.zero;
+        public static HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         public static int touchCount
         {
             get { return 0; }
@@ -354,7 +356,7 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key)
         {
-            return false;
+            return keysDown.Contains(key);
         }
     }
 

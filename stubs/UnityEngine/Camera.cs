@@ -1,5 +1,5 @@
 // Stand-in for Unity's API: Camera (projection as plain maths on its transform), RectTransformUtility, Ray/Plane, the
-// 2D/3D colliders and ray casts (nothing is hit: there is no physics scene), Physics2D.
+// 2D/3D colliders, 3D ray casts against box colliders (Physics), Physics2D (nothing is hit: no 2D physics).
 using System;
 using System.Collections.Generic;
 
@@ -229,6 +229,41 @@ namespace UnityEngine
     {
         public Vector3 center;
         public Vector3 size = Vector3.one;
+
+        // axis-aligned in the world (the transform's rotation is not applied)
+        public new Bounds bounds
+        {
+            get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale)); }
+        }
+    }
+
+    // 3D ray casts against the scene's active, enabled BoxColliders of the layers in the mask (the nearest is hit).
+    public static class Physics
+    {
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            hitInfo = new RaycastHit();
+            bool found = false;
+            foreach (GameObject go in PlayerLoopRunner.AllSceneObjects())
+            {
+                if (!go.activeInHierarchy || go.layer < 0 || (layerMask & (1 << go.layer)) == 0)
+                {
+                    continue;
+                }
+                foreach (BoxCollider box in go.GetComponents<BoxCollider>())
+                {
+                    float enter;
+                    if (box.enabled && box.bounds.IntersectRay(ray, out enter) && enter <= maxDistance && (!found || enter < hitInfo.distance))
+                    {
+                        hitInfo.point = ray.GetPoint(enter);
+                        hitInfo.distance = enter;
+                        hitInfo.collider = box;
+                        found = true;
+                    }
+                }
+            }
+            return found;
+        }
     }
 
     public class MeshCollider : Collider

@@ -91,6 +91,9 @@ namespace UnityEngine
             RunInvokes();
             ResumeCoroutines(WaitKind.Frame);
             CallOnLive("LateUpdate");
+            GUI.drawn.Clear();
+            CallOnLive("OnGUI");
+            Input.keysDown.Clear();
             ResumeCoroutines(WaitKind.EndOfFrame);
 
             for (int i = s_TimedDestroy.Count - 1; i >= 0; i--)

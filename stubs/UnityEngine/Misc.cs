@@ -1,6 +1,8 @@
-// Stand-in for Unity's API: immediate-mode GUI (OnGUI is never called: nothing is drawn; calls return their inputs),
+// Stand-in for Unity's API: immediate-mode GUI (OnGUI runs once a frame after LateUpdate; nothing is drawn: windows and
+// buttons note their titles in GUI.drawn, a button returns true when the Player clicked its label, a text field takes typed text),
 // the Android Java bridge (not on Android: calls do nothing and return defaults), Profiler.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -109,14 +111,44 @@ namespace UnityEngine
             set { s_Skin = value; }
         }
 
+        // What the Player does in the next OnGUI pass (a button label to click, text to type), and what the last pass drew.
+        public static string pendingClick;
+        public static string pendingText;
+        public static List<string> drawn = new List<string>();
+
+        internal static bool Press(string label)
+        {
+            drawn.Add(label);
+            if (pendingClick == null || label == null || (label.Trim() != pendingClick && !label.EndsWith(" " + pendingClick)))
+            {
+                return false;
+            }
+            pendingClick = null;
+            return true;
+        }
+
+        internal static string Type(string text)
+        {
+            drawn.Add("<" + text + ">");
+            if (pendingText == null)
+            {
+                return text;
+            }
+            string typed = pendingText;
+            pendingText = null;
+            return typed;
+        }
+
         public static Rect Window(int id, Rect clientRect, WindowFunction func, string text)
         {
+            drawn.Add("[" + text + "]");
+            func(id);
             return clientRect;
         }
 
         public static Rect Window(int id, Rect clientRect, WindowFunction func, string text, GUIStyle style)
         {
-            return clientRect;
+            return Window(id, clientRect, func, text);
         }
 
         public static void DragWindow(Rect position)
@@ -129,22 +161,22 @@ namespace UnityEngine
 
         public static bool Button(Rect position, string text)
         {
-            return false;
+            return Press(text);
         }
 
         public static bool Button(Rect position, GUIContent content)
         {
-            return false;
+            return Press(content.text);
         }
 
         public static bool Button(Rect position, string text, GUIStyle style)
         {
-            return false;
+            return Press(text);
         }
 
         public static bool Button(Rect position, GUIContent content, GUIStyle style)
         {
-            return false;
+            return Press(content.text);
         }
 
         public static void Label(Rect position, string text)
@@ -157,12 +189,12 @@ namespace UnityEngine
 
         public static string TextField(Rect position, string text)
         {
-            return text;
+            return Type(text);
         }
 
         public static string TextField(Rect position, string text, GUIStyle style)
         {
-            return text;
+            return Type(text);
         }
 
         public static void SetNextControlName(string name)
@@ -229,7 +261,7 @@ namespace UnityEngine
 
         public static bool Button(string text, params GUILayoutOption[] options)
         {
-            return false;
+            return GUI.Press(text);
         }
 
         public static string TextField(string text, params GUILayoutOption[] options)
@@ -239,6 +271,7 @@ namespace UnityEngine
 
         public static string TextArea(string text, params GUILayoutOption[] options)
         {
+            GUI.drawn.Add(text);
             return text;
         }
     }

@@ -697,6 +697,33 @@ namespace UnityEngine
         public Vector3 min { get { return m_Center - m_Extents; } }
         public Vector3 max { get { return m_Center + m_Extents; } }
 
+        // Where a ray enters the box (slab test); false if it misses or the box is behind the ray.
+        public bool IntersectRay(Ray ray, out float distance)
+        {
+            float near = float.NegativeInfinity;
+            float far = float.PositiveInfinity;
+            for (int i = 0; i < 3; i++)
+            {
+                float o = ray.origin[i];
+                float d = ray.direction[i];
+                if (Math.Abs(d) < 1e-9f)
+                {
+                    if (o < min[i] || o > max[i])
+                    {
+                        distance = 0f;
+                        return false;
+                    }
+                    continue;
+                }
+                float t1 = (min[i] - o) / d;
+                float t2 = (max[i] - o) / d;
+                near = Math.Max(near, Math.Min(t1, t2));
+                far = Math.Min(far, Math.Max(t1, t2));
+            }
+            distance = Math.Max(near, 0f);
+            return near <= far && far >= 0f;
+        }
+
         public bool Contains(Vector3 p)
         {
             Vector3 lo = min;
@@ -939,6 +966,11 @@ namespace UnityEngine
                 case "Ignore Raycast": return 2;
                 case "Water": return 4;
                 case "UI": return 5;
+                // the game's own layers (its project settings): the world map's ground, objects, the building being placed
+                case "Terrain": return 8;
+                case "Building": return 9;
+                case "Construction": return 10;
+                case "UIHide": return 11;
                 default: return -1;
             }
         }

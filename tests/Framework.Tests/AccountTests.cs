@@ -283,22 +283,42 @@ namespace Framework.Tests
         }
 
         [Fact]
-        public void TheDebugMenuHoldsTheOptimizeItemsAndBackToLoginLeavesTheCity()
+        public void TheDebugWindowOpensOnItsKeyAndSwitchesTheAccount()
         {
-            LoginNewAccount();
-            Debug_Menu.BuildMenu();
-            Assert.True(Debug_Menu.MenuList.ContainsKey(OptimizeTest.CommandMenu + "切换账号"));
-            DebugAttribute recycler = Debug_Menu.MenuList["  优化  / 资源回收"];
-            bool before = OptimizeManager.useObjectRecycler;
-            recycler.Clicked();
-            Assert.Equal(!before, OptimizeManager.useObjectRecycler);
-            recycler.Clicked();
+            string account = LoginNewAccount();
+            Assert.False(Debug_Window.Instance.ShowWindow);
+            Input.keysDown.Add(KeyCode.F5);
+            Program.RunFrames(1);
+            Assert.True(Debug_Window.Instance.ShowWindow);
 
-            Debug_Menu.MenuList[OptimizeTest.CommandMenu + "返回登录"].Clicked();
+            // an optimize item is a switch
+            bool before = OptimizeManager.useObjectRecycler;
+            ClickDebugButton("优化");
+            ClickDebugButton("资源回收");
+            Assert.Equal(!before, OptimizeManager.useObjectRecycler);
+            // a click on an item folds the menu up again
+            ClickDebugButton("优化");
+            ClickDebugButton("资源回收");
+            Assert.Equal(before, OptimizeManager.useObjectRecycler);
+
+            // switching the account takes "account:password", keeps them for the login and goes back to it
+            ClickDebugButton("命令");
+            ClickDebugButton("切换账号");
+            GUI.pendingText = account + "2:secret2";
+            ClickDebugButton("确定");
             Program.RunFrames(2);
 
             Assert.True(AUIManager.IsDialogOpen("login"));
             Assert.False(AUIManager.IsDialogOpen("HUD"));
+            Assert.Equal(account + "2", PlayerPrefs.GetString("name"));
+            Assert.Equal("secret2", ViewLoginLogic.passwordText);
+        }
+
+        static void ClickDebugButton(string label)
+        {
+            GUI.pendingClick = label;
+            Program.RunFrames(1);
+            Assert.Null(GUI.pendingClick);
         }
     }
 }

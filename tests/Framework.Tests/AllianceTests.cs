@@ -130,6 +130,11 @@ namespace Framework.Tests
             return TestGame.Find(name) != null;
         }
 
+        static bool TipShows(string text)
+        {
+            return Active("tips_text") && TestGame.Find("tips_text").GetComponent<Text>().text == text;
+        }
+
         [Fact]
         public void FoundingAnAllianceCostsGoldAndOpensTheAllianceView()
         {
@@ -442,6 +447,511 @@ namespace Framework.Tests
             Assert.Equal(union.id, ANetModulesDataAtlas.userInfo.unionId);
             Assert.Equal(2, union.members.Count);
             Assert.True(AUIManager.IsDialogOpen("allianceManageView"));
+        }
+
+        // Opens the member list of the player's alliance and the card of its plain member (the last group).
+        static void OpenMemberCard()
+        {
+            Program.Tap("allianceView(Clone)/btn_manage");
+            Program.Tap("item_myAlliance/btn_myAlliance");
+            Assert.True(TestGame.RunUntil(() => Active("btn_member") && TextIn("allianceInfoCheckView", "num_member") == "2/50", 5f));
+            Program.Tap("allianceInfoCheckView(Clone)/btn_member");
+            Assert.True(TestGame.RunUntil(() => Active("heronameleft"), 5f));
+            Program.Tap("member_list/content/5");
+            Program.Tap("btn_cell");
+            Assert.True(AUIManager.IsDialogOpen("allianceMemberInfoView"));
+        }
+
+        [Fact]
+        public void TheLeaderAppointsAMemberMinister()
+        {
+            GameServer.Union union = FoundAlliance();
+            GameServer.Player other = OtherPlayer();
+            lock (GameServer.Players.sync)
+            {
+                GameServer.Alliance.Join(other, union);
+            }
+            Assert.True(TestGame.RunUntil(() => UnionInfo.UserUnion.memberList.Count == 2, 5f));
+            OpenMemberCard();
+            Program.Tap("btn_appoint");
+            Assert.True(AUIManager.IsDialogOpen("allianceAppointOffice"));
+            Program.Tap("btn_General");
+
+            Assert.True(TestGame.RunUntil(() => TipShows("Appointed."), 5f));
+            Assert.Equal(3, union.Member(other.id).rank);
+            Program.Tap("btn_ok");
+            Assert.False(AUIManager.IsDialogOpen("allianceAppointOffice"));
+            Assert.False(AUIManager.IsDialogOpen("allianceMemberInfoView"));
+            Assert.Equal(3, UnionInfo.UserUnion.GetLeader(3)[0].rank);
+        }
+
+        [Fact]
+        public void TheLeaderRemovesAMember()
+        {
+            GameServer.Union union = FoundAlliance();
+            GameServer.Player other = OtherPlayer();
+            lock (GameServer.Players.sync)
+            {
+                GameServer.Alliance.Join(other, union);
+            }
+            Assert.True(TestGame.RunUntil(() => UnionInfo.UserUnion.memberList.Count == 2, 5f));
+            OpenMemberCard();
+            Program.Tap("btn_expel");
+
+            Assert.True(TestGame.RunUntil(() => UnionInfo.UserUnion.memberList.Count == 1, 5f));
+            Assert.Single(union.members);
+            Assert.Equal(0, other.unionId);
+        }
+
+        [Fact]
+        public void APlainMemberMayNotAppointOrRemove()
+        {
+            GameServer.Union other = OtherAlliance(Unique("Crows"), UniqueShort(), "");
+            GameServer.Player member = OtherPlayer();
+            long leaderId = other.members[0].playerId;
+            lock (GameServer.Players.sync)
+            {
+                GameServer.Alliance.Join(member, other);
+            }
+            OpenAllianceList();
+            Program.TypeText("input_search " + other.name);
+            Program.Tap("allianceListView(Clone)/btn_search");
+            Assert.True(TestGame.RunUntil(() => UnionInfo.searchUnionResult.Count == 1 && Active("Button_join"), 5f));
+            Program.Tap("Button_join");
+            Assert.True(TestGame.RunUntil(() => UnionInfo.UserUnion.memberList.Count == 3, 5f));
+
+            UnionInfo.SendAppointMessage(2, member.id);
+            UnionInfo.SendKickMemberMessage(leaderId);
+            UnionInfo.SendKickMemberMessage(member.id);
+            Program.RunFrames(15);
+            TestGame.RunUntil(() => false, 1f);
+            Assert.Equal(5, other.Member(member.id).rank);
+            Assert.Equal(3, other.members.Count);
+        }
+
+        [Fact]
+        public void TheLeaderSetsARecruitConditionAndLettersAreRefused()
+        {
+            GameServer.Union union = FoundAlliance();
+            Program.Tap("allianceView(Clone)/btn_manage");
+            Program.Tap("item_allianceSet/btn_allianceSet");
+            Program.Tap("btn_recruit");
+            Assert.True(AUIManager.IsDialogOpen("alliance_recruit"));
+            Button save = TestGame.Find("btn_save").GetComponent<Button>();
+            Assert.False(save.interactable);
+
+            Program.Tap("btn_off");
+            Program.TypeText("levelInput 5x");
+            Assert.Equal("", TestGame.Find("levelInput").GetComponent<InputField>().text);
+            Assert.False(save.interactable);
+            Program.TypeText("levelInput 5");
+            Program.TypeText("powerInput 1000");
+            Assert.True(save.interactable);
+            Program.Tap("btn_save");
+
+            Assert.True(TestGame.RunUntil(() => TipShows("Recruitment changed."), 5f));
+            Assert.Equal("getBuilding('uid','0','CityCenter')>=5&&getFight('uid')>=1000", union.recruitCondition);
+            Assert.True(TestGame.RunUntil(() => UnionInfo.UserUnion.recruitLimitLevel == 5, 5f));
+            Program.Tap("btn_ok");
+            Assert.False(AUIManager.IsDialogOpen("alliance_recruit"));
+        }
+
+        // Opens the invitation screen from the manage screen and searches players by name.
+        static void SearchToInvite(string name)
+        {
+            Program.Tap("allianceView(Clone)/btn_manage");
+            Program.Tap("item_invite/Btn_allianceInvite");
+            Assert.True(AUIManager.IsDialogOpen("allianceInvitationView"));
+            Program.TypeText("name_input " + name);
+            Program.Tap("allianceInvitationView(Clone)/btn_search");
+            Assert.True(TestGame.RunUntil(() => Active("player_name") && TestGame.Find("player_name").GetComponent<Text>().text == name, 5f));
+            Program.Tap("btn_cell");
+            Assert.True(AUIManager.IsDialogOpen("alliancePlayerInfoView"));
+        }
+
+        [Fact]
+        public void TheLeaderInvitesAPlayerFoundByName()
+        {
+            GameServer.Union union = FoundAlliance();
+            GameServer.Player other = OtherPlayer();
+            SearchToInvite(other.name);
+            Assert.Equal(other.name, TextIn("alliancePlayerInfoView", "player_name"));
+            Program.Tap("btn_invitation");
+
+            Assert.True(TestGame.RunUntil(() => TipShows("Invitation sent."), 5f));
+            Assert.True(TestGame.RunUntil(() => union.invites.Contains(other.id), 5f));
+            Program.Tap("btn_ok");
+            Assert.False(AUIManager.IsDialogOpen("alliancePlayerInfoView"));
+        }
+
+        [Fact]
+        public void AMemberOfAnotherAllianceCannotBeInvited()
+        {
+            GameServer.Union other = OtherAlliance(Unique("Lynx"), UniqueShort(), "");
+            GameServer.Player leader = ServerPlayer(other.members[0].playerId);
+            GameServer.Union union = FoundAlliance();
+            SearchToInvite(leader.name);
+            Assert.False(Active("btn_invitation"));
+            UnionInfo.SendInviteMessage(leader.id);
+            TestGame.RunUntil(() => false, 1f);
+            Assert.Empty(union.invites);
+        }
+
+        // From the alliance screen: the science list, then the donation screen of the first science.
+        static void OpenScienceDonation()
+        {
+            Program.Tap("allianceView(Clone)/btn_donate");
+            Assert.True(AUIManager.IsDialogOpen("allianceScience_store"));
+            Assert.Equal("Harvest", TestGame.Find("science_name").GetComponent<Text>().text);
+            Program.Tap("btn_science");
+            Assert.True(AUIManager.IsDialogOpen("allianceScience_donate"));
+        }
+
+        [Fact]
+        public void DonatingToAScienceGivesItExperienceAndTheMemberARank()
+        {
+            GameServer.Union union = FoundAlliance();
+            GameServer.Player me = ServerPlayer(ANetModulesDataAtlas.userInfo.joyId);
+            OpenScienceDonation();
+            Assert.Equal("0/100", TextIn("allianceScience_donate", "panel_bg/Research_num"));
+            Program.Tap("btn_research_1");
+
+            Assert.True(TestGame.RunUntil(() => TextIn("allianceScience_donate", "panel_bg/Research_num") == "10/100", 5f));
+            Assert.Equal(10, union.sciences[0].exp);
+            Assert.Equal(10, union.Member(me.id).score);
+            Assert.Equal(5000 - 1000, me.cities[0].resources["food"]);
+            Assert.Equal(10, UnionInfo.UserUnion.GetUserSelf().scienceDonationDaily);
+
+            AUIManager.CloseDialog("allianceScience_donate");
+            Program.Tap("btn_rank");
+            Assert.True(AUIManager.IsDialogOpen("alliance_donateList"));
+            Assert.Equal(me.name, TestGame.Find("hero_name").GetComponent<Text>().text);
+            Assert.Equal("10", TestGame.Find("num_contribute").GetComponent<Text>().text);
+        }
+
+        [Fact]
+        public void ADonationNeedsItsResource()
+        {
+            GameServer.Union union = FoundAlliance();
+            GameServer.Player me = ServerPlayer(ANetModulesDataAtlas.userInfo.joyId);
+            ANetModulesDataAtlas.cityDic[ANetModulesDataAtlas.currentCityId].resouceDic["food"] = 500;
+            OpenScienceDonation();
+            Program.Tap("btn_research_1");
+            Assert.True(TestGame.RunUntil(() => TipShows("Not enough resources. Buy what is missing with gold?"), 5f));
+            lock (GameServer.Players.sync)
+            {
+                me.cities[0].resources["food"] = 500;
+                Assert.False(GameServer.Alliance.Donate(me, union.sciences[0].id, 1));
+            }
+            Assert.Equal(0, union.sciences[0].exp);
+        }
+
+        [Fact]
+        public void TheLeaderRaisesAFullScience()
+        {
+            GameServer.Union union = FoundAlliance();
+            lock (GameServer.Players.sync)
+            {
+                union.sciences[0].exp = 300;
+                GameServer.Alliance.PushToMembers(union);
+            }
+            Assert.True(TestGame.RunUntil(() => UnionInfo.UserUnion.scienceList.Count == 1 && UnionInfo.UserUnion.scienceList[0].curExp == 300, 5f));
+            Program.Tap("allianceView(Clone)/btn_donate");
+            Program.Tap("btn_research");
+            Assert.True(AUIManager.IsDialogOpen("allianceScience_upgrade"));
+            Assert.Equal("1", TextIn("allianceScience_upgrade", "num_nextLevel"));
+            Program.Tap("btn_upgrade");
+
+            Assert.True(TestGame.RunUntil(() => !AUIManager.IsDialogOpen("allianceScience_upgrade"), 5f));
+            Assert.Equal(union.sciences[0].id, union.levelUpScience);
+            Assert.True(TestGame.RunUntil(() => UnionInfo.UserUnion.scienceList[0].isLevelUp, 5f));
+            // Its time is up: the next push brings the new level.
+            lock (GameServer.Players.sync)
+            {
+                union.levelUpTimer.start -= 60;
+                GameServer.Alliance.PushToMembers(union);
+            }
+            Assert.True(TestGame.RunUntil(() => UnionInfo.UserUnion.scienceList[0].level == 1, 5f));
+            Assert.Equal(0, union.sciences[0].exp);
+        }
+
+        [Fact]
+        public void APlainMemberCannotRaiseAScience()
+        {
+            GameServer.Union other = OtherAlliance(Unique("Moles"), UniqueShort(), "");
+            GameServer.Player member = OtherPlayer();
+            lock (GameServer.Players.sync)
+            {
+                GameServer.Alliance.Join(member, other);
+                other.sciences[0].exp = 300;
+            }
+            OpenAllianceList();
+            Program.TypeText("input_search " + other.name);
+            Program.Tap("allianceListView(Clone)/btn_search");
+            Assert.True(TestGame.RunUntil(() => UnionInfo.searchUnionResult.Count == 1 && Active("Button_join"), 5f));
+            Program.Tap("Button_join");
+            Assert.True(TestGame.RunUntil(() => Active("tips_text"), 5f));
+            Program.Tap("btn_ok");
+            Program.Tap("allianceView(Clone)/btn_donate");
+            Program.Tap("btn_research");
+            Assert.False(Active("btn_upgrade"));
+            UnionInfo.SendScienceLevelUpMessage(other.sciences[0].id);
+            TestGame.RunUntil(() => false, 1f);
+            Assert.Equal("", other.levelUpScience);
+        }
+
+        // Founds an alliance whose founder has the contribution given, and opens its store.
+        static GameServer.Union OpenStore(long score)
+        {
+            GameServer.Union union = FoundAlliance();
+            lock (GameServer.Players.sync)
+            {
+                union.members[0].score = score;
+                GameServer.Alliance.PushToMembers(union);
+            }
+            Assert.True(TestGame.RunUntil(() => UnionInfo.UserUnion.GetUserSelf().score == score && UnionInfo.shopGoodsInfoList.Count == 2, 5f));
+            Program.Tap("allianceView(Clone)/btn_store");
+            Assert.True(AUIManager.IsDialogOpen("alliance_store"));
+            return union;
+        }
+
+        [Fact]
+        public void AMemberBuysInTheStoreWithHisContributionAndSeesTheRecord()
+        {
+            GameServer.Union union = OpenStore(100);
+            GameServer.Player me = ServerPlayer(ANetModulesDataAtlas.userInfo.joyId);
+            long had = GameServer.Items.Find(me, "steel_1") != null ? GameServer.Items.Find(me, "steel_1").count : 0;
+            Assert.Equal("Steel ingot", TestGame.Find("item_name1").GetComponent<Text>().text);
+            Assert.Equal("20", TestGame.Find("item_prize_num1").GetComponent<Text>().text);
+            Program.Tap("panel_itemcell1/btn_itemcell1");
+            Assert.True(AUIManager.IsDialogOpen("alliance_storeBuy"));
+            Program.TypeText("num_input 2");
+            Assert.Equal("40", TextIn("alliance_storeBuy", "prize_num"));
+            Program.Tap("btn_buy");
+
+            Assert.True(TestGame.RunUntil(() => !AUIManager.IsDialogOpen("alliance_storeBuy"), 5f));
+            Assert.Equal(60, union.Member(me.id).score);
+            Assert.Equal(GameServer.Alliance.goodsStock - 2, union.goods["steel_1"]);
+            Assert.Equal(had + 2, GameServer.Items.Find(me, "steel_1").count);
+            Assert.Equal("60", TextIn("alliance_store", "num_allianceHonor"));
+            Assert.Equal((GameServer.Alliance.goodsStock - 2).ToString(), TestGame.Find("item_num1").GetComponent<Text>().text);
+
+            Program.Tap("btn_record");
+            Assert.True(AUIManager.IsDialogOpen("alliance_buyRecord"));
+            Assert.Equal(me.name + " bought 2 Steel ingot", TestGame.Find("text_record").GetComponent<Text>().text);
+        }
+
+        [Fact]
+        public void GoodsAboveTheAlliancesLevelOrPriceCannotBeBought()
+        {
+            GameServer.Union union = OpenStore(10);
+            GameServer.Player me = ServerPlayer(ANetModulesDataAtlas.userInfo.joyId);
+            // modify_userName needs alliance level 2.
+            Assert.True(Active("panel_suo2"));
+            Program.Tap("panel_itemcell1/btn_itemcell1");
+            Assert.False(TestGame.Find("btn_buy").GetComponent<Button>().interactable);
+            lock (GameServer.Players.sync)
+            {
+                Assert.Null(GameServer.Alliance.Buy(me, "steel_1", 1));
+                union.members[0].score = 1000;
+                Assert.Null(GameServer.Alliance.Buy(me, "modify_userName", 1));
+            }
+            Assert.Equal(GameServer.Alliance.goodsStock, union.goods["steel_1"]);
+        }
+
+        [Fact]
+        public void TheLeaderRaisesTheAllianceWithItsPoints()
+        {
+            GameServer.Union union = FoundAlliance();
+            lock (GameServer.Players.sync)
+            {
+                union.donation = 600;
+                GameServer.Alliance.PushToMembers(union);
+            }
+            Assert.True(TestGame.RunUntil(() => UnionInfo.UserUnion.donation == 600, 5f));
+            Program.Tap("allianceView(Clone)/btn_manage");
+            Program.Tap("item_upgrade/btn_upgrade");
+            Assert.True(AUIManager.IsDialogOpen("allianceUpgradeView"));
+            Assert.Equal("60", TestGame.Find("num_memberMAX2").GetComponent<Text>().text);
+            Assert.True(TestGame.Find("allianceUpgradeView(Clone)").transform.Find("panel_upgrade/btn_upgrade").GetComponent<Button>().interactable);
+            Program.Tap("panel_upgrade/btn_upgrade");
+
+            Assert.True(TestGame.RunUntil(() => TipShows("The alliance rose a level."), 5f));
+            Assert.Equal(2, union.level);
+            Assert.Equal(100, union.donation);
+            Assert.True(TestGame.RunUntil(() => UnionInfo.UserUnion.level == 2 && UnionInfo.UserUnion.maxSize == 60, 5f));
+            Program.Tap("btn_ok");
+            Assert.False(AUIManager.IsDialogOpen("allianceUpgradeView"));
+        }
+
+        [Fact]
+        public void TooFewPointsLeaveTheUpgradeGrey()
+        {
+            GameServer.Union union = FoundAlliance();
+            GameServer.Player me = ServerPlayer(ANetModulesDataAtlas.userInfo.joyId);
+            Program.Tap("allianceView(Clone)/btn_manage");
+            Program.Tap("item_upgrade/btn_upgrade");
+            Assert.False(TestGame.Find("allianceUpgradeView(Clone)").transform.Find("panel_upgrade/btn_upgrade").GetComponent<Button>().interactable);
+            lock (GameServer.Players.sync)
+            {
+                Assert.False(GameServer.Alliance.LevelUp(me));
+            }
+            Assert.Equal(1, union.level);
+        }
+
+        [Fact]
+        public void AMemberOpensAnAllianceGiftAndClearsAnExpiredOne()
+        {
+            GameServer.Union union = FoundAlliance();
+            GameServer.Player me = ServerPlayer(ANetModulesDataAtlas.userInfo.joyId);
+            lock (GameServer.Players.sync)
+            {
+                GameServer.Alliance.AddGift(union, "box_starter", 3600);
+            }
+            Assert.True(TestGame.RunUntil(() => UnionInfo.UserUnion.unionGiftSet.gifts.Count == 1, 5f));
+            long had = GameServer.Items.Find(me, "box_starter") != null ? GameServer.Items.Find(me, "box_starter").count : 0;
+            Program.Tap("allianceView(Clone)/btn_gift");
+            Assert.True(AUIManager.IsDialogOpen("allianceGiftView"));
+            Assert.True(Active("Btn_open"));
+            Program.Tap("Btn_open");
+
+            Assert.True(TestGame.RunUntil(() => UnionInfo.UserUnion.unionGiftSet.gifts.Count == 0 && !Active("Btn_open"), 5f));
+            Assert.Equal(had + 1, GameServer.Items.Find(me, "box_starter").count);
+            Assert.Equal(GameServer.Alliance.giftExp, union.giftExp);
+
+            // A gift whose time is up can only be cleared.
+            lock (GameServer.Players.sync)
+            {
+                GameServer.Alliance.AddGift(union, "box_starter", 3600);
+                union.Gifts(me.id)[0].timer.start -= 7200;
+                Assert.Null(GameServer.Alliance.OpenGifts(me, new System.Collections.Generic.List<string> { union.Gifts(me.id)[0].id }));
+                GameServer.Alliance.PushToMembers(union);
+            }
+            Assert.True(TestGame.RunUntil(() => Active("Btn_clear"), 5f));
+            Program.Tap("Btn_clear");
+            Assert.True(TestGame.RunUntil(() => UnionInfo.UserUnion.unionGiftSet.gifts.Count == 0, 5f));
+            Assert.Empty(union.Gifts(me.id));
+            Assert.Equal(had + 1, GameServer.Items.Find(me, "box_starter").count);
+        }
+
+        [Fact]
+        public void FoodDonatedFillsTheAllianceTaskAndAMemberTakesItsBox()
+        {
+            GameServer.Union union = FoundAlliance();
+            GameServer.Player me = ServerPlayer(ANetModulesDataAtlas.userInfo.joyId);
+            Program.Tap("allianceView(Clone)/btn_task");
+            Assert.True(AUIManager.IsDialogOpen("allianceTaskView"));
+            Assert.True(TestGame.RunUntil(() => Active("heroName"), 5f));
+            Assert.Equal("Stock the granary", TestGame.Find("heroName").GetComponent<Text>().text);
+            Assert.Equal("0/5000", TestGame.Find("number_slider").GetComponent<Text>().text);
+            AUIManager.CloseDialog("allianceTaskView");
+
+            // A food donation to the science counts for the task.
+            OpenScienceDonation();
+            Program.Tap("btn_research_1");
+            Assert.True(TestGame.RunUntil(() => UnionTask.availablePrizeCount == 1, 5f));
+            Assert.Equal(1000, union.taskProgress);
+            AUIManager.CloseDialog("allianceScience_donate");
+            AUIManager.CloseDialog("allianceScience_store");
+
+            long had = GameServer.Items.Find(me, "steel_1") != null ? GameServer.Items.Find(me, "steel_1").count : 0;
+            Program.Tap("allianceView(Clone)/btn_task");
+            Assert.True(TestGame.RunUntil(() => Active("number_slider") && TestGame.Find("number_slider").GetComponent<Text>().text == "1000/5000", 5f));
+            Program.Tap("box1/btn_box");
+            Assert.True(TestGame.RunUntil(() => UnionTask.availablePrizeCount == 0, 5f));
+            Transform cell = TestGame.Find("allianceTaskView(Clone)").transform.Find("Panel_city/store_list/Grid/0");
+            Assert.True(cell.Find("giftPanel/box1/image_boxopen").gameObject.activeSelf);
+            Assert.Equal(had + 1, GameServer.Items.Find(me, "steel_1").count);
+            lock (GameServer.Players.sync)
+            {
+                // Taken once; the next box is not reached.
+                Assert.Null(GameServer.Alliance.TakeTaskBoxes(me, 0));
+                Assert.Null(GameServer.Alliance.TakeTaskBoxes(me, 1));
+            }
+        }
+
+        [Fact]
+        public void TheLeaderChangesTheAllianceFlagForGold()
+        {
+            GameServer.Union union = FoundAlliance();
+            GameServer.Player me = ServerPlayer(ANetModulesDataAtlas.userInfo.joyId);
+            Program.Tap("allianceView(Clone)/btn_manage");
+            Program.Tap("item_checkFlag/btn_checkFlag");
+            Assert.True(AUIManager.IsDialogOpen("allianceFlagView"));
+            Assert.Equal("100", TestGame.Find("num_gold").GetComponent<Text>().text);
+            Button revise = TestGame.Find("btn_revise").GetComponent<Button>();
+            Assert.False(revise.interactable);
+            Transform grid = TestGame.Find("allianceFlagView(Clone)").transform.Find("flag_list/Grid");
+            Transform blue = null;
+            for (int i = 0; i < grid.childCount; i++)
+            {
+                if (grid.GetChild(i).GetComponent<ViewUnionFlagMapper>().flagName == "allianceFlag_blue")
+                {
+                    blue = grid.GetChild(i);
+                }
+            }
+            Program.Tap("flag_list/Grid/" + blue.name + "/flag_icon");
+            Assert.True(revise.interactable);
+            Program.Tap("btn_revise");
+
+            Assert.True(TestGame.RunUntil(() => TipShows("The alliance flag changed."), 5f));
+            Assert.Equal("allianceFlag_blue", union.flagIcon);
+            Assert.Equal(500 - 300 - 100, me.money);
+            Assert.Equal("allianceFlag_blue", UnionInfo.UserUnion.flagIcon);
+            Program.Tap("btn_ok");
+            Assert.False(AUIManager.IsDialogOpen("allianceFlagView"));
+        }
+
+        [Fact]
+        public void TheFlagNeedsGoldAndAnOfficer()
+        {
+            GameServer.Union union = FoundAlliance();
+            GameServer.Player me = ServerPlayer(ANetModulesDataAtlas.userInfo.joyId);
+            GameServer.Player member = OtherPlayer();
+            lock (GameServer.Players.sync)
+            {
+                GameServer.Alliance.Join(member, union);
+                Assert.False(GameServer.Alliance.ChangeFlag(member, "allianceFlag_blue"));
+                me.money = 50;
+                Assert.False(GameServer.Alliance.ChangeFlag(me, "allianceFlag_blue"));
+            }
+            Assert.Equal("allianceFlag_red", union.flagIcon);
+            Assert.Equal(50, me.money);
+        }
+
+        [Fact]
+        public void TheNewsTellWhoJoinedAndLeft()
+        {
+            GameServer.Union union = FoundAlliance();
+            GameServer.Player other = OtherPlayer();
+            lock (GameServer.Players.sync)
+            {
+                GameServer.Alliance.Join(other, union);
+                GameServer.Alliance.PushToMembers(union);
+            }
+            Assert.True(TestGame.RunUntil(() => UnionInfo.unionNewsList.Count == 1 && UnionInfo.unionNewsList[0].paramsList == other.name, 5f));
+            Program.Tap("allianceView(Clone)/btn_news");
+            Assert.True(AUIManager.IsDialogOpen("allianceNewsView"));
+            Transform cell = TestGame.Find("allianceNewsView(Clone)").transform.Find("news_list/Grid/0");
+            Assert.Equal(other.name + " joined the alliance.", cell.Find("Panel_Declaration/info").GetComponent<Text>().text);
+        }
+
+        [Fact]
+        public void TheVerificationSendsTheAccountAndRefusesAnEmptyOne()
+        {
+            FoundAlliance();
+            GameServer.Player me = ServerPlayer(ANetModulesDataAtlas.userInfo.joyId);
+            Program.Tap("allianceView(Clone)/btn_manage");
+            Program.Tap("item_verification/btn_verification");
+            Assert.True(AUIManager.IsDialogOpen("allianceVerificationView"));
+            Program.Tap("type1_button");
+            Assert.True(TestGame.RunUntil(() => TipShows("Enter the account."), 5f));
+            Program.Tap("btn_ok");
+
+            Program.TypeText("inputfield1 lions_official");
+            Program.Tap("type1_button");
+            Assert.True(TestGame.RunUntil(() => me.verifications.ContainsKey("wechat_union"), 5f));
+            Assert.Equal("lions_official", me.verifications["wechat_union"].account);
         }
     }
 }

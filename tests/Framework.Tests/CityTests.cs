@@ -63,6 +63,18 @@ namespace Framework.Tests
             Program.Tap(button);
         }
 
+        static ArmyTrain Training(string slotId)
+        {
+            return (ArmyTrain)BuildingOn(slotId).componentDic["armytrain"];
+        }
+
+        // a new player's barracks holds trained soldiers: tapping it collects them
+        static void CollectTroops()
+        {
+            TapBuilding("2");
+            Assert.True(TestGame.RunUntil(() => Training("2").state == 0, 5f));
+        }
+
         static void WaitForPush()
         {
             CityInfo before = City();
@@ -148,6 +160,7 @@ namespace Framework.Tests
         public void ARemovalStartsAndCanBeCancelled()
         {
             LoginNewAccount();
+            CollectTroops();
             TapModule("2", "btn_remove");
             Assert.True(TestGame.RunUntil(() => AUILogic.GetBuildingState(0, BuildingOn("2").dataBaseId, "") != 0, 5f));
             Assert.Equal("REMOVE", BuildingOn("2").TimerArray[0].type);
@@ -283,6 +296,109 @@ namespace Framework.Tests
             {
                 Assert.Equal(ZaldeVexTools.TimeChgMoney(seconds), CityRequests.TimeGold(seconds));
             }
+        }
+
+        [Fact]
+        public void TrainedSoldiersAreCollectedFromTheBarracks()
+        {
+            LoginNewAccount();
+            Assert.Equal(2, Training("2").state);
+            Assert.Equal(50, City().roloArmyDic["Army_1"][ZaldeVexConst.ArmyState.defend].count);
+            CollectTroops();
+            Assert.True(TestGame.RunUntil(() => City().roloArmyDic["Army_1"][ZaldeVexConst.ArmyState.defend].count == 60, 5f));
+            Assert.Equal(0, Training("2").trainCount);
+        }
+
+        [Fact]
+        public void ASecondBuilderIsHiredFromTheHUDAndBuildsBesideTheFirst()
+        {
+            LoginNewAccount();
+            Program.Tap("btn_hire");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("hudHireView"), 5f));
+            Assert.Equal("Hire a second builder for 100 gold.", TestGame.Find("prompt_text").GetComponent<Text>().text);
+            Program.Tap("btn_buy");
+            Assert.True(TestGame.RunUntil(() => City().buildQueueList.Count == 2, 5f));
+            Assert.Equal(400, ANetModulesDataAtlas.userInfo.money);
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("time").GetComponent<Text>().text.StartsWith("1d 23:59"), 5f));
+            Program.Tap("btn_close");
+
+            TapModule("1", "btn_levelUp");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("levelUpDialog"), 5f));
+            Program.Tap("btn_training");
+            Assert.True(TestGame.RunUntil(() => BuildingOn("1").serverState == 1, 5f));
+            Program.Tap("03_3");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("buildView"), 5f));
+            Program.Tap("btn_build");
+            Assert.True(TestGame.RunUntil(() => BuildingOn("3") != null, 5f));
+            // each queue counts down the work it holds
+            Assert.True(TestGame.RunUntil(() => QueueCountdown("FOREVER").StartsWith("00:09:") && QueueCountdown("QUEUE").StartsWith("00:00:"), 5f));
+        }
+
+        static string QueueCountdown(string queue)
+        {
+            return TestGame.Find("build_queue_" + queue).transform.Find("countdown").GetComponent<Text>().text;
+        }
+
+        [Fact]
+        public void ABuilderIsNotHiredWithTooLittleGold()
+        {
+            LoginNewAccount();
+            lock (Players.sync)
+            {
+                Players.FindPlayer(ANetModulesDataAtlas.userInfo.joyId).money = 50;
+            }
+            Program.Tap("btn_hire");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("hudHireView"), 5f));
+            Program.Tap("btn_buy");
+            WaitForPush();
+            Assert.Single(City().buildQueueList);
+            Assert.Equal(50, ANetModulesDataAtlas.userInfo.money);
+            Program.Tap("btn_close");
+            Assert.True(TestGame.RunUntil(() => ViewHUDHireLogic.Instance == null, 5f));
+        }
+
+        static Wall TheWall()
+        {
+            return (Wall)BuildingOn("7").componentDic["wall"];
+        }
+
+        [Fact]
+        public void TheDamagedWallIsRepairedAndTheFireIsPutOut()
+        {
+            LoginNewAccount();
+            TapModule("7", "btn_defense");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("defenseView"), 5f));
+            Assert.Equal("850/1000", TestGame.Find("city_defense").GetComponent<Text>().text);
+            Assert.Equal("The city is burning!", TestGame.Find("title_bgm1_text").GetComponent<Text>().text);
+
+            Program.Tap("btn_addDefense");
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("city_defense").GetComponent<Text>().text == "900/1000", 5f));
+            // the next repair waits for the REPAIR timer
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("btn_addDefense") == null && TestGame.Find("addDefense_time") != null, 5f));
+            ViewDefenseLogic.SendEnhanceDefenseMessage(1, 0);
+            WaitForPush();
+            Assert.Equal(900, TheWall().value);
+
+            Program.Tap("btn_burningTime");
+            Assert.True(TestGame.RunUntil(() => City().fireState == 0, 5f));
+            Assert.Equal(450, ANetModulesDataAtlas.userInfo.money);
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("title_bgm1_text").GetComponent<Text>().text == "The city is not burning.", 5f));
+            Program.Tap("btn_close");
+            Assert.True(TestGame.RunUntil(() => ViewDefenseLogic.instance == null, 5f));
+        }
+
+        [Fact]
+        public void TheFireIsNotPutOutWithTooLittleGold()
+        {
+            LoginNewAccount();
+            lock (Players.sync)
+            {
+                Players.FindPlayer(ANetModulesDataAtlas.userInfo.joyId).money = 40;
+            }
+            ViewDefenseLogic.SendOutFireMessage();
+            WaitForPush();
+            Assert.Equal(1, City().fireState);
+            Assert.Equal(40, ANetModulesDataAtlas.userInfo.money);
         }
     }
 }

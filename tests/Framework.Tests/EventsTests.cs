@@ -13,8 +13,6 @@ namespace Framework.Tests
     /// </summary>
     public class EventsTests : IDisposable
     {
-        static int accounts;
-
         public void Dispose()
         {
             ANetManager.Close();
@@ -34,22 +32,24 @@ namespace Framework.Tests
             ANetModulesDataAtlas.dailyOnlineRewardInfo = new DailyOnlineRewardInfo();
             ANetModulesDataAtlas.signInRewardMapper.Clear();
             ASceneEventManager.Clear();
+            ANetModulesDataAtlas.missionList.ClearAllData();
+            ANetModulesDataAtlas.userInfo.honorProcessDic.Clear();
+            ANetModulesDataAtlas.vipInfo.ClearData();
             ViewDailyOnlineLogic.onlineRewardPick = null;
             ViewDailyOnlineLogic.onlineRewardProgress = null;
-            TestGame.Boot();
-            Assert.True(TestGame.RunUntil(() => ViewServerLogic.ServerListInfo != null, 10f));
-            accounts++;
-            string account = "evt" + DateTime.Now.Ticks % 1000000 + "x" + accounts;
-            Program.Tap("btn_register");
-            Program.TypeText("input_account " + account);
-            Program.TypeText("inout_passwrod secret1");
-            Program.TypeText("input_sure secret1");
-            Program.Tap("Btn_sure");
-            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("HUD") && ANetModulesDataAtlas.userInfo.itemDic.Count > 0, 20f));
+            string account = TestGame.RegisterAndLogIn("evt");
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.userInfo.itemDic.Count > 0, 20f));
             lock (Players.sync)
             {
                 return Players.players.Find(p => p.account == account);
             }
+        }
+
+        // the text of the active object of that name (null when there is none)
+        static string TextOf(string name)
+        {
+            GameObject go = TestGame.Find(name);
+            return go == null ? null : go.GetComponent<Text>().text;
         }
 
         static long ClientCount(string id)
@@ -130,7 +130,7 @@ namespace Framework.Tests
             Assert.Equal("Stamina supply", TestGame.Find("title").GetComponent<Text>().text);
             Program.Tap("btnget_left");
             Assert.True(TestGame.RunUntil(() => ClientCount("food_1000") == before + 1
-                && TestGame.Find("text_btnget_left") != null && TestGame.Find("text_btnget_left").GetComponent<Text>().text == "Claimed", 5f));
+                && TestGame.Find("text_btnget_left") != null && TextOf("text_btnget_left") == "Claimed", 5f));
             Assert.False(TestGame.Find("btnget_left").GetComponent<Button>().interactable);
             Assert.True(TestGame.Find("btnget_right").GetComponent<Button>().interactable);
             lock (Players.sync)
@@ -230,7 +230,7 @@ namespace Framework.Tests
             Assert.Equal("Signed in this month: 0 days", TestGame.Find("sign_time").GetComponent<Text>().text);
             Program.Tap("SignInItemDetail(Clone)/btn_ok");
             Assert.True(TestGame.RunUntil(() => ClientCount("food_1000") == before + 1
-                && TestGame.Find("sign_time").GetComponent<Text>().text == "Signed in this month: 1 days", 5f));
+                && TextOf("sign_time") == "Signed in this month: 1 days", 5f));
             Transform day0 = TestGame.Find("monthSign(Clone)").transform.Find("store_list/list/0/btn_cell");
             Assert.True(day0.Find("cell_signOK").gameObject.activeSelf);
             Assert.False(day0.Find("cell_select").gameObject.activeSelf);
@@ -271,7 +271,7 @@ namespace Framework.Tests
             Assert.Equal("5K", TestGame.Find("food_num").GetComponent<Text>().text);
             Program.Tap("btn_box");
             Assert.True(TestGame.RunUntil(() => TestGame.Find("eventBox(Clone)") == null
-                && TestGame.Find("food_num").GetComponent<Text>().text == "5.5K", 5f));
+                && TextOf("food_num") == "5.5K", 5f));
             lock (Players.sync)
             {
                 Assert.Equal(0, player.eventCases);
@@ -295,6 +295,429 @@ namespace Framework.Tests
                 Assert.Equal(5500, player.cities[0].resources["food"]);
             }
             Assert.Equal(0, ASceneEventManager.EventsMap[ASceneEventManager.CASE_CONST]);
+        }
+
+        /// <summary>
+        /// HUD main task bar: the task screen, its city tasks.
+        /// </summary>
+        static void OpenCityTasks()
+        {
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.missionList.baseMissionMapper.Count > 0, 5f));
+            Program.Tap("task_group");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("task"), 5f));
+            Program.Tap("btn_cityTask");
+        }
+
+        static string TaskCellText(string path)
+        {
+            return TestGame.Find("task(Clone)").transform.Find("task_scroll/list/" + path).GetComponent<Text>().text;
+        }
+
+        [Fact]
+        public void ClaimingADoneCityTaskFillsTheCityAndOpensTheNextTask()
+        {
+            GameServer.Player player = LogIn();
+            OpenCityTasks();
+            Assert.Equal("Upgrade the headquarters to level 2", TestGame.Find("task_group").transform.Find("task_text").GetComponent<Text>().text);
+            Assert.Equal("1", TestGame.Find("num_cityTask").GetComponent<Text>().text);
+            Assert.Equal("Headquarters level 1", TaskCellText("1/task_text"));
+            Program.Tap("1/Panel_Btn_get/btn_get");
+            Assert.True(TestGame.RunUntil(() => TextOf("food_num") == "6K"
+                && ANetModulesDataAtlas.missionList.baseMissionMapper.ContainsKey("task_base_2"), 5f));
+            Assert.Equal("0", TestGame.Find("num_cityTask").GetComponent<Text>().text);
+            Assert.Equal("1/2", TaskCellText("2/task_num"));
+            lock (Players.sync)
+            {
+                Assert.Equal(6000, player.cities[0].resources["food"]);
+                Assert.DoesNotContain("task_base_1", player.tasks);
+            }
+        }
+
+        [Fact]
+        public void AnUnfinishedOrClaimedTaskGivesNothing()
+        {
+            GameServer.Player player = LogIn();
+            OpenCityTasks();
+            // the main task is not done (headquarters level 1 of 2): refused
+            ViewTaskLogic.GetTaskRewardNormal("task_main_1", "Main");
+            Program.Tap("1/Panel_Btn_get/btn_get");
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.missionList.baseMissionMapper.ContainsKey("task_base_2"), 5f));
+            // the claimed task again, and the next one before it is done: refused
+            ViewTaskLogic.GetTaskRewardNormal("task_base_1", "Base");
+            ViewTaskLogic.GetTaskRewardNormal("task_base_2", "Base");
+            TestGame.RunUntil(() => false, 1f);
+            lock (Players.sync)
+            {
+                Assert.Equal(6000, player.cities[0].resources["food"]);
+                Assert.Equal(2000, player.cities[0].resources["metal"]);
+                Assert.Contains("task_main_1", player.tasks);
+            }
+            Assert.Equal(0, ANetModulesDataAtlas.missionList.mainMissionCompletedCount);
+        }
+
+        [Fact]
+        public void SigningInEarnsDailyPointsThatOpenTheFirstChest()
+        {
+            GameServer.Player player = LogIn();
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.missionList.dailyTaskTreasureBoxInfo.Count == 2, 5f));
+            ViewSignInLogic.GetSignInReward(1);
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.missionList.gainTotalPoints == 30, 5f));
+            OpenCityTasks();
+            Program.Tap("btn_dailyTask");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("taskDailyView"), 5f));
+            Assert.Equal("Points today: 30", TestGame.Find("my_point").GetComponent<Text>().text);
+            Program.Tap("btn_box1");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("prizeInfo"), 5f));
+            Assert.Equal("x1000", TestGame.Find("prize_item_num").GetComponent<Text>().text);
+            Program.Tap("btn_get");
+            Assert.True(TestGame.RunUntil(() => !AUIManager.IsDialogOpen("prizeInfo") && TestGame.Find("image_boxopen1") != null
+                && TextOf("food_num") == "6K", 5f));
+            lock (Players.sync)
+            {
+                Assert.Contains("1", player.dailyChestsOpened);
+            }
+        }
+
+        [Fact]
+        public void AChestWithTooFewPointsOrOpenedAlreadyGivesNothing()
+        {
+            GameServer.Player player = LogIn();
+            ViewSignInLogic.GetSignInReward(1);
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.missionList.gainTotalPoints == 30, 5f));
+            long metal = ClientCount("metal_1000");
+            // chest 2 needs 60 points
+            ViewTaskDailyLogic.selectedTreasureBox = "2";
+            ViewTaskDailyLogic.GetDailyTaskReward();
+            ViewTaskDailyLogic.selectedTreasureBox = "1";
+            ViewTaskDailyLogic.GetDailyTaskReward();
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.missionList.dailyTaskTreasureBoxInfo["1"] == 2, 5f));
+            ViewTaskDailyLogic.GetDailyTaskReward();
+            TestGame.RunUntil(() => false, 1f);
+            Assert.Equal(metal, ClientCount("metal_1000"));
+            Assert.Equal(0, ANetModulesDataAtlas.missionList.dailyTaskTreasureBoxInfo["2"]);
+            lock (Players.sync)
+            {
+                Assert.Equal(6000, player.cities[0].resources["food"]);
+            }
+        }
+
+        [Fact]
+        public void ClaimingAnAchievementStageGivesItsGoldAndShowsTheNextStage()
+        {
+            GameServer.Player player = LogIn();
+            OpenCityTasks();
+            Program.Tap("btn_achievement");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("achievement_view"), 5f));
+            Assert.Equal("Builder I", TestGame.Find("achieve_name").GetComponent<Text>().text);
+            Program.Tap("btn_receive");
+            Assert.True(TestGame.RunUntil(() => TextOf("achieve_name") == "Builder II"
+                && TextOf("gold_num_HUD") == "510", 5f));
+            Assert.Null(TestGame.Find("btn_receive"));
+            lock (Players.sync)
+            {
+                Assert.Equal(510, player.money);
+                Assert.Equal(1, player.honorsClaimed["honor_build"]);
+            }
+        }
+
+        [Fact]
+        public void AnAchievementStageNotReachedOrClaimedGivesNothing()
+        {
+            GameServer.Player player = LogIn();
+            ViewAchievementLogic.SendHonorWallMessage();
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("achievement_view"), 5f));
+            // stage 2 needs the headquarters at level 2
+            ViewAchievementLogic.SendGetHonorRewardMessage("honor_build", 2);
+            ViewAchievementLogic.SendGetHonorRewardMessage("honor_build", 1);
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.userInfo.honorProcessDic["honor_build"].receivedIndex == 1, 5f));
+            ViewAchievementLogic.SendGetHonorRewardMessage("honor_build", 1);
+            TestGame.RunUntil(() => false, 1f);
+            lock (Players.sync)
+            {
+                Assert.Equal(510, player.money);
+            }
+        }
+
+        [Fact]
+        public void BuyingStaminaFromTheHudSpendsGoldAndAddsStamina()
+        {
+            GameServer.Player player = LogIn();
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.stamina.maxTimes == 5 && ANetModulesDataAtlas.vipInfo.level == 1, 5f));
+            Program.Tap("btn_buyPower");
+            Assert.True(AUIManager.IsDialogOpen("buyPower"));
+            Assert.Equal("50", TestGame.Find("prize_num").GetComponent<Text>().text);
+            Program.Tap("btn_buy");
+            Assert.True(TestGame.RunUntil(() => TextOf("gold_num_HUD") == "450"
+                && ANetModulesDataAtlas.stamina.bugTimes == 1, 5f));
+            Assert.Equal(150, ANetModulesDataAtlas.stamina.currentStamina);
+            Assert.Equal("VIP 1: purchases today 5/4", TestGame.Find("vip_info").GetComponent<Text>().text);
+            lock (Players.sync)
+            {
+                Assert.Equal(450, player.money);
+                Assert.Equal(150, player.stamina);
+            }
+        }
+
+        [Fact]
+        public void StaminaCannotBeBoughtWithTooLittleGoldOrPastTheDaysPurchases()
+        {
+            GameServer.Player player = LogIn();
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.stamina.maxTimes == 5, 5f));
+            for (int i = 1; i <= 6; i++)
+            {
+                ViewBuyPowerLogic.SendBuyStaminaMessage();
+            }
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.stamina.bugTimes == 5, 5f));
+            TestGame.RunUntil(() => false, 1f);
+            lock (Players.sync)
+            {
+                Assert.Equal(250, player.money);
+                Assert.Equal(350, player.stamina);
+                player.money = 40;
+                player.staminaBuys = 0;
+            }
+            ViewBuyPowerLogic.SendBuyStaminaMessage();
+            TestGame.RunUntil(() => false, 1f);
+            lock (Players.sync)
+            {
+                Assert.Equal(40, player.money);
+                Assert.Equal(350, player.stamina);
+            }
+        }
+
+        [Fact]
+        public void TheCommandersRankingShowsThePlayersPlaceOnTheServer()
+        {
+            GameServer.Player player = LogIn();
+            int place = 1;
+            lock (Players.sync)
+            {
+                // the strongest of the (shared) server: in the list the server sends
+                player.fightingForce = 1000000000;
+                foreach (GameServer.Player p in Players.players)
+                {
+                    if (p.serverId == player.serverId && (p.fightingForce > player.fightingForce
+                        || (p.fightingForce == player.fightingForce && p.id < player.id)))
+                    {
+                        place++;
+                    }
+                }
+            }
+            Program.Tap("btn_rank");
+            Assert.True(AUIManager.IsDialogOpen("heroInfo_rank"));
+            Assert.Equal("Commander  Power", TestGame.Find("name_rank").GetComponent<Text>().text);
+            Program.Tap("hero_list/list/0/btn_rankCell");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("rankList"), 5f));
+            Assert.Equal("Commanders by power", TestGame.Find("text_fight").GetComponent<Text>().text);
+            Assert.Equal(place.ToString(), TestGame.Find("num_myRanking").GetComponent<Text>().text);
+            Assert.Contains(ViewHeroInfoRanwLogic.rankInfo.members, m => m.uid == player.id && m.name == player.name);
+        }
+
+        [Fact]
+        public void AnUnknownRankingOpensNothingAndNoAllianceIsNotRanked()
+        {
+            LogIn();
+            ViewHeroInfoRanwLogic.currentRank = ADataAtlasManager.GetDataWithTypeById<Rankinglist>("1");
+            ViewHeroInfoRanwLogic.SendRankGetMessage(99);
+            TestGame.RunUntil(() => false, 1f);
+            Assert.False(AUIManager.IsDialogOpen("rankList"));
+            ViewHeroInfoRanwLogic.currentRank = ADataAtlasManager.GetDataWithTypeById<Rankinglist>("2");
+            ViewHeroInfoRanwLogic.SendRankGetMessage(2);
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("rankList"), 5f));
+            Assert.Equal("Not ranked", TestGame.Find("num_myRanking").GetComponent<Text>().text);
+        }
+
+        [Fact]
+        public void SpinningTheLuckyTurntableGivesThePrizeItLandsOn()
+        {
+            GameServer.Player player = LogIn();
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.luckytableInfo.turnNums == 1, 5f));
+            Program.Tap("btn_lucky");
+            Assert.True(AUIManager.IsDialogOpen("luckyTurntableView"));
+            Assert.True(TestGame.Find("text_tips") != null && TestGame.Find("text_tips2") == null);
+            Program.Tap("btn_start");
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.luckytableInfo.turnNums == 0
+                && (AUIManager.IsDialogOpen("luckyReward") || AUIManager.IsDialogOpen("luckyChestView")
+                || TestGame.Find("btn_start").GetComponent<Button>().interactable), 10f));
+            string[] prize;
+            lock (Players.sync)
+            {
+                prize = player.lastTurntablePrize.Split(',');
+                if (prize[1] == Events.luckyTicket)
+                {
+                    // the ticket opens the lucky chest instead
+                    Assert.Equal(1, player.chestState);
+                    return;
+                }
+                if (prize[0] != "item")
+                {
+                    Assert.Equal(GameRules.startResources[prize[1]] + long.Parse(prize[2]), player.cities[0].resources[prize[1]]);
+                }
+            }
+            if (prize[0] == "item")
+            {
+                Assert.True(TestGame.RunUntil(() => ClientCount(prize[1]) >= long.Parse(prize[2]), 5f));
+            }
+            if (AUIManager.IsDialogOpen("luckyReward"))
+            {
+                Program.Tap("btn_receive");
+                Assert.True(TestGame.RunUntil(() => !AUIManager.IsDialogOpen("luckyReward"), 5f));
+            }
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("text_tips2") != null, 5f));
+        }
+
+        [Fact]
+        public void TheTurntableSpinsOnceADay()
+        {
+            GameServer.Player player = LogIn();
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.luckytableInfo.turnNums == 1, 5f));
+            Program.Tap("btn_lucky");
+            ViewLuckyTurnTabelLogic.SendTurnStartMessage();
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.luckytableInfo.turnNums == 0, 5f));
+            string first;
+            lock (Players.sync)
+            {
+                first = player.lastTurntablePrize;
+            }
+            ViewLuckyTurnTabelLogic.SendTurnStartMessage();
+            TestGame.RunUntil(() => false, 1f);
+            lock (Players.sync)
+            {
+                Assert.Equal(1, player.turntableSpins);
+                Assert.Same(first, player.lastTurntablePrize);
+            }
+        }
+
+        /// <summary>
+        /// The turntable's spin lands on the lucky chest's ticket (the server's spin count set so that its draw does),
+        /// the chest opens, its boxes are shuffled.
+        /// </summary>
+        static GameServer.Player OpenLuckyChest()
+        {
+            GameServer.Player player = LogIn();
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.luckytableInfo.turnNums == 1, 5f));
+            lock (Players.sync)
+            {
+                int ticket = Array.IndexOf(Events.turntablePrizes, "item," + Events.luckyTicket + ",1");
+                while (new System.Random((int)player.id + player.turntableSpinsEver).Next(Events.turntablePrizes.Length) != ticket)
+                {
+                    player.turntableSpinsEver++;
+                }
+            }
+            Program.Tap("btn_lucky");
+            Program.Tap("btn_start");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("luckyChestView") && !AUIManager.IsDialogOpen("luckyTurntableView"), 10f));
+            Program.Tap("shuffleBtn");
+            // the boxes take taps once the shuffle's animation is over
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.luckytableInfo.turntableState == 2
+                && TestGame.Find("btn_box1").GetComponent<Button>().enabled, 5f));
+            return player;
+        }
+
+        [Fact]
+        public void OpeningALuckyChestBoxGivesItsItemAndItShowsInTheRecord()
+        {
+            GameServer.Player player = OpenLuckyChest();
+            Assert.True(TestGame.Find("shuffleBtn") == null && TestGame.Find("giveUpBtn") != null);
+            string[] item;
+            lock (Players.sync)
+            {
+                item = Events.chestItems[player.chestOrder[4]].Split('|');
+            }
+            long before = ClientCount(item[1]);
+            Program.Tap("btn_box5");
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.luckytableInfo.alreadyOpenItems.Count == 1
+                && TestGame.Find("itemBg5") != null, 5f));
+            lock (Players.sync)
+            {
+                Assert.Equal(new System.Collections.Generic.List<int> { 4 }, player.chestOpened);
+            }
+            if (item[1] != Events.chestMultiple)
+            {
+                Assert.True(TestGame.RunUntil(() => ClientCount(item[1]) == before + long.Parse(item[0]), 5f));
+            }
+            Assert.Equal("The next box costs 1 gems", TestGame.Find("text_tips2").GetComponent<Text>().text);
+            Program.Tap("btn_record");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("luckyChestRecordView"), 5f));
+            // the record marks the first box of that item
+            int first = Array.FindIndex(Events.chestItems, c => c.Split('|')[1] == item[1]);
+            Assert.NotNull(TestGame.Find("tag_geted" + (first + 1)));
+            Assert.Equal("Box 1", TestGame.Find("text_drawTime" + (first + 1)).GetComponent<Text>().text);
+        }
+
+        [Fact]
+        public void ASecondBoxNeedsGemsAndGivingUpGoesBackToTheTurntable()
+        {
+            GameServer.Player player = OpenLuckyChest();
+            Program.Tap("btn_box1");
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.luckytableInfo.alreadyOpenItems.Count == 1, 5f));
+            Program.Tap("btn_box2");
+            TestGame.RunUntil(() => false, 1f);
+            lock (Players.sync)
+            {
+                Assert.Single(player.chestOpened);
+            }
+            Program.Tap("giveUpBtn");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("luckyTurntableView") && !AUIManager.IsDialogOpen("luckyChestView"), 5f));
+            lock (Players.sync)
+            {
+                Assert.Equal(0, player.chestState);
+            }
+        }
+
+        [Fact]
+        public void TheVipScreenShowsTheLevelThePointsToTheNextAndEachLevelsGains()
+        {
+            LogIn();
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.vipInfo.level == 1, 5f));
+            Program.Tap("btn_vip");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("vipView"), 5f));
+            Assert.Equal("1", TestGame.Find("text_vipnum").GetComponent<Text>().text);
+            Assert.Equal("(500)", TestGame.Find("right_vipexpnum").GetComponent<Text>().text);
+            Assert.Null(TestGame.Find("panel_activated"));
+            // the first level card: VIP 1 against VIP 2 (a gain VIP 1 has not: 0 on the left)
+            Transform grid = TestGame.Find("vipView(Clone)").transform.Find("achieve_list/Grid/0/achieve_list/grid");
+            Assert.Equal("March speed", grid.Find("0/Property_info_right").GetComponent<Text>().text);
+            Assert.Equal("0", grid.Find("0/Panel_left/Property_add_left").GetComponent<Text>().text);
+            Assert.Equal("5%", grid.Find("0/Property_add_right").GetComponent<Text>().text);
+            Assert.Equal("10%", grid.Find("1/Property_add_right").GetComponent<Text>().text);
+        }
+
+        [Fact]
+        public void UsingAVipTimePropFromTheVipScreenActivatesVip()
+        {
+            GameServer.Player player = LogIn();
+            OpenCodeInput();
+            Program.TypeText("name_input VIPTRIAL");
+            Program.Tap("btn_use");
+            Assert.True(TestGame.RunUntil(() => ClientCount("vip_day_1") == 1, 5f));
+            Program.Tap("btn_vip");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("vipView"), 5f));
+            Program.Tap("activatebtn_main");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("usePropsView"), 5f));
+            Assert.Equal("VIP 1 day", TestGame.Find("prop_name").GetComponent<Text>().text);
+            Program.Tap("0/panel_use/btn_use");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("generaUseWindow"), 5f));
+            Program.Tap("generaUseWindow(Clone)/panel_use/btn_use");
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.vipInfo.state == 1 && TestGame.Find("panel_activated") != null, 5f));
+            Assert.Equal(0, ClientCount("vip_day_1"));
+            lock (Players.sync)
+            {
+                Assert.True(player.vipUntil - Players.Now() > 23 * 3600);
+            }
+        }
+
+        [Fact]
+        public void WithoutAVipPropVipStaysOff()
+        {
+            GameServer.Player player = LogIn();
+            ViewGeneraUseLogic.SendUseItemMessage("vip_day_1", 1);
+            TestGame.RunUntil(() => false, 1f);
+            Assert.Equal(0, ANetModulesDataAtlas.vipInfo.state);
+            lock (Players.sync)
+            {
+                Assert.Equal(0, player.vipUntil);
+            }
         }
     }
 }

@@ -179,7 +179,7 @@ namespace Framework.Tests
             OpenHeroInfoView();
             Program.Tap("btn_replace");
             Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("heroInfo_changeHeadView"), 5f));
-            Assert.True(TestGame.Find("0").transform.Find("select").gameObject.activeSelf);
+            Assert.True(TestGame.Find("heroInfo_changeHeadView(Clone)").transform.Find("list/0/select").gameObject.activeSelf);
             Assert.False(TestGame.Find("btn_ChangingImage").GetComponent<Button>().interactable);
 
             Program.Tap("2/heroPicSelect");
@@ -370,6 +370,29 @@ namespace Framework.Tests
             ViewHUDSkillLogic.UseSkill();
             TestGame.RunUntil(() => false, 1f);
             Assert.False(ServerPlayer().roleSkillTimers.ContainsKey("heroSkill_city_2"));
+        }
+
+        [Fact]
+        public void TheCommanderCardShowsHisStatisticsByTitleAndTheMedalsHeEarned()
+        {
+            LoginNewAccount();
+            lock (Players.sync)
+            {
+                ServerPlayer().honorsClaimed["honor_build"] = 1;
+            }
+            OpenHeroInfoView();
+            // the server's answer (321) fills the effect list: a title a group, opened by a tap
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("eff_list").transform.childCount == 5, 5f));
+            Assert.Equal("Development", TestGame.Find("eff_list").transform.Find("2/soldierInCity_text").GetComponent<Text>().text);
+            Assert.Null(TestGame.Find("project_num"));
+            Program.Tap("eff_list/2");
+            Assert.Equal("Buildings", TestGame.Find("eff_list").transform.Find("3/project_name").GetComponent<Text>().text);
+            lock (Players.sync)
+            {
+                Assert.Equal(ServerPlayer().cities[0].buildings.Count.ToString(), TestGame.Find("eff_list").transform.Find("3/project_num").GetComponent<Text>().text);
+            }
+            // the honour wall: the achievement with a stage claimed shines
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("honor_list").transform.Find("0/badge_tx").gameObject.activeSelf, 5f));
         }
     }
 }

@@ -33,14 +33,20 @@ namespace Framework.Tests
             }
         }
 
+        static void TapBackpackCell(string id)
+        {
+            Assert.True(TestGame.RunUntil(() => ViewBackpackItemAdapter.backpackCellDic.ContainsKey(id), 2f));
+            Program.Tap(ViewBackpackItemAdapter.backpackCellDic[id].gameObject.name + "/btn_cell");
+        }
+
         /// <summary>
-        /// HUD backpack button, the first item's cell, then its use (isUse true) or sell button: the use dialog.
+        /// HUD backpack button, the food prop's cell, then its use (isUse true) or sell button: the use dialog.
         /// </summary>
         static GameItem OpenUseWindow(bool isUse)
         {
             Program.Tap("btn_backpack");
             Assert.True(AUIManager.IsDialogOpen("backpack"));
-            Program.Tap("0/btn_cell");
+            TapBackpackCell("food_1000");
             Assert.True(AUIManager.IsDialogOpen("itemMoreInfo"));
             Program.Tap(isUse ? "itemMoreInfo(Clone)/btn_use" : "itemMoreInfo(Clone)/btn_sell");
             Assert.True(AUIManager.IsDialogOpen("generaUseWindow"));
@@ -191,8 +197,7 @@ namespace Framework.Tests
         {
             Player player = LogIn();
             Program.Tap("btn_backpack");
-            Assert.True(TestGame.RunUntil(() => TestGame.Find("3") != null, 2f));
-            Program.Tap("3/btn_cell");
+            TapBackpackCell("box_starter");
             Assert.Equal("box_starter", ViewItemMoreInfoLogic.gameItemInfo.id);
             Program.Tap("btn_detail");
             Assert.True(AUIManager.IsDialogOpen("showItemDetail"));
@@ -210,6 +215,123 @@ namespace Framework.Tests
             Assert.True(ANetModulesDataAtlas.userInfo.TryGetItemWithItemId("steel_1", out steel));
             Assert.Equal(15, steel.count);
             Assert.Equal(7, ServerCount(player, "food_1000"));
+        }
+
+        static void SetServerCount(Player player, string id, long count)
+        {
+            lock (Players.sync)
+            {
+                Items.Find(player, id).count = count;
+            }
+        }
+
+        static int HeldEquipment(string id)
+        {
+            int n = 0;
+            foreach (GameItem item in ANetModulesDataAtlas.userInfo.itemDic.Values)
+            {
+                if (item.id == id)
+                {
+                    n++;
+                }
+            }
+            return n;
+        }
+
+        /// <summary>
+        /// The commander's equipment: the weapon slot, the list of what can be made for it, a gun's make dialog.
+        /// </summary>
+        static void OpenEquMake()
+        {
+            Program.Tap("btn_heroInfo");
+            Program.Tap("btn_heroEqu_1");
+            Program.Tap("image_icon_btn");
+            Program.Tap("EquUnloadView(Clone)/btn_make");
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("shop_list") != null, 2f));
+            Program.Tap("shop_list/0");
+            Program.Tap("shop_list/1/btn_make");
+            Assert.True(AUIManager.IsDialogOpen("EquMakeView"));
+            Assert.Equal("Iron gun", TestGame.Find("EquMakeView(Clone)").transform.Find("equip_name").GetComponent<Text>().text);
+        }
+
+        [Fact]
+        public void AnEquipmentIsMadeFromTheCommanderForSteelAndNotWithTooLittle()
+        {
+            Player player = LogIn();
+            SetServerCount(player, "steel_1", 4);
+            OpenEquMake();
+
+            Program.Tap("EquMakeView(Clone)/btn_make");
+            Assert.True(TestGame.RunUntil(() => ViewGeneralTipsLogic.Instance != null && ViewGeneralTipsLogic.Instance.textContent.text == "Making it takes 5 steel ingots.", 5f));
+            Assert.True(AUIManager.IsDialogOpen("EquMakeView"));
+            Assert.Equal(1, HeldEquipment("equip_arm_1"));
+
+            SetServerCount(player, "steel_1", 10);
+            Program.Tap("EquMakeView(Clone)/btn_make");
+            Assert.True(TestGame.RunUntil(() => !AUIManager.IsDialogOpen("EquMakeView"), 5f));
+            Assert.Equal(2, HeldEquipment("equip_arm_1"));
+            Assert.Equal(5, ServerCount(player, "steel_1"));
+        }
+
+        /// <summary>
+        /// The storage box's forge: picks the first equipment, then steel for the first count material slots.
+        /// </summary>
+        static void PickForForge(int count)
+        {
+            Program.Tap("btn_storageBox");
+            Program.Tap("btn_Forging");
+            Assert.True(AUIManager.IsDialogOpen("forgingView"));
+            Program.Tap("btn_equip");
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("equi_list") != null && TestGame.Find("equi_list").transform.Find("content/0") != null, 2f));
+            Program.Tap("equi_list/content/0/cell_icon");
+            Assert.True(TestGame.RunUntil(() => !AUIManager.IsDialogOpen("select_equipment"), 2f));
+            for (int i = 0; i < count; i++)
+            {
+                Program.Tap("material_" + i);
+                Assert.True(TestGame.RunUntil(() => TestGame.Find("equi_list") != null && TestGame.Find("equi_list").transform.Find("content/0") != null, 2f));
+                Program.Tap("equi_list/content/0/cell_icon");
+                Assert.True(TestGame.RunUntil(() => !AUIManager.IsDialogOpen("select_equipment"), 2f));
+            }
+        }
+
+        [Fact]
+        public void TheForgeUpgradesAnEquipmentWithTheSteelItTakes()
+        {
+            Player player = LogIn();
+            PickForForge(2);
+            GameItem equipment = ViewForgingLogic.selectedEquipment;
+            Assert.Equal("5.00% > 10.00%", TestGame.Find("intensify_list").transform.Find("content/0/attribute_info").GetComponent<Text>().text);
+            Assert.Equal("2", TestGame.Find("num_SteelIngot_need").GetComponent<Text>().text);
+
+            Program.Tap("btn_upgrade");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("EquUpgradeOkView"), 5f));
+            Transform cell = TestGame.Find("property_list").transform.Find("content/0");
+            Assert.Equal("5.00%", cell.Find("data_propertybefore").GetComponent<Text>().text);
+            Assert.Equal("+5.00%", cell.Find("data_propertyafter").GetComponent<Text>().text);
+            Assert.Equal("10.00% > 15.00%", TestGame.Find("intensify_list").transform.Find("content/0/attribute_info").GetComponent<Text>().text);
+            Assert.Equal(3, equipment.upgradeMaterialList.Count);
+            Assert.Equal(8, ServerCount(player, "steel_1"));
+            lock (Players.sync)
+            {
+                Assert.Equal(2, Items.Find(player, equipment.databaseId).level);
+            }
+        }
+
+        [Fact]
+        public void AnUpgradeWithoutAllItsMaterialsIsRefused()
+        {
+            Player player = LogIn();
+            PickForForge(1);
+            GameItem equipment = ViewForgingLogic.selectedEquipment;
+
+            Program.Tap("btn_upgrade");
+            Assert.True(TestGame.RunUntil(() => ViewGeneralTipsLogic.Instance != null && ViewGeneralTipsLogic.Instance.textContent.text == "Put in the materials the upgrade takes.", 5f));
+            Assert.False(AUIManager.IsDialogOpen("EquUpgradeOkView"));
+            Assert.Equal(10, ServerCount(player, "steel_1"));
+            lock (Players.sync)
+            {
+                Assert.Equal(1, Items.Find(player, equipment.databaseId).level);
+            }
         }
     }
 }

@@ -278,5 +278,25 @@ namespace Framework.Tests
             Assert.Equal(true, ProtoExpression.ExecuteExpression("true"));
             Assert.Equal(false, ProtoExpression.ExecuteExpression("false"));
         }
+
+        [Fact]
+        public void TheFirstChargeShowsItsTiersFromTheActivityCentreAndLeadsToTheRechargeShop()
+        {
+            LogIn();
+            Program.Tap("btn_activity");
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("btn_activity_detail_info") != null, 5f));
+            Program.Tap("1/btn_activity_detail_info");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("activityFirstCharge"), 5f));
+            Assert.Equal("30", TestGame.Find("text_fristbuy2").GetComponent<Text>().text);
+            // nothing charged: no reward to claim, the way to the recharge shop instead
+            Assert.Null(TestGame.Find("btn_get"));
+            Assert.Equal("2", TestGame.Find("itemnum1").GetComponent<Text>().text);
+            Program.Tap("Toggle_4");
+            Assert.Equal("5", TestGame.Find("itemnum1").GetComponent<Text>().text);
+            Assert.Null(TestGame.Find("itembg2"));
+
+            Program.Tap("btn_goto");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("rechargeShopView"), 5f));
+        }
     }
 }

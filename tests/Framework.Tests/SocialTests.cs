@@ -30,6 +30,8 @@ namespace Framework.Tests
         {
             TestGame.StartServer();
             ANetManager.Close();
+            // an earlier test's game may have left the chat in a group
+            AChatManager.currentGroupId = 0;
             TestGame.Boot();
             Assert.True(TestGame.RunUntil(() => ViewServerLogic.ServerListInfo != null, 10f));
             Program.Tap("btn_register");
@@ -328,6 +330,263 @@ namespace Framework.Tests
                 Assert.Single(GameServer.Friends.applicants[other.id]);
                 Assert.False(GameServer.Friends.applicants.ContainsKey(me.id) && GameServer.Friends.applicants[me.id].Count > 0);
             }
+        }
+
+        [Fact]
+        public void EmojiCodesAreAddedToTheMessageAndTheLastIsDeletedWhole()
+        {
+            OpenChat();
+            Program.Tap("btn_expression");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("chat_emojiView"), 5f));
+            Program.TypeText("input_chat hi");
+            Program.Tap("emoji_list/0");
+            Program.Tap("emoji_list/1");
+            Assert.Equal("hi[smile][laugh]", TestGame.Find("input_chat").GetComponent<InputField>().text);
+            Program.Tap("btn_deleteEmoji");
+            Program.Tap("btn_deleteEmoji");
+            // not an emoji: one character
+            Program.Tap("btn_deleteEmoji");
+            Assert.Equal("h", TestGame.Find("input_chat").GetComponent<InputField>().text);
+        }
+
+        [Fact]
+        public void AnotherPlayerIsBlockedFromTheChatAndTakenOffTheBlockList()
+        {
+            GameServer.Player me = OpenChat();
+            GameServer.Player other = OtherPlayer();
+            lock (GameServer.Players.sync)
+            {
+                GameServer.Chat.Post(other, GameServer.Chat.CHANNEL_WORLD, "0first from " + other.name);
+            }
+            Assert.True(TestGame.RunUntil(() => Shows("panel_world", "first from " + other.name), 5f));
+            Program.Tap("they_chatBg");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("chat_operationView"), 5f));
+            Assert.Equal("Block", TestGame.Find("text_2").GetComponent<Text>().text);
+            Program.Tap("Btn_2");
+            Assert.True(TestGame.RunUntil(() => Blocked(me, other), 5f));
+            // the blocked player's next message does not come
+            lock (GameServer.Players.sync)
+            {
+                GameServer.Chat.Post(other, GameServer.Chat.CHANNEL_WORLD, "0second from " + other.name);
+            }
+            TestGame.RunUntil(() => false, 0.5f);
+            Assert.False(Shows("panel_world", "second from " + other.name));
+
+            Program.Tap("chat_mainView(Clone)/btn_close");
+            Program.Tap("btn_setting");
+            Program.Tap("setting_shield");
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("hero_name") != null, 5f));
+            Assert.Equal(other.name, TestGame.Find("hero_name").GetComponent<Text>().text);
+            Program.Tap("btn_cancel");
+            Assert.True(TestGame.RunUntil(() => !Blocked(me, other) && TestGame.Find("hero_name") == null, 5f));
+        }
+
+        static bool Blocked(GameServer.Player me, GameServer.Player other)
+        {
+            lock (GameServer.Players.sync)
+            {
+                return GameServer.BlockList.Blocks(me.id, other.id);
+            }
+        }
+
+        [Fact]
+        public void AMessageToTheGameMastersIsKeptAndAnEmptyOneIsNotSent()
+        {
+            GameServer.Player me = OpenChat();
+            Program.Tap("chat_mainView(Clone)/btn_close");
+            Program.Tap("btn_mail");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("mail_view"), 5f));
+            Program.Tap("btn_gm");
+            Program.Tap("btn_sendGM");
+            Assert.True(TipShown("Write what you want to tell us first."));
+            string text = Unique("the mine is stuck ");
+            Program.TypeText("InputField_content " + text);
+            Program.Tap("btn_sendGM");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("secondConfirmation_normal"), 5f));
+            lock (GameServer.Players.sync)
+            {
+                Assert.Contains(me.name + " (andriod_game_hjlm): " + text, GameServer.Chat.gmMails);
+            }
+        }
+
+        [Fact]
+        public void WithoutAFacebookSignInTheFriendsScreenOffersOnlyTheInvitationAndTheBinding()
+        {
+            OpenChat();
+            OpenFriends();
+            // no Facebook friends: only the list's invitation cell
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("panel_add") != null, 5f));
+            Assert.Null(TestGame.Find("panel_friend"));
+            Program.Tap("btn_bindfacebook");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("facebook_Invitation"), 5f));
+            Program.Tap("joinBtn");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("facebook_binding") && !AUIManager.IsDialogOpen("facebook_Invitation"), 5f));
+        }
+
+        // Two other players found by a name part: a group of three made from the chat's add-member screen.
+        static GameServer.ChatGroups.Group MakeGroupOfThree(GameServer.Player me)
+        {
+            string part = Unique("mate");
+            foreach (string suffix in new string[] { "a", "b" })
+            {
+                GameServer.Player other = OtherPlayer();
+                lock (GameServer.Players.sync)
+                {
+                    other.name = part + suffix;
+                }
+            }
+            Program.Tap("btn_addMember");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("chat_AddMemberView"), 5f));
+            Program.TypeText("search_input " + part);
+            Program.Tap("btn_search");
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("player_name") != null, 5f));
+            Program.Tap("list/2/toggle_selected");
+            Program.Tap("list/3/toggle_selected");
+            Program.Tap("btn_ok");
+            Assert.True(TestGame.RunUntil(() => AChatManager.currentGroupId != 0 && !AUIManager.IsDialogOpen("chat_AddMemberView"), 5f));
+            lock (GameServer.Players.sync)
+            {
+                return GameServer.ChatGroups.groups[AChatManager.currentGroupId];
+            }
+        }
+
+        [Fact]
+        public void AGroupIsMadeFromFoundPlayersItsMessagesStayInItAndItIsRenamed()
+        {
+            GameServer.Player me = OpenChat();
+            GameServer.ChatGroups.Group group = MakeGroupOfThree(me);
+            Assert.Equal(3, group.members.Count);
+            Assert.True(TestGame.Find("panel_group") != null && TestGame.Find("panel_world") == null);
+
+            Program.TypeText("input_chat hello group");
+            Program.Tap("btn_send");
+            Assert.True(TestGame.RunUntil(() => Shows("panel_group", "hello group"), 5f));
+            lock (GameServer.Players.sync)
+            {
+                GameServer.Chat.Message m = GameServer.Chat.messages.FindLast((x) => x.speakerId == me.id);
+                Assert.Equal(group.id, m.groupId);
+            }
+
+            Program.Tap("btn_addMember");
+            Program.Tap("chat_AddMemberView(Clone)/btn_rename");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("chat_groupRenameView"), 5f));
+            // too short: refused on the screen
+            Program.TypeText("name_input abc");
+            Assert.True(TestGame.Find("wrong") != null);
+            Program.TypeText("name_input Friends");
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("right") != null, 5f));
+            Program.Tap("chat_groupRenameView(Clone)/btn_rename");
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("title").GetComponent<Text>().text == "Friends", 5f));
+            lock (GameServer.Players.sync)
+            {
+                Assert.Equal("Friends", group.name);
+            }
+        }
+
+        // The chat's expression button, the red packet page and its packet: the send screen.
+        static void OpenRedPacketSend()
+        {
+            Program.Tap("btn_expression");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("chat_emojiView"), 5f));
+            Program.Tap("btn_redPacket");
+            Program.Tap("btn_redpacketCell");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("chat_redpacketSendView"), 5f));
+        }
+
+        static int RecordRows()
+        {
+            GameObject list = TestGame.Find("record_list");
+            return list == null ? 0 : list.transform.childCount;
+        }
+
+        static bool TipShown(string text)
+        {
+            foreach (GameObject go in PlayerLoopRunner.AllSceneObjects())
+            {
+                if (go.name == "tips_text" && go.activeInHierarchy && go.GetComponent<Text>().text == text)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        static int GoldAndPackets(GameServer.Player p, out long packets)
+        {
+            lock (GameServer.Players.sync)
+            {
+                GameServer.ItemState item = GameServer.Items.Find(p, "redpacket_1");
+                packets = item == null ? 0 : item.count;
+                return p.money;
+            }
+        }
+
+        [Fact]
+        public void ARedPacketGoesToTheWorldChannelAndItsRecordListsWhoGrabbedIt()
+        {
+            GameServer.Player me = OpenChat();
+            long packets;
+            int gold = GoldAndPackets(me, out packets);
+            OpenRedPacketSend();
+            Program.TypeText("input1 200");
+            Program.TypeText("inputyouidea Happy new year");
+            Program.Tap("btn_send");
+
+            Assert.True(TestGame.RunUntil(() => !AUIManager.IsDialogOpen("chat_redpacketSendView"), 5f));
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("chat_meRedPacketCell(Clone)") != null, 5f));
+            long left;
+            Assert.Equal(gold - 200, GoldAndPackets(me, out left));
+            Assert.Equal(packets - 1, left);
+
+            Program.Tap("btn_redpacket");
+            Assert.True(TestGame.RunUntil(() => RecordRows() == 1, 5f));
+            Assert.Equal("Happy new year", TestGame.Find("greetings").GetComponent<Text>().text);
+            Assert.Equal("1/10", TestGame.Find("got_num").GetComponent<Text>().text);
+            // ten shares of 200: one is 20
+            Assert.Equal("20", TestGame.Find("getgoldnum").GetComponent<Text>().text);
+            Assert.Equal(gold - 180, GoldAndPackets(me, out left));
+
+            // my red packets: what I sent and what I got
+            Program.Tap("chat_redpacketRecordView(Clone)/btn_close");
+            Program.Tap("btn_expression");
+            Program.Tap("btn_redpacketRecord");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("chat_redpacketMyRecordView"), 5f));
+            Assert.Equal("200", TestGame.Find("allgoldsendnum").GetComponent<Text>().text);
+            Assert.Equal("20", TestGame.Find("allgoldgetnum").GetComponent<Text>().text);
+            Assert.NotNull(TestGame.Find("panel_redpacket1"));
+        }
+
+        [Fact]
+        public void ARedPacketNeedsAGreetingAndTheGoldAndIsGrabbedOncePerPlayer()
+        {
+            GameServer.Player me = OpenChat();
+            long packets;
+            int gold = GoldAndPackets(me, out packets);
+            OpenRedPacketSend();
+            // no greeting: a tip, nothing sent
+            Program.TypeText("inputyouidea ");
+            Program.Tap("btn_send");
+            Assert.True(TipShown("Write a greeting first."));
+            // more gold than the player has: the server refuses, the screen stays
+            Program.TypeText("inputyouidea Good luck");
+            Program.TypeText("input1 " + (gold + 1));
+            Program.Tap("btn_send");
+            TestGame.RunUntil(() => false, 0.5f);
+            Assert.True(AUIManager.IsDialogOpen("chat_redpacketSendView"));
+            long left;
+            Assert.Equal(gold, GoldAndPackets(me, out left));
+            Assert.Equal(packets, left);
+
+            Program.TypeText("input1 100");
+            Program.Tap("btn_send");
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("chat_meRedPacketCell(Clone)") != null, 5f));
+            Program.Tap("btn_redpacket");
+            Assert.True(TestGame.RunUntil(() => RecordRows() == 1, 5f));
+            Program.Tap("chat_redpacketRecordView(Clone)/btn_close");
+            // the second grab gets nothing
+            Program.Tap("btn_redpacket");
+            Assert.True(TestGame.RunUntil(() => TipShown("Nothing left for you in this red packet."), 5f));
+            Assert.Equal(gold - 100 + 10, GoldAndPackets(me, out left));
         }
     }
 }

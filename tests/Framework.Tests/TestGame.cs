@@ -93,6 +93,8 @@ namespace Framework.Tests
             Thread thread = new Thread(() => GameServer.Program.Main(new string[] { "--config", config }));
             thread.IsBackground = true;
             thread.Start();
+            // the server's switch of the new player's guide: off but for the guide's own tests
+            NewbieGuide(false);
             Stopwatch clock = Stopwatch.StartNew();
             while (clock.ElapsedMilliseconds < 10000)
             {
@@ -109,6 +111,17 @@ namespace Framework.Tests
                 }
             }
             throw new TimeoutException("the server stand-in did not start");
+        }
+
+        /// <summary>
+        /// Switches the server's new player's guide (GameSwitch "newbieGuide", sent at the login) on or off.
+        /// </summary>
+        public static void NewbieGuide(bool on)
+        {
+            lock (GameServer.Players.sync)
+            {
+                GameServer.GameRules.switches.Find((s) => s.key == "newbieGuide").on = on;
+            }
         }
 
         static int accounts;

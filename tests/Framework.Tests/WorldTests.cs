@@ -8,7 +8,9 @@ namespace Framework.Tests
 {
     /// <summary>
     /// The world map: opened from the HUD's world button and back, its tiles laid out from WorldMap.json with MapTool's
-    /// maths, and the objects on the visible tiles loaded from the server stand-in (10).
+    /// maths, and the objects on the visible tiles loaded from the server stand-in (10); the camera's drag and pinch
+    /// and a tile's tap (227), each kind of object, giving up a field (228), a fortress's upgrade or removal (64),
+    /// moving the city (180) and the territory view (229, 230).
     /// </summary>
     public class WorldTests : IDisposable
     {
@@ -19,6 +21,8 @@ namespace Framework.Tests
 
         static void LoginNewAccount()
         {
+            // a new game: an earlier test's tile dialog may have left the world refusing drags
+            ViewWorldObjectLogic.isOpening = false;
             TestGame.RegisterAndLogIn("world");
         }
 
@@ -165,6 +169,243 @@ namespace Framework.Tests
             Assert.False(MapTool.IsTileOutOfBound(tile));
             Assert.True(MapTool.IsTileOutOfBound(new Vector2(600, 10)));
             Assert.True(MapTool.IsTileOutOfBound(new Vector2(-1, 10)));
+        }
+        // ---- the camera, picking a tile, the objects of each kind, giving up a field, a fortress's upgrade/removal ----
+
+        static int MyId()
+        {
+            return (int)ANetModulesDataAtlas.userInfo.joyId;
+        }
+
+        static WorldBaseObject ObjectOn(Vector2 tile)
+        {
+            TileInfo info;
+            return AWorldMapLogic.instance.tileInfoDic.TryGetValue(MapTool.MakeKey(tile), out info) ? info.worldObject : null;
+        }
+
+        static WorldObject Hold(Vector2 tile, int type, long owner, string key, int level)
+        {
+            lock (Players.sync)
+            {
+                return World.Hold(MapTool.Coordinate2Position(tile), type, owner, 0, key, level);
+            }
+        }
+
+        // the map's field nearest the city: x ending in 5, y in 3
+        static Vector2 FieldNear(Vector2 city)
+        {
+            return new Vector2((int)city.x / 10 * 10 + 5, (int)city.y / 10 * 10 + 3);
+        }
+
+        [Fact]
+        public void ADragPansTheCameraAPinchZoomsItAndATapPicksTheTile()
+        {
+            LoginNewAccount();
+            OpenWorld();
+            Assert.True(TestGame.RunUntil(() => !AWorldMapLogic.cameraIsMoving, 5f));
+            Transform camera = Camera.main.transform;
+            // a finger moved right drags the ground with it: the camera goes left on the map (to smaller x - y)
+            Vector2 before = MapTool.World2Tile(AWorldMapLogic.instance.GetCameraCenterPos());
+            float x = camera.position.x;
+            string coordinate = TestGame.Find("coordinate_text").GetComponent<Text>().text;
+            Program.WorldGesture("drag", "300 0");
+            Assert.NotEqual(coordinate, TestGame.Find("coordinate_text").GetComponent<Text>().text);
+            Program.RunFrames(40);
+            Vector2 after = MapTool.World2Tile(AWorldMapLogic.instance.GetCameraCenterPos());
+            Assert.True(camera.position.x < x);
+            Assert.True(after.x - after.y < before.x - before.y);
+            // two fingers zoom between the camera's nearest and farthest (where it opened)
+            Assert.Equal(-60f, camera.position.z);
+            Program.WorldGesture("pinch", "0");
+            Assert.Equal(-40f, camera.position.z);
+            Program.WorldGesture("pinch", "0.5");
+            Assert.Equal(-50f, camera.position.z);
+            Program.WorldGesture("pinch", "1");
+            Assert.Equal(-60f, camera.position.z);
+            // a tap on the city picks its tile; its details come from the server (227) for the tile's dialog
+            Vector2 city = MyCityTile();
+            ANetModulesDataAtlas.currentTileDetailInfo = null;
+            Program.WorldGesture("taptile", (int)city.x + " " + (int)city.y);
+            Assert.Equal(city, ViewWorldObjectLogic.hitCoordinate);
+            Assert.IsType<WorldPlayerCity>(ANetModulesDataAtlas.currentWorldObject);
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.currentTileDetailInfo != null, 5f));
+            Assert.True(ANetModulesDataAtlas.currentTileDetailInfo.haveOwner);
+            Assert.Equal(ANetModulesDataAtlas.userInfo.joyId, ANetModulesDataAtlas.currentTileDetailInfo.ownerInfo.joyId);
+        }
+
+        [Fact]
+        public void ATileOffTheScreenIsNotTapped()
+        {
+            LoginNewAccount();
+            OpenWorld();
+            Vector2 city = MyCityTile();
+            ViewWorldObjectLogic.hitCoordinate = -Vector2.one;
+            Program.WorldGesture("taptile", ((int)city.x + 40) + " " + (int)city.y);
+            Assert.Equal(-Vector2.one, ViewWorldObjectLogic.hitCoordinate);
+        }
+
+        [Fact]
+        public void TheMapsFieldsAndTheFortressesCampsAndAllianceBuildingsHeldShowEachKind()
+        {
+            LoginNewAccount();
+            Vector2 city = MyCityTile();
+            Vector2 field = FieldNear(city);
+            Vector2 fortress = city + new Vector2(1, 1);
+            Vector2 camp = city + new Vector2(3, 1);
+            // not on a field of the map (x ending in 5, y in 3)
+            Vector2 flag = city + new Vector2(2, 2);
+            // as a march or a build puts them: the player's fortress and camp, an alliance's building
+            Hold(fortress, World.TYPE_FORTRESS, MyId(), "fortress_name", 2);
+            Hold(camp, World.TYPE_CAMP, MyId(), "barracks_name", 1);
+            Hold(flag, 14, 0, "alliance_flag", 1);
+            OpenWorld();
+            AWorldMapLogic.instance.RequestVisibleBuilding((int)city.x, (int)city.y, 10, 10);
+            Assert.True(TestGame.RunUntil(() => ObjectOn(field) != null && ObjectOn(flag) != null, 5f));
+
+            int level;
+            string row = World.ResourceFieldAt((int)field.x, (int)field.y, out level);
+            WorldResourceField resourceField = (WorldResourceField)ObjectOn(field);
+            Assert.Equal(row, resourceField.resourceId);
+            Assert.Equal(level, resourceField.GetLevel());
+            Assert.EndsWith("Lv." + level, resourceField.GetName());
+            Assert.Equal(WorldBaseObject.WorldObjectBelong.natural, resourceField.GetBelong());
+
+            WorldFortress f = (WorldFortress)ObjectOn(fortress);
+            Assert.Equal("Fortress", f.GetName());
+            Assert.Equal(2, f.GetLevel());
+            Assert.Equal(WorldBaseObject.WorldObjectBelong.mine, f.GetBelong());
+            Assert.Equal("Camp", ObjectOn(camp).GetName());
+            Assert.IsType<WorldCamp>(ObjectOn(camp));
+            Assert.Equal("Alliance flag", ObjectOn(flag).GetName());
+            // the fortress next to the city is in the camera's view: its model is on the map
+            Assert.True(TestGame.RunUntil(() => f.linkedTransform != null, 5f));
+        }
+
+        [Fact]
+        public void GivingUpMyFieldStartsItsTimerAndKeepingItStopsIt()
+        {
+            LoginNewAccount();
+            Vector2 field = FieldNear(MyCityTile());
+            int level;
+            Hold(field, World.TYPE_RESOURCE, MyId(), World.ResourceFieldAt((int)field.x, (int)field.y, out level), level);
+            OpenWorld();
+            AWorldMapLogic.instance.RequestVisibleBuilding((int)field.x, (int)field.y, 1, 1);
+            Assert.True(TestGame.RunUntil(() => ObjectOn(field) != null, 5f));
+            WorldBaseObject mine = ObjectOn(field);
+            Assert.Equal(WorldBaseObject.WorldObjectBelong.mine, mine.GetBelong());
+            // its details say it can be given up: the dialog's module for it shows
+            ANetModulesDataAtlas.currentWorldObject = mine;
+            ANetModulesDataAtlas.currentTileDetailInfo = null;
+            AWorldMapLogic.instance.GetTileDetailInfo(field);
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.currentTileDetailInfo != null, 5f));
+            Assert.Equal(TileDetailInfo.OpeType.abandon, ANetModulesDataAtlas.currentTileDetailInfo.opeType);
+
+            UIViewDataBind.DoModule("atlas_giveup");
+            Assert.True(TestGame.RunUntil(() => ObjectOn(field).Abandoned, 5f));
+            Assert.True(ObjectOn(field).AbandonTimer().leftSeconds > 0);
+            UIViewDataBind.DoModule("atlas_giveup_cancel");
+            Assert.True(TestGame.RunUntil(() => !ObjectOn(field).Abandoned, 5f));
+        }
+
+        [Fact]
+        public void AFieldThatIsNotMineCannotBeGivenUp()
+        {
+            LoginNewAccount();
+            Vector2 field = FieldNear(MyCityTile()) + new Vector2(10, 0);
+            int level;
+            Hold(field, World.TYPE_RESOURCE, 1, World.ResourceFieldAt((int)field.x, (int)field.y, out level), level);
+            OpenWorld();
+            AWorldMapLogic.instance.AbandonTile(field, AWorldMapLogic.AbandonType.abandon);
+            Assert.True(TestGame.RunUntil(() => ObjectOn(field) != null, 5f));
+            Assert.False(ObjectOn(field).Abandoned);
+        }
+
+        [Fact]
+        public void MyFortressIsUpgradedOrRemovedAndTheRemovalStopped()
+        {
+            LoginNewAccount();
+            Vector2 fortress = MyCityTile() + new Vector2(1, 1);
+            Hold(fortress, World.TYPE_FORTRESS, MyId(), "fortress_name", 1);
+            OpenWorld();
+            AWorldMapLogic.instance.RequestVisibleBuilding((int)fortress.x, (int)fortress.y, 1, 1);
+            Assert.True(TestGame.RunUntil(() => ObjectOn(fortress) != null, 5f));
+            ANetModulesDataAtlas.currentWorldObject = ObjectOn(fortress);
+            UIViewDataBind.DoModule("atlas_fortremove");
+            Assert.True(TestGame.RunUntil(() => ObjectOn(fortress).GetBuildingState() == WorldBaseObject.WorldBuildingState.Discard, 5f));
+            // while it is being removed it can't be upgraded
+            UIViewDataBind.DoModule("atlas_fortupgrade");
+            Program.RunFrames(15);
+            Assert.Equal(WorldBaseObject.WorldBuildingState.Discard, ObjectOn(fortress).GetBuildingState());
+            UIViewDataBind.DoModule("atlas_fortremove_cancel");
+            Assert.True(TestGame.RunUntil(() => ObjectOn(fortress).GetBuildingState() == WorldBaseObject.WorldBuildingState.Completed, 5f));
+            UIViewDataBind.DoModule("atlas_fortupgrade");
+            Assert.True(TestGame.RunUntil(() => ObjectOn(fortress).GetBuildingState() == WorldBaseObject.WorldBuildingState.LevelUp, 5f));
+        }
+
+        [Fact]
+        public void MyCityMovesToTheFreeTileIPicked()
+        {
+            LoginNewAccount();
+            OpenWorld();
+            Assert.True(TestGame.RunUntil(() => !AWorldMapLogic.cameraIsMoving, 5f));
+            Vector2 target = MyCityTile() + new Vector2(0, -2);
+            ANetModulesDataAtlas.currentTileDetailInfo = null;
+            Program.WorldGesture("taptile", (int)target.x + " " + (int)target.y);
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.currentTileDetailInfo != null, 5f));
+            Assert.IsType<WorldEmptyLand>(ANetModulesDataAtlas.currentWorldObject);
+            // the empty land's module (a button of its dialog)
+            UIViewDataBind.DoModule("atlas_removal_here");
+            int position = MapTool.Coordinate2Position(target);
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.cityDic[ANetModulesDataAtlas.currentCityId].position == position, 5f));
+            // the old city goes, the camera flies to the new one, which shows there
+            Assert.True(TestGame.RunUntil(() => !AWorldMapLogic.isMoving2NewCity && AWorldMapLogic.instance.myMainCastle.tilePos == target
+                && ObjectOn(target) is WorldPlayerCity, 10f));
+            lock (Players.sync)
+            {
+                Assert.Equal(position, Players.FindPlayer(MyId()).cities[0].position);
+            }
+        }
+
+        [Fact]
+        public void ACityCannotMoveOntoATakenTile()
+        {
+            LoginNewAccount();
+            OpenWorld();
+            Vector2 city = MyCityTile();
+            Vector2 field = FieldNear(city);
+            ANetModulesDataAtlas.currentWorldObject = new WorldEmptyLand(field);
+            WorldMovingCity.migrationResult = -1;
+            UIViewDataBind.DoModule("atlas_removal_here");
+            Assert.True(TestGame.RunUntil(() => WorldMovingCity.migrationResult == 1, 5f));
+            Assert.Equal(MapTool.Coordinate2Position(city), ANetModulesDataAtlas.cityDic[ANetModulesDataAtlas.currentCityId].position);
+        }
+
+        static string CellText(string list, int cell, string child)
+        {
+            return TestGame.Find(list).transform.Find(cell + "/" + child).GetComponent<Text>().text;
+        }
+
+        [Fact]
+        public void TheTerritoryViewListsMyCityAndMyFieldsAndWhatTheyHold()
+        {
+            LoginNewAccount();
+            Vector2 city = MyCityTile();
+            Vector2 field = FieldNear(city);
+            int level;
+            string row = World.ResourceFieldAt((int)field.x, (int)field.y, out level);
+            Hold(field, World.TYPE_RESOURCE, MyId(), row, level);
+            Program.Tap("btn_territory");
+            Assert.True(TestGame.RunUntil(() => Framework.AUIManager.IsDialogOpen("PowerView"), 5f));
+            Program.RunFrames(5);
+            // my city, then my field
+            Assert.Equal(ANetModulesDataAtlas.userInfo.userName, CellText("list_territory", 0, "text_name"));
+            Assert.Equal(string.Format("({0},{1})", (int)city.x, (int)city.y), CellText("list_territory", 0, "text_coordinate"));
+            Assert.EndsWith("Lv." + level, CellText("list_territory", 1, "text_name"));
+            Assert.Equal(string.Format("({0},{1})", (int)field.x, (int)field.y), CellText("list_territory", 1, "text_coordinate"));
+            // what the field holds, by its kind
+            Program.Tap("toggle_res");
+            string kind = row.Substring(0, row.IndexOf("_lv"));
+            Assert.Equal((World.FIELD_RESERVE_PER_LEVEL * level).ToString(), CellText("list_res", 0, kind));
         }
     }
 }

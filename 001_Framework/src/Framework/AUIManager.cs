@@ -88,8 +88,8 @@ namespace Framework
 
         private static Dialog LoadDialogPrefab(string path)
         {
-            GameObject prefab = AResource.Load<GameObject>(path);
-            Dialog dialog = prefab != null ? prefab.GetComponent<Dialog>() : null;
+            // 窗口预制体按 Dialog 加载，与 DialogManager 一样（AResource 按路径缓存）
+            Dialog dialog = AResource.Load<Dialog>(path);
             if (dialog == null)
             {
                 ADebug.LogError("找不到窗口预制体：{0}", path);

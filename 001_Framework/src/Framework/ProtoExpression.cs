@@ -9,7 +9,8 @@ namespace Framework
     /// Runs the script strings of the config and the server (a Module's conditions and operations, guide triggers,
     /// shop banner conditions ...) over the registered functions (ACustomExpression.Init registers them).
     /// Syntax:
-    ///   expression := call { "&amp;&amp;" call }
+    ///   expression := term { "&amp;&amp;" term }
+    ///   term       := call [ ("==" | "!=") value ]   (a comparison of the call's value with an int, true/false or text)
     ///   call       := Name "(" [ argument { "," argument } ] ")"
     ///   argument   := call | 'text' | "text" | integer (int) | decimal (float) | bare text (string, up to "," or ")")
     /// One call gives the function's value; a "&amp;&amp;" chain gives a bool and stops at the first false.
@@ -47,6 +48,21 @@ namespace Framework
             public override object Evaluate()
             {
                 return Call(this);
+            }
+        }
+
+        class CompareNode : Node
+        {
+            public Node call;
+            public object value;
+            public bool equal;
+
+            public override object Evaluate()
+            {
+                object result = call.Evaluate();
+                bool same = result != null && Convert.ToString(result, CultureInfo.InvariantCulture).Equals(
+                    Convert.ToString(value, CultureInfo.InvariantCulture), StringComparison.OrdinalIgnoreCase);
+                return same == equal;
             }
         }
 
@@ -194,7 +210,7 @@ namespace Framework
                     constant.value = word == "true";
                     return constant;
                 }
-                Node first = ParseCall();
+                Node first = ParseTerm();
                 SkipSpaces();
                 if (pos >= text.Length)
                 {
@@ -210,10 +226,32 @@ namespace Framework
                         throw Error("\"&&\" expected");
                     }
                     pos += 2;
-                    and.terms.Add(ParseCall());
+                    and.terms.Add(ParseTerm());
                     SkipSpaces();
                 }
                 return and;
+            }
+
+            Node ParseTerm()
+            {
+                Node call = ParseCall();
+                SkipSpaces();
+                if (pos + 1 >= text.Length || text[pos + 1] != '=' || (text[pos] != '=' && text[pos] != '!'))
+                {
+                    return call;
+                }
+                CompareNode compare = new CompareNode();
+                compare.call = call;
+                compare.equal = text[pos] == '=';
+                pos += 2;
+                SkipSpaces();
+                int start = pos;
+                while (pos < text.Length && !char.IsWhiteSpace(text[pos]) && text[pos] != '&')
+                {
+                    pos++;
+                }
+                compare.value = ToValue(text.Substring(start, pos - start));
+                return compare;
             }
 
             CallNode ParseCall()

@@ -1,0 +1,264 @@
+using System;
+using System.Collections.Generic;
+using Framework;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Framework.Tests
+{
+    /// <summary>
+    /// The world screens: a march sent from a tile's menu through the troop list and the march detail (16), moving along
+    /// its line, arriving and coming home, and called back (41).
+    /// </summary>
+    public class WorldViewsTests : IDisposable
+    {
+        public void Dispose()
+        {
+            ANetManager.Close();
+        }
+
+        static Vector2 MyCityTile()
+        {
+            return MapTool.Position2Coordinate(ANetModulesDataAtlas.cityDic[ANetModulesDataAtlas.currentCityId].position);
+        }
+
+        static void OpenWorld()
+        {
+            TestGame.RegisterAndLogIn("wview");
+            Program.Tap("btn_world");
+            Assert.True(TestGame.RunUntil(() => ASceneManager.Instance.isInWorld && AWorldMapLogic.instance.myMainCastle != null, 10f));
+        }
+
+        // a tap on open land: the tile's menu opens as WorldGestureEvent opens it (the tile's detail, 227, stands in empty)
+        static void OpenLandMenu(Vector2 tile)
+        {
+            ANetModulesDataAtlas.currentWorldObject = new WorldEmptyLand(tile);
+            ANetModulesDataAtlas.currentTileDetailInfo = new TileDetailInfo();
+            AUIManager.OpenDialog("default/Game/Prefabs/UIView/modulesDialogWorld12", null, null);
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("modulesDialogWorld"), 5f));
+        }
+
+        static void Dump(Transform t, string pre)
+        {
+            Console.WriteLine(pre + t.name + " " + t.gameObject.activeSelf);
+            for (int i = 0; i < t.childCount; i++) Dump(t.GetChild(i), pre + "  ");
+        }
+
+        // taps the tile menu's button of that module (the menu lays its modules out by their count)
+        static void TapModule(string moduleId)
+        {
+            foreach (DataBind bind in TestGame.Find("modulesDialogWorld12(Clone)").GetComponentsInChildren<DataBind>())
+            {
+                if (bind.isModule && bind.moduleID == moduleId && bind.gameObject.activeInHierarchy)
+                {
+                    Program.Tap(bind.gameObject.name);
+                    return;
+                }
+            }
+            Assert.Fail("no button of " + moduleId);
+        }
+
+        static TroopGroup Troop(int id)
+        {
+            return Singleton<ArmyTroopManager>.Instance.ArmyTroopDict[(byte)id];
+        }
+
+        // from the land's menu: occupy, the first troop of the list, then the march detail's button
+        static void SendFirstTroop(Vector2 tile)
+        {
+            OpenLandMenu(tile);
+            TapModule("atlas_occupybattle");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("TroopSelectView"), 5f));
+            Program.Tap("0/troops/btn_click");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("enemyInfo"), 5f));
+            Assert.Equal(1, ViewExpeditionDetailLogic.selectTroop.TroopId);
+            Assert.Equal(TileInfo.ToCoordinateText(tile), TestGame.Find("target_right").GetComponent<Text>().text);
+            Program.Tap("Btn1");
+            Assert.True(TestGame.RunUntil(() => MyMarch(tile) != null, 5f));
+        }
+
+        // my march to that tile (the march lists are the game's statics: a former test's player may have left one)
+        static WorldExpeditionTroop MyMarch(Vector2 tile)
+        {
+            return WorldExpeditionTroop.myExpeditionTroopList.Find(m => m.targetPosition == MapTool.Coordinate2Position(tile) && m.Contains(ANetModulesDataAtlas.userInfo.joyId));
+        }
+
+        [Fact]
+        public void AMarchGoesFromTheLandMenuAlongItsLineArrivesAndComesHome()
+        {
+            OpenWorld();
+            Vector2 city = MyCityTile();
+            Vector2 tile = new Vector2(city.x + 6, city.y);
+            SendFirstTroop(tile);
+
+            WorldExpeditionTroop march = MyMarch(tile);
+            Assert.Equal(MapTool.Coordinate2Position(tile), march.targetPosition);
+            Assert.False(AUIManager.IsDialogOpen("enemyInfo"));
+            Assert.True(TestGame.RunUntil(() => Troop(1).State == TroopState.Marching, 5f));
+            // its line is on the map and the troop moves along it
+            Assert.True(TestGame.RunUntil(() => WorldExpeditionLine.GetPathWithKey(march.troopDataBaseId) != null, 5f));
+            WorldExpeditionLine line = WorldExpeditionLine.GetPathWithKey(march.troopDataBaseId);
+            // the HUD's list of troops out shows it with its time left
+            Transform cell = TestGame.Find("HUD(Clone)").transform.Find("march_list/0");
+            Assert.Equal(string.Format("Marching to {0},{1}", (int)tile.x, (int)tile.y), cell.Find("event_name_1").GetComponent<Text>().text);
+            Assert.True(TestGame.RunUntil(() => cell.Find("event_time_1").GetComponent<Text>().text != "", 3f));
+            TestGame.RunUntil(() => line.Progress > 0.2f || Troop(1).State != TroopState.Marching, 5f);
+            Assert.True(line.Progress > 0.2f);
+            // it arrives and turns home
+            Assert.True(TestGame.RunUntil(() => Troop(1).State == TroopState.GoBack, 8f));
+            Assert.Equal(MapTool.Coordinate2Position(city), WorldExpeditionTroop.myExpeditionTroopList[0].targetPosition);
+            Assert.True(TestGame.RunUntil(() => Troop(1).State == TroopState.Free && WorldExpeditionTroop.myExpeditionTroopList.Count == 0, 8f));
+            Assert.Null(WorldExpeditionLine.GetPathWithKey(march.troopDataBaseId));
+            Assert.Null(TestGame.Find("HUD(Clone)").transform.Find("march_list/0"));
+        }
+
+        [Fact]
+        public void AMarchCalledBackFromItsMenuTurnsHomeFromWhereItIs()
+        {
+            OpenWorld();
+            Vector2 city = MyCityTile();
+            Vector2 tile = new Vector2(city.x + 20, city.y);
+            SendFirstTroop(tile);
+            long id = MyMarch(tile).troopDataBaseId;
+            Assert.True(TestGame.RunUntil(() => WorldExpeditionLine.GetPathWithKey(id) != null && WorldExpeditionLine.GetPathWithKey(id).Progress > 0.1f, 6f));
+
+            // the march's menu (a tap on its line) and its recall button
+            ANetModulesDataAtlas.currentWorldObject = WorldExpeditionLine.GetPathWithKey(id);
+            AUIManager.OpenDialog("default/Game/Prefabs/UIView/modulesDialogWorld12", null, null);
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("modulesDialogWorld"), 5f));
+            TapModule("atlas_troopsrecall");
+            Assert.True(TestGame.RunUntil(() => Troop(1).State == TroopState.GoBack, 5f));
+            Program.Tap("modulesDialogWorld12(Clone)/btn_close");
+            Assert.True(TestGame.RunUntil(() => !AUIManager.IsDialogOpen("modulesDialogWorld"), 5f));
+            WorldExpeditionTroop back = WorldExpeditionTroop.myExpeditionTroopList[0];
+            Assert.Equal(MapTool.Coordinate2Position(city), back.targetPosition);
+            Vector2 from = MapTool.Position2Coordinate(back.startPosition);
+            Assert.True(from.x > city.x && from.x < tile.x);
+            // home again long before the way out would have ended
+            Assert.True(TestGame.RunUntil(() => Troop(1).State == TroopState.Free, 12f));
+        }
+
+        [Fact]
+        public void ATroopWithoutSoldiersOrAlreadyOutIsNotSent()
+        {
+            OpenWorld();
+            Vector2 city = MyCityTile();
+            OpenLandMenu(new Vector2(city.x + 3, city.y));
+            TapModule("atlas_occupybattle");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("TroopSelectView"), 5f));
+            // troop 2 has no soldiers: the list says so and the detail does not open
+            Program.Tap("1/troops/btn_click");
+            Program.RunFrames(10);
+            Assert.False(AUIManager.IsDialogOpen("enemyInfo"));
+            Program.Tap("TroopSelectView(Clone)/btn_close");
+            Assert.True(TestGame.RunUntil(() => !AUIManager.IsDialogOpen("TroopSelectView"), 5f));
+            // the server refuses a troop that is not free
+            SendFirstTroop(new Vector2(city.x + 3, city.y));
+            ANetManager.SocketGameSend(delegate(NetStream writer)
+            {
+                writer.WriteInt32(16);
+                writer.WriteString16("1");
+                writer.WriteInt32(MapTool.Coordinate2Position(city));
+                writer.WriteInt32(MapTool.Coordinate2Position(new Vector2(city.x, city.y + 3)));
+                writer.WriteByte(2);
+                writer.WriteString16("");
+                writer.WriteString16("");
+            });
+            Program.RunFrames(30);
+            Assert.Single(WorldExpeditionTroop.myExpeditionTroopList);
+            Assert.Null(MyMarch(new Vector2(city.x, city.y + 3)));
+        }
+
+        [Fact]
+        public void ACoordinateIsAddedToTheFavouritesListedAndRemoved()
+        {
+            OpenWorld();
+            Vector2 city = MyCityTile();
+            Vector2 tile = new Vector2(city.x + 4, city.y + 1);
+            int position = MapTool.Coordinate2Position(tile);
+            OpenLandMenu(tile);
+            Program.Tap("Panel_1_btn_add_city");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("CoordinateAddFavoritesView"), 5f));
+            // the name starts as the tile's; cleared, it is refused
+            Program.TypeText("InputField_name Rebel camp");
+            Program.TypeText("InputField_name ");
+            Program.Tap("btn_confirm");
+            Program.RunFrames(20);
+            Assert.True(AUIManager.IsDialogOpen("CoordinateAddFavoritesView"));
+            Assert.False(FavoriteCoordinate.favoriteCoordinateDic.ContainsKey(position));
+
+            Program.TypeText("InputField_name Rebel camp");
+            Program.Tap("btn_enemy");
+            Program.Tap("btn_confirm");
+            Assert.True(TestGame.RunUntil(() => FavoriteCoordinate.favoriteCoordinateDic.ContainsKey(position), 5f));
+            Assert.Equal("Rebel camp", FavoriteCoordinate.favoriteCoordinateDic[position].name);
+            Assert.Equal(CoordinateType.ENEMY, FavoriteCoordinate.favoriteCoordinateDic[position].type);
+
+            // the list from the HUD, its enemy tab holds it
+            Program.Tap("btn_favorite_coords");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("CoordinateListView"), 5f));
+            Program.Tap("tab_enemy");
+            Program.RunFrames(10);
+            Transform list = TestGame.Find("CoordinateListView(Clone)").transform;
+            Assert.Equal("Rebel camp", list.Find("list_enemy/Grid/0/name").GetComponent<Text>().text);
+            // edit, tick it, delete
+            Program.Tap("Button_edit");
+            Program.RunFrames(10);
+            Program.Tap("list_enemy/Grid/0/Panel_toggle/cell_toggle");
+            Program.Tap("Btn_delect");
+            Assert.True(TestGame.RunUntil(() => !FavoriteCoordinate.favoriteCoordinateDic.ContainsKey(position), 5f));
+            Program.Tap("CoordinateListView(Clone)/btn_close");
+            Assert.True(TestGame.RunUntil(() => !AUIManager.IsDialogOpen("CoordinateListView"), 5f));
+        }
+
+        [Fact]
+        public void ASearchedCoordinateMovesTheCameraThere()
+        {
+            OpenWorld();
+            Program.Tap("btn_search_coord");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("coordinateInfo"), 5f));
+            // a number past the map's width is not taken
+            Program.TypeText("InputField_Xnum 700");
+            Assert.Equal("70", TestGame.Find("InputField_Xnum").GetComponent<InputField>().text);
+            Program.TypeText("InputField_Xnum 250");
+            Program.TypeText("InputField_Ynum 310");
+            Program.Tap("btn_go");
+            Assert.True(TestGame.RunUntil(() => !AUIManager.IsDialogOpen("coordinateInfo"), 5f));
+            Assert.True(TestGame.RunUntil(() => !AWorldMapLogic.cameraIsMoving && TestGame.Find("coordinate_text") != null, 5f));
+            Assert.StartsWith("X:250 Y:3", TestGame.Find("coordinate_text").GetComponent<Text>().text);
+            Vector2 center = MapTool.World2Tile((Vector2)AWorldMapLogic.instance.GetCameraCenterPos());
+            Assert.True(Vector2.Distance(center, new Vector2(250, 310)) < 3f);
+        }
+
+        [Fact]
+        public void AMarchThatReachesAResourceFieldTakesIt()
+        {
+            OpenWorld();
+            Vector2 city = MyCityTile();
+            // the map has a field on every tile whose x ends in 5 and y in 3
+            Vector2 tile = new Vector2((int)city.x / 10 * 10 + 5, (int)city.y / 10 * 10 + 3);
+            long key = MapTool.MakeKey(tile);
+            AWorldMapLogic.instance.RequestVisibleBuilding((int)tile.x, (int)tile.y, 1, 1);
+            Assert.True(TestGame.RunUntil(() => AWorldMapLogic.instance.tileInfoDic.ContainsKey(key), 5f));
+            WorldBaseObject field = AWorldMapLogic.instance.tileInfoDic[key].worldObject;
+            Assert.Equal(WorldBaseObject.WorldObjectBelong.natural, field.GetBelong());
+
+            // its menu (a tap on the field) offers to occupy it
+            ANetModulesDataAtlas.currentWorldObject = field;
+            ANetModulesDataAtlas.currentTileDetailInfo = new TileDetailInfo();
+            AUIManager.OpenDialog("default/Game/Prefabs/UIView/modulesDialogWorld12", null, null);
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("modulesDialogWorld"), 5f));
+            TapModule("atlas_occupybattle");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("TroopSelectView"), 5f));
+            Program.Tap("0/troops/btn_click");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("enemyInfo"), 5f));
+            Program.Tap("Btn1");
+            // on arrival it is mine (the map around it, loaded again, says so)
+            Assert.True(TestGame.RunUntil(() => Troop(1).State == TroopState.GoBack, 12f));
+            AWorldMapLogic.instance.RequestVisibleBuilding((int)tile.x, (int)tile.y, 1, 1);
+            Assert.True(TestGame.RunUntil(() => AWorldMapLogic.myTileInfoDic.ContainsKey(key), 5f));
+            Assert.Equal(WorldBaseObject.WorldObjectBelong.mine, AWorldMapLogic.instance.tileInfoDic[key].worldObject.GetBelong());
+        }
+    }
+}
