@@ -53,6 +53,8 @@ namespace Framework
                 uiRoot = gameObject;
             }
             uiCameraxFrom = uiCamera != null ? uiCamera.transform : uiRoot.transform;
+            // a new UI root: the windows of an earlier one are gone
+            openedDialogs.Clear();
         }
 
         void OnDestroy()

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace Framework
@@ -69,6 +70,10 @@ namespace Framework
         static bool OnTimerFrame(GameTimer gameTimer)
         {
             Timer timer = gameTimer as Timer;
+            if (timer != null)
+            {
+                timer.doEveryFrame = Alive(timer.doEveryFrame);
+            }
             if (timer != null && timer.doEveryFrame != null)
             {
                 timer.doEveryFrame(timer.elapsedSeconds, timer.last);
@@ -79,6 +84,10 @@ namespace Framework
         static bool OnTimerSecond(GameTimer gameTimer)
         {
             Timer timer = gameTimer as Timer;
+            if (timer != null)
+            {
+                timer.doEverySecond = Alive(timer.doEverySecond);
+            }
             if (timer != null && timer.doEverySecond != null)
             {
                 timer.doEverySecond((int)timer.leftSeconds);
@@ -98,10 +107,32 @@ namespace Framework
             {
                 timerMapper.Remove(timer.databaseId);
             }
+            timer.doTimerDone = Alive(timer.doTimerDone);
             if (timer.doTimerDone != null)
             {
                 timer.doTimerDone();
             }
+        }
+
+        /// <summary>
+        /// 去掉已销毁的界面挂上的回调（界面关闭后不再刷新它）
+        /// </summary>
+        static T Alive<T>(T handler) where T : class
+        {
+            Delegate all = handler as Delegate;
+            if (all == null)
+            {
+                return handler;
+            }
+            foreach (Delegate one in all.GetInvocationList())
+            {
+                UnityEngine.Object owner = one.Target as UnityEngine.Object;
+                if (!ReferenceEquals(owner, null) && owner == null)
+                {
+                    all = Delegate.Remove(all, one);
+                }
+            }
+            return all as T;
         }
     }
 }
