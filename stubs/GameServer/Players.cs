@@ -380,8 +380,9 @@ namespace GameServer
             city.id = cityId;
             city.uid = nextDataBaseId++;
             int n = players.Count;
-            // rows 5 tiles apart: y never ends in 8 (monsters) nor x in 5 (the map's fields)
-            city.position = (100 + (n % 50) * 4) + (100 + (n / 50) * 5) * GameRules.worldCalcWidth;
+            // rows 5 tiles apart: y ends in 1 or 6 and x never in 5, off the monsters (y ending in 8) and the map's
+            // fields (x ending in 5, y in 3), and so is the land two tiles below
+            city.position = (100 + (n % 50) * 4) + (101 + (n / 50) * 5) * GameRules.worldCalcWidth;
             city.allPower = GameRules.startPower;
             city.maxBuildQueueCount = 1;
             city.maxResearchQueueCount = 1;

@@ -252,8 +252,8 @@ namespace Framework.Tests
             Vector2 field = FieldNear(city);
             Vector2 fortress = city + new Vector2(1, 1);
             Vector2 camp = city + new Vector2(3, 1);
-            // not on a field of the map (x ending in 5, y in 3)
-            Vector2 flag = city + new Vector2(2, 2);
+            // not on a monster (y ending in 8) or a field of the map (x ending in 5, y in 3)
+            Vector2 flag = city + new Vector2(2, 1);
             // as a march or a build puts them: the player's fortress and camp, an alliance's building
             Hold(fortress, World.TYPE_FORTRESS, MyId(), "fortress_name", 2);
             Hold(camp, World.TYPE_CAMP, MyId(), "barracks_name", 1);

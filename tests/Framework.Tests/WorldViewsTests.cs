@@ -118,7 +118,7 @@ namespace Framework.Tests
         {
             OpenWorld();
             Vector2 city = MyCityTile();
-            Vector2 tile = new Vector2(city.x + 20, city.y);
+            Vector2 tile = new Vector2(city.x + 22, city.y);
             SendFirstTroop(tile);
             long id = MyMarch(tile).troopDataBaseId;
             Assert.True(TestGame.RunUntil(() => WorldExpeditionLine.GetPathWithKey(id) != null && WorldExpeditionLine.GetPathWithKey(id).Progress > 0.1f, 6f));
