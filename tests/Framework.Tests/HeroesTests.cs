@@ -13,8 +13,6 @@ namespace Framework.Tests
     /// </summary>
     public class HeroesTests : IDisposable
     {
-        static int accounts;
-
         // each test logs in on a connection of its own, and leaves none open for the next
         public void Dispose()
         {
@@ -25,17 +23,7 @@ namespace Framework.Tests
         {
             // the connection of the test before is not this run's
             ANetManager.Close();
-            TestGame.StartServer();
-            TestGame.Boot();
-            Assert.True(TestGame.RunUntil(() => ViewServerLogic.ServerListInfo != null, 10f));
-            accounts++;
-            string account = "hero" + DateTime.Now.Ticks % 100000 + "x" + accounts;
-            Program.Tap("btn_register");
-            Program.TypeText("input_account " + account);
-            Program.TypeText("inout_passwrod secret1");
-            Program.TypeText("input_sure secret1");
-            Program.Tap("Btn_sure");
-            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("HUD"), 20f));
+            string account = TestGame.RegisterAndLogIn("hero");
             // the hero's skills come in a push right after the login
             Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.roleSkillInfo.skillPointDic.Count == 2, 5f));
             return account;
