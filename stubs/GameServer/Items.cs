@@ -55,6 +55,7 @@ namespace GameServer
             { "equip_head_1", new ItemRule(1, 0, "", 0, 0, 3) },
             { "box_starter", new ItemRule(0, 4, "", 0, 0, 0) { box = new string[][] { new string[] { "food_1000", "2" }, new string[] { "steel_1", "5" } } } },
             { "skillFragment_1", new ItemRule(6, 0, "", 0, 0, 0) },   // a skill fragment (Heroes.OnSkillStudy)
+            { "add_physicalStrength_50", new ItemRule(0, 0, "", 50, 0, 0) },   // a lucky chest's stamina box (Events.chestItems)
         };
 
         // What an equipment gives (a Buff row id) for each of its levels; its top level (the forge has three material slots).
