@@ -14,19 +14,11 @@ namespace Framework.Tests
         /// </summary>
         static Player LogIn()
         {
-            TestGame.StartServer();
             // A fresh game: no socket of an earlier test's game, no items of its player.
             ANetManager.Close();
             ANetModulesDataAtlas.userInfo.itemDic.Clear();
-            TestGame.Boot();
-            Assert.True(TestGame.RunUntil(() => ViewServerLogic.ServerListInfo != null, 10f));
-            string account = "item" + DateTime.Now.Ticks % 1000000;
-            Program.Tap("btn_register");
-            Program.TypeText("input_account " + account);
-            Program.TypeText("inout_passwrod secret1");
-            Program.TypeText("input_sure secret1");
-            Program.Tap("Btn_sure");
-            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("HUD") && ANetModulesDataAtlas.userInfo.itemDic.Count > 0, 20f));
+            string account = TestGame.RegisterAndLogIn("item");
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.userInfo.itemDic.Count > 0, 5f));
             lock (Players.sync)
             {
                 return Players.players.Find(p => p.account == account);

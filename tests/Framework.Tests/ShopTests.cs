@@ -23,18 +23,9 @@ namespace Framework.Tests
         /// </summary>
         static GameServer.Player LogIn()
         {
-            TestGame.StartServer();
-            TestGame.Boot();
             ANetManager.Close();
-            Assert.True(TestGame.RunUntil(() => ViewServerLogic.ServerListInfo != null, 10f));
             ANetModulesDataAtlas.chargesShopData.rowBlockDic.Clear();
-            string account = "shop" + DateTime.Now.Ticks % 100000000;
-            Program.Tap("btn_register");
-            Program.TypeText("input_account " + account);
-            Program.TypeText("inout_passwrod secret1");
-            Program.TypeText("input_sure secret1");
-            Program.Tap("Btn_sure");
-            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("HUD"), 20f));
+            string account = TestGame.RegisterAndLogIn("shop");
             Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.chargesShopData.rowBlockDic.ContainsKey("gold"), 5f));
             lock (Players.sync)
             {
