@@ -33,7 +33,7 @@ public class ACommonDialogUtils : Singleton<ACommonDialogUtils>
         // generalTips 绑定时以 generalTip 填它的 "{0}"
         ANetModulesDataAtlas.generalTip = new string[] { content };
         Dialog dialog = AUIManager.ShowTip(GeneralTipsPath);
-        ANetModulesDataAtlas.generalTip = new string[0];
+        ANetModulesDataAtlas.generalTip = new string[] { string.Empty };
         if (dialog == null)
         {
             return null;
