@@ -14,8 +14,6 @@ namespace Framework.Tests
     /// </summary>
     public class AccountTests : IDisposable
     {
-        static int accounts;
-
         /// <summary>
         /// After each test: the game's socket is closed, so that the next test's login (of any class) opens its own.
         /// </summary>
@@ -29,22 +27,9 @@ namespace Framework.Tests
         /// </summary>
         static string LoginNewAccount()
         {
-            TestGame.StartServer();
-            // a fresh game: the socket of an earlier test's game would be reused by the login, with no one reading it
-            ANetManager.Close();
-            // and what an earlier test's game learnt of its account's bindings
+            // a fresh game forgets what an earlier test's game learnt of its account's bindings
             ViewAccountManagementLogic.currentFBInfo = new FaceBookInfomation();
-            TestGame.Boot();
-            Assert.True(TestGame.RunUntil(() => ViewServerLogic.ServerListInfo != null, 10f));
-            accounts++;
-            string account = "acc" + DateTime.Now.Ticks % 1000000 + "x" + accounts;
-            Program.Tap("btn_register");
-            Program.TypeText("input_account " + account);
-            Program.TypeText("inout_passwrod secret1");
-            Program.TypeText("input_sure secret1");
-            Program.Tap("Btn_sure");
-            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("HUD"), 20f));
-            return account;
+            return TestGame.RegisterAndLogIn("acc");
         }
 
         static GameServer.Player ServerPlayer()

@@ -15,9 +15,6 @@ namespace Framework.Tests
         /// </summary>
         static GameServer.Player LogIn()
         {
-            TestGame.StartServer();
-            ANetManager.Close();
-            TestGame.Boot();
             // The last game's cards and troops stay (its screens still listen for them) until this game's replace them.
             Cards lastCard;
             ANetModulesDataAtlas.userArmys.TryGetValue("Army_1", out lastCard);
@@ -25,15 +22,9 @@ namespace Framework.Tests
             ArmyTroopManager.Instance.ArmyTroopDict.TryGetValue(1, out lastTroop);
             // the items of the last game's player are not this one's
             ANetModulesDataAtlas.userInfo.itemDic.Clear();
-            Assert.True(TestGame.RunUntil(() => ViewServerLogic.ServerListInfo != null, 10f));
-            string account = "troop" + DateTime.Now.Ticks % 1000000;
-            Program.Tap("btn_register");
-            Program.TypeText("input_account " + account);
-            Program.TypeText("inout_passwrod secret1");
-            Program.TypeText("input_sure secret1");
-            Program.Tap("Btn_sure");
-            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("HUD")
-                && ArmyTroopManager.Instance.ArmyTroopDict.Count == 3 && ArmyTroopManager.Instance.ArmyTroopDict[1] != lastTroop
+            string account = TestGame.RegisterAndLogIn("troop");
+            Assert.True(TestGame.RunUntil(() => ArmyTroopManager.Instance.ArmyTroopDict.Count == 3
+                && ArmyTroopManager.Instance.ArmyTroopDict[1] != lastTroop
                 && ANetModulesDataAtlas.userArmys.ContainsKey("Army_1") && ANetModulesDataAtlas.userArmys["Army_1"] != lastCard, 20f));
             lock (Players.sync)
             {
