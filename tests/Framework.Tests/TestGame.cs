@@ -135,7 +135,8 @@ namespace Framework.Tests
             Boot();
             Assert.True(RunUntil(() => ViewServerLogic.ServerListInfo != null, 10f));
             accounts++;
-            string account = prefix + DateTime.Now.Ticks % 100000 + "x" + accounts;
+            // the register screen takes an account of 6 to 16 letters and digits
+            string account = prefix + DateTime.Now.Ticks % 1000 + "x" + accounts;
             Program.Tap("btn_register");
             Program.TypeText("input_account " + account);
             Program.TypeText("inout_passwrod secret1");
