@@ -42,4 +42,15 @@ public static partial class ACustomExpression
         ViewLuckyTurnTabelLogic.SendTurnStartMessage();
         return 0;
     }
+
+    /// <summary>
+    /// 七日冲刺：领取所选那天的礼包（ViewTaskPrizeLogic.activityRushRewardIndex，礼包预览界面的领取按钮）
+    /// </summary>
+    public static object GetActivityRushReward(object[] args)
+    {
+        ProtoExpression.CheckArgCount("GetActivityRushReward", args, new string[0]);
+        ViewActivityCenterLogic.GetActivityReward(ViewActivityCenterAdapter.activityId, ViewTaskPrizeLogic.activityRushRewardIndex);
+        AUIManager.CloseDialog("activityRushPrize");
+        return 0;
+    }
 }

@@ -366,6 +366,11 @@ public class ChatListView : MonoBehaviour
         {
             return string.Empty;
         }
+        //  分享的战报（"1" + 报告 id）：点开看
+        if (chat.msgText.Substring(0, 1) == "1")
+        {
+            return ZaldeVexTools.GetStringContentFormat("chat_fightReport");
+        }
         return chat.msgText.Substring(1);
     }
 

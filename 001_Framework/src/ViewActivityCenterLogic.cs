@@ -120,6 +120,12 @@ public class ViewActivityCenterLogic : UIViewDataBind
         {
             instance.RefreshDialog();
         }
+        //  彩灯界面开着：原地刷新（保留刚点亮得到的宝箱）
+        if (detailType == ActivityInfo.lanternGather && ViewActivityLampLogic.instance != null)
+        {
+            ViewActivityLampLogic.instance.RefreshDialog();
+            return;
+        }
         View view = ADataAtlasManager.GetDataWithTypeById<View>("activity" + detailType);
         if (view == null)
         {
@@ -163,12 +169,17 @@ public class ViewActivityCenterLogic : UIViewDataBind
         }
         List<Iconlist> icons = new List<Iconlist>();
         List<int> counts = new List<int>();
-        string[] parts = rewards.Split(new char[] { '#', ':' }, System.StringSplitOptions.RemoveEmptyEntries);
-        for (int i = 0; i + 1 < parts.Length; i += 2)
+        //  每组 "#道具id#数量" 或 "item:道具id:数量"，以逗号分隔
+        foreach (string reward in rewards.Split(','))
         {
-            Item item = ADataAtlasManager.GetDataWithTypeById<Item>(parts[i]);
+            string[] parts = reward.Split(new char[] { '#', ':' }, System.StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length < 2)
+            {
+                continue;
+            }
+            Item item = ADataAtlasManager.GetDataWithTypeById<Item>(parts[parts.Length - 2]);
             int count;
-            if (item != null && int.TryParse(parts[i + 1], out count))
+            if (item != null && int.TryParse(parts[parts.Length - 1], out count))
             {
                 icons.Add(ADataAtlasManager.GetDataWithTypeById<Iconlist>(item.iconId));
                 counts.Add(count);

@@ -256,7 +256,7 @@ public class ViewConfirmExpeditionLogic : UIViewDataBind
         ANetManager.SocketGameSend(delegate(NetStream writer)
         {
             writer.WriteInt32(16);
-            writer.WriteString16(ViewExpeditionDetailLogic.selectTroop.TroopId.ToString());
+            writer.WriteString16(ViewExpeditionDetailLogic.selectTroop != null ? ViewExpeditionDetailLogic.selectTroop.TroopId.ToString() : "0");
             writer.WriteInt32(MapTool.Coordinate2Position(startpos));
             writer.WriteInt32(MapTool.Coordinate2Position(destpos));
             writer.WriteByte(type);

@@ -141,8 +141,6 @@ public class ViewKingdomLogic : UIViewDataBind
     {
         if (this.listViewInstance.Adapter == null)
         {
-            listViewInstance.Adapter = listViewInstance.gameObject.AddComponent<ViewKingdomAdapter>();
-            listViewInstance.OnItemExtendChange = this.OnItemExtendChange;
             if (worldUnionCity != null)
             {
                 npccity = ADataAtlasManager.GetDataWithTypeById<Npccity>(kingdom.fixedNPCCityID);
@@ -151,6 +149,8 @@ public class ViewKingdomLogic : UIViewDataBind
                     npccity = ADataAtlasManager.GetDataWithTypeById<Npccity>(worldUnionCity.dataKey);
                 }
             }
+            listViewInstance.Adapter = listViewInstance.gameObject.AddComponent<ViewKingdomAdapter>();
+            listViewInstance.OnItemExtendChange = this.OnItemExtendChange;
 
             listViewInstance.Initialize(null);
             FillKing();

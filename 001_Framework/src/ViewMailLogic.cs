@@ -53,6 +53,18 @@ public class ViewMailLogic : UIViewDataBind
         yield break;
     }
 
+    public override void BindModule(DataBind dataBind, Button button)
+    {
+        if (dataBind.key == "btn_monsterReport")
+        {
+            button.onClick.AddListener(() => currentClickReport = "MOSTER");
+        }
+        else if (dataBind.key == "btn_scoutReport")
+        {
+            button.onClick.AddListener(() => currentClickReport = "SCOUT");
+        }
+    }
+
     public override void Awake()
     {
         instance = this;

@@ -312,6 +312,7 @@ public class ViewWorldObjectLogic : UIViewDataBind
         moduleDic.Add(WorldObjectType.MAP_CELL_TYPE_UINON_NUCLEARSILO, "");
         moduleDic.Add(WorldObjectType.MAP_CELL_TYPE_UINON_OTHER, "");
         moduleDic.Add(WorldObjectType.MAP_CELL_TYPE_PATH, "team");
+        moduleDic.Add(WorldObjectType.MAP_CELL_TYPE_MONSTER, "monster");
 	}
 		
 	protected void FillWorldObjectModules()

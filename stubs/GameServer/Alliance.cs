@@ -577,6 +577,9 @@ namespace GameServer
                 case Items.UNION_UI_SALE_ITEM:
                     Items.OnSale(s, r);
                     break;
+                case AllianceLands.UNION_UI_UNION_LAND_INFO:
+                    AllianceLands.OnLandInfo(s);
+                    break;
                 default:
                     Program.Log("alliance: sub-command " + sub + " not served");
                     break;

@@ -102,7 +102,7 @@ namespace GameServer
             RedPackets.PushRole(s);
         }
 
-        static bool CanRead(Player p, Message m)
+        public static bool CanRead(Player p, Message m)
         {
             if (BlockList.Blocks(p.id, m.speakerId))
             {
@@ -141,6 +141,26 @@ namespace GameServer
                 m.unionName = union != null ? union.name : "";
             }
             messages.Add(m);
+            return m;
+        }
+
+        /// <summary>
+        /// A mail to its owner (a report: its reportType and JSON text): kept, and pushed to the owner when online.
+        /// </summary>
+        public static Message Mail(Player owner, byte reportType, string title, string text)
+        {
+            Message m = NewMessage(CHANNEL_MAIL, 0, null, text);
+            m.ownerId = owner.id;
+            m.reportType = reportType;
+            m.title = title;
+            List<Message> one = new List<Message> { m };
+            foreach (Session other in online.ToArray())
+            {
+                if (other.player != null && other.player.id == owner.id)
+                {
+                    other.Push(SC_CHAT_MSGS, (w) => WriteMessages(w, one));
+                }
+            }
             return m;
         }
 

@@ -93,6 +93,27 @@ namespace GameServer
                     new BuildingLevelRule(240, "CityCenter", 2, "food", 800, "oil", 600),
                 }
             },
+            // the flagpole (Banner): flies the player's country flag (Alliance.OnChangeCountryFlag, request 188)
+            { "Banner", new List<BuildingLevelRule>
+                {
+                    new BuildingLevelRule(10, "CityCenter", 1, "food", 500),
+                }
+            },
+            // the tech center: level 10 opens the nuclear reactor (Nuclear.cs)
+            { "TechCenter", new List<BuildingLevelRule>
+                {
+                    new BuildingLevelRule(0, "", 0),
+                    new BuildingLevelRule(120, "CityCenter", 1, "food", 100, "oil", 100),
+                    new BuildingLevelRule(180, "CityCenter", 1, "food", 150, "oil", 150),
+                    new BuildingLevelRule(240, "CityCenter", 1, "food", 200, "oil", 200),
+                    new BuildingLevelRule(300, "CityCenter", 1, "food", 250, "oil", 250),
+                    new BuildingLevelRule(360, "CityCenter", 1, "food", 300, "oil", 300),
+                    new BuildingLevelRule(420, "CityCenter", 1, "food", 350, "oil", 350),
+                    new BuildingLevelRule(480, "CityCenter", 1, "food", 400, "oil", 400),
+                    new BuildingLevelRule(540, "CityCenter", 1, "food", 450, "oil", 450),
+                    new BuildingLevelRule(600, "CityCenter", 1, "food", 500, "oil", 500),
+                }
+            },
             { "FoodFact", new List<BuildingLevelRule>
                 {
                     new BuildingLevelRule(20, "CityCenter", 1, "oil", 200, "metal", 100),
@@ -282,8 +303,9 @@ namespace GameServer
             return null;
         }
 
-        // Starts a build (level 0 -> 1) or an upgrade on the building: its timer, the queue, the state 1 (2 when free).
-        static void StartWork(City city, Building b, BuildQueue queue, string type, long seconds, long now)
+        // Starts a build (level 0 -> 1), an upgrade or a removal on the building: its timer, the queue, the state 1
+        // (2 when free); looks again when it ends.
+        static void StartWork(Session s, City city, Building b, BuildQueue queue, string type, long seconds, long now)
         {
             b.timers.Add(new TimerState(type, now, seconds));
             b.serverState = seconds <= freeSeconds ? 2 : 1;
@@ -296,6 +318,16 @@ namespace GameServer
                 }
                 queue.buildingDataBaseID = b.dataBaseId;
             }
+            Schedule(s, seconds);
+        }
+
+        // A build or upgrade at once: the time and the lacking resources are paid in gold, the work ends now.
+        static void WorkAtOnce(Player p, City city, Building b, BuildingLevelRule rule, string type, long now)
+        {
+            p.money -= LackGold(city, rule.costs) + TimeGold(rule.time);
+            Spend(city, rule.costs, 1);
+            b.timers.Add(new TimerState(type, now, 0));
+            FinishWork(city, b, now);
         }
 
         // Ends the building's build, upgrade or removal: its level goes up (or it is gone), its queue is free.
@@ -335,6 +367,10 @@ namespace GameServer
                     {
                         changed = true;
                     }
+                    if (Nuclear.Update(city, b, now))
+                    {
+                        changed = true;
+                    }
                     TimerState timer = WorkTimer(b);
                     if (timer == null)
                     {
@@ -365,7 +401,7 @@ namespace GameServer
         }
 
         // Looks again when the work's time is up (and when it becomes free), and pushes the city if it changed.
-        static void Schedule(Session s, long seconds)
+        public static void Schedule(Session s, long seconds)
         {
             List<long> delays = new List<long> { seconds };
             if (seconds > freeSeconds)
@@ -470,16 +506,12 @@ namespace GameServer
                 city.buildings.Add(b);
                 if (type == 2)
                 {
-                    p.money -= LackGold(city, rule.costs) + TimeGold(rule.time);
-                    Spend(city, rule.costs, 1);
-                    b.timers.Add(new TimerState("CREATE", now, 0));
-                    FinishWork(city, b, now);
+                    WorkAtOnce(p, city, b, rule, "CREATE", now);
                 }
                 else
                 {
                     Spend(city, rule.costs, 1);
-                    StartWork(city, b, queue, "CREATE", rule.time, now);
-                    Schedule(s, rule.time);
+                    StartWork(s, city, b, queue, "CREATE", rule.time, now);
                 }
             }
             Program.Log("build " + buildingID + " on slot " + slotId + " (" + type + "): " + (refused ?? "ok"));
@@ -544,10 +576,7 @@ namespace GameServer
             {
                 if (type == 1)
                 {
-                    p.money -= LackGold(city, rule.costs) + TimeGold(rule.time);
-                    Spend(city, rule.costs, 1);
-                    b.timers.Add(new TimerState("LEVEL", now, 0));
-                    FinishWork(city, b, now);
+                    WorkAtOnce(p, city, b, rule, "LEVEL", now);
                 }
                 else
                 {
@@ -556,8 +585,7 @@ namespace GameServer
                         p.money -= LackGold(city, rule.costs);
                     }
                     Spend(city, rule.costs, 1);
-                    StartWork(city, b, queue, "LEVEL", rule.time, now);
-                    Schedule(s, rule.time);
+                    StartWork(s, city, b, queue, "LEVEL", rule.time, now);
                 }
             }
             Program.Log("level up " + dataBaseId + " (" + type + "): " + reason);
@@ -691,9 +719,8 @@ namespace GameServer
             if (done)
             {
                 long seconds = removeSecondsPerLevel * Math.Max(1, b.level);
-                StartWork(city, b, queue, "REMOVE", seconds, now);
+                StartWork(s, city, b, queue, "REMOVE", seconds, now);
                 b.serverState = 1;
-                Schedule(s, seconds);
             }
             Program.Log("remove " + dataBaseId + ": " + (done ? "ok" : "refused"));
             if (city != null)

@@ -7,7 +7,7 @@
 // (307, ViewBuyPowerLogic; the purchases pushed as SC_STAMINA_BUY_INFO); the rankings (59, ViewHeroInfoRanwLogic); the
 // lucky turntable (its state pushed as SC_LUCK_TABLE, read by LuckTable.LuckTableHandler; a spin with 96) and the lucky
 // chest its ticket opens (shuffled with 114, a box opened with 115, given up with 116); the VIP state (push SC_VIP_INFO,
-// read by VipInfo.VipInfoHandler).
+// read by VipInfo.VipInfoHandler). The activity centre's other kinds: Activities.cs.
 using System.Collections.Generic;
 using NetLibrary.src;
 
@@ -95,6 +95,15 @@ namespace GameServer
         {
             new string[] { "1", "VigorSupply", "Stamina supply", "activity_vigor", "Claim a supply at noon and in the evening" },
             new string[] { "2", "FirstCharge", "First charge", "activity_firstCharge", "Rewards for the first charge" },
+            new string[] { "3", "ScoreRush", "Personal race", "activity_scoreRush", "Points for each building level; rewards at each goal" },
+            new string[] { "4", "RushSevenDay", "Seven-day rush", "activity_rushSevenDay", "A gift each day, and rewards for growing the city" },
+            new string[] { "5", "LanternGather", "Lanterns", "activity_lantern", "A lantern each day you come; light it for a prize" },
+            new string[] { "6", "Cumulate", "Charge total", "activity_cumulate", "Rewards for the gold charged during the activity" },
+            new string[] { "7", "CoffeeHouseBuff", "Coffee house", "activity_coffee", "Buy a cup of coffee for an hour's buff" },
+            new string[] { "8", "ScoreRushUnion", "Alliance race", "activity_scoreRushUnion", "Your alliance's points: its members' building levels" },
+            new string[] { "9", "UnionOccupyCity", "Alliance cities", "activity_unionOccupyCity", "Points for each NPC city your alliance holds" },
+            new string[] { "10", "OccupyAllCity", "Cities of the map", "activity_occupyAllCity", "A reward for the members of each city's alliance" },
+            new string[] { "11", "GroupBuy", "Group buy", "activity_groupBuy", "Gifts that grow cheaper as more players buy them" },
         };
         public const long activitySeconds = 7 * 24 * 3600;
         // The stamina supply's two rewards: time text, item id, count
@@ -168,6 +177,10 @@ namespace GameServer
             PushStaminaBuys(s, p, now);
             PushLuckTable(s, p, now);
             PushVip(s, p);
+            lock (Players.sync)
+            {
+                Kingdom.EnsureCities();
+            }
         }
 
         /// <summary>
@@ -515,14 +528,14 @@ namespace GameServer
                     w.WriteString16(a[4]);
                     w.WriteString16("");
                     Login.WriteBuildingTimer(w, new TimerState("ACTIVITY_" + id, p.activityStart, p.activityStart + activitySeconds - now), now);
-                    w.WriteInt32(RewardCount(p, id));
+                    w.WriteInt32(RewardCount(p, id, now));
                 }
             });
         }
 
-        static int RewardCount(Player p, int id)
+        static int RewardCount(Player p, int id, long now)
         {
-            int count = 0;
+            int count = Activities.RewardCount(p, id, now);
             if (id == vigorSupplyId)
             {
                 foreach (int state in p.vigorSupply)
@@ -583,6 +596,10 @@ namespace GameServer
                         w.WriteString16(firstChargeRewards[i]);
                     }
                 }
+                else
+                {
+                    Activities.WriteDetail(w, p, activityId, a[4], Players.Now());
+                }
             });
         }
 
@@ -601,6 +618,10 @@ namespace GameServer
                 p.vigorSupply[index] = 2;
                 ItemState item = Items.Give(p, vigorRewards[index][1], long.Parse(vigorRewards[index][2]));
                 Items.PushItems(s, new List<ItemState> { item });
+                result = 0;
+            }
+            else if (Activities.Claim(s, p, activityId, index, Players.Now()))
+            {
                 result = 0;
             }
             else

@@ -35,6 +35,7 @@ namespace GameServer
             new string[] { "SoldiersCamp", "2" },
             new string[] { "TechCenter", "5" },
             new string[] { "Fence", "7" },
+            new string[] { "NuclearReactor", "8" },
         };
 
         // Feature switches (GameSwitch): key, on or off, order.

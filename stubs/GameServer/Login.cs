@@ -300,6 +300,10 @@ namespace GameServer
             {
                 components++;
             }
+            if (b.electrical != null)
+            {
+                components++;
+            }
             w.WriteInt32(components);
             if (b.armyTrain != null)
             {
@@ -321,6 +325,11 @@ namespace GameServer
             {
                 w.WriteString16("wall");
                 CityRequests.WriteWall(w, b.wall);
+            }
+            if (b.electrical != null)
+            {
+                w.WriteString16("electrical");
+                Nuclear.WriteElectrical(w, b.electrical);
             }
         }
 

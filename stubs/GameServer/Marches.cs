@@ -67,12 +67,18 @@ namespace GameServer
             string troopText = r.ReadString16();
             r.ReadInt32();
             int target = r.ReadInt32();
-            r.ReadByte();
-            r.ReadString16();
+            byte type = r.ReadByte();
+            string paramA = r.ReadString16();
             r.ReadString16();
             lock (Players.sync)
             {
                 Player p = s.player;
+                // a drone's scouting flight (Expedition_SpyOn) takes no troop group (Scouting)
+                if (type == Scouting.EXPEDITION_SPY_ON)
+                {
+                    Scouting.Spy(s, p, target);
+                    return;
+                }
                 Troops.Ensure(p);
                 int troopId;
                 int.TryParse(troopText, out troopId);
@@ -90,14 +96,28 @@ namespace GameServer
                 {
                     return;
                 }
-                MarchState march = new MarchState();
-                march.id = nextId++;
-                march.troopId = troop.troopId;
-                Begin(s, p, march, home, target, "GOTOFIGHT");
-                troop.state = 1;
-                Troops.PushTroop(s, p, troop);
-                PushMarches(s, p);
+                // a rally (Expedition_Mass) gathers first (AllianceWar)
+                if (type == AllianceWar.EXPEDITION_MASS)
+                {
+                    AllianceWar.StartRally(s, p, troop, target, paramA);
+                    return;
+                }
+                Launch(s, p, troop, target);
             }
+        }
+
+        /// <summary>
+        /// The troop group marches from the player's city to the target.
+        /// </summary>
+        public static void Launch(Session s, Player p, TroopGroupState troop, int target)
+        {
+            MarchState march = new MarchState();
+            march.id = nextId++;
+            march.troopId = troop.troopId;
+            Begin(s, p, march, p.cities[0].position, target, "GOTOFIGHT");
+            troop.state = 1;
+            Troops.PushTroop(s, p, troop);
+            PushMarches(s, p);
         }
 
         /// <summary>
@@ -179,6 +199,7 @@ namespace GameServer
                     return;
                 }
                 Program.Log("march " + march.id + " arrived at " + march.target);
+                Reports.Arrived(p, march, type == "GOTOFIGHT");
                 if (type == "GOTOFIGHT")
                 {
                     int target = march.target;
@@ -199,6 +220,10 @@ namespace GameServer
         // A march that reaches a resource field of the map takes it for its player (the client reloads the map: 10096).
         static void Take(Session s, Player p, int position)
         {
+            if (Kingdom.Take(s, p, position))
+            {
+                return;
+            }
             int level;
             string field = World.ResourceFieldAt(World.X(position), World.Y(position), out level);
             WorldObject held = World.ObjectAt(position);
@@ -244,7 +269,7 @@ namespace GameServer
         }
 
         // PlayerTroop.ReadFromNet: leader, troop id, PlayerInfo, then its soldiers (kind, count, "row,col")
-        static void WritePlayerTroop(ProtocolStream w, Player p, MarchState m)
+        public static void WritePlayerTroop(ProtocolStream w, Player p, MarchState m)
         {
             w.WriteByte(1);
             w.WriteByte(m.troopId);

@@ -102,6 +102,7 @@ namespace GameServer
         public ArmyTrainState armyTrain;
         public ResearchState research;
         public WallState wall;
+        public ElectricalState electrical;
         // A resource building (City.cs): when its store began filling (its output since then is collected).
         public bool production;
         public long productionSince;
@@ -175,6 +176,8 @@ namespace GameServer
         public bool isMayor;
         public TimerState unionCD;
         public int countryId;
+        // the country flag on the city's flagpole (a Flag row id; Alliance.OnChangeCountryFlag)
+        public string nationalFlag = "tercel";
         public int money;
         public int krypton;
         public int gem;
@@ -213,6 +216,17 @@ namespace GameServer
         public long activityStart;
         public int[] vigorSupply = new int[] { 1, 1 };
         public int firstChargeRewardIndex;
+        // the other activities (Activities.cs): the race goals claimed (race id * 10 + goal), the seven-day rush's
+        // rewards claimed; the lanterns left and the day (Unix days) of the last one given
+        public HashSet<int> raceClaimed = new HashSet<int>();
+        public HashSet<int> rushClaimed = new HashSet<int>();
+        // the NPC cities (their object ids) whose reward the player has claimed (Activities, OccupyAllCity)
+        public HashSet<long> citiesClaimed = new HashSet<long>();
+        public int lanterns;
+        public long lanternDay;
+        // the coffee house: cups drunk, and until when (Unix seconds) each cup's buff runs (item id -> time)
+        public int coffeesDrunk;
+        public Dictionary<string, long> coffeeUntil = new Dictionary<string, long>();
         // the online reward to claim next ("0": none left) and when its countdown started
         public string onlineRewardId = "1";
         public long onlineRewardStart;
@@ -370,6 +384,7 @@ namespace GameServer
             player.cities.Add(NewCity(player, 1));
             Items.GiveStartItems(player);
             SpeedUp.GiveStartItems(player);
+            Nuclear.GiveStartItems(player);
             players.Add(player);
             return player;
         }
@@ -416,6 +431,11 @@ namespace GameServer
                     building.armyTrain.state = 2;
                     building.armyTrain.armyID = CityRequests.startTrained[0];
                     building.armyTrain.trainCount = int.Parse(CityRequests.startTrained[1]);
+                }
+                if (building.buildingID == "NuclearReactor")
+                {
+                    // idle until nuclear fuel burns (Nuclear.cs)
+                    building.electrical = new ElectricalState();
                 }
                 if (building.buildingID == "Fence")
                 {

@@ -2,7 +2,7 @@
 // ViewGeneraUseLogic.ItemUseHandler) with a speed-up prop and a building as its target: the building's running timer
 // (build, upgrade, removal or research) loses the prop's seconds x count; work whose time is up ends at once.
 // A buff prop (the client's Citybuff rows: its buff is the hero's city skill of that id) puts the buff into effect as
-// the skill's use from the HUD does (Heroes.OnSkillUse). Any other item goes on to Items.OnUse.
+// the skill's use from the HUD does (Heroes.OnSkillUse). A nuclear fuel goes to Nuclear.OnUseFuel, any other item to Items.OnUse.
 // Also request 321 (a commander's details, answered by UnionInfo.GetOtherPlayerDetail): the statistics of the
 // commander's effect list and the medals of his honour wall (the achievements with a stage claimed).
 using System.Collections.Generic;
@@ -177,6 +177,11 @@ namespace GameServer
                 UseBuffProp(s, id, count, isUseGold, buff);
                 return;
             }
+            if (Nuclear.fuels.ContainsKey(id))
+            {
+                Nuclear.OnUseFuel(s, id, count, isUseGold, target);
+                return;
+            }
             PropRule rule;
             if (!props.TryGetValue(id, out rule))
             {
@@ -294,7 +299,7 @@ namespace GameServer
         }
 
         // count of the stack is used up (the stack goes at 0; the push of the stack says so)
-        static void Take(Player p, ItemState item, long count)
+        public static void Take(Player p, ItemState item, long count)
         {
             item.count -= count;
             if (item.count <= 0)

@@ -302,6 +302,10 @@ namespace GameServer
             {
                 WriteField(w, me, o, o.key, now);
             }
+            else if (o.type == Kingdom.TYPE_NPC_CITY)
+            {
+                Kingdom.WriteNpcCity(w, o);
+            }
             else if (o.type == TYPE_FORTRESS || o.type == TYPE_CAMP)
             {
                 // WorldFortress/WorldCamp: NPCs alive, max, no cure; WorldBaseGarrison: owner, name, level, its timer,
@@ -643,7 +647,7 @@ namespace GameServer
         static void WriteCity(ProtocolStream w, Player p, City city)
         {
             WritePlayerInfo(w, p, city);
-            w.WriteString16("");
+            w.WriteString16(p != null ? p.nationalFlag : "");
             w.WriteInt32(0);
             w.WriteByte(0);
             w.WriteByte(0);

@@ -25,8 +25,8 @@ using Debug = UnityEngine.Debug;
 
 public class Program
 {
-    // Frames run after each command so that its events settle.
-    const int SettleFrames = 5;
+    // Frames run after each command so that its events settle (a dialog's 0.2 s open or close transition ends).
+    const int SettleFrames = 7;
 
     public static void Main(string[] args)
     {
@@ -131,7 +131,12 @@ public class Program
         GameObject ui = new GameObject("UIRoot");
         ui.SetActive(false);
         ui.AddComponent<Canvas>();
-        ui.AddComponent<DialogManager>();
+        // the scene's dialog table: the world's tile dialog is kept for reuse (its OnSpawn adds its open/close handlers)
+        DialogItem worldDialog = new DialogItem();
+        worldDialog.dialogName = "modulesDialogWorld";
+        worldDialog.cacheType = DialogCacheType.CacheInWorld;
+        worldDialog.subResData = new SubResData[0];
+        ui.AddComponent<DialogManager>().dialogs = new DialogItem[] { worldDialog };
         Framework.AUIManager uiManager = ui.AddComponent<Framework.AUIManager>();
         uiManager.uiCamera = new GameObject("UICamera").AddComponent<Camera>();
         uiManager.uiCamera.transform.SetParent(ui.transform, false);

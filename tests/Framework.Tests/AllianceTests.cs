@@ -65,17 +65,7 @@ namespace Framework.Tests
         // Registers a new account and reaches the HUD, then opens the alliance list from the HUD's button.
         static void OpenAllianceList()
         {
-            TestGame.StartServer();
-            // A fresh game: the socket of an earlier test's game would be reused by the login, with no one reading it.
-            ANetManager.Close();
-            TestGame.Boot();
-            Assert.True(TestGame.RunUntil(() => ViewServerLogic.ServerListInfo != null, 10f));
-            Program.Tap("btn_register");
-            Program.TypeText("input_account " + Unique("ally"));
-            Program.TypeText("inout_passwrod secret1");
-            Program.TypeText("input_sure secret1");
-            Program.Tap("Btn_sure");
-            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("HUD"), 20f));
+            TestGame.RegisterAndLogIn("ally");
             // The tip "Registration successful".
             if (Active("tips_text"))
             {
@@ -952,6 +942,204 @@ namespace Framework.Tests
             Program.Tap("type1_button");
             Assert.True(TestGame.RunUntil(() => me.verifications.ContainsKey("wechat_union"), 5f));
             Assert.Equal("lions_official", me.verifications["wechat_union"].account);
+        }
+
+        // Builds the flagpole (Banner) on slot 4 with gold, as the city builds, and opens its country flag screen.
+        static BuildingInfo BuildFlagpole()
+        {
+            TestGame.RegisterAndLogIn("flag");
+            if (Active("tips_text"))
+            {
+                Program.Tap("btn_ok");
+            }
+            Program.Tap("04_4");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("buildView"), 5f));
+            Program.Tap("list/2/btn_buildCell");
+            Program.Tap("btn_buildFast");
+            Assert.True(TestGame.RunUntil(() => ZaldeVexTools.GetBuildingInfo("Banner") != null && ZaldeVexTools.GetBuildingInfo("Banner").level == 1, 5f));
+            Program.Tap("buildView(Clone)/btn_close");
+            BuildingInfo banner = ZaldeVexTools.GetBuildingInfo("Banner");
+            Program.Tap("slotLayer/" + banner.dataBaseId);
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("modulesDialog"), 5f));
+            Program.Tap("btn_countryFlag");
+            Assert.True(AUIManager.IsDialogOpen("CountryFlagView"));
+            return banner;
+        }
+
+        // The reply to the flag request (ViewCountryFlagLogic's result: 0 changed); 255 until it comes.
+        static System.Reflection.FieldInfo flagResult = typeof(ViewCountryFlagLogic).GetField("result", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+
+        [Fact]
+        public void TheFlagpoleFliesTheChosenCountryFlag()
+        {
+            BuildFlagpole();
+            GameServer.Player me = ServerPlayer(ANetModulesDataAtlas.userInfo.joyId);
+            Button replace = TestGame.Find("btn_replace").GetComponent<Button>();
+            Assert.False(replace.interactable);
+            Assert.Equal("Free", TestGame.Find("price_replaceflag").GetComponent<Text>().text);
+            // the flags but the one flown (the eagle), by their order
+            Assert.Equal("United States", TextIn("CountryFlagView", "project_list/Grid/1/btn_cell/name"));
+            Program.Tap("project_list/Grid/1/btn_cell");
+            Assert.True(replace.interactable);
+            Program.Tap("btn_replace");
+            Assert.True(TestGame.RunUntil(() => !AUIManager.IsDialogOpen("CountryFlagView"), 5f));
+            Assert.Equal("US", me.nationalFlag);
+            // the city flies it on the world map
+            Program.Tap("btn_world");
+            Assert.True(TestGame.RunUntil(() => ASceneManager.Instance.isInWorld && AWorldMapLogic.instance.myMainCastle != null, 10f));
+            Assert.Equal("US", AWorldMapLogic.instance.myMainCastle.worldObject.GetFlag());
+        }
+
+        [Fact]
+        public void AFlagNeedsABuiltFlagpole()
+        {
+            BuildingInfo banner = BuildFlagpole();
+            GameServer.Player me = ServerPlayer(ANetModulesDataAtlas.userInfo.joyId);
+            lock (GameServer.Players.sync)
+            {
+                me.cities[0].buildings.RemoveAll(b => b.dataBaseId == banner.dataBaseId);
+            }
+            Program.Tap("project_list/Grid/0/btn_cell");
+            flagResult.SetValue(null, (byte)255);
+            Program.Tap("btn_replace");
+            Assert.True(TestGame.RunUntil(() => (byte)flagResult.GetValue(null) != 255, 5f));
+            Assert.Equal(1, (byte)flagResult.GetValue(null));
+            Assert.True(AUIManager.IsDialogOpen("CountryFlagView"));
+            Assert.Equal("tercel", me.nationalFlag);
+        }
+
+        [Fact]
+        public void ARallyOnAnotherPlayersCityShowsInTheAllianceWar()
+        {
+            FoundAlliance();
+            GameServer.Player me = ServerPlayer(ANetModulesDataAtlas.userInfo.joyId);
+            GameServer.Player enemy = OtherPlayer();
+            Vector2 enemyCity = MapTool.Position2Coordinate(enemy.cities[0].position);
+            // the rally as the gathering's 5-minute button sets it and the march's confirmation sends it, on the tapped city
+            ANetModulesDataAtlas.currentWorldObject = new WorldEmptyLand(enemyCity);
+            ViewExpeditionDetailLogic.selectTroop = Singleton<ArmyTroopManager>.Instance.ArmyTroopDict[1];
+            ViewConfirmExpeditionLogic.SetExpeditionType(ViewConfirmExpeditionLogic.ExpeditionType.Expedition_Mass, null, "300", null);
+            ViewConfirmExpeditionLogic.Expedition();
+            Assert.True(TestGame.RunUntil(() => Singleton<ArmyTroopManager>.Instance.ArmyTroopDict[1].BusyInWorld(), 5f));
+
+            Program.Tap("btn_uni");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("allianceView"), 5f));
+            Program.Tap("allianceView(Clone)/btn_war");
+            Assert.True(AUIManager.IsDialogOpen("allianceWarInfoView"));
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("allianceWarInfoView(Clone)").transform.Find("war_list/Grid/0") != null, 5f));
+            Transform cell = TestGame.Find("allianceWarInfoView(Clone)").transform.Find("war_list/Grid/0");
+            Assert.Equal(enemy.name, cell.Find("name_target").GetComponent<Text>().text);
+            Assert.Equal(string.Format("({0},{1})", (int)enemyCity.x, (int)enemyCity.y), cell.Find("coordinate_target").GetComponent<Text>().text);
+            Assert.Equal("1", cell.Find("num_Aggregationing_we").GetComponent<Text>().text);
+            // the gathering counts down from 5 minutes
+            Assert.False(cell.Find("panel_marchTime").gameObject.activeSelf);
+            Assert.True(TestGame.RunUntil(() => cell.Find("panel_aggregationTime/time_Aggregationing").GetComponent<Text>().text.StartsWith("00:04:"), 5f));
+
+            // its detail: the leader's troop in the first of its grids
+            Program.Tap("war_list/Grid/0/btn_warInfo");
+            Assert.True(AUIManager.IsDialogOpen("allianceWarDetailView"));
+            Transform troops = TestGame.Find("allianceWarDetailView(Clone)").transform.Find("troops_list");
+            ViewWarInfoTroopsMapper[] grids = troops.GetComponentsInChildren<ViewWarInfoTroopsMapper>();
+            Assert.Equal(5, grids.Length);
+            Assert.Equal(me.name, grids[0].transform.Find("panel_member/name_player").GetComponent<Text>().text);
+            Assert.Equal(4, Array.FindAll(grids, g => g.transform.Find("panel_lock").gameObject.activeSelf).Length);
+        }
+
+        [Fact]
+        public void ARallyNeedsAnAllianceAnotherAlliancesCityAndAGatheringTime()
+        {
+            GameServer.Union union = FoundAlliance();
+            GameServer.Player me = ServerPlayer(ANetModulesDataAtlas.userInfo.joyId);
+            GameServer.Player ally = OtherPlayer();
+            GameServer.Player loner = OtherPlayer();
+            lock (GameServer.Players.sync)
+            {
+                GameServer.Alliance.Join(ally, union);
+                GameServer.TroopGroupState troop = new GameServer.TroopGroupState();
+                Assert.False(GameServer.AllianceWar.StartRally(null, me, troop, ally.cities[0].position, "300"));
+                Assert.False(GameServer.AllianceWar.StartRally(null, me, troop, loner.cities[0].position, "120"));
+                Assert.False(GameServer.AllianceWar.StartRally(null, loner, troop, me.cities[0].position, "300"));
+                Assert.DoesNotContain(GameServer.AllianceWar.rallies, r => r.leaderId == me.id || r.leaderId == loner.id);
+            }
+        }
+
+        // Opens the menu of the map's NPC city (as a tap on its tile does) and taps its alliance buildings button.
+        static void OpenCityBuildings()
+        {
+            Program.Tap("btn_world");
+            Assert.True(TestGame.RunUntil(() => ASceneManager.Instance.isInWorld && AWorldMapLogic.instance.myMainCastle != null, 10f));
+            Vector2 tile = MapTool.Position2Coordinate(GameServer.Kingdom.npcCityPosition);
+            long key = MapTool.MakeKey(tile);
+            AWorldMapLogic.instance.RequestVisibleBuilding((int)tile.x, (int)tile.y, 1, 1);
+            Assert.True(TestGame.RunUntil(() => AWorldMapLogic.instance.tileInfoDic.ContainsKey(key) && AWorldMapLogic.instance.tileInfoDic[key].worldObject is WorldUnionCity, 5f));
+            ANetModulesDataAtlas.currentWorldObject = AWorldMapLogic.instance.tileInfoDic[key].worldObject;
+            ANetModulesDataAtlas.currentTileDetailInfo = new TileDetailInfo();
+            AUIManager.OpenDialog("default/Game/Prefabs/UIView/modulesDialogWorld12", null, null);
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("modulesDialogWorld"), 5f));
+            DataBind button = Array.Find(TestGame.Find("modulesDialogWorld12(Clone)").GetComponentsInChildren<DataBind>(), b => b.isModule && b.moduleID == "p_NCityFunction");
+            Program.Tap(button.gameObject.name);
+            Assert.True(AUIManager.IsDialogOpen("allianceBuilding_view"));
+        }
+
+        [Fact]
+        public void TheAlliancesCityListsItsBuildingsAndAMemberBuildsOne()
+        {
+            GameServer.Union union = FoundAlliance();
+            GameServer.WorldObject city;
+            lock (GameServer.Players.sync)
+            {
+                // the alliance holds the map's NPC city, as a member's march takes it (Kingdom.Take)
+                GameServer.Kingdom.EnsureCities();
+                city = GameServer.World.ObjectAt(GameServer.Kingdom.npcCityPosition);
+                city.unionId = union.id;
+                // the land of an earlier test's alliance is free again
+                GameServer.AllianceLands.buildings.Remove(city.id);
+                union.donation = 150;
+            }
+            Program.Tap("allianceView(Clone)/btn_close");
+            OpenCityBuildings();
+            Transform view = TestGame.Find("allianceBuilding_view(Clone)").transform;
+            Assert.True(TestGame.RunUntil(() => view.Find("panel_lists/list_depot/0") != null, 5f));
+            Transform cell = view.Find("panel_lists/list_depot/0");
+            Assert.Equal("Alliance DepotLv.1", cell.Find("alliancebuild_name").GetComponent<Text>().text);
+            Assert.Equal("100", cell.Find("mark_nmb").GetComponent<Text>().text);
+            Assert.True(cell.Find("panel_construct").gameObject.activeSelf);
+
+            // the placement's confirmation sends the building on a tile of the city's land, as the build button's does
+            int tile = GameServer.Kingdom.npcCityPosition + 2;
+            UnionInfo.SendUnionBuildingOperate(UNION_BUILD_COMMAND.UNION_BUILD_CREATE, tile, GameServer.Kingdom.npcCityPosition, "union_depot");
+            Assert.True(TestGame.RunUntil(() => union.donation == 50, 5f));
+            Program.Tap("allianceBuilding_view(Clone)/btn_close");
+            OpenCityBuildings();
+            Func<Transform> depot = () => TestGame.Find("allianceBuilding_view(Clone)").transform.Find("panel_lists/list_depot/0");
+            Assert.True(TestGame.RunUntil(() => depot() != null && depot().Find("panel_construction").gameObject.activeSelf, 5f));
+            Assert.StartsWith("00:", depot().Find("panel_construction/building_time").GetComponent<Text>().text);
+            Assert.Equal("Y:" + (int)MapTool.Position2Coordinate(tile).y, depot().Find("panel_coordinate/Coordinate_Y").GetComponent<Text>().text);
+        }
+
+        [Fact]
+        public void AnAllianceBuildingNeedsTheCityPointsAndAFreeTileOfItsLand()
+        {
+            GameServer.Union union = FoundAlliance();
+            GameServer.Player me = ServerPlayer(ANetModulesDataAtlas.userInfo.joyId);
+            GameServer.Player loner = OtherPlayer();
+            lock (GameServer.Players.sync)
+            {
+                GameServer.Kingdom.EnsureCities();
+                int cityAt = GameServer.Kingdom.npcCityPosition;
+                GameServer.World.ObjectAt(cityAt).unionId = union.id;
+                GameServer.AllianceLands.buildings.Remove(GameServer.World.ObjectAt(cityAt).id);
+                union.donation = 50;
+                Assert.False(GameServer.AllianceLands.Build(me, cityAt, cityAt + 1, "union_depot"));
+                union.donation = 500;
+                Assert.False(GameServer.AllianceLands.Build(loner, cityAt, cityAt + 1, "union_depot"));
+                Assert.False(GameServer.AllianceLands.Build(me, cityAt, cityAt + 9, "union_depot"));
+                Assert.False(GameServer.AllianceLands.Build(me, cityAt, cityAt, "union_depot"));
+                Assert.True(GameServer.AllianceLands.Build(me, cityAt, cityAt + 1, "union_depot"));
+                // one depot a land
+                Assert.False(GameServer.AllianceLands.Build(me, cityAt, cityAt + 3, "union_depot"));
+                Assert.Equal(400, union.donation);
+            }
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using GameServer;
 using UnityEngine.UI;
 using Xunit;
@@ -7,7 +8,7 @@ namespace Framework.Tests
 {
     /// <summary>
     /// The city map and its buildings: build on a free slot, upgrade, speed up (free and with gold), cancel, remove,
-    /// collect a resource building's output, unlock a locked area, against the server stand-in.
+    /// collect a resource building's output, unlock a locked area, burn nuclear fuel in the reactor, against the server stand-in.
     /// </summary>
     public class CityTests : IDisposable
     {
@@ -52,6 +53,8 @@ namespace Framework.Tests
         // taps the building on the map (named by its dataBaseId under the slot layer)
         static void TapBuilding(string slotId)
         {
+            // a building takes one tap a second
+            Assert.True(TestGame.RunUntil(() => ButtonBuilding.clickTime <= 0, 2f));
             Program.Tap("slotLayer/" + BuildingOn(slotId).dataBaseId);
         }
 
@@ -399,6 +402,53 @@ namespace Framework.Tests
             WaitForPush();
             Assert.Equal(1, City().fireState);
             Assert.Equal(40, ANetModulesDataAtlas.userInfo.money);
+        }
+        static Electrical Reactor()
+        {
+            return (Electrical)BuildingOn("8").componentDic["electrical"];
+        }
+
+        [Fact]
+        public void NuclearFuelRunsTheReactorOnceTheTechCenterIsAtLevel10()
+        {
+            LoginNewAccount();
+            // below level 10 the reactor only says what opens it
+            TapBuilding("8");
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("tips_text") != null, 5f));
+            Assert.False(AUIManager.IsDialogOpen("modulesDialog"));
+            Program.Tap("btn_ok");
+            for (int level = 2; level <= 10; level++)
+            {
+                TapModule("5", "btn_levelUp");
+                Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("levelUpDialog"), 5f));
+                Program.Tap("btn_fastUp");
+                Assert.True(TestGame.RunUntil(() => BuildingOn("5").level == level, 5f));
+            }
+
+            TapModule("8", "btn_nuclearFuel");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("useWithNuclearFuel") && TestGame.Find("training_num").GetComponent<InputField>().text == "3", 5f));
+            Assert.Equal(6, Reactor().state);
+            Program.TypeText("training_num 2");
+            Program.Tap("btn_use");
+            Assert.True(TestGame.RunUntil(() => Reactor().state == 3, 5f));
+            Assert.Equal(7200, BuildingOn("8").TimerArray[0].last);
+            Assert.Equal(GameRules.startPower + Nuclear.reactorPower, City().allPower);
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("training_num").GetComponent<InputField>().text == "1", 5f));
+            // the fuel's time counts down
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("time").GetComponent<Text>().text.StartsWith("01:59"), 3f));
+        }
+
+        [Fact]
+        public void NoMoreFuelIsBurntThanIsHeld()
+        {
+            LoginNewAccount();
+            long reactor = BuildingOn("8").dataBaseId;
+            ViewGeneraUseLogic.SendUseItemMessage("nuclear_fuel", 4, 0, reactor);
+            // the server answers in order: once the next use has burnt, the first was refused
+            ViewGeneraUseLogic.SendUseItemMessage("nuclear_fuel", 1, 0, reactor);
+            Assert.True(TestGame.RunUntil(() => Reactor().state == 3, 5f));
+            Assert.Equal(3600, BuildingOn("8").TimerArray[0].last);
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.userInfo.itemDic.Values.Single((item) => item.id == "nuclear_fuel").count == 2, 5f));
         }
     }
 }

@@ -719,5 +719,228 @@ namespace Framework.Tests
                 Assert.Equal(0, player.vipUntil);
             }
         }
+
+        /// <summary>
+        /// HUD activity button, the activity's cell (by its place in the list): its screen opens with the server's detail.
+        /// </summary>
+        static void OpenActivity(int cell, string dialog)
+        {
+            Program.Tap("btn_activity");
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.activityInfo.activitySummaryInfoList.Count > 0, 5f));
+            Program.Tap(cell + "/btn_activity_detail_info");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen(dialog), 5f));
+        }
+
+        [Fact]
+        public void ClaimingAPersonalRaceGoalGivesItsItemOnce()
+        {
+            GameServer.Player player = LogIn();
+            long before = ClientCount("food_1000");
+            long oil = ClientCount("oil_1000");
+            OpenActivity(2, "activityPersonalRace");
+            // the city's buildings give the points (10 a level): the first goal (20) is reached, the second (60) not
+            Assert.True(TestGame.RunUntil(() => TextOf("num_mypoint") == Activities.RaceScore(player).ToString(), 5f));
+            Assert.NotNull(TestGame.Find("panel_noreach"));
+            Program.Tap("panel_btnget/btnget");
+            Assert.True(TestGame.RunUntil(() => ClientCount("food_1000") == before + 1 && TestGame.Find("panel_received") != null, 5f));
+            Assert.Null(TestGame.Find("panel_btnget"));
+            // again, and the goal not reached, straight to the server: refused
+            ViewActivityCenterLogic.GetActivityReward(Activities.scoreRushId, 0);
+            ViewActivityCenterLogic.GetActivityReward(Activities.scoreRushId, 1);
+            TestGame.RunUntil(() => false, 1f);
+            Assert.Equal(before + 1, ClientCount("food_1000"));
+            Assert.Equal(oil, ClientCount("oil_1000"));
+        }
+
+        [Fact]
+        public void TheSevenDayRushGivesTodaysGiftButNotTomorrows()
+        {
+            GameServer.Player player = LogIn();
+            long before = ClientCount("food_1000");
+            long oil = ClientCount("oil_1000");
+            OpenActivity(3, "activity7DaysRush");
+            Assert.NotNull(TestGame.Find("panl_ready1"));
+            Assert.NotNull(TestGame.Find("text_day2"));
+            Program.Tap("btn_giftbag1");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("activityRushPrize"), 5f));
+            Program.Tap("activityRushPrize(Clone)/btn_get");
+            Assert.True(TestGame.RunUntil(() => ClientCount("food_1000") == before + 1 && TestGame.Find("iconselect1") != null, 5f));
+            // the second day's gift is not due yet
+            ViewActivityCenterLogic.GetActivityReward(Activities.rushSevenDayId, 1);
+            TestGame.RunUntil(() => false, 1f);
+            Assert.Equal(oil, ClientCount("oil_1000"));
+            lock (Players.sync)
+            {
+                Assert.Equal(new int[] { 0 }, new System.Collections.Generic.List<int>(player.rushClaimed).ToArray());
+            }
+        }
+
+        [Fact]
+        public void LightingTodaysLanternGivesAPrizeAndThereIsNoSecond()
+        {
+            GameServer.Player player = LogIn();
+            long prizes = 0;
+            foreach (string id in Activities.lanternPrizes)
+            {
+                prizes -= ClientCount(id);
+            }
+            OpenActivity(4, "activityLamp");
+            Assert.Equal("1", TextOf("lamp_num"));
+            Program.Tap("btn_lamp");
+            Assert.True(TestGame.RunUntil(() => TextOf("lamp_num") == "0" && TestGame.Find("boxBtn") != null, 5f));
+            foreach (string id in Activities.lanternPrizes)
+            {
+                prizes += ClientCount(id);
+            }
+            Assert.Equal(1, prizes);
+            // the box taken, no lantern is left: the screen says so, and the server refuses one sent anyway
+            Program.Tap("boxBtn");
+            Program.Tap("btn_lamp");
+            Assert.True(TestGame.RunUntil(() => TextOf("tips_text") == "No lantern left: come back tomorrow", 5f));
+            ViewActivityCenterLogic.GetActivityReward(Activities.lanternId, 0);
+            TestGame.RunUntil(() => false, 1f);
+            lock (Players.sync)
+            {
+                Assert.Equal(0, player.lanterns);
+            }
+        }
+
+        [Fact]
+        public void TheChargeTotalAndTheGroupBuyGiveNothingUnpaid()
+        {
+            GameServer.Player player = LogIn();
+            long before = ClientCount("food_1000");
+            OpenActivity(5, "activityPersonalRace");
+            Assert.True(TestGame.RunUntil(() => TextOf("num_mypoint") == "0" && TestGame.Find("panel_noreach") != null, 5f));
+            Assert.Null(TestGame.Find("panel_btnget"));
+            // nor is the group buy's gift bought: neither can be claimed
+            ViewActivityCenterLogic.GetActivityReward(Activities.cumulateId, 0);
+            ViewActivityCenterLogic.GetActivityReward(Activities.groupBuyId, 0);
+            TestGame.RunUntil(() => false, 1f);
+            Assert.Equal(before, ClientCount("food_1000"));
+        }
+
+        [Fact]
+        public void ACupOfCoffeeCostsGoldAndRunsItsBuffButNotWithTooLittleGold()
+        {
+            GameServer.Player player = LogIn();
+            int gold;
+            lock (Players.sync)
+            {
+                gold = player.money;
+            }
+            OpenActivity(6, "activityCoffee");
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("CoffeeGo2") != null, 5f));
+            Program.Tap("btn_DrinkCoffee");
+            // the middle cup is the one before the button
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.userInfo.money == gold - Activities.coffeePrice
+                && TestGame.Find("CoffeeGo1") != null && TestGame.Find("CoffeeGo1").transform.FindChild("panel/coffee_state").GetComponent<Text>().text == "01:00:00", 5f));
+            lock (Players.sync)
+            {
+                Assert.True(player.coffeeUntil.ContainsKey(Activities.coffees[1][0]));
+                player.money = Activities.coffeePrice - 1;
+            }
+            ViewActivityCenterLogic.GetActivityReward(Activities.coffeeId, 0);
+            TestGame.RunUntil(() => false, 1f);
+            lock (Players.sync)
+            {
+                Assert.False(player.coffeeUntil.ContainsKey(Activities.coffees[0][0]));
+                Assert.Equal(Activities.coffeePrice - 1, player.money);
+            }
+        }
+
+        [Fact]
+        public void AnAllianceThatTakesTheNpcCityMakesItsLeaderKingWhoNamesItsOfficials()
+        {
+            GameServer.Player player = LogIn();
+            // an alliance founded from the HUD
+            Program.Tap("btn_uni");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("allianceJoinView"), 5f));
+            Program.Tap("allianceJoinView(Clone)/btn_close");
+            Program.Tap("panel_found/btn_found");
+            long n = DateTime.Now.Ticks / 10000;
+            Program.TypeText("name_input King" + n % 100000);
+            Program.TypeText("declaration_input " + (char)('A' + n % 26) + (char)('A' + n / 26 % 26) + (char)('A' + n / 676 % 26));
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("yes") != null && TestGame.Find("yes (1)") != null, 5f));
+            Program.Tap("btn_declaration");
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.userInfo.unionId != 0, 5f));
+            long union = ANetModulesDataAtlas.userInfo.unionId;
+            // the first troop marches to the NPC city (16, as the tile's "occupy" sends it) and takes it for the alliance;
+            // the city stands four tiles off it (the server's later players live far away: a long march)
+            int home = player.cities[0].position;
+            lock (Players.sync)
+            {
+                player.cities[0].position = GameServer.Kingdom.npcCityPosition + 4;
+            }
+            ANetManager.SocketGameSend(delegate(NetStream writer)
+            {
+                writer.WriteInt32(16);
+                writer.WriteString16("1");
+                writer.WriteInt32(player.cities[0].position);
+                writer.WriteInt32(GameServer.Kingdom.npcCityPosition);
+                writer.WriteByte(2);
+                writer.WriteString16("");
+                writer.WriteString16("");
+            });
+            Assert.True(TestGame.RunUntil(() =>
+            {
+                lock (Players.sync)
+                {
+                    return World.objects.Exists(o => o.type == GameServer.Kingdom.TYPE_NPC_CITY && o.unionId == union);
+                }
+            }, 30f));
+            lock (Players.sync)
+            {
+                player.cities[0].position = home;
+            }
+            // on the world map: the city's tile, its "Kingdom" module
+            Program.Tap("btn_world");
+            Assert.True(TestGame.RunUntil(() => ASceneManager.Instance.isInWorld && AWorldMapLogic.instance.myMainCastle != null, 10f));
+            Program.Tap("btn_search_coord");
+            Program.TypeText("InputField_Xnum 93");
+            Program.TypeText("InputField_Ynum 99");
+            Program.Tap("btn_go");
+            Assert.True(TestGame.RunUntil(() => !AWorldMapLogic.cameraIsMoving, 5f));
+            Program.WorldGesture("taptile", "93 99");
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.currentWorldObject is WorldUnionCity
+                && ((WorldUnionCity)ANetModulesDataAtlas.currentWorldObject).unionId == union, 5f));
+            UIViewDataBind.DoModule("CityPost");
+            Assert.True(TestGame.RunUntil(() => TextOf("name_king") == player.name, 5f));
+            // the king names a member of his alliance, but not an outsider, to a post
+            GameServer.Player member;
+            GameServer.Player outsider;
+            lock (Players.sync)
+            {
+                GameServer.Account account = new GameServer.Account();
+                account.uname = "member" + n;
+                member = Players.NewPlayer(account, player.serverId, Players.Now());
+                account = new GameServer.Account();
+                account.uname = "outsider" + n;
+                outsider = Players.NewPlayer(account, player.serverId, Players.Now());
+                UnionMember m = new UnionMember();
+                m.playerId = member.id;
+                m.rank = 5;
+                GameServer.Alliance.Find(union).members.Add(m);
+                member.unionId = union;
+            }
+            global::Kingdom.Request(union, 2, outsider.id, "post_judge");
+            global::Kingdom.Request(union, 1, outsider.id, "post_judge");
+            global::Kingdom.Request(union, 1, member.id, "post_general");
+            Assert.True(TestGame.RunUntil(() => ViewKingdomLogic.kingdom.officials.Exists(k => k.playerID == member.id && k.fixedID == "post_general"), 5f));
+            Assert.False(ViewKingdomLogic.kingdom.officials.Exists(k => k.playerID == outsider.id));
+            // the alliance's activities: its cities (one held: 100 points) and its race (its members' building levels)
+            long metal = ClientCount("metal_1000");
+            long oil = ClientCount("oil_1000");
+            ViewActivityCenterLogic.GetActivityReward(Activities.unionCitiesId, 0);
+            ViewActivityCenterLogic.GetActivityReward(Activities.unionRaceId, 0);
+            Assert.True(TestGame.RunUntil(() => ClientCount("metal_1000") == metal + 2 && ClientCount("oil_1000") == oil + 1, 5f));
+            // and the city's reward for its alliance's members, once
+            long food = ClientCount("food_1000");
+            ViewActivityCenterLogic.GetActivityReward(Activities.occupyAllId, 0);
+            ViewActivityCenterLogic.GetActivityReward(Activities.occupyAllId, 0);
+            Assert.True(TestGame.RunUntil(() => ClientCount("food_1000") == food + 3, 5f));
+            TestGame.RunUntil(() => false, 1f);
+            Assert.Equal(food + 3, ClientCount("food_1000"));
+        }
     }
 }

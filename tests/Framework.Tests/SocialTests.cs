@@ -8,7 +8,8 @@ using Xunit;
 namespace Framework.Tests
 {
     /// <summary>
-    /// Chat (HUD btn_chat -> chat_mainView: world and alliance channels) and the mail box's system mail, against the server stand-in.
+    /// Chat (HUD btn_chat -> chat_mainView: world and alliance channels) and the mail box's system mail and the reports
+    /// that marches bring (a battle with a monster, a gathering), against the server stand-in.
     /// </summary>
     public class SocialTests : IDisposable
     {
@@ -28,18 +29,10 @@ namespace Framework.Tests
         // Registers a new account, reaches the HUD and opens the chat from the HUD's button; gives the server's player.
         static GameServer.Player OpenChat()
         {
-            TestGame.StartServer();
-            ANetManager.Close();
-            // an earlier test's game may have left the chat in a group
+            // an earlier test's game may have left the chat in a group, and its reports
             AChatManager.currentGroupId = 0;
-            TestGame.Boot();
-            Assert.True(TestGame.RunUntil(() => ViewServerLogic.ServerListInfo != null, 10f));
-            Program.Tap("btn_register");
-            Program.TypeText("input_account " + Unique("talker"));
-            Program.TypeText("inout_passwrod secret1");
-            Program.TypeText("input_sure secret1");
-            Program.Tap("Btn_sure");
-            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("HUD"), 20f));
+            AChatManager.ReportInfo.chatMsgs.Clear();
+            TestGame.RegisterAndLogIn("talker");
             if (TestGame.Find("tips_text") != null)
             {
                 Program.Tap("btn_ok");
@@ -587,6 +580,177 @@ namespace Framework.Tests
             Program.Tap("btn_redpacket");
             Assert.True(TestGame.RunUntil(() => TipShown("Nothing left for you in this red packet."), 5f));
             Assert.Equal(gold - 100 + 10, GoldAndPackets(me, out left));
+        }
+            // ---- reports: a march on a monster (a battle report), a gathering march home (a resource report) ----
+
+        // The server's player of this game, and its city's position.
+        static GameServer.Player Me(out int home)
+        {
+            lock (GameServer.Players.sync)
+            {
+                GameServer.Player me = GameServer.Players.FindPlayer(ANetModulesDataAtlas.userInfo.joyId);
+                home = me.cities[0].position;
+                return me;
+            }
+        }
+
+        // The map's tile nearest home (a monster's or a field's: its x ends in xEnd, y in yEnd).
+        static int Near(int home, int xEnd, int yEnd)
+        {
+            int x = GameServer.World.X(home) / 10 * 10 + xEnd;
+            int y = GameServer.World.Y(home) / 10 * 10 + yEnd;
+            return x + y * GameServer.GameRules.worldCalcWidth;
+        }
+
+        // The march request as the troop select's confirm sends it (16): troop 1 from home to the target.
+        static void March(int home, int target, ViewConfirmExpeditionLogic.ExpeditionType type)
+        {
+            ANetManager.SocketGameSend((NetStream writer) =>
+            {
+                writer.WriteInt32(16);
+                writer.WriteString16("1");
+                writer.WriteInt32(home);
+                writer.WriteInt32(target);
+                writer.WriteByte((byte)type);
+                writer.WriteString16("");
+                writer.WriteString16("");
+            });
+        }
+
+        static ChatInfo.Chat Report(byte reportType)
+        {
+            return AChatManager.ReportInfo.chatMsgs.Find((c) => c.reportType == reportType);
+        }
+
+        static string TextOf(string name)
+        {
+            return TestGame.Find(name).GetComponent<Text>().text;
+        }
+
+        const string fightCell = "panel_list/content/0/cell_scroll/grid/panel_FightReportMail/btn_info2";
+
+        [Fact]
+        public void AMarchOnAMonsterFightsAndItsReportIsReadInTheMail()
+        {
+            OpenChat();
+            Program.Tap("chat_mainView(Clone)/btn_close");
+            int home;
+            GameServer.Player me = Me(out home);
+            int soldiers = me.cards[0].count;
+            int level;
+            int monster = Near(home, 2, 8);
+            GameServer.World.MonsterAt(GameServer.World.X(monster), GameServer.World.Y(monster), out level);
+            int theirs = GameServer.Reports.monsterSoldiersPerLevel * level;
+            int lost = Math.Min(soldiers, theirs / 2);
+            March(home, monster, ViewConfirmExpeditionLogic.ExpeditionType.Expedition_Monster);
+            Assert.True(TestGame.RunUntil(() => Report(5) != null, 15f));
+            Assert.Equal(soldiers - lost, me.cards[0].count);
+
+            Program.Tap("btn_mail");
+            Program.Tap("btn_monsterReport");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("mailListView"), 5f));
+            string cell = "mailListView(Clone)/panel_list/content/0/cell_scroll/grid/";
+            Assert.Equal("Battle with Rebels", At(cell + "mail_content").GetComponent<Text>().text);
+            Assert.Contains(soldiers > theirs ? "Victory" : "Defeat", At(cell + "mail_Title").GetComponent<Text>().text);
+            Program.Tap(fightCell);
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("Name_enemy") != null && TextOf("Name_enemy") == "Rebels", 5f));
+            Assert.Equal(me.name, TextOf("Name_me"));
+            Assert.Equal(soldiers.ToString(), TextOf("fightNumzong_me"));
+            Assert.Equal("(-" + lost + ")", TextOf("fightNumlost_me"));
+            Assert.Equal(theirs.ToString(), TextOf("fightNumzong_enemy"));
+        }
+
+        [Fact]
+        public void AGatheringMarchBringsItsLoadHomeWithAResourceReport()
+        {
+            OpenChat();
+            Program.Tap("chat_mainView(Clone)/btn_close");
+            int home;
+            GameServer.Player me = Me(out home);
+            int field = Near(home, 5, 3);
+            int level;
+            string row = GameServer.World.ResourceFieldAt(GameServer.World.X(field), GameServer.World.Y(field), out level);
+            string kind = row.Substring(0, row.IndexOf("_lv"));
+            long had = me.cities[0].resources[kind];
+            int load = me.cards[0].count * GameServer.Reports.loadPerSoldier;
+            March(home, field, ViewConfirmExpeditionLogic.ExpeditionType.Expedition_Other);
+            Assert.True(TestGame.RunUntil(() => Report(8) != null, 20f));
+            Assert.Equal(had + load, me.cities[0].resources[kind]);
+
+            Program.Tap("btn_mail");
+            Program.Tap("btn_resReport");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("mail_resourceReportView"), 5f));
+            Assert.Equal("Lv." + level, TextOf("text_level"));
+            Assert.Equal(load.ToString(), TextOf("text_resNum"));
+        }
+
+        [Fact]
+        public void ASharedReportOpensFromTheChatAndAGoneOneIsRefused()
+        {
+            OpenChat();
+            Program.Tap("chat_mainView(Clone)/btn_close");
+            int home;
+            GameServer.Player me = Me(out home);
+            GameServer.Chat.Message mail;
+            lock (GameServer.Players.sync)
+            {
+                mail = GameServer.Chat.Mail(me, 5, "", "{\"attacker\":{\"uid\":" + me.id + ",\"n\":\"" + me.name + "\",\"p\":" + home
+                    + ",\"t\":[{\"a\":\"Army_1\",\"c\":50,\"d\":20}]},\"defender\":{\"uid\":0,\"n\":\"monster_lv1\",\"p\":" + (home + 2)
+                    + ",\"t\":[]},\"isMonster\":true,\"result\":1}");
+            }
+            Assert.True(TestGame.RunUntil(() => Report(5) != null, 5f));
+            Program.Tap("btn_mail");
+            Program.Tap("btn_monsterReport");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("mailListView"), 5f));
+            Program.Tap(fightCell);
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("mail_fightReportView"), 5f));
+            Program.Tap("btn_share");
+            Assert.True(TestGame.RunUntil(() => AChatManager.WorldChatInfo.chatMsgs.Exists((c) => c.msgText == "1" + mail.msgId), 5f));
+            Program.Tap("mail_fightReportView(Clone)/btn_close");
+            Program.Tap("mailListView(Clone)/btn_close");
+            Program.Tap("mail_view(Clone)/btn_close");
+
+            // in the chat: the shared report, opened from its message
+            Program.Tap("btn_chat");
+            Assert.True(TestGame.RunUntil(() => Shows("panel_world", "[Battle report]"), 5f));
+            Program.Tap("my_chatBg");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("chat_operationView"), 5f));
+            Assert.Equal("Battle report", TextOf("text_1"));
+            Program.Tap("Btn_1");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("mail_fightReportView") && TestGame.Find("Name_me") != null
+                && TextOf("Name_me") == me.name, 5f));
+            Program.Tap("mail_fightReportView(Clone)/btn_close");
+
+            // deleted since: the server has no report to give
+            lock (GameServer.Players.sync)
+            {
+                GameServer.Chat.messages.Remove(mail);
+            }
+            Program.Tap("my_chatBg");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("chat_operationView"), 5f));
+            Program.Tap("Btn_1");
+            Assert.True(TestGame.RunUntil(() => TipShown("This report is no longer there."), 5f));
+            Assert.False(AUIManager.IsDialogOpen("mail_fightReportView"));
+        }
+
+        [Fact]
+        public void ATranslationComesBackAsTheMessageWasWrittenForThereIsNoService()
+        {
+            OpenChat();
+            GameServer.Player other = OtherPlayer();
+            lock (GameServer.Players.sync)
+            {
+                GameServer.Chat.Post(other, GameServer.Chat.CHANNEL_WORLD, "0bonjour de " + other.name);
+            }
+            Assert.True(TestGame.RunUntil(() => Shows("panel_world", "bonjour de " + other.name), 5f));
+            Program.Tap("they_chatBg");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("chat_operationView"), 5f));
+            Assert.Equal("Translate", TextOf("text_1"));
+            Program.Tap("Btn_1");
+            ChatInfo.Chat chat = AChatManager.WorldChatInfo.chatMsgs.Find((c) => c.speakerId == other.id);
+            Assert.True(TestGame.RunUntil(() => chat.translate == "bonjour de " + other.name, 5f));
+            Assert.True(chat.isNeedDisplayTrans);
+            Assert.True(Shows("panel_world", "bonjour de " + other.name));
         }
     }
 }

@@ -17,11 +17,12 @@ namespace Framework.Tests
         public void Dispose()
         {
             ANetManager.Close();
+            // a test that ends while a tile's dialog opens leaves the world refusing drags (its open transition never ends)
+            ViewWorldObjectLogic.isOpening = false;
         }
 
         static void LoginNewAccount()
         {
-            // a new game: an earlier test's tile dialog may have left the world refusing drags
             ViewWorldObjectLogic.isOpening = false;
             TestGame.RegisterAndLogIn("world");
         }
@@ -281,30 +282,62 @@ namespace Framework.Tests
             Assert.True(TestGame.RunUntil(() => f.linkedTransform != null, 5f));
         }
 
+        // a tap on the tile (its dialog closed first), as the Player's taptile; its dialog opens with its details
+        static void TapTile(Vector2 tile)
+        {
+            if (Framework.AUIManager.IsDialogOpen("modulesDialogWorld"))
+            {
+                Program.WorldGesture("taptile", (int)tile.x + " " + (int)tile.y);
+                Assert.True(TestGame.RunUntil(() => !Framework.AUIManager.IsDialogOpen("modulesDialogWorld"), 5f));
+                Program.RunFrames(10);
+            }
+            Program.WorldGesture("taptile", (int)tile.x + " " + (int)tile.y);
+            Assert.True(TestGame.RunUntil(() => Framework.AUIManager.IsDialogOpen("modulesDialogWorld"), 5f));
+            Program.RunFrames(10);
+        }
+
         [Fact]
-        public void GivingUpMyFieldStartsItsTimerAndKeepingItStopsIt()
+        public void MyFieldIsGivenUpFromItsDialogAndKept()
         {
             LoginNewAccount();
             Vector2 field = FieldNear(MyCityTile());
             int level;
             Hold(field, World.TYPE_RESOURCE, MyId(), World.ResourceFieldAt((int)field.x, (int)field.y, out level), level);
             OpenWorld();
-            AWorldMapLogic.instance.RequestVisibleBuilding((int)field.x, (int)field.y, 1, 1);
+            Assert.True(TestGame.RunUntil(() => !AWorldMapLogic.cameraIsMoving, 5f));
+            // brought to the screen's centre, the field is tapped: its dialog offers to give it up
+            Vector3 screen = Camera.main.WorldToScreenPoint(MapTool.Tile2World(field));
+            Program.WorldGesture("drag", (int)(Screen.width / 2f - screen.x) + " " + (int)(Screen.height / 2f - screen.y));
+            Program.RunFrames(30);
             Assert.True(TestGame.RunUntil(() => ObjectOn(field) != null, 5f));
-            WorldBaseObject mine = ObjectOn(field);
-            Assert.Equal(WorldBaseObject.WorldObjectBelong.mine, mine.GetBelong());
-            // its details say it can be given up: the dialog's module for it shows
-            ANetModulesDataAtlas.currentWorldObject = mine;
-            ANetModulesDataAtlas.currentTileDetailInfo = null;
-            AWorldMapLogic.instance.GetTileDetailInfo(field);
-            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.currentTileDetailInfo != null, 5f));
+            TapTile(field);
+            Assert.Equal(WorldBaseObject.WorldObjectBelong.mine, ObjectOn(field).GetBelong());
             Assert.Equal(TileDetailInfo.OpeType.abandon, ANetModulesDataAtlas.currentTileDetailInfo.opeType);
-
-            UIViewDataBind.DoModule("atlas_giveup");
+            Assert.Equal("Give up", TestGame.Find("g1_btn0").transform.Find("Text").GetComponent<Text>().text);
+            Program.Tap("g1_btn0");
             Assert.True(TestGame.RunUntil(() => ObjectOn(field).Abandoned, 5f));
             Assert.True(ObjectOn(field).AbandonTimer().leftSeconds > 0);
-            UIViewDataBind.DoModule("atlas_giveup_cancel");
+            // tapped again, it offers to keep it
+            TapTile(field);
+            Assert.Equal("Keep", TestGame.Find("g1_btn0").transform.Find("Text").GetComponent<Text>().text);
+            Program.Tap("g1_btn0");
             Assert.True(TestGame.RunUntil(() => !ObjectOn(field).Abandoned, 5f));
+        }
+
+        [Fact]
+        public void ATileDialogThatClosedLetsTheMapBeDraggedAgain()
+        {
+            LoginNewAccount();
+            OpenWorld();
+            Assert.True(TestGame.RunUntil(() => !AWorldMapLogic.cameraIsMoving, 5f));
+            Vector2 city = MyCityTile();
+            TapTile(city);
+            // a tap while it is open closes it
+            Program.WorldGesture("taptile", (int)city.x + " " + (int)city.y);
+            Assert.True(TestGame.RunUntil(() => !Framework.AUIManager.IsDialogOpen("modulesDialogWorld"), 5f));
+            string coordinate = TestGame.Find("coordinate_text").GetComponent<Text>().text;
+            Program.WorldGesture("drag", "300 0");
+            Assert.NotEqual(coordinate, TestGame.Find("coordinate_text").GetComponent<Text>().text);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Framework;
+using GameServer;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -9,7 +10,7 @@ namespace Framework.Tests
 {
     /// <summary>
     /// The world screens: a march sent from a tile's menu through the troop list and the march detail (16), moving along
-    /// its line, arriving and coming home, and called back (41).
+    /// its line, arriving and coming home, and called back (41); the labels over the map's objects.
     /// </summary>
     public class WorldViewsTests : IDisposable
     {
@@ -259,6 +260,204 @@ namespace Framework.Tests
             AWorldMapLogic.instance.RequestVisibleBuilding((int)tile.x, (int)tile.y, 1, 1);
             Assert.True(TestGame.RunUntil(() => AWorldMapLogic.myTileInfoDic.ContainsKey(key), 5f));
             Assert.Equal(WorldBaseObject.WorldObjectBelong.mine, AWorldMapLogic.instance.tileInfoDic[key].worldObject.GetBelong());
+        }
+
+        // the countdown of the label over the object on that tile
+        static Text LabelTimer(long key)
+        {
+            foreach (ViewOccupationLabelLogic label in WorldBufferCell.uiLabelRoot.GetComponentsInChildren<ViewOccupationLabelLogic>())
+            {
+                if (label.linkedWorldObject == AWorldMapLogic.instance.tileInfoDic[key].worldObject)
+                {
+                    return label.transform.Find("state_type/new_timer").GetComponent<Text>();
+                }
+            }
+            return null;
+        }
+
+        [Fact]
+        public void AFieldOfMineBeingGivenUpShowsItsCountdownOnItsLabel()
+        {
+            OpenWorld();
+            int level;
+            Vector2 tile = FieldNearMe(out level);
+            long key = MapTool.MakeKey(tile);
+            // the field is mine (as a march takes it); held quietly, it has no label
+            lock (Players.sync)
+            {
+                World.Hold(MapTool.Coordinate2Position(tile), World.TYPE_RESOURCE, ANetModulesDataAtlas.userInfo.joyId, 0,
+                    World.ResourceFieldAt((int)tile.x, (int)tile.y, out level), level);
+            }
+            AWorldMapLogic.instance.RequestVisibleBuilding((int)tile.x, (int)tile.y, 1, 1);
+            Assert.True(TestGame.RunUntil(() => AWorldMapLogic.myTileInfoDic.ContainsKey(key), 5f));
+            WorldBaseObject field = AWorldMapLogic.instance.tileInfoDic[key].worldObject;
+            Assert.False(field.NeedLoadUI());
+
+            // its menu's "give up"; brought onto the screen, the label over it counts down the minute
+            ANetModulesDataAtlas.currentWorldObject = field;
+            UIViewDataBind.DoModule("atlas_giveup");
+            Vector3 screen = Camera.main.WorldToScreenPoint(MapTool.Tile2World(tile));
+            Program.WorldGesture("drag", (int)(Screen.width / 2f - screen.x) + " " + (int)(Screen.height / 2f - screen.y));
+            Text timer = null;
+            Assert.True(TestGame.RunUntil(() => (timer = LabelTimer(key)) != null && timer.text.StartsWith("Giving up 00:00:5"), 5f));
+            Assert.True(timer.gameObject.activeInHierarchy);
+        }
+
+        // the map's field nearest my city (x ending in 5, y in 3), its level
+        static Vector2 FieldNearMe(out int level)
+        {
+            Vector2 city = MyCityTile();
+            Vector2 tile = new Vector2((int)city.x / 10 * 10 + 5, (int)city.y / 10 * 10 + 3);
+            World.ResourceFieldAt((int)tile.x, (int)tile.y, out level);
+            return tile;
+        }
+
+        // the menu of the object on that tile (a tap on it), as in the map's tests
+        static void OpenObjectMenu(Vector2 tile)
+        {
+            long key = MapTool.MakeKey(tile);
+            AWorldMapLogic.instance.RequestVisibleBuilding((int)tile.x, (int)tile.y, 1, 1);
+            Assert.True(TestGame.RunUntil(() => AWorldMapLogic.instance.tileInfoDic.ContainsKey(key), 5f));
+            ANetModulesDataAtlas.currentWorldObject = AWorldMapLogic.instance.tileInfoDic[key].worldObject;
+            ANetModulesDataAtlas.currentTileDetailInfo = new TileDetailInfo();
+            AUIManager.OpenDialog("default/Game/Prefabs/UIView/modulesDialogWorld12", null, null);
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("modulesDialogWorld"), 5f));
+        }
+
+        static long Food()
+        {
+            return ANetModulesDataAtlas.cityDic[ANetModulesDataAtlas.currentCityId].resouceDic["food"];
+        }
+
+        // the scout reports in the mail (a former test's player may have left some)
+        static int ScoutReports()
+        {
+            return AChatManager.ReportInfo.chatMsgs.FindAll(c => c.reportType == 4).Count;
+        }
+
+        // the mail's scout reports, the newest one whose text names one of the words, opened: its list's texts (name=text)
+        static List<string> ReadScoutReport(string names)
+        {
+            Program.Tap("btn_mail");
+            Program.Tap("btn_scoutReport");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("mailListView"), 5f));
+            Transform content = TestGame.Find("mailListView(Clone)").transform.Find("panel_list/content");
+            string cell = null;
+            for (int i = content.childCount - 1; i >= 0; i--)
+            {
+                Transform grid = content.GetChild(i).Find("cell_scroll/grid");
+                string text = grid.Find("mail_content").GetComponent<Text>().text;
+                if (grid.Find("mail_Title").GetComponent<Text>().text == "Scouting succeeded" && names.Contains(text.Replace("You scouted ", "")))
+                {
+                    cell = content.GetChild(i).name;
+                }
+            }
+            Assert.NotNull(cell);
+            Program.Tap("mailListView(Clone)/panel_list/content/" + cell + "/cell_scroll/grid/panel_InvestigationReportMail/btn_info3");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("InvestigationReportView"), 5f));
+            List<string> texts = new List<string>();
+            foreach (Text text in TestGame.Find("InvestigationReportView(Clone)").transform.Find("report_list/list").GetComponentsInChildren<Text>())
+            {
+                texts.Add(text.name + "=" + text.text);
+            }
+            return texts;
+        }
+
+        [Fact]
+        public void AFieldIsScoutedByADroneAndItsReportIsReadInTheMail()
+        {
+            OpenWorld();
+            int level;
+            Vector2 tile = FieldNearMe(out level);
+            OpenObjectMenu(tile);
+            TapModule("atlas_scout");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("InvestigationView"), 5f));
+            Assert.Equal(level + "Food", TestGame.Find("prize_InvestigationCost").GetComponent<Text>().text);
+            long food = Food();
+            int reports = ScoutReports();
+            Program.Tap("btn_Investigation");
+            Assert.False(AUIManager.IsDialogOpen("InvestigationView"));
+            // the food goes at once, the report comes when the drone is there
+            Assert.True(TestGame.RunUntil(() => Food() == food - level, 5f));
+            Assert.True(TestGame.RunUntil(() => ScoutReports() == reports + 1, 10f));
+
+            List<string> texts = ReadScoutReport("Farm Mine Oil well Alloy mine");
+            string reserve = (World.FIELD_RESERVE_PER_LEVEL * level).ToString("#,##0");
+            Assert.Contains("name_def=Resources", texts);
+            Assert.Contains("name_def=Troops", texts);
+            Assert.Contains("num_def=about 0", texts);
+            string kind = World.ResourceFieldAt((int)tile.x, (int)tile.y, out level).Split('_')[0];
+            int column = Array.IndexOf(new string[] { "food", "oil", "metal", "alloy" }, kind) + 1;
+            Assert.Contains("own_num_" + column + "=" + reserve, texts);
+        }
+
+        [Fact]
+        public void WithoutTheFoodNoDroneGoesAndTheServerScoutsOnlyFields()
+        {
+            OpenWorld();
+            int level;
+            Vector2 tile = FieldNearMe(out level);
+            // the city's food gone (as the server tells it)
+            lock (Players.sync)
+            {
+                GameServer.Player me = Players.FindPlayer(ANetModulesDataAtlas.userInfo.joyId);
+                me.cities[0].resources["food"] = 0;
+                GameServer.Research.PushCity(GameServer.Chat.online.Find(o => o.player == me), me, me.cities[0], Players.Now());
+            }
+            Assert.True(TestGame.RunUntil(() => Food() == 0, 5f));
+            OpenObjectMenu(tile);
+            TapModule("atlas_scout");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("InvestigationView"), 5f));
+            Assert.False(TestGame.Find("btn_Investigation").GetComponent<Button>().interactable);
+            Program.Tap("InvestigationView(Clone)/btn_close");
+            // asked anyway, or for a tile that is no field, the server sends no drone
+            Vector2 land = MyCityTile() + new Vector2(0, -2);
+            int reports = ScoutReports();
+            foreach (Vector2 target in new Vector2[] { tile, land })
+            {
+                ANetManager.SocketGameSend(delegate(NetStream writer)
+                {
+                    writer.WriteInt32(16);
+                    writer.WriteString16("0");
+                    writer.WriteInt32(MapTool.Coordinate2Position(MyCityTile()));
+                    writer.WriteInt32(MapTool.Coordinate2Position(target));
+                    writer.WriteByte((byte)ViewConfirmExpeditionLogic.ExpeditionType.Expedition_SpyOn);
+                    writer.WriteString16("");
+                    writer.WriteString16("");
+                });
+            }
+            Assert.False(TestGame.RunUntil(() => ScoutReports() > reports, 4f));
+        }
+
+        [Fact]
+        public void AnotherPlayersCityIsScoutedAndThatPlayerLearnsWho()
+        {
+            TestGame.RegisterAndLogIn("wvaim");
+            long aimId = ANetModulesDataAtlas.userInfo.joyId;
+            OpenWorld();
+            GameServer.Player aim;
+            lock (Players.sync)
+            {
+                aim = Players.FindPlayer(aimId);
+            }
+            OpenObjectMenu(MapTool.Position2Coordinate(aim.cities[0].position));
+            TapModule("atlas_scout");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("InvestigationView"), 5f));
+            int reports = ScoutReports();
+            Program.Tap("btn_Investigation");
+            Assert.True(TestGame.RunUntil(() => ScoutReports() == reports + 1, 10f));
+
+            List<string> texts = ReadScoutReport(aim.name);
+            Assert.Contains("name_def=City durability", texts);
+            Assert.Contains("num_def=" + World.CITY_DURABILITY + "/" + World.CITY_DURABILITY, texts);
+            Assert.Contains("own_num_1=" + aim.cities[0].resources["food"].ToString("#,##0"), texts);
+            Assert.Contains("name_def=Soldiers", texts);
+            // the scouted player's mail says who it was
+            lock (Players.sync)
+            {
+                Assert.Contains(Chat.messages, m => m.ownerId == aimId && m.reportType == 4 && m.text.Contains("\"spyType\":4")
+                    && m.text.Contains(ANetModulesDataAtlas.userInfo.joyId.ToString()));
+            }
         }
     }
 }

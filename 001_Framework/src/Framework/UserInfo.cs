@@ -109,6 +109,8 @@ namespace Framework
 
 		public virtual void ReadFromNet(NetStream reader)
 		{
+			// read at the login: the items of the account logged in before go (the server pushes this one's next)
+			this.itemDic.Clear();
 			this.joyId = reader.ReadInt64();
 			this.shortID = reader.ReadInt64();
 			this.unionId = reader.ReadInt64();
