@@ -67,6 +67,11 @@ public class Global : MonoBehaviour
     {
         isGoBackLogin = true;
         ANetManager.Close();
+        // 离开世界地图（清掉上一个帐号的地块），如同 HUD 的城市按钮
+        if (ASceneManager.Instance.isInWorld)
+        {
+            ASceneManager.Instance.Switch2CityFull(null);
+        }
         AUIManager.CloseAllDialogs();
         OpenLogin();
     }

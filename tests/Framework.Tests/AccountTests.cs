@@ -299,6 +299,42 @@ namespace Framework.Tests
             Assert.Equal("secret2", ViewLoginLogic.passwordText);
         }
 
+        [Fact]
+        public void BackToLoginFromTheWorldLeavesItSoTheNextAccountOpensItsOwn()
+        {
+            string account = LoginNewAccount();
+            Program.Tap("btn_world");
+            Assert.True(TestGame.RunUntil(() => AWorldMapLogic.instance.myMainCastle != null, 10f));
+            Vector2 firstCity = AWorldMapLogic.instance.myMainCastle.tilePos;
+            Input.keysDown.Add(KeyCode.F5);
+            Program.RunFrames(1);
+            ClickDebugButton("命令");
+            ClickDebugButton("返回登录");
+            Program.RunFrames(2);
+            Assert.True(AUIManager.IsDialogOpen("login"));
+            Assert.True(ASceneManager.Instance.isInCity);
+            Assert.Empty(AWorldMapLogic.instance.tileInfoDic);
+
+            // a second account in the same game opens the world at its city; the first one's city shows its owner
+            Program.Tap("btn_register");
+            Program.TypeText("input_account " + account + "b");
+            Program.TypeText("inout_passwrod secret1");
+            Program.TypeText("input_sure secret1");
+            Program.Tap("Btn_sure");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("HUD"), 20f));
+            Program.Tap("btn_world");
+            Vector2 secondCity = MapTool.Position2Coordinate(ANetModulesDataAtlas.cityDic[ANetModulesDataAtlas.currentCityId].position);
+            Assert.True(TestGame.RunUntil(() => AWorldMapLogic.instance.myMainCastle.tilePos == secondCity && !AWorldMapLogic.cameraIsMoving, 10f));
+            Program.Tap("btn_search_coord");
+            Program.TypeText("InputField_Xnum " + (int)firstCity.x);
+            Program.TypeText("InputField_Ynum " + (int)firstCity.y);
+            Program.Tap("btn_go");
+            Assert.True(TestGame.RunUntil(() => !AWorldMapLogic.cameraIsMoving, 5f));
+            Program.WorldGesture("taptile", (int)firstCity.x + " " + (int)firstCity.y);
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("Panel_1_name") != null, 5f));
+            Assert.Equal(account, TestGame.Find("Panel_1_name").GetComponent<Text>().text);
+        }
+
         static void ClickDebugButton(string label)
         {
             GUI.pendingClick = label;
