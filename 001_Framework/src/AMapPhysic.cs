@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// What stands on each tile of the world map: the map's fixed blocks (hills, trees, water, pyramids, slow ground)
-/// from the data file WorldPhysic.json, and the tiles the server's objects cover (AddObstruction).
+/// from the data file WorldPhysic.json, and the tiles the server's objects cover (AddObstruction), each with the object's tile.
 /// Tiles are keyed by MapTool.Coordinate2Position.
 /// </summary>
 public class AMapPhysic
@@ -46,7 +46,7 @@ public class AMapPhysic
     }
 
     private Dictionary<int, PhysicData> physicDic;
-    private HashSet<int> serverBlockSet = new HashSet<int>();
+    private Dictionary<int, Vector2> serverBlockDic = new Dictionary<int, Vector2>();
 
     /// <summary>
     /// Reads the map's fixed blocks (a JSON list of {position, pData}); a missing file means open ground everywhere.
@@ -107,7 +107,16 @@ public class AMapPhysic
     /// </summary>
     public bool IsNonePhysic(int x, int y)
     {
-        return !isObstruction(x, y) && !serverBlockSet.Contains(MapTool.Coordinate2Position(x, y));
+        return !isObstruction(x, y) && !serverBlockDic.ContainsKey(MapTool.Coordinate2Position(x, y));
+    }
+
+    /// <summary>
+    /// The tile of the server object whose area covers the tile (the tile itself when none does).
+    /// </summary>
+    public Vector2 GetObjectTile(Vector2 coordinate)
+    {
+        Vector2 tilePos;
+        return serverBlockDic.TryGetValue(MapTool.Coordinate2Position(coordinate), out tilePos) ? tilePos : coordinate;
     }
 
     /// <summary>
@@ -139,11 +148,11 @@ public class AMapPhysic
                 int position = MapTool.Coordinate2Position(x, y);
                 if (blocked)
                 {
-                    serverBlockSet.Add(position);
+                    serverBlockDic[position] = tilePos;
                 }
                 else
                 {
-                    serverBlockSet.Remove(position);
+                    serverBlockDic.Remove(position);
                 }
             }
         }
@@ -151,6 +160,6 @@ public class AMapPhysic
 
     public void ClearServerBlock()
     {
-        serverBlockSet.Clear();
+        serverBlockDic.Clear();
     }
 }

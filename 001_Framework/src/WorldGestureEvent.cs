@@ -125,6 +125,11 @@ public class WorldGestureEvent : GestureActionListener
                 {
                     ANetModulesDataAtlas.currentWorldObject = new WorldObstruction(coordinate);
                 }
+                else
+                {
+                    coordinate = AMapPhysic.Instance.GetObjectTile(coordinate);
+                    ANetModulesDataAtlas.currentWorldObject = AWorldMapLogic.instance.GetWorldObjectByCoord(coordinate);
+                }
             }
             ViewWorldObjectLogic.isInView = AMapEffect.Instance.CoordinateVisable(coordinate);
             AWorldMapLogic.instance.GetTileDetailInfo(coordinate, ()=>OpenDialg(coordinate));

@@ -246,6 +246,20 @@ namespace Framework.Tests
         }
 
         [Fact]
+        public void ATapOnATileOfMyCitysAreaPicksTheCity()
+        {
+            LoginNewAccount();
+            OpenWorld();
+            Assert.True(TestGame.RunUntil(() => !AWorldMapLogic.cameraIsMoving, 5f));
+            Vector2 city = MyCityTile();
+            // the city covers the 3 x 3 tiles around its own: the one below it opens the city's dialog
+            ANetModulesDataAtlas.currentWorldObject = null;
+            TapTile(city - new Vector2(0, 1));
+            Assert.IsType<WorldPlayerCity>(ANetModulesDataAtlas.currentWorldObject);
+            Assert.Equal("(X:" + (int)city.x + ",Y:" + (int)city.y + ")", TestGame.Find("Panel_1_coordinate").GetComponent<Text>().text);
+        }
+
+        [Fact]
         public void TheMapsFieldsAndTheFortressesCampsAndAllianceBuildingsHeldShowEachKind()
         {
             LoginNewAccount();
