@@ -13,14 +13,14 @@ public static partial class ACustomExpression
         View view = ADataAtlasManager.GetDataWithTypeById<View>(args[0].ToString());
         // the second argument is the tab the view opens on ("default": the prefab's own)
         string tabName = args[1].ToString();
-        AUIManager.OpenDialog(view.path + view.uID, null, (d) =>
+        // the dialog opened (WorldFoundtionGestureEvent takes it)
+        return AUIManager.OpenDialog(view.path + view.uID, null, (d) =>
         {
             if (tabName != "default")
             {
                 d.tabName = tabName;
             }
         });
-        return 0;
     }
 
     /// <summary>
