@@ -18,13 +18,14 @@ public partial class TaskGuide : MonoBehaviour
     /// </summary>
     public void StartNewbieGuide()
     {
+        //  上一个帐号的引导不再进行
+        activeGuide = null;
         //  服务器的功能开关
         if (!GameSwitch.IsBtnOpen("newbieGuide"))
         {
             return;
         }
         happendList = new List<string>(ANetModulesDataAtlas.userInfo.HappenedGuideList);
-        activeGuide = null;
         if (NextGuide() != null)
         {
             StartCoroutine(StartWhenSettledCoroutine());

@@ -74,6 +74,8 @@ namespace Framework.Tests
         {
             // a new game: the last one's connection goes with it
             ANetManager.Close();
+            // nor the world map's tile dialog that was opening when it ended (drags wait for it)
+            ViewWorldObjectLogic.isOpening = false;
             PlayerLoopRunner.Reset();
             EngineSettings.resourcesFolder = Resources();
             EngineSettings.dataFolder = Path.Combine(Path.GetTempPath(), "framework-tests-" + Guid.NewGuid().ToString("N"));

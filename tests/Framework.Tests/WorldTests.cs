@@ -17,13 +17,10 @@ namespace Framework.Tests
         public void Dispose()
         {
             ANetManager.Close();
-            // a test that ends while a tile's dialog opens leaves the world refusing drags (its open transition never ends)
-            ViewWorldObjectLogic.isOpening = false;
         }
 
         static void LoginNewAccount()
         {
-            ViewWorldObjectLogic.isOpening = false;
             TestGame.RegisterAndLogIn("world");
         }
 
