@@ -18,7 +18,8 @@ public partial class TaskGuide : MonoBehaviour
     /// </summary>
     public void StartNewbieGuide()
     {
-        //  上一个帐号的引导不再进行
+        //  上一个帐号的引导不再进行（也不再等着开始）
+        StopAllCoroutines();
         activeGuide = null;
         //  服务器的功能开关
         if (!GameSwitch.IsBtnOpen("newbieGuide"))
