@@ -1108,15 +1108,7 @@ namespace GameServer
             w.WriteInt64(help.id);
             w.WriteInt64(asker.id);
             w.WriteString16(asker.name);
-            w.WriteByte(asker.iconType);
-            if (asker.iconType == 0)
-            {
-                w.WriteByte(asker.iconId);
-            }
-            else
-            {
-                w.WriteString16(asker.iconName);
-            }
+            Players.WriteHead(w, asker);
             w.WriteInt32(help.cityId);
             w.WriteInt64(help.buildingId);
             w.WriteInt64(help.startTime);
@@ -1150,15 +1142,7 @@ namespace GameServer
                     w.WriteString16(player.name);
                     w.WriteInt32(0);   // language
                     w.WriteInt32((int)player.fightingForce);
-                    w.WriteByte(player.iconType);
-                    if (player.iconType == 0)
-                    {
-                        w.WriteByte(player.iconId);
-                    }
-                    else
-                    {
-                        w.WriteString16(player.iconName);
-                    }
+                    Players.WriteHead(w, player);
                 }
             });
         }
@@ -1474,15 +1458,7 @@ namespace GameServer
                 w.WriteInt32(member.rank);
                 w.WriteInt32(player.cities[0].position);
                 w.WriteInt32((int)player.fightingForce);
-                w.WriteByte(player.iconType);
-                if (player.iconType == 0)
-                {
-                    w.WriteByte(player.iconId);
-                }
-                else
-                {
-                    w.WriteString16(player.iconName);
-                }
+                Players.WriteHead(w, player);
                 w.WriteInt32(0);   // MemberGift: gotNum
                 w.WriteInt32(0);   // MemberGift: gifts
                 w.WriteByte(1);    // online
@@ -1533,15 +1509,7 @@ namespace GameServer
                     Player applicant = Players.FindPlayer(id);
                     w.WriteInt64(applicant.id);
                     w.WriteString16(applicant.name);
-                    w.WriteByte(applicant.iconType);
-                    if (applicant.iconType == 0)
-                    {
-                        w.WriteByte(applicant.iconId);
-                    }
-                    else
-                    {
-                        w.WriteString16(applicant.iconName);
-                    }
+                    Players.WriteHead(w, applicant);
                     w.WriteInt32((int)applicant.fightingForce);
                 }
                 w.WriteInt32(union.helps.Count);

@@ -136,7 +136,7 @@ namespace GameServer
             w.WriteInt32(1);
             WriteTimer(w, rally, now);
             w.WriteByte(0);
-            WritePlayerInfo(w, target);
+            World.WritePlayerInfo(w, target, target.cities[0]);
             w.WriteInt32(1);
             w.WriteInt32(1);
             w.WriteInt32(1);
@@ -153,32 +153,6 @@ namespace GameServer
             w.WriteInt64(rally.startTime);
             w.WriteInt64(rally.seconds);
             w.WriteInt64(now);
-        }
-
-        // PlayerInfo.ReadFromNet
-        static void WritePlayerInfo(ProtocolStream w, Player p)
-        {
-            Union union = p.unionId != 0 ? Alliance.Find(p.unionId) : null;
-            w.WriteInt64(p.id);
-            w.WriteInt32(p.cities[0].id);
-            w.WriteInt64(p.unionId);
-            w.WriteString16(p.name ?? "");
-            w.WriteInt32(p.level);
-            w.WriteInt32(p.cities[0].position);
-            w.WriteByte(p.iconType);
-            if (p.iconType == 0)
-            {
-                w.WriteByte(p.iconId);
-            }
-            else
-            {
-                w.WriteString16(p.iconName ?? "");
-            }
-            w.WriteString16(union != null ? union.name : "");
-            w.WriteString16(union != null ? union.shortName : "");
-            w.WriteString16(union != null ? union.flagIcon : "");
-            w.WriteInt32((int)p.fightingForce);
-            w.WriteString16("");
         }
     }
 }

@@ -75,15 +75,7 @@ namespace GameServer
                 {
                     w.WriteInt64(p.id);
                     w.WriteString16(p.name);
-                    w.WriteByte(p.iconType);
-                    if (p.iconType == 0)
-                    {
-                        w.WriteByte(p.iconId);
-                    }
-                    else
-                    {
-                        w.WriteString16(p.iconName);
-                    }
+                    Players.WriteHead(w, p);
                     w.WriteInt64(p.unionId);
                     if (p.unionId != 0)
                     {

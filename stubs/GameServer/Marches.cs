@@ -273,27 +273,7 @@ namespace GameServer
         {
             w.WriteByte(1);
             w.WriteByte(m.troopId);
-            Union union = p.unionId != 0 ? Alliance.Find(p.unionId) : null;
-            w.WriteInt64(p.id);
-            w.WriteInt32(p.cities[0].id);
-            w.WriteInt64(p.unionId);
-            w.WriteString16(p.name ?? "");
-            w.WriteInt32(p.level);
-            w.WriteInt32(p.cities[0].position);
-            w.WriteByte(p.iconType);
-            if (p.iconType == 0)
-            {
-                w.WriteByte(p.iconId);
-            }
-            else
-            {
-                w.WriteString16(p.iconName ?? "");
-            }
-            w.WriteString16(union != null ? union.name : "");
-            w.WriteString16(union != null ? union.shortName : "");
-            w.WriteString16(union != null ? union.flagIcon : "");
-            w.WriteInt32((int)p.fightingForce);
-            w.WriteString16("");
+            World.WritePlayerInfo(w, p, p.cities[0]);
             TroopGroupState troop = p.troops.Find(t => t.troopId == m.troopId);
             List<CardState> cards = p.cards.FindAll(c => c.troopId == m.troopId && Array.IndexOf(troop.armyIds, c.id) >= 0);
             w.WriteInt32(cards.Count);

@@ -307,6 +307,22 @@ namespace GameServer
             return nextDataBaseId++;
         }
 
+        /// <summary>
+        /// A player's head as the client reads it: Byte iconType, then Byte iconId (0, a built-in head) or String16 iconName.
+        /// </summary>
+        public static void WriteHead(NetLibrary.src.ProtocolStream w, Player p)
+        {
+            w.WriteByte(p.iconType);
+            if (p.iconType == 0)
+            {
+                w.WriteByte(p.iconId);
+            }
+            else
+            {
+                w.WriteString16(p.iconName ?? "");
+            }
+        }
+
         public static long Now()
         {
             return DateTimeOffset.UtcNow.ToUnixTimeSeconds();

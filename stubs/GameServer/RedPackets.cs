@@ -207,15 +207,7 @@ namespace GameServer
             w.WriteInt64(packet.time);
             w.WriteInt64(sender.id);
             w.WriteString16(sender.name);
-            w.WriteByte(sender.iconType);
-            if (sender.iconType == 0)
-            {
-                w.WriteByte(sender.iconId);
-            }
-            else
-            {
-                w.WriteString16(sender.iconName);
-            }
+            Players.WriteHead(w, sender);
             w.WriteString16(packet.itemId);
             w.WriteByte((byte)(packet.grabs.Count >= packet.count ? 1 : 0));
             w.WriteByte(packet.channel);

@@ -105,15 +105,7 @@ namespace GameServer
             {
                 w.WriteByte(0);
                 w.WriteString16(p.name);
-                w.WriteByte(p.iconType);
-                if (p.iconType == 0)
-                {
-                    w.WriteByte(p.iconId);
-                }
-                else
-                {
-                    w.WriteString16(p.iconName);
-                }
+                Players.WriteHead(w, p);
                 w.WriteByte((byte)p.level);
                 w.WriteInt64(p.exp);
                 w.WriteInt64(union == null ? 0 : union.id);

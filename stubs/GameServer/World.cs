@@ -657,7 +657,7 @@ namespace GameServer
         }
 
         // PlayerInfo.ReadFromNet (nobody: id 0)
-        static void WritePlayerInfo(ProtocolStream w, Player p, City city)
+        public static void WritePlayerInfo(ProtocolStream w, Player p, City city)
         {
             if (p == null)
             {
@@ -683,15 +683,7 @@ namespace GameServer
             w.WriteString16(p.name ?? "");
             w.WriteInt32(p.level);
             w.WriteInt32(city != null ? city.position : 0);
-            w.WriteByte(p.iconType);
-            if (p.iconType == 0)
-            {
-                w.WriteByte(p.iconId);
-            }
-            else
-            {
-                w.WriteString16(p.iconName ?? "");
-            }
+            Players.WriteHead(w, p);
             w.WriteString16(union != null ? union.name : "");
             w.WriteString16(union != null ? union.shortName : "");
             w.WriteString16(union != null ? union.flagIcon : "");

@@ -110,6 +110,18 @@ namespace Framework.Tests
             }
         }
 
+        // another player joins the alliance; the client has both members
+        static GameServer.Player JoinedMember(GameServer.Union union)
+        {
+            GameServer.Player other = OtherPlayer();
+            lock (GameServer.Players.sync)
+            {
+                GameServer.Alliance.Join(other, union);
+            }
+            Assert.True(TestGame.RunUntil(() => UnionInfo.UserUnion.memberList.Count == 2, 5f));
+            return other;
+        }
+
         static string TextIn(string dialog, string child)
         {
             return TestGame.Find(dialog + "(Clone)").transform.Find(child).GetComponent<Text>().text;
@@ -253,12 +265,7 @@ namespace Framework.Tests
         public void TheMembersListShowsEachMemberUnderItsRank()
         {
             GameServer.Union union = FoundAlliance();
-            GameServer.Player other = OtherPlayer();
-            lock (GameServer.Players.sync)
-            {
-                GameServer.Alliance.Join(other, union);
-            }
-            Assert.True(TestGame.RunUntil(() => UnionInfo.UserUnion.memberList.Count == 2, 5f));
+            GameServer.Player other = JoinedMember(union);
 
             Program.Tap("allianceView(Clone)/btn_manage");
             Program.Tap("item_myAlliance/btn_myAlliance");
@@ -456,12 +463,7 @@ namespace Framework.Tests
         public void TheLeaderAppointsAMemberMinister()
         {
             GameServer.Union union = FoundAlliance();
-            GameServer.Player other = OtherPlayer();
-            lock (GameServer.Players.sync)
-            {
-                GameServer.Alliance.Join(other, union);
-            }
-            Assert.True(TestGame.RunUntil(() => UnionInfo.UserUnion.memberList.Count == 2, 5f));
+            GameServer.Player other = JoinedMember(union);
             OpenMemberCard();
             Program.Tap("btn_appoint");
             Assert.True(AUIManager.IsDialogOpen("allianceAppointOffice"));
@@ -479,12 +481,7 @@ namespace Framework.Tests
         public void TheLeaderRemovesAMember()
         {
             GameServer.Union union = FoundAlliance();
-            GameServer.Player other = OtherPlayer();
-            lock (GameServer.Players.sync)
-            {
-                GameServer.Alliance.Join(other, union);
-            }
-            Assert.True(TestGame.RunUntil(() => UnionInfo.UserUnion.memberList.Count == 2, 5f));
+            GameServer.Player other = JoinedMember(union);
             OpenMemberCard();
             Program.Tap("btn_expel");
 
