@@ -29,15 +29,10 @@ namespace Framework.Tests
 
         static string UniqueShort()
         {
+            // Counted, not drawn: three random letters met an earlier alliance's now and then, and the server refused them.
             serial++;
-            long n = DateTime.Now.Ticks / 10 + serial * 7919;
-            string s = "";
-            for (int i = 0; i < 3; i++)
-            {
-                s += (char)('A' + (int)(n % 26));
-                n /= 26;
-            }
-            return s;
+            const string digits = "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
+            return "Z" + digits[serial / 36 % 36] + digits[serial % 36];
         }
 
         static GameServer.Player ServerPlayer(long id)
