@@ -860,7 +860,7 @@ namespace Framework.Tests
             Program.Tap("panel_found/btn_found");
             long n = DateTime.Now.Ticks / 10000;
             Program.TypeText("name_input King" + n % 100000);
-            Program.TypeText("declaration_input " + (char)('A' + n % 26) + (char)('A' + n / 26 % 26) + (char)('A' + n / 676 % 26));
+            Program.TypeText("declaration_input K" + (char)('A' + n % 26) + (char)('A' + n / 26 % 26));
             Assert.True(TestGame.RunUntil(() => TestGame.Find("yes") != null && TestGame.Find("yes (1)") != null, 5f));
             Program.Tap("btn_declaration");
             Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.userInfo.unionId != 0, 5f));

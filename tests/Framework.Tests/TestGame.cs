@@ -76,6 +76,10 @@ namespace Framework.Tests
             ANetManager.Close();
             // nor the world map's tile dialog that was opening when it ended (drags wait for it)
             ViewWorldObjectLogic.isOpening = false;
+            // nor the last game's world map cells (statics: a cached cell would hang its label on the last game's
+            // destroyed label root), as leaving the world lets them go, nor its list of my tiles
+            WorldBufferManager.Instance.RemoveCache();
+            AWorldMapLogic.myTileInfoDic.Clear();
             PlayerLoopRunner.Reset();
             EngineSettings.resourcesFolder = Resources();
             EngineSettings.dataFolder = Path.Combine(Path.GetTempPath(), "framework-tests-" + Guid.NewGuid().ToString("N"));
