@@ -99,6 +99,12 @@ namespace GameServer
                     new BuildingLevelRule(10, "CityCenter", 1, "food", 500),
                 }
             },
+            // the radar: lists the marches of other players at the city (Radar.cs)
+            { "Radar", new List<BuildingLevelRule>
+                {
+                    new BuildingLevelRule(60, "CityCenter", 1, "food", 500, "metal", 200),
+                }
+            },
             // the tech center: level 10 opens the nuclear reactor (Nuclear.cs)
             { "TechCenter", new List<BuildingLevelRule>
                 {

@@ -122,6 +122,7 @@ namespace GameServer
             { "WELCOME2026", new string[][] { new string[] { "food_1000", "2" } } },
             { "METALGIFT", new string[][] { new string[] { "metal_1000", "1" } } },
             { "VIPTRIAL", new string[][] { new string[] { "vip_day_1", "1" } } },
+            { "CHRONOSPHERE", new string[][] { new string[] { CityMove.MOVE_ITEM, "1" } } },
         };
 
         /// <summary>

@@ -56,6 +56,7 @@ namespace GameServer
             { "box_starter", new ItemRule(0, 4, "", 0, 0, 0) { box = new string[][] { new string[] { "food_1000", "2" }, new string[] { "steel_1", "5" } } } },
             { "skillFragment_1", new ItemRule(6, 0, "", 0, 0, 0) },   // a skill fragment (Heroes.OnSkillStudy)
             { "add_physicalStrength_50", new ItemRule(0, 0, "", 50, 0, 0) },   // a lucky chest's stamina box (Events.chestItems)
+            { CityMove.MOVE_ITEM, new ItemRule(0, 0, "", 0, 0, 0) },   // moves the city (CityMove)
         };
 
         // What an equipment gives (a Buff row id) for each of its levels; its top level (the forge has three material slots).
@@ -137,7 +138,7 @@ namespace GameServer
         /// <summary>
         /// Takes count of the stack away (the stack goes at 0) and pushes the change.
         /// </summary>
-        static void Take(Session s, ItemState item, long count)
+        public static void Take(Session s, ItemState item, long count)
         {
             item.count -= count;
             if (item.count <= 0)

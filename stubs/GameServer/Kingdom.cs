@@ -46,6 +46,7 @@ namespace GameServer
             }
             if (p.unionId != 0 && o.unionId != p.unionId)
             {
+                AllianceReports.StrongholdTaken(p, o.unionId, npcCityName);
                 o.unionId = p.unionId;
                 holders[o.id] = new Dictionary<string, long>();
                 s.Push(Marches.SC_MAP_REFRESH, w => { });

@@ -79,6 +79,12 @@ namespace GameServer
                     Scouting.Spy(s, p, target);
                     return;
                 }
+                // a city move with the item (Expedition_MoveCity) takes no troop group (CityMove)
+                if (type == CityMove.EXPEDITION_MOVE_CITY)
+                {
+                    CityMove.Move(s, p, target);
+                    return;
+                }
                 Troops.Ensure(p);
                 int troopId;
                 int.TryParse(troopText, out troopId);
@@ -167,6 +173,7 @@ namespace GameServer
             {
                 march.endTimer.Dispose();
             }
+            int left = march.target;
             march.start = from;
             march.target = to;
             march.type = type;
@@ -177,6 +184,7 @@ namespace GameServer
                 Of(p).Add(march);
             }
             march.endTimer = new Timer(o => Arrive(s, p, march, type), null, march.seconds * 1000, Timeout.Infinite);
+            Radar.OnMarchMoved(p, left, to);
         }
 
         // A march going out turns home from where it is; the troop group is on its way back.
@@ -236,22 +244,25 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The player's marches as WorldExpeditionTroop.ReadFromNet reads each: id, its players' troops (one: the
-        /// leader), mass (0), start and whether it is a tile, target and whether it is a tile, speed, speed nodes (none),
-        /// its timer, the troop group's id.
+        /// The player's marches, and those of others at his cities (Radar), as WorldExpeditionTroop.ReadFromNet reads
+        /// each: id, its players' troops (one: the leader), mass (0), start and whether it is a tile, target and whether
+        /// it is a tile, speed, speed nodes (none), its timer, the troop group's id.
         /// </summary>
         public static void PushMarches(Session s, Player p)
         {
             List<MarchState> list = new List<MarchState>(Of(p));
+            List<Player> owners = list.ConvertAll(m => p);
+            Radar.AddIncoming(p, list, owners);
             long now = Players.Now();
             s.Push(SC_MY_MARCHES, w =>
             {
                 w.WriteInt32(list.Count);
-                foreach (MarchState m in list)
+                for (int i = 0; i < list.Count; i++)
                 {
+                    MarchState m = list[i];
                     w.WriteInt64(m.id);
                     w.WriteInt32(1);
-                    WritePlayerTroop(w, p, m);
+                    WritePlayerTroop(w, owners[i], m);
                     w.WriteInt32(0);
                     w.WriteInt32(m.start);
                     w.WriteByte(1);

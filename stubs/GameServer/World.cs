@@ -446,7 +446,14 @@ namespace GameServer
         /// </summary>
         public static void OnMoveCity(Session s, ProtocolStream r)
         {
-            int position = r.ReadInt32();
+            MoveCity(s, r.ReadInt32());
+        }
+
+        /// <summary>
+        /// Moves the player's city to the position if the tile is free and answers 180 as above; gives the result.
+        /// </summary>
+        public static byte MoveCity(Session s, int position)
+        {
             lock (Players.sync)
             {
                 int x = X(position);
@@ -478,6 +485,7 @@ namespace GameServer
                         w.WriteInt32(position);
                     }
                 });
+                return result;
             }
         }
 

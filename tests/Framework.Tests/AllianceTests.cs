@@ -1133,5 +1133,48 @@ namespace Framework.Tests
                 Assert.Equal(400, union.donation);
             }
         }
+
+        [Fact]
+        public void TakingTheNpcCityGivesTheAllianceAWarReport()
+        {
+            FoundAlliance();
+            GameServer.Player me = ServerPlayer(ANetModulesDataAtlas.userInfo.joyId);
+            // no report yet: the war screen's report button opens nothing
+            Program.Tap("allianceView(Clone)/btn_war");
+            Program.Tap("btn_report");
+            Assert.False(AUIManager.IsDialogOpen("allianceWarReportView"));
+            Program.Tap("allianceWarInfoView(Clone)/btn_close");
+
+            // the first troop marches on the map's NPC city, held by nobody, from a city four tiles off it
+            int home;
+            lock (GameServer.Players.sync)
+            {
+                GameServer.Kingdom.EnsureCities();
+                GameServer.World.ObjectAt(GameServer.Kingdom.npcCityPosition).unionId = 0;
+                home = me.cities[0].position;
+                me.cities[0].position = GameServer.Kingdom.npcCityPosition + 4;
+            }
+            ANetModulesDataAtlas.currentWorldObject = new WorldEmptyLand(MapTool.Position2Coordinate(GameServer.Kingdom.npcCityPosition));
+            ViewExpeditionDetailLogic.selectTroop = Singleton<ArmyTroopManager>.Instance.ArmyTroopDict[1];
+            ViewConfirmExpeditionLogic.SetExpeditionType(ViewConfirmExpeditionLogic.ExpeditionType.Expedition_Other);
+            ViewConfirmExpeditionLogic.Expedition();
+            Assert.True(TestGame.RunUntil(() => UnionInfo.battleReportList.Count == 1, 10f));
+            lock (GameServer.Players.sync)
+            {
+                me.cities[0].position = home;
+            }
+
+            // the march closed the alliance's screens: open them again from the HUD
+            Program.Tap("btn_uni");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("allianceView"), 5f));
+            Program.Tap("allianceView(Clone)/btn_war");
+            Program.Tap("btn_report");
+            Assert.True(AUIManager.IsDialogOpen("allianceWarReportView"));
+            Transform cell = TestGame.Find("allianceWarReportView(Clone)").transform.Find("aid_list/0");
+            Assert.Equal("[" + UnionInfo.UserUnion.shortName + "]" + me.name, cell.Find("heroName_attacker").GetComponent<Text>().text);
+            Assert.Equal("Iron Hold", cell.Find("heroName_defender").GetComponent<Text>().text);
+            Assert.Equal("Victory", cell.Find("attacker_result").GetComponent<Text>().text);
+            Assert.False(cell.Find("text_fail_2").gameObject.activeSelf);
+        }
     }
 }

@@ -451,5 +451,68 @@ namespace Framework.Tests
             string kind = row.Substring(0, row.IndexOf("_lv"));
             Assert.Equal((World.FIELD_RESERVE_PER_LEVEL * level).ToString(), CellText("list_res", 0, kind));
         }
+
+        /// <summary>
+        /// On a free tile, with the item Accurate_Chronosphere (its code), the tile's button atlas_item_removal puts the
+        /// city's placement there and opens its confirmation ConstructionSureTip; a free tile is given.
+        /// </summary>
+        static void OpenTheItemMoveConfirmation(Vector2 target)
+        {
+            ViewCodeInputLogic.SendCode("CHRONOSPHERE", 1);
+            Assert.True(TestGame.RunUntil(() => (bool)ACustomExpression.IsMoveCityItemEnough(null), 5f));
+            OpenWorld();
+            Program.Tap("btn_search_coord");
+            Program.TypeText("InputField_Xnum " + (int)target.x);
+            Program.TypeText("InputField_Ynum " + (int)target.y);
+            Program.Tap("btn_go");
+            // the camera flies there once the search closes
+            Assert.True(TestGame.RunUntil(() => !AUIManager.IsDialogOpen("coordinateInfo") && !AWorldMapLogic.cameraIsMoving, 5f));
+            Program.WorldGesture("taptile", (int)target.x + " " + (int)target.y);
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("g3_btn0") != null, 5f));
+            Program.Tap("g3_btn0");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("ConstructionSureTip") && AUIManager.instance.eventSystem.enabled, 5f));
+            Assert.Equal(string.Format("[{0},{1}]", (int)target.x, (int)target.y), TestGame.Find("position").GetComponent<Text>().text);
+            Assert.Equal("1", TestGame.Find("prize_num2").GetComponent<Text>().text);
+            Program.Tap("Btn_sure");
+        }
+
+        [Fact]
+        public void MyCityMovesWithTheChronosphereThroughTheConfirmation()
+        {
+            LoginNewAccount();
+            // the placement takes the 3 x 3 tiles from the picked one down: beside my city, clear of it
+            Vector2 target = MyCityTile() + new Vector2(2, -1);
+            OpenTheItemMoveConfirmation(target);
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("generalTips_yesORno"), 5f));
+            Program.Tap("confirm_ok");
+            int position = MapTool.Coordinate2Position(target);
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.cityDic[ANetModulesDataAtlas.currentCityId].position == position
+                && !(bool)ACustomExpression.IsMoveCityItemEnough(null), 5f));
+            // the old city goes, the camera flies to the new one, which shows there
+            Assert.True(TestGame.RunUntil(() => AWorldMapLogic.isMoving2NewCity, 10f));
+            Assert.True(TestGame.RunUntil(() => !AWorldMapLogic.isMoving2NewCity && AWorldMapLogic.instance.myMainCastle.tilePos == target
+                && ObjectOn(target) is WorldPlayerCity, 10f));
+            lock (Players.sync)
+            {
+                GameServer.Player me = Players.FindPlayer(MyId());
+                Assert.Equal(position, me.cities[0].position);
+                Assert.Null(Items.Find(me, CityMove.MOVE_ITEM));
+            }
+        }
+
+        [Fact]
+        public void TheCityIsNotPlacedOnTilesThatAreNotFree()
+        {
+            LoginNewAccount();
+            Vector2 city = MyCityTile();
+            // the placement there would cover my city
+            OpenTheItemMoveConfirmation(city + new Vector2(0, -2));
+            string tip = ADataAtlasManager.GetDataWithTypeById<Stringcontent>("unable_to_build").content;
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("tips_text") != null && TestGame.Find("tips_text").GetComponent<Text>().text == tip, 5f));
+            Assert.False(AUIManager.IsDialogOpen("generalTips_yesORno"));
+            Assert.True(TestGame.RunUntil(() => !AUIManager.IsDialogOpen("ConstructionSureTip"), 5f));
+            Assert.True((bool)ACustomExpression.IsMoveCityItemEnough(null));
+            Assert.Equal(MapTool.Coordinate2Position(city), ANetModulesDataAtlas.cityDic[ANetModulesDataAtlas.currentCityId].position);
+        }
     }
 }

@@ -275,7 +275,7 @@ namespace Framework.Tests
             return null;
         }
 
-        [Fact(Skip = "fails about one run in four after other tests (its label does not come); cause not found yet (issue 13)")]
+        [Fact]
         public void AFieldOfMineBeingGivenUpShowsItsCountdownOnItsLabel()
         {
             OpenWorld();
@@ -301,6 +301,11 @@ namespace Framework.Tests
             Text timer = null;
             Assert.True(TestGame.RunUntil(() => (timer = LabelTimer(key)) != null && timer.text.StartsWith("Giving up 00:00:5"), 5f));
             Assert.True(timer.gameObject.activeInHierarchy);
+            // the giving up ends now: the field is the map's again for the next tests whose city lies near it
+            lock (Players.sync)
+            {
+                World.ObjectAt(MapTool.Coordinate2Position(tile)).abandonEnd = Players.Now();
+            }
         }
 
         // the map's field nearest my city (x ending in 5, y in 3), its level
@@ -458,6 +463,66 @@ namespace Framework.Tests
                 Assert.Contains(Chat.messages, m => m.ownerId == aimId && m.reportType == 4 && m.text.Contains("\"spyType\":4")
                     && m.text.Contains(ANetModulesDataAtlas.userInfo.joyId.ToString()));
             }
+        }
+        // a connection for a player that the server makes itself: what the server sends it goes nowhere
+        static Session Offline(GameServer.Player p)
+        {
+            System.Net.Sockets.TcpListener sink = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            sink.Start();
+            Session s = new Session(new System.Net.Sockets.TcpClient("127.0.0.1", ((System.Net.IPEndPoint)sink.LocalEndpoint).Port));
+            s.player = p;
+            return s;
+        }
+
+        [Fact]
+        public void TheRadarListsAnotherPlayersMarchAtMyCityAndTheHUDWarns()
+        {
+            // my city's tile is known once the map has shown it
+            OpenWorld();
+            Program.Tap("btn_city");
+            Assert.True(TestGame.RunUntil(() => ASceneManager.Instance.isInCity, 10f));
+            Program.Tap("04_4");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("buildView"), 5f));
+            Program.Tap("list/3/btn_buildCell");
+            Program.Tap("btn_buildFast");
+            BuildingInfo radar = null;
+            Assert.True(TestGame.RunUntil(() => (radar = ZaldeVexTools.GetBuildingInfo("Radar")) != null && radar.level == 1, 5f));
+            Program.Tap("buildView(Clone)/btn_close");
+
+            // another player's troop marches at my city, from far away
+            GameServer.Player foe;
+            Session foeSession;
+            lock (Players.sync)
+            {
+                Account account = new Account();
+                account.uname = "wvfoe" + DateTime.Now.Ticks % 100000;
+                foe = Players.NewPlayer(account, Players.servers[0].serverId, Players.Now());
+                foe.cities[0].position = MapTool.Coordinate2Position(MyCityTile() + new Vector2(60, 0));
+                Troops.Ensure(foe);
+                foeSession = Offline(foe);
+                Marches.Launch(foeSession, foe, foe.troops[0], MapTool.Coordinate2Position(MyCityTile()));
+            }
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("panel_warning") != null, 5f));
+
+            // the radar's menu button lists it, and its detail shows the troops
+            Program.Tap("slotLayer/" + radar.dataBaseId);
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("btn_radar") != null, 5f));
+            Program.Tap("btn_radar");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("radar_view") && TestGame.Find("player_name") != null, 5f));
+            Assert.Equal(foe.name, TestGame.Find("player_name").GetComponent<Text>().text);
+            Assert.Equal("X:" + (MyCityTile().x + 60) + ",Y:" + MyCityTile().y, TestGame.Find("Coordinate").GetComponent<Text>().text);
+            Program.Tap("btn_moreInfo");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("radarInfo_view"), 5f));
+            Assert.Equal("50", TestGame.Find("troops_nmb").GetComponent<Text>().text);
+            Assert.Equal(foe.name, TestGame.Find("enemy_name").GetComponent<Text>().text);
+
+            // called back (41), the march leaves the radar and the warning goes
+            NetLibrary.src.ProtocolStream retreat = new NetLibrary.src.ProtocolStream();
+            retreat.WriteInt32(0);
+            retreat.WriteInt64(Marches.marches[foe.id][0].id);
+            Marches.OnRetreat(foeSession, new NetLibrary.src.ProtocolStream(retreat.ToArray()));
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("panel_warning") == null, 5f));
+            Assert.Empty(WorldExpeditionTroop.attackMeExpeditionTroopList);
         }
     }
 }
