@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// 按压时拖动事件
 /// </summary>
-public class WorldFoundtionGestureEvent : GestureActionListener
+public partial class WorldFoundtionGestureEvent : GestureActionListener
 {
 
     public float speed = 1f;

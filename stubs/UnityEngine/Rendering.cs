@@ -411,6 +411,7 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
+        [SerializeField]
         Vector3[] m_Positions = new Vector3[0];
         public float startWidth = 1f;
         public float endWidth = 1f;

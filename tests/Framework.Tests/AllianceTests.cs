@@ -1097,9 +1097,22 @@ namespace Framework.Tests
             Assert.Equal("100", cell.Find("mark_nmb").GetComponent<Text>().text);
             Assert.True(cell.Find("panel_construct").gameObject.activeSelf);
 
-            // the placement's confirmation sends the building on a tile of the city's land, as the build button's does
+            // the build button places the depot on the city, where it may not stand; the camera over it (as a drag of the
+            // map brings it), a drag of it two tiles on, onto the city's land, and the placement's confirmation sends it there
+            Program.Tap("panel_lists/list_depot/0/panel_construct/Btn_build");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("ConstructionSureTip"), 5f));
+            WorldContructionObject placement = WorldFoundtionGestureEvent.Instance.constructionComponent;
+            Vector3 at = placement.dragObj.transform.position;
+            Camera.main.transform.position = new Vector3(at.x, at.y, Camera.main.transform.position.z);
+            Program.RunFrames(1);
             int tile = GameServer.Kingdom.npcCityPosition + 2;
-            UnionInfo.SendUnionBuildingOperate(UNION_BUILD_COMMAND.UNION_BUILD_CREATE, tile, GameServer.Kingdom.npcCityPosition, "union_depot");
+            Vector2 target = MapTool.Position2Coordinate(tile);
+            Vector3 from = Camera.main.WorldToScreenPoint(at);
+            Vector3 to = Camera.main.WorldToScreenPoint((Vector3)(MapTool.Tile2World(target) + placement.getOffest()) + (at - placement.dragObj.transform.localPosition));
+            Program.WorldGesture("drag", (int)(to.x - from.x) + " " + (int)(to.y - from.y));
+            Assert.Equal(target, WorldFoundtionGestureEvent.Instance.endPlacePos);
+            Program.RunFrames(1);
+            Program.Tap("ConstructionSureTip(Clone)/Btn_sure");
             Assert.True(TestGame.RunUntil(() => union.donation == 50, 5f));
             Program.Tap("allianceBuilding_view(Clone)/btn_close");
             OpenCityBuildings();
