@@ -93,7 +93,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Adds count of the item to its stack (a new stack if none); gives the stack.
+        /// Adds count of the item to its stack (a new stack if none, or an equipment); gives the stack.
         /// </summary>
         public static ItemState Give(Player p, string id, long count)
         {
@@ -103,7 +103,7 @@ namespace GameServer
                 item = new ItemState();
                 item.dataBaseId = Players.NextDataBaseId();
                 item.id = id;
-                item.itemType = rules[id].kind;
+                item.itemType = rules.ContainsKey(id) ? rules[id].kind : (byte)0;
                 item.level = 1;
                 p.items.Add(item);
             }

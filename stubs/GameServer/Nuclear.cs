@@ -34,11 +34,7 @@ namespace GameServer
 
         public static void GiveStartItems(Player p)
         {
-            ItemState item = new ItemState();
-            item.dataBaseId = Players.NextDataBaseId();
-            item.id = startFuel[0];
-            item.count = long.Parse(startFuel[1]);
-            p.items.Add(item);
+            Items.Give(p, startFuel[0], long.Parse(startFuel[1]));
         }
 
         /// <summary>

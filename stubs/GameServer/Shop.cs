@@ -257,17 +257,7 @@ namespace GameServer
         /// </summary>
         static void GiveGoods(Session s, BlackMarketGoods goods)
         {
-            long amount = long.Parse(goods.goodsData);
-            ItemState item = Items.Find(s.player, goods.goodsId);
-            if (item == null)
-            {
-                item = new ItemState();
-                item.dataBaseId = Players.NextDataBaseId();
-                item.id = goods.goodsId;
-                item.itemType = Items.rules[goods.goodsId].kind;
-                s.player.items.Add(item);
-            }
-            item.count += amount;
+            ItemState item = Items.Give(s.player, goods.goodsId, long.Parse(goods.goodsData));
             Items.PushItems(s, new List<ItemState> { item });
         }
 

@@ -142,11 +142,7 @@ namespace GameServer
         {
             foreach (string[] start in startProps)
             {
-                ItemState item = new ItemState();
-                item.dataBaseId = Players.NextDataBaseId();
-                item.id = start[0];
-                item.count = long.Parse(start[1]);
-                p.items.Add(item);
+                Items.Give(p, start[0], long.Parse(start[1]));
             }
         }
 
