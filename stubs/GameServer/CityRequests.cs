@@ -138,6 +138,9 @@ namespace GameServer
         public static Dictionary<string, string> products = new Dictionary<string, string> { { "FoodFact", "food" } };
         public static long[] outputPerHour = new long[] { 3600, 7200 };
         public static long[] capacity = new long[] { 10000, 20000 };
+        // Its output is ready to collect (its production state 1, 2 once the store is full) after this many seconds
+        // of making it; before (state 0) a tap opens its menu.
+        public const long readySeconds = 300;
 
         static City FindCity(Player p, int cityId)
         {
@@ -377,6 +380,10 @@ namespace GameServer
                     {
                         changed = true;
                     }
+                    if (b.production && ProductionState(b, now) != b.productionState)
+                    {
+                        changed = true;
+                    }
                     TimerState timer = WorkTimer(b);
                     if (timer == null)
                     {
@@ -399,11 +406,19 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The push of the city and the gold (Research.SC_CITY 10009, the client's ResearchNet.ReadCity).
+        /// The push of the city and the gold (Research.SC_CITY 10009, the client's ResearchNet.ReadCity); pushed again
+        /// when the output of a resource building becomes ready to collect.
         /// </summary>
         public static void PushCity(Session s, City city, long now)
         {
             Research.PushCity(s, s.player, city, now);
+            foreach (Building b in city.buildings)
+            {
+                if (b.production && b.productionState == 0)
+                {
+                    Schedule(s, b.productionSince + readySeconds - now);
+                }
+            }
         }
 
         // Looks again when the work's time is up (and when it becomes free), and pushes the city if it changed.
@@ -436,16 +451,30 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Mirrors Production.ReadFromNet: Byte state (1 working, 2 store full), Int64 output waiting, Int64 store, Bool sped up.
+        /// Mirrors Production.ReadFromNet: Byte state (0 making, 1 ready to collect, 2 store full), Int64 output waiting,
+        /// Int64 store, Bool sped up.
         /// </summary>
         public static void WriteProduction(ProtocolStream w, Building b, long now)
         {
-            long output = Output(b, now);
-            long store = capacity[Math.Min(Math.Max(b.level, 1), capacity.Length) - 1];
-            w.WriteByte((byte)(output >= store ? 2 : 1));
-            w.WriteInt64(output);
-            w.WriteInt64(store);
+            b.productionState = ProductionState(b, now);
+            w.WriteByte((byte)b.productionState);
+            w.WriteInt64(Output(b, now));
+            w.WriteInt64(Store(b));
             w.WriteBool(false);
+        }
+
+        static long Store(Building b)
+        {
+            return capacity[Math.Min(Math.Max(b.level, 1), capacity.Length) - 1];
+        }
+
+        static int ProductionState(Building b, long now)
+        {
+            if (now - b.productionSince < readySeconds)
+            {
+                return 0;
+            }
+            return Output(b, now) >= Store(b) ? 2 : 1;
         }
 
         static long Output(Building b, long now)
@@ -762,7 +791,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Request 7: Int32 city id, Int64 building. Reply: Byte result (0 collected, 1 nothing to collect) and, when
+        /// Request 7: Int32 city id, Int64 building. Reply: Byte result (0 collected, 1 nothing ready to collect) and, when
         /// collected, Int64 building, Int64 amount. The amount goes to the city's resources; then the city is pushed.
         /// </summary>
         public static void OnCollect(Session s, ProtocolStream r)
@@ -772,7 +801,7 @@ namespace GameServer
             long now = Players.Now();
             Building b;
             City city = CityOf(s.player, dataBaseId, out b);
-            long amount = b != null && b.production && WorkTimer(b) == null ? Output(b, now) : 0;
+            long amount = b != null && b.production && WorkTimer(b) == null && ProductionState(b, now) != 0 ? Output(b, now) : 0;
             byte result = (byte)(amount > 0 ? 0 : 1);
             if (result == 0)
             {

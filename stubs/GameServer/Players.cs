@@ -106,6 +106,7 @@ namespace GameServer
         // A resource building (City.cs): when its store began filling (its output since then is collected).
         public bool production;
         public long productionSince;
+        public int productionState;   // as last sent (CityRequests.WriteProduction)
     }
 
     /// <summary>

@@ -183,18 +183,19 @@ namespace Framework.Tests
             Assert.True(TestGame.RunUntil(() => BuildingOn("4") != null && BuildingOn("4").level == 1, 5f));
             Assert.True(BuildingOn("4").componentDic.ContainsKey("production"));
             Program.Tap("btn_close");
+            // nothing ready yet: a tap opens its menu
+            TapModule("4", "btn_levelUp");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("levelUpDialog"), 5f));
+            Program.Tap("levelUpDialog(Clone)/btn_close");
 
             // an hour of output waits in the farm
             lock (Players.sync)
             {
-                foreach (GameServer.Building b in ServerCity().buildings)
-                {
-                    if (b.slotId == "4")
-                    {
-                        b.productionSince -= 3600;
-                    }
-                }
+                GameServer.Player me = Players.FindPlayer(ANetModulesDataAtlas.userInfo.joyId);
+                me.cities[0].buildings.Find(b => b.slotId == "4").productionSince -= 3600;
+                CityRequests.Schedule(GameServer.Chat.online.Find(o => o.player == me), 0);
             }
+            Assert.True(TestGame.RunUntil(() => ((Production)BuildingOn("4").componentDic["production"]).state == 1, 5f));
             long food = Resource("food");
             TapBuilding("4");
             Assert.True(TestGame.RunUntil(() => Resource("food") > food, 5f));
