@@ -5,7 +5,14 @@ using System.Collections.Generic;
 /// </summary>
 public class BuffAtlas
 {
-    public Dictionary<string, float> buffDic = new Dictionary<string, float>();
+    // A factor of a time or a rate is 1 while no buff changes it; any other buff adds to a value and is 0.
+    public Dictionary<string, float> buffDic = new Dictionary<string, float>
+    {
+        { "C_ImpResSpeed", 1f },
+        { "A_ReduProdTime", 1f },
+        { "C_ReduUpLevelTime", 1f },
+        { "A_ReduDeathRate", 1f },
+    };
 
     public float GetBuffWithBuffId(string buffId)
     {

@@ -60,6 +60,9 @@ namespace Framework.Tests
             LoginNewAccount();
             OpenTech("tech_food_1");
             Assert.Equal("0/2", TestGame.Find("tech_level").GetComponent<Text>().text);
+            // with no buff, its own time and that time's gold
+            Assert.Equal("00:01:00", TestGame.Find("time_study").GetComponent<Text>().text);
+            Assert.Equal(GameServer.Research.TimeGold(60).ToString(), TestGame.Find("price_study_imme").GetComponent<Text>().text);
 
             Program.Tap("btn_study");
             Assert.True(TestGame.RunUntil(() => ResearchState() == 1, 5f));
