@@ -59,6 +59,7 @@ public class LockArea
             mapper.info.text = RedAlertTools.GetStringContentSafe("unlockBaseland");
             mapper.confirmBtn.onClick.AddListener(delegate
             {
+                AUIManager.CloseDialog(dialog);
                 Singleton<AHostDataBuffer>.Instance.UnlockBaselandId = baselandID;
                 ANetManager.SocketGameSend(delegate(NetStream writer)
                 {

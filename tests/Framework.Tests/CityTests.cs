@@ -270,6 +270,7 @@ namespace Framework.Tests
 
             Program.Tap("btn_accelerate");
             Assert.True(TestGame.RunUntil(() => City().unlockBaselandList.Contains("land1"), 5f));
+            Assert.False(AUIManager.IsDialogOpen("secondConfirmation"));
             Assert.Equal(400, ANetModulesDataAtlas.userInfo.money);
             Assert.NotNull(TestGame.Find("06_6"));
             Assert.Null(TestGame.Find("openable"));
