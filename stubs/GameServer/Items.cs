@@ -55,6 +55,7 @@ namespace GameServer
             { "equip_head_1", new ItemRule(1, 0, "", 0, 0, 3) },
             { "box_starter", new ItemRule(0, 4, "", 0, 0, 0) { box = new string[][] { new string[] { "food_1000", "2" }, new string[] { "steel_1", "5" } } } },
             { "skillFragment_1", new ItemRule(6, 0, "", 0, 0, 0) },   // a skill fragment (Heroes.OnSkillStudy)
+            { "Frag_1", new ItemRule(6, 0, "", 0, 0, 0) },   // a card's fragment (Troops.rankUpCost)
             { "add_physicalStrength_50", new ItemRule(0, 0, "", 50, 0, 0) },   // a lucky chest's stamina box (Events.chestItems)
             { CityMove.MOVE_ITEM, new ItemRule(0, 0, "", 0, 0, 0) },   // moves the city (CityMove)
         };
@@ -81,6 +82,7 @@ namespace GameServer
             new string[] { "equip_head_1", "1" },
             new string[] { "box_starter", "1" },
             new string[] { "skillFragment_1", "15" },
+            new string[] { "Frag_1", "25" },
             new string[] { "redpacket_1", "2" },
         };
 

@@ -280,8 +280,7 @@ namespace Framework.Tests
             Assert.Equal(43, CityArmy(player, "Army_1", 0));
             Program.Tap("soldierOperationView(Clone)/btn_close");
 
-            // 25 fragments pay the first rank up (20).
-            GiveFragments(player, "Frag_1", 25);
+            // A new player's 25 fragments pay the first rank up (20).
             Program.Tap("btn_Advanced");
             Assert.True(AUIManager.IsDialogOpen("soldierAdvancedView"));
             Program.Tap("New1000soldierAdvancedView(Clone)/btn_Advanced");
@@ -293,7 +292,7 @@ namespace Framework.Tests
         [Fact]
         public void TheArmyBackpackListsTheCardsAndTheFragments()
         {
-            GiveFragments(LogIn(), "Frag_1", 25);
+            LogIn();
             Program.Tap("btn_skillBtn");
             Program.Tap("add_exp");
             Assert.True(AUIManager.IsDialogOpen("SoldierBackPackView"));
@@ -536,7 +535,6 @@ namespace Framework.Tests
         public void RankingUpACardSpendsItsFragmentsAndShowsTheSuccess()
         {
             GameServer.Player player = LogIn();
-            GiveFragments(player, "Frag_1", 25);
             ViewCardDetailLogic.currentArmy = ANetModulesDataAtlas.userArmys["Army_1"];
             Assert.Equal(0, ANetModulesDataAtlas.userArmys["Army_1"].cardRank);
 
