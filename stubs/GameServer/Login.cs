@@ -69,6 +69,7 @@ namespace GameServer
             });
             Items.PushAll(session);
             Troops.PushAll(session, player);
+            SoldierSkills.Push(session, player);
             Alliance.PushOnLogin(session);
             Heroes.AfterLogin(session, player);
             Research.PushTechs(session, player);

@@ -75,6 +75,8 @@ namespace GameServer
             { Troops.CS_SOLDIER_UPGRADE_SPEEDUP, Troops.OnSoldierUpgradeSpeedUp },
             { Troops.CS_ADVANCE_CARD, Troops.OnAdvanceCard },
             { Troops.CS_SKILL_OPERATION, Troops.OnSkillOperation },
+            { SoldierSkills.CS_UNLOCK_SOLDIER, SoldierSkills.OnUnlockSoldier },
+            { SoldierSkills.CS_RESET_SOLDIER_POINTS, SoldierSkills.OnResetSoldierPoints },
             { Shop.CS_BUY_RECHARGES_SHOP_ITEM, Shop.OnBuyRechargesShopItem },
             { Shop.CS_BLACK_MARKET, Shop.OnBlackMarket },
             { Shop.CS_MONTH_CARD_INFO, Shop.OnMonthCardInfo },

@@ -72,6 +72,8 @@ namespace GameServer
         {
             { "Army_1", new string[] { "food:10", "oil:5" } },
             { "Army_2", new string[] { "food:20", "metal:10" } },
+            { "Army_3", new string[] { "food:15", "oil:10" } },
+            { "Army_4", new string[] { "food:25", "oil:15" } },
         };
 
         // The fragments (items) that activating a card (its rank 0 entry) and each rank up cost (the client's Army.rankupcost).
@@ -79,6 +81,8 @@ namespace GameServer
         {
             { "Army_1", new string[] { "Frag_1:10", "Frag_1:20" } },
             { "Army_2", new string[] { "Frag_2:10", "Frag_2:20" } },
+            { "Army_3", new string[] { "Frag_1:10", "Frag_1:20" } },
+            { "Army_4", new string[] { "Frag_1:10", "Frag_1:20" } },
         };
 
         // Seconds that conscripting one soldier takes; the quick conscription reserve a new player starts with.
