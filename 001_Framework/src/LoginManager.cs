@@ -151,5 +151,7 @@ public static class LoginManager
         CityMapManager.instance.Initalize(null);
         // the new player's guide: from the first step that the server has not been told is finished
         TaskGuide.Instance.StartNewbieGuide();
+        // the wandering guide (the Guide rows of weak 2): runs whenever the new player's guide is not running
+        WanderGuide.Instance.Init();
     }
 }

@@ -97,5 +97,27 @@ namespace Framework.Tests
             Assert.True(TestGame.RunUntil(() => ServerGuides().Contains("1102"), 5f));
             Assert.Equal(2, ServerGuides().Count);
         }
+
+        [Fact]
+        public void AfterTheNewPlayersGuideAWanderingGuideLeadsToADoneTasksReward()
+        {
+            string account = TestGame.RegisterAndLogIn("wander");
+            lock (Players.sync)
+            {
+                Player player = Players.FindPlayer(ANetModulesDataAtlas.userInfo.joyId);
+                player.guides.AddRange(new string[] { "1101", "1102" });
+                // the main task (the City Center at level 2) is done
+                player.cities[0].GetBuilding("CityCenter").level = 2;
+            }
+
+            LogInAgain(account);
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("guide_dialog"), 5f));
+            Assert.Equal(ADataAtlasManager.GetDataWithTypeById<Stringcontent>("guide_2001").content, TestGame.Find("guide_text_talk").GetComponent<UnityEngine.UI.Text>().text);
+            Program.Tap("guide_dialog(Clone)/btn_close");
+            Assert.True(TestGame.RunUntil(ArrowShown, 5f));
+            Program.Tap("hud_task_btn");
+            Assert.True(AUIManager.IsDialogOpen("task"));
+            Assert.True(TestGame.RunUntil(() => !ArrowShown(), 5f));
+        }
     }
 }
