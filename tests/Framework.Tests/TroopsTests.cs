@@ -296,10 +296,22 @@ namespace Framework.Tests
             Program.Tap("btn_skillBtn");
             Program.Tap("add_exp");
             Assert.True(AUIManager.IsDialogOpen("SoldierBackPackView"));
-            Assert.True(TestGame.RunUntil(() => TestGame.Find("soldier_name2") != null, 5f));
-            Assert.Equal("Chariot", TestGame.Find("soldier_name2").GetComponent<Text>().text);
+            // the cards' order comes from an unstable sort: the Chariot's cell is found by its name
+            Transform chariot = null;
+            Assert.True(TestGame.RunUntil(() =>
+            {
+                foreach (GameObject go in PlayerLoopRunner.AllSceneObjects())
+                {
+                    Text text = go.GetComponent<Text>();
+                    if (go.name.StartsWith("soldier_name") && go.activeInHierarchy && text != null && text.text == "Chariot")
+                    {
+                        chariot = go.transform.parent;
+                    }
+                }
+                return chariot != null;
+            }, 5f));
 
-            Program.Tap("list/0/cell_bg2/btn_click2");
+            Program.Tap("list/" + chariot.parent.name + "/" + chariot.name + "/btn_click" + chariot.name.Substring("cell_bg".Length));
             Assert.True(AUIManager.IsDialogOpen("soldierCardDetailView"));
             Assert.Equal("0/100", TestGame.Find("num2").GetComponent<Text>().text);
             Program.Tap("New1000soldierOperationView(Clone)/btn_close");
