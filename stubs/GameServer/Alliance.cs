@@ -331,6 +331,7 @@ namespace GameServer
                     Union union = Create(p, name, shortName);
                     Program.Log("player " + p.id + " founds alliance " + union.id + " [" + shortName + "]" + name);
                     PushUnionInfo(s, union);
+                    Research.PushCity(s, p, p.cities[0], Players.Now());
                 }
             }
             s.Reply(CS_CREATE_UNION, (w) =>

@@ -221,6 +221,10 @@ namespace GameServer
                     WriteGoods(w, goods);
                 }
             });
+            if (result == RESULT_OK && sub != 0)
+            {
+                CityRequests.PushCity(s, p.cities[0], now);
+            }
         }
 
         static void FillMarket(ShopState shop, long now)

@@ -152,6 +152,7 @@ namespace Framework.Tests
             Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.userInfo.unionId != 0, 5f));
             GameServer.Player me = ServerPlayer(ANetModulesDataAtlas.userInfo.joyId);
             Assert.Equal(500 - 300, me.money);
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.userInfo.money == 500 - 300, 5f));
             Assert.Equal(me.unionId, ANetModulesDataAtlas.userInfo.unionId);
             Assert.Equal(name, UnionInfo.UserUnion.unionName);
             Assert.Equal(1, UnionInfo.UserUnion.GetUserSelf().rank);

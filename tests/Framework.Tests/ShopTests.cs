@@ -156,6 +156,7 @@ namespace Framework.Tests
             Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.blackMarketInfo.blackMarketItemList[0].count == 0, 5f));
 
             Assert.Equal(500 - int.Parse(first.costValue), ServerGold(player));
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.userInfo.money == ServerGold(player), 5f));
             Assert.Equal(before + long.Parse(first.goodsData), ServerCount(player, first.goodsId));
             Assert.True(TestGame.RunUntil(() => !TestGame.Find("list").transform.Find("0/Panel_valueGoods/btn_exchange").GetComponent<Button>().enabled, 5f));
         }
@@ -199,6 +200,7 @@ namespace Framework.Tests
             Program.Tap("btn_refresh");
             Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.blackMarketInfo.blackMarketItemList[0].blackMarketId != firstBefore, 5f));
             Assert.Equal(500 - GameServer.Shop.marketRefreshGold, ServerGold(player));
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.userInfo.money == ServerGold(player), 5f));
 
             lock (Players.sync)
             {
