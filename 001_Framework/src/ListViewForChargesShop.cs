@@ -83,13 +83,14 @@ public static class ListViewForChargesShop
         PayHelper.Instance.Pay(payInfo);
     }
 
-    //  推送：充值商城的数据（登录后服务器发来）
+    //  推送：充值商城的数据和月卡（登录后服务器发来）
     public const int SC_CHARGES_SHOP = 10043;
 
     [Net(1, 0, SC_CHARGES_SHOP)]
     public static void ReadChargesShop(NetStream reader)
     {
         ANetModulesDataAtlas.chargesShopData.ReadFromNet(reader);
+        ANetModulesDataAtlas.monthCardInfo.ReadFromNet(reader);
     }
 
     /// <summary>

@@ -97,7 +97,8 @@ namespace GameServer
         /// Push SC_CHARGES_SHOP, mirrors ChargesShopData.ReadFromNet: Int32 isHeadFreeze, Int32 block count, each RowBlock
         /// (String16 blockId, Int32 blockType, Int32 height, String16 condition, Int32 change delay, Int32 banner count,
         /// each Banner: String16 id, prefab, image, adsImage, condition, Int32 limitNum, String16 limitTime, Int32 count,
-        /// each ShopChargeInfo: String16 productId, name, data, price, currency, point, params, isFirstDouble).
+        /// each ShopChargeInfo: String16 productId, name, data, price, currency, point, params, isFirstDouble);
+        /// then the month cards (MonthCardInfo.ReadFromNet), which the shop's month card banner shows.
         /// </summary>
         public static void PushChargesShop(Session s)
         {
@@ -107,6 +108,7 @@ namespace GameServer
                 w.WriteInt32(2);
                 WriteBlock(w, "hot", hotBanners);
                 WriteBlock(w, "gold", goldBanners);
+                WriteMonthCardInfo(w, s.player.shop, Players.Now() / 86400);
             });
         }
 

@@ -91,6 +91,7 @@ namespace Framework.Tests
             Program.Tap("btn_recharge");
             Assert.True(AUIManager.IsDialogOpen("rechargeShopView"));
             Assert.Equal("US$ 14.99", TextOf("hot_list/0/btn_buy_2/text_prizenum2"));
+            Assert.Equal("100 gold a day for 30 days", TextOf("hot_list/0/time_get_1"));
             Program.Tap("Toggle_gold");
 
             Assert.False(TestGame.Find("Toggle_hot").GetComponent<Toggle>().isOn);
