@@ -71,7 +71,7 @@ public class ViewBlackMarketLogic : UIViewDataBind
 
     public override void StartEnd()
     {
-        if (superDiscountItem == null || superDiscountBlackShop == null || superDiscountChargeInfo == null)
+        if ((superDiscountItem == null && superDiscountChargeInfo == null) || superDiscountBlackShop == null)
         {
             ADebug.LogError("超值商品数据不对！！！！！");
         }
