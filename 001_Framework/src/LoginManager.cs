@@ -94,7 +94,7 @@ public static class LoginManager
     }
 
     /// <summary>
-    /// 登录回复：结果，成功时带服务器时间、玩家、配置、开关、体力和城市
+    /// 登录回复：结果，成功时带服务器时间、玩家、配置、开关、玩家的设置和认证、体力和城市
     /// </summary>
     [NetAttribute(0, 0, LOGIN)]
     public static void ReadLogin(NetStream reader)
@@ -108,6 +108,15 @@ public static class LoginManager
         ANetModulesDataAtlas.userInfo.ReadFromNet(reader);
         GameConfig.ReadFromNet(reader);
         GameSwitch.ReadFromNet(reader);
+        // 本帐号的设置（推送开关从中重新读取）和认证
+        ANotificationManager.NotiDict.Clear();
+        ANetModulesDataAtlas.gameSetting.ReadFormNet(reader);
+        Verification.Clear();
+        int verificationCount = reader.ReadInt32();
+        for (int i = 0; i < verificationCount; i++)
+        {
+            VerificationNet.ReadVerification(reader);
+        }
         ANetModulesDataAtlas.stamina.ReadFormNet(reader);
         int cityCount = reader.ReadInt32();
         ANetModulesDataAtlas.cityDic.Clear();

@@ -1,6 +1,7 @@
 // Part of the game's server stand-in: a player's game settings (request 128, ViewGameSettingLogic.SendGameSettingToServer)
 // and the phone verification (313 NET_WEBSITE_SIGN_PERWRD sends a code, 314 NET_WEBSITE_WEIXIN_SIGN checks it;
-// ViewCertificationLogic). The client reads no answer to any of them: the server only keeps what they carry.
+// ViewCertificationLogic), each answered by the verification's state (VerificationNet). The client reads no answer to 128;
+// the settings and the verifications come with the login.
 using System;
 using System.Collections.Generic;
 using NetLibrary.src;
@@ -70,6 +71,23 @@ namespace GameServer
         }
 
         /// <summary>
+        /// In the login, mirrors GameSetting.ReadFormNet: Int32 soundeffect, Int32 music, String16 language,
+        /// Int32 displayBuildName, Int32 count, String16 "id|0 or 1" each.
+        /// </summary>
+        public static void WriteGameSettings(ProtocolStream w, GameSettings settings)
+        {
+            w.WriteInt32(settings.soundeffect);
+            w.WriteInt32(settings.music);
+            w.WriteString16(settings.language);
+            w.WriteInt32(settings.displayBuildName);
+            w.WriteInt32(settings.notifications.Count);
+            foreach (KeyValuePair<string, bool> pair in settings.notifications)
+            {
+                w.WriteString16(pair.Key + (pair.Value ? "|1" : "|0"));
+            }
+        }
+
+        /// <summary>
         /// A mobile number: 11 digits, the first a 1.
         /// </summary>
         public static bool IsPhoneNumber(string number)
@@ -106,11 +124,13 @@ namespace GameServer
             if (type == "phone" && !IsPhoneNumber(account))
             {
                 Program.Log("verification of player " + s.player.id + ": '" + account + "' is no phone number: refused");
+                ReplyVerification(s, SignId, type, state, now);
                 return;
             }
             if (state != null && (state.statetype == 2 || (state.statetype == 1 && now - state.sentAt < codeSeconds)))
             {
                 Program.Log("verification of player " + s.player.id + ": " + type + " already " + (state.statetype == 2 ? "verified" : "sent") + ": refused");
+                ReplyVerification(s, SignId, type, state, now);
                 return;
             }
             state = new VerificationState();
@@ -121,6 +141,7 @@ namespace GameServer
             state.sentAt = now;
             s.player.verifications[type] = state;
             Program.Log("verification code for player " + s.player.id + " to " + type + " " + account + ": " + state.code);
+            ReplyVerification(s, SignId, type, state, now);
         }
 
         /// <summary>
@@ -140,10 +161,45 @@ namespace GameServer
                 || state.code != code || Players.Now() - state.sentAt > codeSeconds)
             {
                 Program.Log("verification of player " + s.player.id + ": code '" + code + "' for " + type + " " + account + " is wrong: refused");
+                ReplyVerification(s, CheckCodeId, type, state, Players.Now());
                 return;
             }
             state.statetype = 2;
             Program.Log("verification of player " + s.player.id + ": " + type + " " + account + " verified");
+            ReplyVerification(s, CheckCodeId, type, state, Players.Now());
+        }
+
+        /// <summary>
+        /// The answer to 313 and 314: the verification (WriteVerification).
+        /// </summary>
+        static void ReplyVerification(Session s, int id, string type, VerificationState state, long now)
+        {
+            s.Reply(id, (w) => WriteVerification(w, type, state, now));
+        }
+
+        /// <summary>
+        /// In the login: Int32 count, then each of the player's verifications (WriteVerification).
+        /// </summary>
+        public static void WriteVerifications(ProtocolStream w, Player p, long now)
+        {
+            w.WriteInt32(p.verifications.Count);
+            foreach (KeyValuePair<string, VerificationState> pair in p.verifications)
+            {
+                WriteVerification(w, pair.Key, pair.Value, now);
+            }
+        }
+
+        /// <summary>
+        /// Mirrors Verification.ReadFromNet: String16 type, String16 account, Byte statetype (0 none), then the timer
+        /// (Login.WriteBuildingTimer) of the code's time while it is sent.
+        /// </summary>
+        static void WriteVerification(ProtocolStream w, string type, VerificationState state, long now)
+        {
+            w.WriteString16(type);
+            w.WriteString16(state == null ? "" : state.account);
+            w.WriteByte(state == null ? (byte)0 : state.statetype);
+            bool sent = state != null && state.statetype == 1;
+            Login.WriteBuildingTimer(w, new TimerState("VerificationTimer", sent ? state.sentAt : now, sent ? codeSeconds : 0), now);
         }
     }
 }

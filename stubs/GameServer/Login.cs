@@ -13,7 +13,7 @@ namespace GameServer
         /// <summary>
         /// Request: String16 account, String16 password, Int32 serverId.
         /// Reply: Byte result (1 ok, 0 wrong account or password); if ok: Int64 server time (Unix seconds), the user,
-        /// the game settings, the switches, the stamina, Int32 city count and each city.
+        /// the game config, the switches, the player's game settings and verifications, the stamina, Int32 city count and each city.
         /// The account's first login on a server makes its player there.
         /// </summary>
         public static void OnLogin(Session session, ProtocolStream reader)
@@ -60,6 +60,8 @@ namespace GameServer
                 WriteUserInfo(w, player, now);
                 WriteGameConfig(w);
                 WriteGameSwitch(w);
+                AccountRequests.WriteGameSettings(w, player.settings);
+                AccountRequests.WriteVerifications(w, player, now);
                 WriteStamina(w, player, now);
                 w.WriteInt32(player.cities.Count);
                 foreach (City city in player.cities)

@@ -64,6 +64,31 @@ namespace Framework.Tests
         }
 
         [Fact]
+        public void AnAccountsOwnSettingsComeWithItsLoginAndAreSentAgainAsItsOwn()
+        {
+            LoginNewAccount();
+            lock (Players.sync)
+            {
+                ServerPlayer().settings.soundeffect = 0;
+                ServerPlayer().settings.notifications["1"] = false;
+            }
+            // as another account's game left them
+            ANetModulesDataAtlas.gameSetting.soundeffect = 1;
+            ANotificationManager.NotiDict["2"] = true;
+            Global.instance.GoBackLogin();
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("login"), 5f));
+            Program.Tap("btn_login");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("HUD"), 10f));
+
+            Assert.Equal(0, ANetModulesDataAtlas.gameSetting.soundeffect);
+            OpenSettingsRow("setting_notification", "messageNotificationView");
+            Program.Tap("btn_on");
+            Assert.True(TestGame.RunUntil(() => ServerPlayer().settings.notifications["1"], 5f));
+            Assert.Single(ServerPlayer().settings.notifications);
+            Assert.Equal(0, ServerPlayer().settings.soundeffect);
+        }
+
+        [Fact]
         public void ChoosingALanguageAsksFirstAndCancelKeepsIt()
         {
             LoginNewAccount();
@@ -207,12 +232,24 @@ namespace Framework.Tests
             Assert.True(TestGame.RunUntil(() => ServerPlayer().verifications.ContainsKey("phone"), 5f));
             VerificationState state = ServerPlayer().verifications["phone"];
             Assert.Equal(1, state.statetype);
+            // sent: the number is kept while the code's time runs
+            Assert.True(TestGame.RunUntil(() => !TestGame.Find("certification_mobilephone_InputField1").GetComponent<InputField>().interactable, 5f));
 
             Program.TypeText("certification_mobilephone_InputField2 " + state.code);
             Program.Tap("button2");
 
             Assert.True(TestGame.RunUntil(() => state.statetype == 2, 5f));
             Assert.Equal("13800138000", state.account);
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("type2") != null, 5f));
+            Assert.Equal("13800138000", TestGame.Find("mobilephone_type2_input box1_text").GetComponent<Text>().text);
+
+            // and so it shows after the next login
+            Global.instance.GoBackLogin();
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("login"), 5f));
+            Program.Tap("btn_login");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("HUD"), 10f));
+            OpenSettingsRow("setting_certification", "certificationView");
+            Assert.NotNull(TestGame.Find("type2"));
         }
 
         [Fact]
