@@ -4,7 +4,7 @@ using Talritec.UI;
 using UnityEngine;
 
 /// <summary>
-/// 奖励预览列表（任务、每日任务宝箱、遗迹、七日冲刺）：rewards 为 "类型:id:数量" 或 "id:数量"
+/// 奖励预览列表（任务、每日任务宝箱、遗迹、七日冲刺、联盟任务宝箱）：rewards 为 "类型:id:数量" 或 "id:数量"（联盟任务的以 # 分隔："类型#id#数量"）
 /// </summary>
 public class ViewTaskPrizeCellAdapter : ListViewAdapter
 {
@@ -26,7 +26,7 @@ public class ViewTaskPrizeCellAdapter : ListViewAdapter
         rewardPosition.Clear();
         for (int i = 0; i < rewards.Count; i++)
         {
-            string[] p = rewards[i].Split(':');
+            string[] p = rewards[i].Split(':', '#');
             string type = p.Length >= 3 ? p[0] : "item";
             string id = p.Length >= 3 ? p[1] : p[0];
             int count = 0;

@@ -845,6 +845,10 @@ namespace Framework.Tests
             Transform cell = TestGame.Find("allianceTaskView(Clone)").transform.Find("Panel_city/store_list/Grid/0");
             Assert.True(cell.Find("giftPanel/box1/image_boxopen").gameObject.activeSelf);
             Assert.Equal(had + 1, GameServer.Items.Find(me, "steel_1").count);
+            // the next box, not reached, shows what it holds
+            Program.Tap("box2/btn_box");
+            Assert.True(AUIManager.IsDialogOpen("prizeInfo"));
+            Assert.Equal("x2", TestGame.Find("prize_item_num").GetComponent<Text>().text);
             lock (GameServer.Players.sync)
             {
                 // Taken once; the next box is not reached.
