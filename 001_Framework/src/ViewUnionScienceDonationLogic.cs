@@ -393,6 +393,7 @@ public class ViewUnionScienceDonationLogic : UIViewDataBind
 
 	void OnScienceLevelUpStart ()
 	{
+		AUIManager.SetDialogActive ("SpinnerSun", false);
 		AUIManager.CloseDialog (PlayerPanelType.allianceScience_donate.ToString ());
 	}
 

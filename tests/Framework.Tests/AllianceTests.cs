@@ -659,6 +659,28 @@ namespace Framework.Tests
         }
 
         [Fact]
+        public void RaisingAFullScienceFromItsDonationScreenClosesTheWaitingSpinner()
+        {
+            GameServer.Union union = FoundAlliance();
+            lock (GameServer.Players.sync)
+            {
+                union.sciences[0].exp = 250;
+                GameServer.Alliance.PushToMembers(union);
+            }
+            Assert.True(TestGame.RunUntil(() => UnionInfo.UserUnion.scienceList.Count == 1 && UnionInfo.UserUnion.scienceList[0].curExp == 250, 5f));
+            OpenScienceDonation();
+            // the gold donation fills it: the screen offers the level-up
+            Program.Tap("btn_research_3");
+            Assert.True(TestGame.RunUntil(() => Active("panel_lvlUp"), 5f));
+            Program.Tap("panel_lvlUp/btn_upgrade");
+            Assert.True(AUIManager.IsDialogOpen("SpinnerSun"));
+
+            Assert.True(TestGame.RunUntil(() => !AUIManager.IsDialogOpen("allianceScience_donate"), 5f));
+            Assert.Equal(union.sciences[0].id, union.levelUpScience);
+            Assert.False(AUIManager.IsDialogOpen("SpinnerSun"));
+        }
+
+        [Fact]
         public void APlainMemberCannotRaiseAScience()
         {
             GameServer.Union other = OtherAlliance(Unique("Moles"), UniqueShort(), "");
