@@ -127,7 +127,7 @@ namespace GameServer
 
         /// <summary>
         /// Reads what ViewCodeInputLogic.SendCode writes: Byte type (1 code input, 2 official account), String16 code.
-        /// The client has no reply handler for 308: a good code's items come as SC_ITEMS; anything else is only logged.
+        /// A good code's items come as SC_ITEMS. Reply (RedeemCodeNet): Byte 0 redeemed, 1 unknown, 2 already redeemed.
         /// </summary>
         public static void OnRedeemCode(Session s, ProtocolStream r)
         {
@@ -138,11 +138,13 @@ namespace GameServer
             if (code.Length == 0 || !codes.TryGetValue(code, out reward))
             {
                 Program.Log("redeem code: unknown code '" + code + "' (type " + type + ")");
+                s.Reply(CS_REDEEM_CODE, (w) => w.WriteByte(1));
                 return;
             }
             if (p.redeemedCodes.Contains(code))
             {
                 Program.Log("redeem code: '" + code + "' already redeemed by " + p.name);
+                s.Reply(CS_REDEEM_CODE, (w) => w.WriteByte(2));
                 return;
             }
             p.redeemedCodes.Add(code);
@@ -152,6 +154,7 @@ namespace GameServer
                 got.Add(Items.Give(p, pair[0], long.Parse(pair[1])));
             }
             Items.PushItems(s, got);
+            s.Reply(CS_REDEEM_CODE, (w) => w.WriteByte(0));
         }
     
         /// <summary>

@@ -82,13 +82,14 @@ namespace Framework.Tests
             Program.TypeText("name_input WELCOME2026");
             Program.Tap("btn_use");
             Assert.True(TestGame.RunUntil(() => ClientCount("food_1000") == before + 2, 5f));
+            Assert.True(TestGame.RunUntil(() => TextOf("tips_text") == "Code redeemed: its gift is in your backpack.", 5f));
             lock (Players.sync)
             {
                 Assert.Contains("WELCOME2026", player.redeemedCodes);
             }
             // the same code again gives nothing
             Program.Tap("btn_use");
-            TestGame.RunUntil(() => false, 1f);
+            Assert.True(TestGame.RunUntil(() => TextOf("tips_text") == "This code has already been used.", 5f));
             Assert.Equal(before + 2, ClientCount("food_1000"));
         }
 
@@ -102,7 +103,7 @@ namespace Framework.Tests
             Program.TypeText("name_input NOSUCHCODE");
             Assert.True(use.interactable);
             Program.Tap("btn_use");
-            TestGame.RunUntil(() => false, 1f);
+            Assert.True(TestGame.RunUntil(() => TextOf("tips_text") == "This code is not valid.", 5f));
             lock (Players.sync)
             {
                 Assert.Empty(player.redeemedCodes);
