@@ -152,6 +152,7 @@ namespace Framework.Tests
             Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.userInfo.unionId != 0, 5f));
             GameServer.Player me = ServerPlayer(ANetModulesDataAtlas.userInfo.joyId);
             Assert.Equal(500 - 300, me.money);
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.userInfo.money == 500 - 300, 5f));
             Assert.Equal(me.unionId, ANetModulesDataAtlas.userInfo.unionId);
             Assert.Equal(name, UnionInfo.UserUnion.unionName);
             Assert.Equal(1, UnionInfo.UserUnion.GetUserSelf().rank);
@@ -658,6 +659,28 @@ namespace Framework.Tests
         }
 
         [Fact]
+        public void RaisingAFullScienceFromItsDonationScreenClosesTheWaitingSpinner()
+        {
+            GameServer.Union union = FoundAlliance();
+            lock (GameServer.Players.sync)
+            {
+                union.sciences[0].exp = 250;
+                GameServer.Alliance.PushToMembers(union);
+            }
+            Assert.True(TestGame.RunUntil(() => UnionInfo.UserUnion.scienceList.Count == 1 && UnionInfo.UserUnion.scienceList[0].curExp == 250, 5f));
+            OpenScienceDonation();
+            // the gold donation fills it: the screen offers the level-up
+            Program.Tap("btn_research_3");
+            Assert.True(TestGame.RunUntil(() => Active("panel_lvlUp"), 5f));
+            Program.Tap("panel_lvlUp/btn_upgrade");
+            Assert.True(AUIManager.IsDialogOpen("SpinnerSun"));
+
+            Assert.True(TestGame.RunUntil(() => !AUIManager.IsDialogOpen("allianceScience_donate"), 5f));
+            Assert.Equal(union.sciences[0].id, union.levelUpScience);
+            Assert.False(AUIManager.IsDialogOpen("SpinnerSun"));
+        }
+
+        [Fact]
         public void APlainMemberCannotRaiseAScience()
         {
             GameServer.Union other = OtherAlliance(Unique("Moles"), UniqueShort(), "");
@@ -844,6 +867,10 @@ namespace Framework.Tests
             Transform cell = TestGame.Find("allianceTaskView(Clone)").transform.Find("Panel_city/store_list/Grid/0");
             Assert.True(cell.Find("giftPanel/box1/image_boxopen").gameObject.activeSelf);
             Assert.Equal(had + 1, GameServer.Items.Find(me, "steel_1").count);
+            // the next box, not reached, shows what it holds
+            Program.Tap("box2/btn_box");
+            Assert.True(AUIManager.IsDialogOpen("prizeInfo"));
+            Assert.Equal("x2", TestGame.Find("prize_item_num").GetComponent<Text>().text);
             lock (GameServer.Players.sync)
             {
                 // Taken once; the next box is not reached.

@@ -91,6 +91,7 @@ namespace Framework.Tests
             Program.Tap("btn_recharge");
             Assert.True(AUIManager.IsDialogOpen("rechargeShopView"));
             Assert.Equal("US$ 14.99", TextOf("hot_list/0/btn_buy_2/text_prizenum2"));
+            Assert.Equal("100 gold a day for 30 days", TextOf("hot_list/0/time_get_1"));
             Program.Tap("Toggle_gold");
 
             Assert.False(TestGame.Find("Toggle_hot").GetComponent<Toggle>().isOn);
@@ -156,6 +157,7 @@ namespace Framework.Tests
             Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.blackMarketInfo.blackMarketItemList[0].count == 0, 5f));
 
             Assert.Equal(500 - int.Parse(first.costValue), ServerGold(player));
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.userInfo.money == ServerGold(player), 5f));
             Assert.Equal(before + long.Parse(first.goodsData), ServerCount(player, first.goodsId));
             Assert.True(TestGame.RunUntil(() => !TestGame.Find("list").transform.Find("0/Panel_valueGoods/btn_exchange").GetComponent<Button>().enabled, 5f));
         }
@@ -199,6 +201,7 @@ namespace Framework.Tests
             Program.Tap("btn_refresh");
             Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.blackMarketInfo.blackMarketItemList[0].blackMarketId != firstBefore, 5f));
             Assert.Equal(500 - GameServer.Shop.marketRefreshGold, ServerGold(player));
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.userInfo.money == ServerGold(player), 5f));
 
             lock (Players.sync)
             {
