@@ -3,7 +3,7 @@ using Framework;
 
 /// <summary>
 /// One city of the player as the server sends it (the fields of TransportStructLib.TransCityInfo):
-/// power, queues, resources, buildings and troops.
+/// power (with the power use of its buildings, ANetModulesDataAtlas.electricSysInfo), queues, resources, buildings and troops.
 /// </summary>
 public class CityInfo
 {
@@ -64,6 +64,7 @@ public class CityInfo
         position = reader.ReadInt32();
         allPower = reader.ReadInt32();
         freePower = reader.ReadInt32();
+        ANetModulesDataAtlas.electricSysInfo.ReadFromNet(reader);
         maxBuildQueueCount = reader.ReadInt32();
         maxResearchQueueCount = reader.ReadInt32();
         foodConsuming = reader.ReadInt64();

@@ -345,7 +345,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Mirrors CityInfo.ReadFromNet (the fields of TransCityInfo.DeSerialize).
+        /// Mirrors CityInfo.ReadFromNet (the fields of TransCityInfo.DeSerialize; after the power, the buildings' power use).
         /// </summary>
         public static void WriteCity(ProtocolStream w, City c, long now)
         {
@@ -353,7 +353,8 @@ namespace GameServer
             w.WriteInt64(c.uid);
             w.WriteInt32(c.position);
             w.WriteInt32(c.allPower);
-            w.WriteInt32(c.usedPower);
+            w.WriteInt32(Power.Used(c));
+            Power.WriteBuildings(w, c);
             w.WriteInt32(c.maxBuildQueueCount);
             w.WriteInt32(c.maxResearchQueueCount);
             w.WriteInt64(c.foodConsuming);

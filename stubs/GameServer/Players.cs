@@ -103,6 +103,8 @@ namespace GameServer
         public ResearchState research;
         public WallState wall;
         public ElectricalState electrical;
+        // The share of its power a building draws, in % (Power.cs).
+        public int powerLoad = 100;
         // A resource building (City.cs): when its store began filling (its output since then is collected).
         public bool production;
         public long productionSince;
@@ -125,7 +127,6 @@ namespace GameServer
         public long uid;
         public int position;
         public int allPower;
-        public int usedPower;
         public int maxBuildQueueCount;
         public int maxResearchQueueCount;
         public long foodConsuming;

@@ -67,6 +67,7 @@ namespace GameServer
             { CityRequests.CS_REPAIR_WALL, CityRequests.OnRepairWall },
             { CityRequests.CS_PUT_OUT_FIRE, CityRequests.OnPutOutFire },
             { Nuclear.CS_AUTO_LOADING, Nuclear.OnAutoLoading },
+            { Power.CS_POWER_REGULATE, Power.OnRegulate },
             { Research.CS_RESEARCH, Research.OnResearch },
             { Research.CS_CANCEL_RESEARCH, Research.OnCancel },
             { Troops.CS_TROOP_OPERATION, Troops.OnTroopOperation },

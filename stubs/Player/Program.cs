@@ -2,6 +2,7 @@
 // runs the engine stand-in's loop (UnityEngine.PlayerLoopRunner) and reads typed lines from standard input:
 //   tap NAME          a click on the active object named NAME (Button, Toggle, or its pointer handlers)
 //   type NAME TEXT    types TEXT into the active InputField named NAME (onValueChanged per character, then onEndEdit)
+//                     or, on a Slider, drags its handle to the value TEXT
 //   show              prints the open UI: names, texts and control states of the active objects
 //   wait SECONDS      runs frames for that many simulated seconds
 //   drag DX DY        on the world map: a finger put on the screen's centre, moved DX, DY pixels (right, up), lifted
@@ -397,9 +398,15 @@ public class Program
         string name = space < 0 ? rest : rest.Substring(0, space);
         string text = space < 0 ? "" : rest.Substring(space + 1);
         GameObject go = FindActive(name, typeof(InputField));
+        GameObject sliderObject = go == null ? FindActive(name, typeof(Slider)) : null;
+        if (sliderObject != null)
+        {
+            MoveSlider(sliderObject.GetComponent<Slider>(), name, text);
+            return;
+        }
         if (go == null)
         {
-            Console.WriteLine("no active InputField named " + name);
+            Console.WriteLine("no active InputField or Slider named " + name);
             return;
         }
         InputField field = go.GetComponent<InputField>();
@@ -426,6 +433,24 @@ public class Program
             field.text = typed;
         }
         field.DeactivateInputField();
+    }
+
+    // A Slider's handle dragged to the value (its onValueChanged fires).
+    static void MoveSlider(Slider slider, string name, string text)
+    {
+        float value;
+        if (!slider.IsInteractable())
+        {
+            Console.WriteLine(name + " is not interactable");
+        }
+        else if (float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+        {
+            slider.value = value;
+        }
+        else
+        {
+            Console.WriteLine("a Slider takes a number, e.g. type " + name + " 2");
+        }
     }
 
     // InputField's own validation of a typed character ('\0' = refused).
