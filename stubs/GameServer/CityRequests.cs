@@ -126,6 +126,12 @@ namespace GameServer
                     new BuildingLevelRule(400, "CityCenter", 1, "oil", 600, "metal", 300),
                 }
             },
+            // the ore purifier (OrePurifier.cs)
+            { "OrePurifier", new List<BuildingLevelRule>
+                {
+                    new BuildingLevelRule(60, "CityCenter", 1, "food", 500, "metal", 300),
+                }
+            },
         };
 
         // A locked area of the city (the client's Baseland rows): the command center level it needs and its gold price.
@@ -510,6 +516,10 @@ namespace GameServer
                     b.armyTrain = new ArmyTrainState();
                 }
                 city.buildings.Add(b);
+                if (buildingID == OrePurifier.ID)
+                {
+                    OrePurifier.Place(s, city, b, now);
+                }
                 if (type == 2)
                 {
                     WorkAtOnce(p, city, b, rule, "CREATE", now);
@@ -629,6 +639,11 @@ namespace GameServer
                 // a research under way: the research's speed-up (Research.cs)
                 r.Position = start;
                 Research.OnSpeedUp(s, r);
+                return;
+            }
+            if (b != null && b.gem != null && WorkTimer(b) == null)
+            {
+                OrePurifier.OnSpeedUp(s, city, b);
                 return;
             }
             TimerState timer = b == null ? null : WorkTimer(b);

@@ -304,6 +304,10 @@ namespace GameServer
             {
                 components++;
             }
+            if (b.gem != null)
+            {
+                components++;
+            }
             w.WriteInt32(components);
             if (b.armyTrain != null)
             {
@@ -330,6 +334,11 @@ namespace GameServer
             {
                 w.WriteString16("electrical");
                 Nuclear.WriteElectrical(w, b.electrical);
+            }
+            if (b.gem != null)
+            {
+                w.WriteString16("gem");
+                OrePurifier.WriteGem(w, b, now);
             }
         }
 

@@ -103,6 +103,7 @@ namespace GameServer
         public ResearchState research;
         public WallState wall;
         public ElectricalState electrical;
+        public GemState gem;
         // The share of its power a building draws, in % (Power.cs).
         public int powerLoad = 100;
         // A resource building (City.cs): when its store began filling (its output since then is collected).

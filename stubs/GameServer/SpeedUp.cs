@@ -351,7 +351,7 @@ namespace GameServer
             });
         }
 
-        static void Later(long seconds, System.Action action)
+        public static void Later(long seconds, System.Action action)
         {
             Timer timer = null;
             timer = new Timer((state) =>
