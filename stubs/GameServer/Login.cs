@@ -307,6 +307,10 @@ namespace GameServer
             {
                 components++;
             }
+            if (b.gem != null)
+            {
+                components++;
+            }
             w.WriteInt32(components);
             if (b.armyTrain != null)
             {
@@ -334,6 +338,11 @@ namespace GameServer
                 w.WriteString16("electrical");
                 Nuclear.WriteElectrical(w, b.electrical);
             }
+            if (b.gem != null)
+            {
+                w.WriteString16("gem");
+                OrePurifier.WriteGem(w, b, now);
+            }
         }
 
         /// <summary>
@@ -348,7 +357,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Mirrors CityInfo.ReadFromNet (the fields of TransCityInfo.DeSerialize).
+        /// Mirrors CityInfo.ReadFromNet (the fields of TransCityInfo.DeSerialize; after the power, the buildings' power use).
         /// </summary>
         public static void WriteCity(ProtocolStream w, City c, long now)
         {
@@ -356,7 +365,8 @@ namespace GameServer
             w.WriteInt64(c.uid);
             w.WriteInt32(c.position);
             w.WriteInt32(c.allPower);
-            w.WriteInt32(c.usedPower);
+            w.WriteInt32(Power.Used(c));
+            Power.WriteBuildings(w, c);
             w.WriteInt32(c.maxBuildQueueCount);
             w.WriteInt32(c.maxResearchQueueCount);
             w.WriteInt64(c.foodConsuming);
