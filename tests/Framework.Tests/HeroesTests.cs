@@ -189,14 +189,15 @@ namespace Framework.Tests
             Assert.Equal("0", TestGame.Find("num_beforeLv").GetComponent<Text>().text);
 
             Program.Tap("btn_learn");
-            Assert.True(TestGame.RunUntil(() => Level("heroSkill_army_1") == 1, 5f));
-            Assert.Equal("1", TestGame.Find("num_beforeLv").GetComponent<Text>().text);
+            // the screen shows the new level once it has handled the answer (a frame after the data)
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("num_beforeLv").GetComponent<Text>().text == "1", 5f));
+            Assert.Equal(1, Level("heroSkill_army_1"));
             Program.Tap("btn_learn");
-            Assert.True(TestGame.RunUntil(() => Level("heroSkill_army_1") == 2, 5f));
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("num_skillType_fight").GetComponent<Text>().text == "2", 5f));
 
+            Assert.Equal(2, Level("heroSkill_army_1"));
             Assert.Equal(1, ANetModulesDataAtlas.userInfo.leftSkillPoints);
             Assert.Equal("1", TestGame.Find("num_skillPoint").GetComponent<Text>().text);
-            Assert.Equal("2", TestGame.Find("num_skillType_fight").GetComponent<Text>().text);
             Assert.Equal(2, ServerPlayer().roleSkills["heroSkill_army_1"]);
             Assert.Equal(1, ServerPlayer().skillPoints);
         }
@@ -232,9 +233,9 @@ namespace Framework.Tests
             Assert.True(TestGame.RunUntil(() => !AUIManager.IsDialogOpen("heroSkill_learning"), 5f));
 
             Program.Tap("btn_reset_develop");
-            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.userInfo.leftSkillPoints == 3, 5f));
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("num_skillType_develop").GetComponent<Text>().text == "0", 5f));
+            Assert.Equal(3, ANetModulesDataAtlas.userInfo.leftSkillPoints);
             Assert.Equal(0, Level("heroSkill_city_1"));
-            Assert.Equal("0", TestGame.Find("num_skillType_develop").GetComponent<Text>().text);
             Assert.Equal(3, ServerPlayer().skillPoints);
             Assert.Empty(ServerPlayer().roleSkills);
         }
