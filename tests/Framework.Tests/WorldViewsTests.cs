@@ -209,6 +209,8 @@ namespace Framework.Tests
             Program.Tap("list_enemy/Grid/0/Panel_toggle/cell_toggle");
             Program.Tap("Btn_delect");
             Assert.True(TestGame.RunUntil(() => !FavoriteCoordinate.favoriteCoordinateDic.ContainsKey(position), 5f));
+            // the tab never shown is not filled before its adapter is enabled (that fill threw, left unfinished)
+            Assert.False(ViewMyFavoriteCoordinatesLogic.Instance.listViewFriend.fillDataRuning);
             Program.Tap("CoordinateListView(Clone)/btn_close");
             Assert.True(TestGame.RunUntil(() => !AUIManager.IsDialogOpen("CoordinateListView"), 5f));
         }

@@ -16,8 +16,9 @@ namespace Framework
         private bool isLoading = false;
         private ScrollRect scrollRect;
 
-        void Start()
+        protected override void Start()
         {
+            base.Start();
             scrollRect = transform.parent != null ? transform.parent.GetComponent<ScrollRect>() : null;
             if (scrollRect != null)
             {

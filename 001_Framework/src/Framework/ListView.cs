@@ -29,6 +29,8 @@ namespace Framework
         protected List<float> cellOffsets = new List<float>();
 
         private bool isInitialized = false;
+        private bool started = false;
+        private bool adapterSetWhileHidden = false;
         private bool hasStartPosition = false;
         private Vector3 startPosition;
 
@@ -55,6 +57,7 @@ namespace Framework
             {
                 _adapter = value;
                 isInitialized = false;
+                adapterSetWhileHidden = !gameObject.activeInHierarchy;
                 if (_adapter != null)
                 {
                     SetAdapterOwner(_adapter);
@@ -72,9 +75,18 @@ namespace Framework
             adapter.listview = this;
         }
 
+        /// <summary>
+        /// 隐藏时设的适配器常是后加到列表节点上的组件，首次显示时它的OnEnable在列表之后：这时列表到Start才填充
+        /// </summary>
+        protected virtual void Start()
+        {
+            started = true;
+            OnEnable();
+        }
+
         protected virtual void OnEnable()
         {
-            if (_adapter != null && !isInitialized)
+            if (_adapter != null && !isInitialized && (started || !adapterSetWhileHidden))
             {
                 SetAdapterOwner(_adapter);
                 _adapter.Initialize();
@@ -111,7 +123,10 @@ namespace Framework
         {
             if (!hasStartPosition)
             {
-                Initialize(onComplete);
+                if (gameObject.activeInHierarchy)
+                {
+                    Initialize(onComplete);
+                }
                 return;
             }
             FillData();
