@@ -409,11 +409,11 @@ public class ViewHUDLogic : UIViewDataBind
     }
 
     /// <summary>
-    /// 摄像机中心（世界坐标）所在的格子与离主城的距离
+    /// 摄像机中心（世界坐标）所对的格子与离主城的距离：摄像机移向格子的世界坐标（Tile2World，菱形的上顶点），下移半格再取格子
     /// </summary>
     public void UpdateCameraPosition(Vector2 cameraCenter)
     {
-        Vector2 tile = MapTool.World2Tile(cameraCenter);
+        Vector2 tile = MapTool.World2Tile(cameraCenter + new Vector2(0f, -(float)MapTool.tileHeight / 2f));
         SetCoordinate(tile);
         if (distanceText != null && AWorldMapLogic.instance != null && AWorldMapLogic.instance.myMainCastle != null)
         {

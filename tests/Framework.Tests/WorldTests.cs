@@ -56,7 +56,7 @@ namespace Framework.Tests
             Assert.True(TestGame.RunUntil(() => !AWorldMapLogic.cameraIsMoving, 5f));
             Vector2 city = MyCityTile();
             string coordinate = TestGame.Find("coordinate_text").GetComponent<Text>().text;
-            Assert.StartsWith("X:" + (int)city.x + " ", coordinate);
+            Assert.Equal("X:" + (int)city.x + " Y:" + (int)city.y, coordinate);
 
             Program.Tap("btn_city");
             Assert.True(TestGame.RunUntil(() => ASceneManager.Instance.isInCity, 5f));
@@ -206,7 +206,7 @@ namespace Framework.Tests
             Vector2 before = MapTool.World2Tile(AWorldMapLogic.instance.GetCameraCenterPos());
             float x = camera.position.x;
             string coordinate = TestGame.Find("coordinate_text").GetComponent<Text>().text;
-            Program.WorldGesture("drag", "300 0");
+            Program.WorldGesture("drag", "600 0");
             Assert.NotEqual(coordinate, TestGame.Find("coordinate_text").GetComponent<Text>().text);
             Program.RunFrames(40);
             Vector2 after = MapTool.World2Tile(AWorldMapLogic.instance.GetCameraCenterPos());
@@ -347,7 +347,7 @@ namespace Framework.Tests
             Program.WorldGesture("taptile", (int)city.x + " " + (int)city.y);
             Assert.True(TestGame.RunUntil(() => !Framework.AUIManager.IsDialogOpen("modulesDialogWorld"), 5f));
             string coordinate = TestGame.Find("coordinate_text").GetComponent<Text>().text;
-            Program.WorldGesture("drag", "300 0");
+            Program.WorldGesture("drag", "600 0");
             Assert.NotEqual(coordinate, TestGame.Find("coordinate_text").GetComponent<Text>().text);
         }
 

@@ -229,7 +229,7 @@ namespace Framework.Tests
             Program.Tap("btn_go");
             Assert.True(TestGame.RunUntil(() => !AUIManager.IsDialogOpen("coordinateInfo"), 5f));
             Assert.True(TestGame.RunUntil(() => !AWorldMapLogic.cameraIsMoving && TestGame.Find("coordinate_text") != null, 5f));
-            Assert.StartsWith("X:250 Y:3", TestGame.Find("coordinate_text").GetComponent<Text>().text);
+            Assert.Equal("X:250 Y:310", TestGame.Find("coordinate_text").GetComponent<Text>().text);
             Vector2 center = MapTool.World2Tile((Vector2)AWorldMapLogic.instance.GetCameraCenterPos());
             Assert.True(Vector2.Distance(center, new Vector2(250, 310)) < 3f);
         }
