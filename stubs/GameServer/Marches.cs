@@ -187,10 +187,10 @@ namespace GameServer
             Radar.OnMarchMoved(p, left, to);
         }
 
-        // A march going out turns home from where it is; the troop group is on its way back.
+        // A march going out turns home from where it is; the troop group is on its way back. It does not end (no
+        // SC_MARCH_ENDED): the client would drop the troop's timer, named by the march's id, after taking the return's.
         static void Back(Session s, Player p, MarchState march, int from)
         {
-            s.Push(SC_MARCH_ENDED, w => w.WriteInt64(march.id));
             Begin(s, p, march, from, p.cities[0].position, "BACKCITY");
             TroopGroupState troop = p.troops.Find(t => t.troopId == march.troopId);
             troop.state = 2;

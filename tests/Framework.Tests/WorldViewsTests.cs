@@ -109,6 +109,8 @@ namespace Framework.Tests
             // it arrives and turns home
             Assert.True(TestGame.RunUntil(() => Troop(1).State == TroopState.GoBack, 8f));
             Assert.Equal(MapTool.Coordinate2Position(city), WorldExpeditionTroop.myExpeditionTroopList[0].targetPosition);
+            // the HUD counts the way back down too
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("HUD(Clone)").transform.Find("march_list/0/event_time_1").GetComponent<Text>().text != "", 3f));
             Assert.True(TestGame.RunUntil(() => Troop(1).State == TroopState.Free && WorldExpeditionTroop.myExpeditionTroopList.Count == 0, 8f));
             Assert.Null(WorldExpeditionLine.GetPathWithKey(march.troopDataBaseId));
             Assert.Null(TestGame.Find("HUD(Clone)").transform.Find("march_list/0"));
