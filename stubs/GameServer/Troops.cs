@@ -262,7 +262,8 @@ namespace GameServer
             w.WriteByte(troop.state);
             w.WriteInt32(0);
             w.WriteInt32(count);
-            w.WriteInt32(0);
+            // every march goes one tile in Marches.secondsPerTile
+            w.WriteInt32((int)(1 / Marches.secondsPerTile));
             w.WriteInt32(0);
             for (int i = 0; i < 3; i++)
             {
