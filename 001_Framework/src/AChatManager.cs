@@ -64,6 +64,19 @@ public static class AChatManager
 
     static byte robResult;
 
+    /// <summary>
+    /// 回到登录：上一个帐号的聊天、群与邮件不再留着
+    /// </summary>
+    public static void Clear()
+    {
+        WorldChatInfo.chatMsgs.Clear();
+        UnionChatInfo.chatMsgs.Clear();
+        GroupChatInfo.chatMsgs.Clear();
+        ReportInfo.chatMsgs.Clear();
+        chatGroup.groupsInfo.Clear();
+        IsHasBattleReport = false;
+    }
+
     #region 聊天
 
     /// <summary>

@@ -73,6 +73,13 @@ public class Global : MonoBehaviour
             ASceneManager.Instance.Switch2CityFull(null);
         }
         AUIManager.CloseAllDialogs();
+        // 上一个帐号的引导（遮罩、箭头）、聊天与邮件、好友、联盟、绑定的帐号与认证
+        TaskGuide.Instance.ClearTaskStep();
+        AChatManager.Clear();
+        FriendBase.Clear();
+        UnionInfo.ClearAllData();
+        ExternalAccount.Clear();
+        Verification.Clear();
         OpenLogin();
     }
 }

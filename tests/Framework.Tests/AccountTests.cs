@@ -306,12 +306,15 @@ namespace Framework.Tests
             Program.Tap("btn_world");
             Assert.True(TestGame.RunUntil(() => AWorldMapLogic.instance.myMainCastle != null, 10f));
             Vector2 firstCity = AWorldMapLogic.instance.myMainCastle.tilePos;
+            Assert.NotEmpty(AChatManager.ReportInfo.chatMsgs);
             Input.keysDown.Add(KeyCode.F5);
             Program.RunFrames(1);
             ClickDebugButton("命令");
             ClickDebugButton("返回登录");
             Program.RunFrames(2);
             Assert.True(AUIManager.IsDialogOpen("login"));
+            // the first account's mail goes with it
+            Assert.Empty(AChatManager.ReportInfo.chatMsgs);
             Assert.True(ASceneManager.Instance.isInCity);
             Assert.Empty(AWorldMapLogic.instance.tileInfoDic);
 
