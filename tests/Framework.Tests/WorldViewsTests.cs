@@ -109,6 +109,8 @@ namespace Framework.Tests
             // it arrives and turns home
             Assert.True(TestGame.RunUntil(() => Troop(1).State == TroopState.GoBack, 8f));
             Assert.Equal(MapTool.Coordinate2Position(city), WorldExpeditionTroop.myExpeditionTroopList[0].targetPosition);
+            // the HUD counts the way back down too
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("HUD(Clone)").transform.Find("march_list/0/event_time_1").GetComponent<Text>().text != "", 3f));
             Assert.True(TestGame.RunUntil(() => Troop(1).State == TroopState.Free && WorldExpeditionTroop.myExpeditionTroopList.Count == 0, 8f));
             Assert.Null(WorldExpeditionLine.GetPathWithKey(march.troopDataBaseId));
             Assert.Null(TestGame.Find("HUD(Clone)").transform.Find("march_list/0"));
@@ -209,6 +211,8 @@ namespace Framework.Tests
             Program.Tap("list_enemy/Grid/0/Panel_toggle/cell_toggle");
             Program.Tap("Btn_delect");
             Assert.True(TestGame.RunUntil(() => !FavoriteCoordinate.favoriteCoordinateDic.ContainsKey(position), 5f));
+            // the tab never shown is not filled before its adapter is enabled (that fill threw, left unfinished)
+            Assert.False(ViewMyFavoriteCoordinatesLogic.Instance.listViewFriend.fillDataRuning);
             Program.Tap("CoordinateListView(Clone)/btn_close");
             Assert.True(TestGame.RunUntil(() => !AUIManager.IsDialogOpen("CoordinateListView"), 5f));
         }
@@ -227,7 +231,7 @@ namespace Framework.Tests
             Program.Tap("btn_go");
             Assert.True(TestGame.RunUntil(() => !AUIManager.IsDialogOpen("coordinateInfo"), 5f));
             Assert.True(TestGame.RunUntil(() => !AWorldMapLogic.cameraIsMoving && TestGame.Find("coordinate_text") != null, 5f));
-            Assert.StartsWith("X:250 Y:3", TestGame.Find("coordinate_text").GetComponent<Text>().text);
+            Assert.Equal("X:250 Y:310", TestGame.Find("coordinate_text").GetComponent<Text>().text);
             Vector2 center = MapTool.World2Tile((Vector2)AWorldMapLogic.instance.GetCameraCenterPos());
             Assert.True(Vector2.Distance(center, new Vector2(250, 310)) < 3f);
         }
