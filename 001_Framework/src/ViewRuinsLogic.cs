@@ -446,6 +446,16 @@ public class ViewRuinsLogic : UIViewDataBind
     }
 
     public static bool isDataGot = false;//判断是否获取到了全新数据
+
+    //副本数据推送：一个遗迹类型的副本
+    [NetAttribute(1, 0, 10240)]
+    public static void ReadRoleCopy(NetStream reader)
+    {
+        RoleRelic roleRelic = new RoleRelic();
+        roleRelic.ReadFromNet(reader);
+        ANetModulesDataAtlas.roleCopys[roleRelic.type] = roleRelic;
+    }
+
     public static void ClearRuins()
     {
         ANetModulesDataAtlas.roleCopys = new Dictionary<int, RoleRelic>();

@@ -75,6 +75,7 @@ namespace GameServer
             Shop.PushChargesShop(session);
             Chat.OnLogin(session);
             Events.AfterLogin(session, player);
+            Ruins.PushCopy(session, player);
         }
 
         /// <summary>

@@ -188,7 +188,7 @@ namespace GameServer
         }
 
         // A march going out turns home from where it is; the troop group is on its way back.
-        static void Back(Session s, Player p, MarchState march, int from)
+        public static void Back(Session s, Player p, MarchState march, int from)
         {
             s.Push(SC_MARCH_ENDED, w => w.WriteInt64(march.id));
             Begin(s, p, march, from, p.cities[0].position, "BACKCITY");
@@ -208,6 +208,10 @@ namespace GameServer
                 }
                 Program.Log("march " + march.id + " arrived at " + march.target);
                 Reports.Arrived(p, march, type == "GOTOFIGHT");
+                if (Ruins.Arrived(s, p, march, type == "GOTOFIGHT"))
+                {
+                    return;
+                }
                 if (type == "GOTOFIGHT")
                 {
                     int target = march.target;

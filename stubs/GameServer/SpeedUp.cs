@@ -165,6 +165,11 @@ namespace GameServer
                 UseBuffProp(s, id, count, isUseGold, buff);
                 return;
             }
+            if (id == Ruins.RESET_ITEM)
+            {
+                Ruins.OnResetItem(s, count, target);
+                return;
+            }
             if (Nuclear.fuels.ContainsKey(id))
             {
                 Nuclear.OnUseFuel(s, id, count, isUseGold, target);

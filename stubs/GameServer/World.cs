@@ -248,11 +248,12 @@ namespace GameServer
                         }
                     }
                 }
+                List<int> ruins = Ruins.In(centerX, centerY, radiusX, radiusY);
                 long now = Players.Now();
                 s.Reply(CS_VISIBLE_OBJECTS, w =>
                 {
                     w.WriteByte(0);
-                    w.WriteInt32(cities.Count + monsterPositions.Count + fieldPositions.Count + held.Count);
+                    w.WriteInt32(cities.Count + monsterPositions.Count + fieldPositions.Count + held.Count + ruins.Count);
                     for (int i = 0; i < cities.Count; i++)
                     {
                         w.WriteInt32(cities[i].position);
@@ -289,6 +290,10 @@ namespace GameServer
                         w.WriteInt64(o.id);
                         w.WriteInt32(o.type);
                         WriteObject(w, me, o, now);
+                    }
+                    foreach (int position in ruins)
+                    {
+                        Ruins.Write(w, position, now);
                     }
                 });
             }
