@@ -189,7 +189,7 @@ namespace GameServer
 
         // A march going out turns home from where it is; the troop group is on its way back. It does not end (no
         // SC_MARCH_ENDED): the client would drop the troop's timer, named by the march's id, after taking the return's.
-        static void Back(Session s, Player p, MarchState march, int from)
+        public static void Back(Session s, Player p, MarchState march, int from)
         {
             Begin(s, p, march, from, p.cities[0].position, "BACKCITY");
             TroopGroupState troop = p.troops.Find(t => t.troopId == march.troopId);
@@ -208,6 +208,10 @@ namespace GameServer
                 }
                 Program.Log("march " + march.id + " arrived at " + march.target);
                 Reports.Arrived(p, march, type == "GOTOFIGHT");
+                if (Ruins.Arrived(s, p, march, type == "GOTOFIGHT"))
+                {
+                    return;
+                }
                 if (type == "GOTOFIGHT")
                 {
                     int target = march.target;
