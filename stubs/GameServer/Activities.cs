@@ -39,7 +39,7 @@ namespace GameServer
         public const int pointsPerCity = 100;
         public static Dictionary<int, int[]> raceGoals = new Dictionary<int, int[]>
         {
-            { scoreRushId, new int[] { 20, 60, 150 } },
+            { scoreRushId, new int[] { 20, 100, 150 } },
             { unionRaceId, new int[] { 50, 150, 400 } },
             { unionCitiesId, new int[] { 100 } },
         };

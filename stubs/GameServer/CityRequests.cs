@@ -373,7 +373,7 @@ namespace GameServer
                     {
                         changed = true;
                     }
-                    if (Nuclear.Update(city, b, now))
+                    if (Nuclear.Update(city, b, now) || Hospital.Update(p, city, b, now))
                     {
                         changed = true;
                     }
@@ -629,6 +629,11 @@ namespace GameServer
                 // a research under way: the research's speed-up (Research.cs)
                 r.Position = start;
                 Research.OnSpeedUp(s, r);
+                return;
+            }
+            if (b != null && b.cure != null && b.cure.state == 1)
+            {
+                Hospital.OnSpeedUp(s, city, b, type);
                 return;
             }
             TimerState timer = b == null ? null : WorkTimer(b);

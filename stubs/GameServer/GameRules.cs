@@ -36,6 +36,8 @@ namespace GameServer
             new string[] { "TechCenter", "5" },
             new string[] { "Fence", "7" },
             new string[] { "NuclearReactor", "8" },
+            new string[] { "Hospital", "9" },
+            new string[] { "Repairer", "10" },
         };
 
         // Feature switches (GameSwitch): key, on or off, order.
@@ -87,7 +89,8 @@ namespace GameServer
         public static int extraAssistanceCount = 1;
         public static int extraAssistanceEffect = 10;
         public static string cureResourceRate = "0.5";
-        public static string cureTimeRate = "0.5";
+        // healing takes 60 times the soldiers' conscription time (Troops.consSeconds, 1 s): long enough to speed it up
+        public static string cureTimeRate = "60";
         public static string soldierPromoteResources = "1";
         public static string soldierPromoteTimes = "1";
         // The gold price of missing resources: RES_RANGE_n (amount up to), RES_MIN_n (gold at least), RES_RATE_n (gold per unit).

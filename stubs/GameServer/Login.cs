@@ -304,6 +304,10 @@ namespace GameServer
             {
                 components++;
             }
+            if (b.cure != null)
+            {
+                components++;
+            }
             w.WriteInt32(components);
             if (b.armyTrain != null)
             {
@@ -330,6 +334,11 @@ namespace GameServer
             {
                 w.WriteString16("electrical");
                 Nuclear.WriteElectrical(w, b.electrical);
+            }
+            if (b.cure != null)
+            {
+                w.WriteString16("cure");
+                Hospital.WriteCure(w, b.cure);
             }
         }
 

@@ -103,6 +103,7 @@ namespace GameServer
         public ResearchState research;
         public WallState wall;
         public ElectricalState electrical;
+        public CureState cure;
         // A resource building (City.cs): when its store began filling (its output since then is collected).
         public bool production;
         public long productionSince;
@@ -452,6 +453,11 @@ namespace GameServer
                 {
                     // idle until nuclear fuel burns (Nuclear.cs)
                     building.electrical = new ElectricalState();
+                }
+                if (building.buildingID == "Hospital" || building.buildingID == "Repairer")
+                {
+                    // heals the wounded (Hospital.cs)
+                    building.cure = new CureState();
                 }
                 if (building.buildingID == "Fence")
                 {

@@ -86,7 +86,8 @@ namespace GameServer
         }
 
         // The troop against the monster: each side loses half the other's soldiers (at most all its own); the side with
-        // more soldiers wins (as many: a draw). The player's losses leave its cards and the city's defending armies.
+        // more soldiers wins (as many: a draw). The player's losses leave its cards and the city's defending armies; some
+        // of them are wounded (Hospital.Wound). The city is pushed.
         static void Fight(Player p, MarchState march, string monster, int level)
         {
             int mine = Soldiers(p, march.troopId);
@@ -112,6 +113,7 @@ namespace GameServer
                         army.count = Math.Max(0, army.count - dead);
                     }
                 }
+                Hospital.Wound(p.cities[0], card.id, dead);
             }
             Union union = p.unionId != 0 ? Alliance.Find(p.unionId) : null;
             string attacker = "{\"uid\":" + p.id + ",\"n\":" + Quote(p.name) + ",\"uN\":" + Quote(union != null ? union.name : "")
@@ -125,6 +127,7 @@ namespace GameServer
             if (s != null)
             {
                 Troops.PushCards(s, cards);
+                Research.PushCity(s, p, p.cities[0], Players.Now());
             }
         }
 

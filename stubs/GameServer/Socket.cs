@@ -72,6 +72,7 @@ namespace GameServer
             { Troops.CS_TROOP_OPERATION, Troops.OnTroopOperation },
             { Troops.CS_CONSCRIPTION, Troops.OnConscription },
             { Troops.CS_ARMY_FIRE, Troops.OnArmyFire },
+            { Hospital.CS_CURE, Hospital.OnCure },
             { Troops.CS_SOLDIER_UPGRADE_SPEEDUP, Troops.OnSoldierUpgradeSpeedUp },
             { Troops.CS_ADVANCE_CARD, Troops.OnAdvanceCard },
             { Troops.CS_SKILL_OPERATION, Troops.OnSkillOperation },

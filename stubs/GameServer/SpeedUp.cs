@@ -1,6 +1,6 @@
 // Part of the game's server stand-in: the speed-up props. Request 13 (use an item, answered by
 // ViewGeneraUseLogic.ItemUseHandler) with a speed-up prop and a building as its target: the building's running timer
-// (build, upgrade, removal or research) loses the prop's seconds x count; work whose time is up ends at once.
+// (build, upgrade, removal, research or healing) loses the prop's seconds x count; work whose time is up ends at once.
 // A buff prop (the client's Citybuff rows: its buff is the hero's city skill of that id) puts the buff into effect as
 // the skill's use from the HUD does (Heroes.OnSkillUse). A nuclear fuel goes to Nuclear.OnUseFuel, any other item to Items.OnUse.
 // Also request 321 (a commander's details, answered by UnionInfo.GetOtherPlayerDetail): the statistics of the
@@ -32,6 +32,7 @@ namespace GameServer
         {
             { "261", new PropRule(300, "CREATE", "LEVEL", "REMOVE") },
             { "267", new PropRule(600, GameRules.researchQueueType) },
+            { "263", new PropRule(300, Hospital.CURE) },
         };
 
         // The buff props: item id -> the buff (a city skill of the hero) and the seconds it lasts.
@@ -46,6 +47,7 @@ namespace GameServer
             new string[] { "261", "5" },
             new string[] { "267", "3" },
             new string[] { "buff_harvest", "1" },
+            new string[] { "263", "3" },
         };
 
         public const int CS_OTHER_PLAYER_DETAIL = 321;

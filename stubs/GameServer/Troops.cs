@@ -155,7 +155,7 @@ namespace GameServer
         /// <summary>
         /// The city's armies of a kind in a state (made when missing and make is set).
         /// </summary>
-        static Army CityArmy(City city, string id, byte state, bool make)
+        public static Army CityArmy(City city, string id, byte state, bool make)
         {
             List<Army> list;
             if (!city.armies.TryGetValue(id, out list))

@@ -738,7 +738,7 @@ namespace Framework.Tests
             long before = ClientCount("food_1000");
             long oil = ClientCount("oil_1000");
             OpenActivity(2, "activityPersonalRace");
-            // the city's buildings give the points (10 a level): the first goal (20) is reached, the second (60) not
+            // the city's buildings give the points (10 a level): the first goal (20) is reached, the second (100) not
             Assert.True(TestGame.RunUntil(() => TextOf("num_mypoint") == Activities.RaceScore(player).ToString(), 5f));
             Assert.NotNull(TestGame.Find("panel_noreach"));
             Program.Tap("panel_btnget/btnget");
