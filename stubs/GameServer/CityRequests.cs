@@ -382,7 +382,7 @@ namespace GameServer
                     {
                         changed = true;
                     }
-                    if (Nuclear.Update(city, b, now))
+                    if (Nuclear.Update(city, b, now) || Hospital.Update(p, city, b, now))
                     {
                         changed = true;
                     }
@@ -673,6 +673,11 @@ namespace GameServer
             if (b != null && b.gem != null && WorkTimer(b) == null)
             {
                 OrePurifier.OnSpeedUp(s, city, b);
+                return;
+            }
+            if (b != null && b.cure != null && b.cure.state == 1)
+            {
+                Hospital.OnSpeedUp(s, city, b, type);
                 return;
             }
             TimerState timer = b == null ? null : WorkTimer(b);

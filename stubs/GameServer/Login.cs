@@ -312,6 +312,10 @@ namespace GameServer
             {
                 components++;
             }
+            if (b.cure != null)
+            {
+                components++;
+            }
             w.WriteInt32(components);
             if (b.armyTrain != null)
             {
@@ -343,6 +347,11 @@ namespace GameServer
             {
                 w.WriteString16("gem");
                 OrePurifier.WriteGem(w, b, now);
+            }
+            if (b.cure != null)
+            {
+                w.WriteString16("cure");
+                Hospital.WriteCure(w, b.cure);
             }
         }
 

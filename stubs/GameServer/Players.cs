@@ -106,6 +106,7 @@ namespace GameServer
         public GemState gem;
         // The share of its power a building draws, in % (Power.cs).
         public int powerLoad = 100;
+        public CureState cure;
         // A resource building (City.cs): when its store began filling (its output since then is collected).
         public bool production;
         public long productionSince;
@@ -455,6 +456,11 @@ namespace GameServer
                 {
                     // idle until nuclear fuel burns (Nuclear.cs)
                     building.electrical = new ElectricalState();
+                }
+                if (building.buildingID == "Hospital" || building.buildingID == "Repairer")
+                {
+                    // heals the wounded (Hospital.cs)
+                    building.cure = new CureState();
                 }
                 if (building.buildingID == "Fence")
                 {
