@@ -11,4 +11,13 @@ public static partial class ACustomExpression
         ViewConfirmExpeditionLogic.Expedition();
         return 0;
     }
+
+    /// <summary>
+    /// 当前地块上是否有我的部队（驻留采集等）：ExistMyTroops()
+    /// </summary>
+    public static object ExistMyTroops(object[] args)
+    {
+        ProtoExpression.CheckArgCount("ExistMyTroops", args);
+        return ANetModulesDataAtlas.currentWorldObject.ExistMyTroops;
+    }
 }

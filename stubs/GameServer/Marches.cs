@@ -1,6 +1,7 @@
 // Part of the game's server stand-in: marches on the world map. A troop group goes from the player's city to a tile
 // (16, ViewConfirmExpeditionLogic.RequestOccupy), arrives and comes back home; a march is called back on the way (41,
-// AWorldMapLogic.RetreatTroopsRequest); a march that reaches a resource field takes it (World.Hold). Pushes: the player's marches (SC_MY_MARCHES, read by
+// AWorldMapLogic.RetreatTroopsRequest); a march that reaches a resource field takes it (World.Hold) and stays there
+// gathering (Gathering). Pushes: the player's marches (SC_MY_MARCHES, read by
 // WorldExpeditionTroop.ReadMyInfluencedExpeditionTroops), a march that ended (SC_MARCH_ENDED) and the troop's state (10116).
 using System;
 using System.Collections.Generic;
@@ -137,6 +138,11 @@ namespace GameServer
             {
                 Player p = s.player;
                 MarchState march = Of(p).Find(m => m.id == id);
+                if (march != null && march.type == Gathering.STAY)
+                {
+                    Gathering.Leave(s, p, march);
+                    return;
+                }
                 if (march == null || march.type != "GOTOFIGHT")
                 {
                     return;
@@ -188,7 +194,7 @@ namespace GameServer
         }
 
         // A march going out turns home from where it is; the troop group is on its way back.
-        static void Back(Session s, Player p, MarchState march, int from)
+        public static void Back(Session s, Player p, MarchState march, int from)
         {
             s.Push(SC_MARCH_ENDED, w => w.WriteInt64(march.id));
             Begin(s, p, march, from, p.cities[0].position, "BACKCITY");
@@ -211,8 +217,11 @@ namespace GameServer
                 if (type == "GOTOFIGHT")
                 {
                     int target = march.target;
-                    Back(s, p, march, target);
                     Take(s, p, target);
+                    if (!Gathering.Stay(s, p, march))
+                    {
+                        Back(s, p, march, target);
+                    }
                     return;
                 }
                 s.Push(SC_MARCH_ENDED, w => w.WriteInt64(march.id));
@@ -250,7 +259,7 @@ namespace GameServer
         /// </summary>
         public static void PushMarches(Session s, Player p)
         {
-            List<MarchState> list = new List<MarchState>(Of(p));
+            List<MarchState> list = Of(p).FindAll(m => m.type != Gathering.STAY);
             List<Player> owners = list.ConvertAll(m => p);
             Radar.AddIncoming(p, list, owners);
             long now = Players.Now();

@@ -21,7 +21,7 @@ namespace GameServer
         // what one soldier carries home from a field (at most what the field holds)
         public static int loadPerSoldier = 20;
 
-        class Load
+        public class Load
         {
             public string field;
             public int level;
@@ -30,7 +30,7 @@ namespace GameServer
         }
 
         // the loads of the marches on their way home (march id -> load)
-        static Dictionary<long, Load> loads = new Dictionary<long, Load>();
+        public static Dictionary<long, Load> loads = new Dictionary<long, Load>();
 
         /// <summary>
         /// A march arrived (Marches.Arrive): out at a monster, a battle; out at a resource field, a load gathered;

@@ -295,7 +295,7 @@ namespace GameServer
         }
 
         // the object's data as its class's ReadFromNet reads it
-        static void WriteObject(ProtocolStream w, Player me, WorldObject o, long now)
+        public static void WriteObject(ProtocolStream w, Player me, WorldObject o, long now)
         {
             Player owner = Players.FindPlayer(o.ownerId);
             if (o.type == TYPE_RESOURCE)
@@ -349,7 +349,7 @@ namespace GameServer
             }
         }
 
-        // WorldResourceField.ReadFromNet: covered, troops (none), whose, monster (none), its row, protected, garrisoned,
+        // WorldResourceField.ReadFromNet: covered, troops (Gathering's), whose, monster (none), its row, protected, garrisoned,
         // being given up (its timer), collections (none)
         static void WriteField(ProtocolStream w, Player me, WorldObject o, string key, long now)
         {
@@ -360,7 +360,7 @@ namespace GameServer
                 belong = (byte)(owner.id == me.id ? 1 : owner.unionId != 0 && owner.unionId == me.unionId ? 2 : 3);
             }
             w.WriteByte(0);
-            w.WriteInt32(0);
+            Gathering.WriteTroops(w, o, now);
             w.WriteByte(belong);
             w.WriteByte(0);
             w.WriteString16(key);
@@ -552,7 +552,7 @@ namespace GameServer
             }
         }
 
-        static List<WorldObject> MyFields(Player me)
+        public static List<WorldObject> MyFields(Player me)
         {
             List<WorldObject> fields = new List<WorldObject>();
             foreach (WorldObject o in objects.ToArray())
@@ -639,6 +639,7 @@ namespace GameServer
                     w.WriteInt32(0);
                     w.WriteInt32(0);
                 });
+                Gathering.PushTiles(s, me);
             }
         }
 

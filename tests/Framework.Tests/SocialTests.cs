@@ -673,8 +673,18 @@ namespace Framework.Tests
             string kind = row.Substring(0, row.IndexOf("_lv"));
             long had = me.cities[0].resources[kind];
             int load = me.cards[0].count * GameServer.Reports.loadPerSoldier;
-            March(home, field, ViewConfirmExpeditionLogic.ExpeditionType.Expedition_Other);
-            Assert.True(TestGame.RunUntil(() => Report(8) != null, 20f));
+            // the troop stays on the field until its load is full (here in a second), then comes home by itself
+            int perSecond = GameServer.Gathering.perSecond;
+            GameServer.Gathering.perSecond = load;
+            try
+            {
+                March(home, field, ViewConfirmExpeditionLogic.ExpeditionType.Expedition_Other);
+                Assert.True(TestGame.RunUntil(() => Report(8) != null, 20f));
+            }
+            finally
+            {
+                GameServer.Gathering.perSecond = perSecond;
+            }
             Assert.Equal(had + load, me.cities[0].resources[kind]);
 
             Program.Tap("btn_mail");

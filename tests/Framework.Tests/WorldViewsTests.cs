@@ -255,8 +255,8 @@ namespace Framework.Tests
             Program.Tap("0/troops/btn_click");
             Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("enemyInfo"), 5f));
             Program.Tap("Btn1");
-            // on arrival it is mine (the map around it, loaded again, says so)
-            Assert.True(TestGame.RunUntil(() => Troop(1).State == TroopState.GoBack, 12f));
+            // on arrival it is mine (the map around it, loaded again, says so), and the troop stays there gathering
+            Assert.True(TestGame.RunUntil(() => Troop(1).State == TroopState.Collect, 12f));
             AWorldMapLogic.instance.RequestVisibleBuilding((int)tile.x, (int)tile.y, 1, 1);
             Assert.True(TestGame.RunUntil(() => AWorldMapLogic.myTileInfoDic.ContainsKey(key), 5f));
             Assert.Equal(WorldBaseObject.WorldObjectBelong.mine, AWorldMapLogic.instance.tileInfoDic[key].worldObject.GetBelong());
