@@ -32,7 +32,6 @@ public class ViewTroopSelectAdapter : ListViewAdapter {
             string tips;
             if (CanTroopExpedition(data, out tips)) {
                 ViewExpeditionDetailLogic.selectTroop = data;
-                ViewConfirmExpeditionLogic.expeditionType = ViewConfirmExpeditionLogic.ExpeditionType.Expedition_Other;
                 AUILogic.ShowView("enemyInfo");
             }
             else {
