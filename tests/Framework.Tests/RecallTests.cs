@@ -16,6 +16,15 @@ namespace Framework.Tests
         public void Dispose()
         {
             ANetManager.Close();
+            // the field is the map's again for the next tests whose city lies near it
+            lock (Players.sync)
+            {
+                WorldObject held = World.ObjectAt(MapTool.Coordinate2Position(field.linkedTile.tilePos));
+                if (held != null)
+                {
+                    held.abandonEnd = Players.Now();
+                }
+            }
         }
 
         static TroopGroup Troop()
