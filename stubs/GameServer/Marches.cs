@@ -1,6 +1,7 @@
 // Part of the game's server stand-in: marches on the world map. A troop group goes from the player's city to a tile
 // (16, ViewConfirmExpeditionLogic.RequestOccupy), arrives and comes back home; a march is called back on the way (41,
-// AWorldMapLogic.RetreatTroopsRequest); a march that reaches a resource field takes it (World.Hold). Pushes: the player's marches (SC_MY_MARCHES, read by
+// AWorldMapLogic.RetreatTroopsRequest); a march that reaches a resource field takes it (World.Hold) and stays there
+// gathering (Gathering). Pushes: the player's marches (SC_MY_MARCHES, read by
 // WorldExpeditionTroop.ReadMyInfluencedExpeditionTroops), a march that ended (SC_MARCH_ENDED) and the troop's state (10116).
 using System;
 using System.Collections.Generic;
@@ -108,6 +109,10 @@ namespace GameServer
                     AllianceWar.StartRally(s, p, troop, target, paramA);
                     return;
                 }
+                if (!MonsterAttacks.Use(p, target))
+                {
+                    return;
+                }
                 Launch(s, p, troop, target);
             }
         }
@@ -137,6 +142,11 @@ namespace GameServer
             {
                 Player p = s.player;
                 MarchState march = Of(p).Find(m => m.id == id);
+                if (march != null && march.type == Gathering.STAY)
+                {
+                    Gathering.Leave(s, p, march);
+                    return;
+                }
                 if (march == null || march.type != "GOTOFIGHT")
                 {
                     return;
@@ -215,8 +225,11 @@ namespace GameServer
                 if (type == "GOTOFIGHT")
                 {
                     int target = march.target;
-                    Back(s, p, march, target);
                     Take(s, p, target);
+                    if (!Gathering.Stay(s, p, march))
+                    {
+                        Back(s, p, march, target);
+                    }
                     return;
                 }
                 s.Push(SC_MARCH_ENDED, w => w.WriteInt64(march.id));
@@ -254,7 +267,7 @@ namespace GameServer
         /// </summary>
         public static void PushMarches(Session s, Player p)
         {
-            List<MarchState> list = new List<MarchState>(Of(p));
+            List<MarchState> list = Of(p).FindAll(m => m.type != Gathering.STAY);
             List<Player> owners = list.ConvertAll(m => p);
             Radar.AddIncoming(p, list, owners);
             long now = Players.Now();
