@@ -32,6 +32,7 @@ public class ViewTroopSelectAdapter : ListViewAdapter {
             string tips;
             if (CanTroopExpedition(data, out tips)) {
                 ViewExpeditionDetailLogic.selectTroop = data;
+                ViewConfirmExpeditionLogic.expeditionType = ViewConfirmExpeditionLogic.ExpeditionType.Expedition_Other;
                 AUILogic.ShowView("enemyInfo");
             }
             else {

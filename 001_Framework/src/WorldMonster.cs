@@ -12,6 +12,7 @@ public class WorldMonster : WorldBaseObject
     public List<KeyValuePair<string, int>> remainingMonsters = new List<KeyValuePair<string, int>>(); // <fixedID, count>
 
     public string fixedID;
+    public Monster monster;
 
     //平均等级
     public int level;

@@ -141,7 +141,6 @@ namespace GameServer
             w.WriteInt32(p.maxExpeditionQueueCount);
             w.WriteInt64(p.createTime);
             w.WriteInt32(p.timeZoneDifference);
-            MonsterAttacks.Recover(p, now);
             w.WriteInt32(p.attackMonstLimit);
             w.WriteInt32(p.attackMonstCount);
             w.WriteInt32(p.attackMonstBuyLimit);

@@ -109,10 +109,6 @@ namespace GameServer
                     AllianceWar.StartRally(s, p, troop, target, paramA);
                     return;
                 }
-                if (!MonsterAttacks.Use(p, target))
-                {
-                    return;
-                }
                 Launch(s, p, troop, target);
             }
         }

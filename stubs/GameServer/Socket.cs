@@ -35,7 +35,6 @@ namespace GameServer
             { World.CS_MANOR_OUTPUT, World.OnManorOutput },
             { Marches.CS_OCCUPY, Marches.OnOccupy },
             { Marches.CS_RETREAT, Marches.OnRetreat },
-            { MonsterAttacks.CS_BUY_ATTACK_MONSTER, MonsterAttacks.OnBuy },
             { Favorites.CS_FAVORITE, Favorites.OnFavorite },
             { Events.CS_REDEEM_CODE, Events.OnRedeemCode },
             { Kingdom.CS_KINGDOM_INFO, Kingdom.OnKingdomInfo },
