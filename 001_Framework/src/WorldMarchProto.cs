@@ -11,6 +11,8 @@ class WorldMarchProto
         WorldExpeditionTroop.ReadMyInfluencedExpeditionTroops(reader);
         foreach (WorldExpeditionTroop troop in WorldExpeditionTroop.myExpeditionTroopList)
         {
+            // 在路上的部队不再采集（它留在地块上时的采集计时与行军计时同名，都写HUD的同一格）
+            GameTimerManager.Remove(GameTimerType.HUDCollection, troop.troopDataBaseId.ToString());
             GameTimerManager.Add(troop.troopDataBaseId.ToString(), troop.countdownInfo, GameTimerType.HUDExpedition, null);
         }
     }

@@ -107,6 +107,9 @@ namespace Framework.Tests
             Program.Tap("march_list/0/btn_back_1");
             Assert.True(TestGame.RunUntil(() => Troop().State == TroopState.GoBack, 5f));
             Assert.True(TestGame.RunUntil(() => HUDText("march_list/0/event_name_1") == "Returning", 5f));
+            // the time of the short way home, not what was left of the gathering
+            Program.RunFrames(2);
+            Assert.StartsWith("00:00:0", HUDText("march_list/0/event_time_1"));
             // what it gathered in its seconds there, short of a full load
             int gathered = Gathered(reports);
             Assert.True(gathered >= 2 * Gathering.perSecond && gathered < Troop().ArmyCount * Reports.loadPerSoldier, "gathered " + gathered);
