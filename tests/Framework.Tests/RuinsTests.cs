@@ -79,24 +79,6 @@ namespace Framework.Tests
             return modules;
         }
 
-        static void TapModule(string moduleId)
-        {
-            foreach (DataBind bind in TestGame.Find("modulesDialogWorld12(Clone)").GetComponentsInChildren<DataBind>())
-            {
-                if (bind.isModule && bind.moduleID == moduleId && bind.gameObject.activeInHierarchy)
-                {
-                    Program.Tap(bind.gameObject.name);
-                    return;
-                }
-            }
-            Assert.Fail("no button of " + moduleId);
-        }
-
-        static TroopGroup Troop(int id)
-        {
-            return Singleton<ArmyTroopManager>.Instance.ArmyTroopDict[(byte)id];
-        }
-
         static RoleRelic MyCopy()
         {
             return ANetModulesDataAtlas.roleCopys[RuinsRule.RUINS_TYPE];
@@ -122,32 +104,32 @@ namespace Framework.Tests
             Assert.Equal(new List<string> { "atlas_ruins_type1" }, TapRuin(ruin));
             Assert.Equal("Explore", TestGame.Find("g1_btn0").transform.Find("Text").GetComponent<Text>().text);
 
-            TapModule("atlas_ruins_type1");
+            TestGame.TapModule("atlas_ruins_type1");
             Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("TroopSelectView"), 5f));
             Program.Tap("0/troops/btn_click");
             Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("enemyInfo"), 5f));
             Program.Tap("Btn1");
-            Assert.True(TestGame.RunUntil(() => Troop(1).State == TroopState.Marching, 5f));
+            Assert.True(TestGame.RunUntil(() => TestGame.Troop(1).State == TroopState.Marching, 5f));
             // on its way: searching
             Assert.Equal(new List<string> { "atlas_ruins" }, TapRuin(ruin));
             // inside: battling; a second troop is refused
             Assert.True(TestGame.RunUntil(() => MyCopy().relicArmys.ContainsKey(position) && Dungeon(ruin).GetRuinsTroop() != null, 10f));
-            Assert.Equal(TroopState.InBattle, Troop(1).State);
+            Assert.Equal(TroopState.InBattle, TestGame.Troop(1).State);
             Assert.Equal(new List<string> { "atlas_dekaron", "atlas_ruins_type1" }, TapRuin(ruin));
-            TapModule("atlas_ruins_type1");
+            TestGame.TapModule("atlas_ruins_type1");
             Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("secondConfirmation_normal"), 5f));
             Assert.False(AUIManager.IsDialogOpen("TroopSelectView"));
             Program.Tap("secondConfirmation_normal(Clone)/btn_ok");
             // the ruins view: the troop inside, the levels passed so far
             TapRuin(ruin);
-            TapModule("atlas_dekaron");
+            TestGame.TapModule("atlas_dekaron");
             Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("ruinsView"), 5f));
             Assert.Equal("50", TestGame.Find("force_num_1").GetComponent<Text>().text);
             Assert.StartsWith("Levels passed: ", TestGame.Find("level_member").GetComponent<Text>().text);
             Program.Tap("ruinsView(Clone)/btn_close");
 
             // home with all ten levels passed and the row's reward
-            Assert.True(TestGame.RunUntil(() => Troop(1).State == TroopState.Free, 25f));
+            Assert.True(TestGame.RunUntil(() => TestGame.Troop(1).State == TroopState.Free, 25f));
             GameItem item;
             Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.userInfo.TryGetItemWithItemId(RuinsRule.RESET_ITEM, out item), 5f));
             Assert.Empty(MyCopy().relicArmys);
@@ -176,7 +158,7 @@ namespace Framework.Tests
             AWorldMapLogic.instance.RequestVisibleBuilding((int)ruin.x, (int)ruin.y, 1, 1);
             Assert.True(TestGame.RunUntil(() => Dungeon(ruin) != null, 5f));
             ANetModulesDataAtlas.currentWorldObject = Dungeon(ruin);
-            ViewExpeditionDetailLogic.selectTroop = Troop(1);
+            ViewExpeditionDetailLogic.selectTroop = TestGame.Troop(1);
             ViewConfirmExpeditionLogic.SetExpeditionType(ViewConfirmExpeditionLogic.ExpeditionType.Expedition_Other);
             ViewConfirmExpeditionLogic.Expedition();
             Assert.True(TestGame.RunUntil(() => MyCopy().relicArmys.ContainsKey(position), 10f));
@@ -191,10 +173,10 @@ namespace Framework.Tests
                 writer.WriteString16("");
                 writer.WriteString16("");
             });
-            Assert.True(TestGame.RunUntil(() => Troop(2).State == TroopState.GoBack, 10f));
+            Assert.True(TestGame.RunUntil(() => TestGame.Troop(2).State == TroopState.GoBack, 10f));
             Assert.Equal(1, MyCopy().relicArmys[position].troopId);
 
-            Assert.True(TestGame.RunUntil(() => Troop(1).State == TroopState.Free, 25f));
+            Assert.True(TestGame.RunUntil(() => TestGame.Troop(1).State == TroopState.Free, 25f));
             Assert.Equal(2, Passed());
             Assert.Equal(0, MyCopy().isGetReward);
             GameItem item;

@@ -180,5 +180,26 @@ namespace Framework.Tests
             }
             return null;
         }
+
+        /// <summary>
+        /// Taps the world tile menu's button of that module (the menu lays its modules out by their count).
+        /// </summary>
+        public static void TapModule(string moduleId)
+        {
+            foreach (DataBind bind in Find("modulesDialogWorld12(Clone)").GetComponentsInChildren<DataBind>())
+            {
+                if (bind.isModule && bind.moduleID == moduleId && bind.gameObject.activeInHierarchy)
+                {
+                    Program.Tap(bind.gameObject.name);
+                    return;
+                }
+            }
+            Assert.Fail("no button of " + moduleId);
+        }
+
+        public static TroopGroup Troop(int id)
+        {
+            return Framework.Singleton<ArmyTroopManager>.Instance.ArmyTroopDict[(byte)id];
+        }
     }
 }

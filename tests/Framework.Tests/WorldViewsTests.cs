@@ -40,36 +40,11 @@ namespace Framework.Tests
             Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("modulesDialogWorld"), 5f));
         }
 
-        static void Dump(Transform t, string pre)
-        {
-            Console.WriteLine(pre + t.name + " " + t.gameObject.activeSelf);
-            for (int i = 0; i < t.childCount; i++) Dump(t.GetChild(i), pre + "  ");
-        }
-
-        // taps the tile menu's button of that module (the menu lays its modules out by their count)
-        static void TapModule(string moduleId)
-        {
-            foreach (DataBind bind in TestGame.Find("modulesDialogWorld12(Clone)").GetComponentsInChildren<DataBind>())
-            {
-                if (bind.isModule && bind.moduleID == moduleId && bind.gameObject.activeInHierarchy)
-                {
-                    Program.Tap(bind.gameObject.name);
-                    return;
-                }
-            }
-            Assert.Fail("no button of " + moduleId);
-        }
-
-        static TroopGroup Troop(int id)
-        {
-            return Singleton<ArmyTroopManager>.Instance.ArmyTroopDict[(byte)id];
-        }
-
         // from the land's menu: occupy, the first troop of the list, then the march detail's button
         static void SendFirstTroop(Vector2 tile)
         {
             OpenLandMenu(tile);
-            TapModule("atlas_occupybattle");
+            TestGame.TapModule("atlas_occupybattle");
             Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("TroopSelectView"), 5f));
             Program.Tap("0/troops/btn_click");
             Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("enemyInfo"), 5f));
@@ -96,7 +71,7 @@ namespace Framework.Tests
             WorldExpeditionTroop march = MyMarch(tile);
             Assert.Equal(MapTool.Coordinate2Position(tile), march.targetPosition);
             Assert.False(AUIManager.IsDialogOpen("enemyInfo"));
-            Assert.True(TestGame.RunUntil(() => Troop(1).State == TroopState.Marching, 5f));
+            Assert.True(TestGame.RunUntil(() => TestGame.Troop(1).State == TroopState.Marching, 5f));
             // its line is on the map and the troop moves along it
             Assert.True(TestGame.RunUntil(() => WorldExpeditionLine.GetPathWithKey(march.troopDataBaseId) != null, 5f));
             WorldExpeditionLine line = WorldExpeditionLine.GetPathWithKey(march.troopDataBaseId);
@@ -104,14 +79,14 @@ namespace Framework.Tests
             Transform cell = TestGame.Find("HUD(Clone)").transform.Find("march_list/0");
             Assert.Equal(string.Format("Marching to {0},{1}", (int)tile.x, (int)tile.y), cell.Find("event_name_1").GetComponent<Text>().text);
             Assert.True(TestGame.RunUntil(() => cell.Find("event_time_1").GetComponent<Text>().text != "", 3f));
-            TestGame.RunUntil(() => line.Progress > 0.2f || Troop(1).State != TroopState.Marching, 5f);
+            TestGame.RunUntil(() => line.Progress > 0.2f || TestGame.Troop(1).State != TroopState.Marching, 5f);
             Assert.True(line.Progress > 0.2f);
             // it arrives and turns home
-            Assert.True(TestGame.RunUntil(() => Troop(1).State == TroopState.GoBack, 8f));
+            Assert.True(TestGame.RunUntil(() => TestGame.Troop(1).State == TroopState.GoBack, 8f));
             Assert.Equal(MapTool.Coordinate2Position(city), WorldExpeditionTroop.myExpeditionTroopList[0].targetPosition);
             // the HUD counts the way back down too
             Assert.True(TestGame.RunUntil(() => TestGame.Find("HUD(Clone)").transform.Find("march_list/0/event_time_1").GetComponent<Text>().text != "", 3f));
-            Assert.True(TestGame.RunUntil(() => Troop(1).State == TroopState.Free && WorldExpeditionTroop.myExpeditionTroopList.Count == 0, 8f));
+            Assert.True(TestGame.RunUntil(() => TestGame.Troop(1).State == TroopState.Free && WorldExpeditionTroop.myExpeditionTroopList.Count == 0, 8f));
             Assert.Null(WorldExpeditionLine.GetPathWithKey(march.troopDataBaseId));
             Assert.Null(TestGame.Find("HUD(Clone)").transform.Find("march_list/0"));
         }
@@ -130,8 +105,8 @@ namespace Framework.Tests
             ANetModulesDataAtlas.currentWorldObject = WorldExpeditionLine.GetPathWithKey(id);
             AUIManager.OpenDialog("default/Game/Prefabs/UIView/modulesDialogWorld12", null, null);
             Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("modulesDialogWorld"), 5f));
-            TapModule("atlas_troopsrecall");
-            Assert.True(TestGame.RunUntil(() => Troop(1).State == TroopState.GoBack, 5f));
+            TestGame.TapModule("atlas_troopsrecall");
+            Assert.True(TestGame.RunUntil(() => TestGame.Troop(1).State == TroopState.GoBack, 5f));
             Program.Tap("modulesDialogWorld12(Clone)/btn_close");
             Assert.True(TestGame.RunUntil(() => !AUIManager.IsDialogOpen("modulesDialogWorld"), 5f));
             WorldExpeditionTroop back = WorldExpeditionTroop.myExpeditionTroopList[0];
@@ -139,7 +114,7 @@ namespace Framework.Tests
             Vector2 from = MapTool.Position2Coordinate(back.startPosition);
             Assert.True(from.x > city.x && from.x < tile.x);
             // home again long before the way out would have ended
-            Assert.True(TestGame.RunUntil(() => Troop(1).State == TroopState.Free, 12f));
+            Assert.True(TestGame.RunUntil(() => TestGame.Troop(1).State == TroopState.Free, 12f));
         }
 
         [Fact]
@@ -148,7 +123,7 @@ namespace Framework.Tests
             OpenWorld();
             Vector2 city = MyCityTile();
             OpenLandMenu(new Vector2(city.x + 3, city.y));
-            TapModule("atlas_occupybattle");
+            TestGame.TapModule("atlas_occupybattle");
             Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("TroopSelectView"), 5f));
             // troop 2 has no soldiers: the list says so and the detail does not open
             Program.Tap("1/troops/btn_click");
@@ -254,13 +229,13 @@ namespace Framework.Tests
             ANetModulesDataAtlas.currentTileDetailInfo = new TileDetailInfo();
             AUIManager.OpenDialog("default/Game/Prefabs/UIView/modulesDialogWorld12", null, null);
             Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("modulesDialogWorld"), 5f));
-            TapModule("atlas_occupybattle");
+            TestGame.TapModule("atlas_occupybattle");
             Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("TroopSelectView"), 5f));
             Program.Tap("0/troops/btn_click");
             Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("enemyInfo"), 5f));
             Program.Tap("Btn1");
             // on arrival it is mine (the map around it, loaded again, says so), and the troop stays there gathering
-            Assert.True(TestGame.RunUntil(() => Troop(1).State == TroopState.Collect, 12f));
+            Assert.True(TestGame.RunUntil(() => TestGame.Troop(1).State == TroopState.Collect, 12f));
             AWorldMapLogic.instance.RequestVisibleBuilding((int)tile.x, (int)tile.y, 1, 1);
             Assert.True(TestGame.RunUntil(() => AWorldMapLogic.myTileInfoDic.ContainsKey(key), 5f));
             Assert.Equal(WorldBaseObject.WorldObjectBelong.mine, AWorldMapLogic.instance.tileInfoDic[key].worldObject.GetBelong());
@@ -379,7 +354,7 @@ namespace Framework.Tests
             int level;
             Vector2 tile = FieldNearMe(out level);
             OpenObjectMenu(tile);
-            TapModule("atlas_scout");
+            TestGame.TapModule("atlas_scout");
             Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("InvestigationView"), 5f));
             Assert.Equal(level + "Food", TestGame.Find("prize_InvestigationCost").GetComponent<Text>().text);
             long food = Food();
@@ -415,7 +390,7 @@ namespace Framework.Tests
             }
             Assert.True(TestGame.RunUntil(() => Food() == 0, 5f));
             OpenObjectMenu(tile);
-            TapModule("atlas_scout");
+            TestGame.TapModule("atlas_scout");
             Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("InvestigationView"), 5f));
             Assert.False(TestGame.Find("btn_Investigation").GetComponent<Button>().interactable);
             Program.Tap("InvestigationView(Clone)/btn_close");
@@ -450,7 +425,7 @@ namespace Framework.Tests
                 aim = Players.FindPlayer(aimId);
             }
             OpenObjectMenu(MapTool.Position2Coordinate(aim.cities[0].position));
-            TapModule("atlas_scout");
+            TestGame.TapModule("atlas_scout");
             Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("InvestigationView"), 5f));
             int reports = ScoutReports();
             Program.Tap("btn_Investigation");
