@@ -17,14 +17,7 @@ namespace Framework.Tests
         {
             ANetManager.Close();
             // the field is the map's again for the next tests whose city lies near it
-            lock (Players.sync)
-            {
-                WorldObject held = World.ObjectAt(MapTool.Coordinate2Position(field.linkedTile.tilePos));
-                if (held != null)
-                {
-                    held.abandonEnd = Players.Now();
-                }
-            }
+            TestGame.FreeField(field.linkedTile.tilePos);
         }
 
         static TroopGroup Troop()
@@ -42,6 +35,7 @@ namespace Framework.Tests
             Assert.True(TestGame.RunUntil(() => ASceneManager.Instance.isInWorld && AWorldMapLogic.instance.myMainCastle != null, 10f));
             Vector2 city = MapTool.Position2Coordinate(ANetModulesDataAtlas.cityDic[ANetModulesDataAtlas.currentCityId].position);
             Vector2 tile = new Vector2((int)city.x / 10 * 10 + 5, (int)city.y / 10 * 10 + 3);
+            TestGame.FreeField(tile);
             long key = MapTool.MakeKey(tile);
             AWorldMapLogic.instance.RequestVisibleBuilding((int)tile.x, (int)tile.y, 1, 1);
             Assert.True(TestGame.RunUntil(() => AWorldMapLogic.instance.tileInfoDic.ContainsKey(key), 5f));

@@ -182,6 +182,22 @@ namespace Framework.Tests
         }
 
         /// <summary>
+        /// The map's field on that tile is the map's again (a field that an earlier test's account near it took ends
+        /// its giving up now): the accounts' cities lie a few tiles apart, and share the field nearest them.
+        /// </summary>
+        public static void FreeField(Vector2 tile)
+        {
+            lock (GameServer.Players.sync)
+            {
+                GameServer.WorldObject held = GameServer.World.ObjectAt(global::MapTool.Coordinate2Position(tile));
+                if (held != null)
+                {
+                    held.abandonEnd = GameServer.Players.Now();
+                }
+            }
+        }
+
+        /// <summary>
         /// Taps the world tile menu's button of that module (the menu lays its modules out by their count).
         /// </summary>
         public static void TapModule(string moduleId)

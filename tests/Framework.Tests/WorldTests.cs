@@ -262,6 +262,7 @@ namespace Framework.Tests
             LoginNewAccount();
             Vector2 city = MyCityTile();
             Vector2 field = FieldNear(city);
+            TestGame.FreeField(field);
             Vector2 fortress = city + new Vector2(1, 1);
             Vector2 camp = city + new Vector2(3, 1);
             // not on a monster (y ending in 8) or a field of the map (x ending in 5, y in 3)

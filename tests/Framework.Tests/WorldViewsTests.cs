@@ -218,6 +218,7 @@ namespace Framework.Tests
             Vector2 city = MyCityTile();
             // the map has a field on every tile whose x ends in 5 and y in 3
             Vector2 tile = new Vector2((int)city.x / 10 * 10 + 5, (int)city.y / 10 * 10 + 3);
+            TestGame.FreeField(tile);
             long key = MapTool.MakeKey(tile);
             AWorldMapLogic.instance.RequestVisibleBuilding((int)tile.x, (int)tile.y, 1, 1);
             Assert.True(TestGame.RunUntil(() => AWorldMapLogic.instance.tileInfoDic.ContainsKey(key), 5f));
@@ -281,10 +282,7 @@ namespace Framework.Tests
             Assert.True(TestGame.RunUntil(() => (timer = LabelTimer(key)) != null && timer.text.StartsWith("Giving up 00:00:5"), 5f));
             Assert.True(timer.gameObject.activeInHierarchy);
             // the giving up ends now: the field is the map's again for the next tests whose city lies near it
-            lock (Players.sync)
-            {
-                World.ObjectAt(MapTool.Coordinate2Position(tile)).abandonEnd = Players.Now();
-            }
+            TestGame.FreeField(tile);
         }
 
         // the map's field nearest my city (x ending in 5, y in 3), its level
