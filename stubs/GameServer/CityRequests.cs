@@ -172,7 +172,7 @@ namespace GameServer
             return null;
         }
 
-        static City CityOf(Player p, long dataBaseId, out Building building)
+        public static City CityOf(Player p, long dataBaseId, out Building building)
         {
             foreach (City city in p.cities)
             {

@@ -116,19 +116,9 @@ namespace GameServer
 
         static Building Find(Player p, long dataBaseId, out City city)
         {
-            foreach (City c in p.cities)
-            {
-                foreach (Building b in c.buildings)
-                {
-                    if (b.dataBaseId == dataBaseId && b.gem != null)
-                    {
-                        city = c;
-                        return b;
-                    }
-                }
-            }
-            city = null;
-            return null;
+            Building b;
+            city = CityRequests.CityOf(p, dataBaseId, out b);
+            return b != null && b.gem != null ? b : null;
         }
 
         /// <summary>
