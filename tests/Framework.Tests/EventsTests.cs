@@ -833,9 +833,11 @@ namespace Framework.Tests
             OpenActivity(6, "activityCoffee");
             Assert.True(TestGame.RunUntil(() => TestGame.Find("CoffeeGo2") != null, 5f));
             Program.Tap("btn_DrinkCoffee");
-            // the middle cup is the one before the button
+            // the middle cup is the one before the button, its hour running (it may have ticked once by now)
+            string left = null;
             Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.userInfo.money == gold - Activities.coffeePrice
-                && TestGame.Find("CoffeeGo1") != null && TestGame.Find("CoffeeGo1").transform.FindChild("panel/coffee_state").GetComponent<Text>().text == "01:00:00", 5f));
+                && TestGame.Find("CoffeeGo1") != null
+                && ((left = TestGame.Find("CoffeeGo1").transform.FindChild("panel/coffee_state").GetComponent<Text>().text) == "01:00:00" || left.StartsWith("00:59:5")), 5f));
             lock (Players.sync)
             {
                 Assert.True(player.coffeeUntil.ContainsKey(Activities.coffees[1][0]));
