@@ -80,6 +80,12 @@ public class Global : MonoBehaviour
         UnionInfo.ClearAllData();
         ExternalAccount.Clear();
         Verification.Clear();
+        // 上一个帐号的行军、地块与驻留在地块上的部队（HUD 的外出部队列表读它们）
+        WorldExpeditionTroop.myExpeditionTroopList.Clear();
+        WorldExpeditionTroop.attackMeExpeditionTroopList.Clear();
+        AWorldMapLogic.myTileInfoDic.Clear();
+        WorldTroop.GetMyStaticTroopsByType(WorldTroop.GarrisonInfoType.All).Clear();
+        WorldTroop.UpdateMyStaticTroops();
         OpenLogin();
     }
 }

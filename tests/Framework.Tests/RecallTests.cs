@@ -126,5 +126,21 @@ namespace Framework.Tests
             Assert.Equal(WorldBaseObject.WorldObjectBelong.mine, field.GetBelong());
             Assert.Null(ModuleButton("atlas_return"));
         }
+
+        [Fact]
+        public void BackToLoginTheNextAccountsHUDShowsNoneOfTheLastOnesTroops()
+        {
+            GatherNearMe();
+            Global.instance.GoBackLogin();
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("login"), 5f));
+            Program.Tap("btn_register");
+            Program.TypeText("input_account back" + DateTime.Now.Ticks % 1000000);
+            Program.TypeText("inout_passwrod secret1");
+            Program.TypeText("input_sure secret1");
+            Program.Tap("Btn_sure");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("HUD"), 20f));
+            Program.RunFrames(2);
+            Assert.Null(HUDText("march_list/0/event_name_1"));
+        }
     }
 }
