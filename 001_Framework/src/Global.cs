@@ -73,6 +73,8 @@ public class Global : MonoBehaviour
             ASceneManager.Instance.Switch2CityFull(null);
         }
         AUIManager.CloseAllDialogs();
+        // 结束正在进行的漫游引导（它的对话框刚被关掉，下一步要读已关掉的 HUD）
+        WanderGuide.Instance.ActiveGuideComplete();
         // 上一个帐号的引导（遮罩、箭头）、聊天与邮件、好友、联盟、绑定的帐号与认证
         TaskGuide.Instance.ClearTaskStep();
         AChatManager.Clear();
