@@ -121,6 +121,7 @@ public class ViewUnionStoreLogic : UIViewDataBind
 
     private void UnionBuyGoodsSuccess()
     {
+        AUIManager.SetDialogActive("SpinnerSun", false);
         AUIManager.CloseDialog("alliance_storeBuy");
         needRefreshGood = true;
         this.storeListView.RefreshData(null);
@@ -129,6 +130,7 @@ public class ViewUnionStoreLogic : UIViewDataBind
 
     private void MemberBuyGoodsSuccess()
     {
+        AUIManager.SetDialogActive("SpinnerSun", false);
         AUIManager.CloseDialog("alliance_storeBuy");
         needRefreshGood = true;
         ViewUnionStoreCell.selectedCell.FillData(UnionInfo.shopGoodsInfoList[ViewUnionStoreCell.selectedCell.transform.GetSiblingIndex() * 3 + ANetModulesDataAtlas.selectedIndex],
