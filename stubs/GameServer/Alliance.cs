@@ -6,6 +6,7 @@
 // Each writer mirrors, field by field, the reader named in its comment.
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using NetLibrary.src;
 
 namespace GameServer
@@ -196,7 +197,7 @@ namespace GameServer
         // and the seconds the level-up takes (restime); a level needs scienceStars stars.
         public static string[] scienceIds = { "allianceScience_1" };
         static long[] scienceStarExp = { 100, 200 };
-        static long[] scienceSeconds = { 60, 120 };
+        public static long[] scienceSeconds = { 60, 120 };
         static int scienceStars = 3;
         // The donations (Allianceresearch rows 1..3): resource, count, science experience, personal contribution.
         static string[] donationResource = { "", "food", "oil", "goldcoin" };
@@ -919,6 +920,16 @@ namespace GameServer
             union.levelUpScience = science.id;
             union.levelUpTimer = new TimerState("unionScience", Players.Now(), scienceSeconds[science.level]);
             PushToMembers(union);
+            // When its time is up the level-up ends and the members get the sciences again.
+            Timer timer = null;
+            timer = new Timer((o) =>
+            {
+                lock (Players.sync)
+                {
+                    PushToMembers(union);
+                }
+                timer.Dispose();
+            }, null, union.levelUpTimer.last * 1000 + 200, Timeout.Infinite);
             return true;
         }
 
