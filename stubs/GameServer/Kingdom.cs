@@ -4,6 +4,8 @@
 // names the alliance's members to its posts (the Npccity row's post list) and other players to its low posts;
 // request 303 (Kingdom.Request: read, name, dismiss), answered as Kingdom.Respond reads it.
 using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
 using NetLibrary.src;
 
 namespace GameServer
@@ -20,6 +22,25 @@ namespace GameServer
         public static string[] lowPosts = new string[] { "slave_1", "slave_2", "slave_3", "slave_4" };
         // who holds the posts of each city (its object id): post -> player id (under Players.sync)
         public static Dictionary<long, Dictionary<string, long>> holders = new Dictionary<long, Dictionary<string, long>>();
+
+        /// <summary>
+        /// The city's name as the client's data gives it (DataAtlas, StringcontentList), for texts shown as sent.
+        /// </summary>
+        public static string NpcCityTitle()
+        {
+            string path = Path.Combine(NetConfig.folder, "..", "Game", "Data", "DataAtlas.asset.json");
+            using (JsonDocument data = JsonDocument.Parse(File.ReadAllText(path)))
+            {
+                foreach (JsonElement row in data.RootElement.GetProperty("fields").GetProperty("StringcontentList").EnumerateArray())
+                {
+                    if (row.GetProperty("id").GetString() == npcCityName)
+                    {
+                        return row.GetProperty("content").GetString();
+                    }
+                }
+            }
+            return npcCityName;
+        }
 
         /// <summary>
         /// The map's NPC city, put on its tile the first time (under Players.sync).
