@@ -659,6 +659,35 @@ namespace Framework.Tests
         }
 
         [Fact]
+        public void AScienceLevelUpEndsOnItsOwnWhenItsTimeIsUp()
+        {
+            GameServer.Union union = FoundAlliance();
+            long seconds = GameServer.Alliance.scienceSeconds[0];
+            lock (GameServer.Players.sync)
+            {
+                union.sciences[0].exp = 300;
+                GameServer.Alliance.PushToMembers(union);
+            }
+            Assert.True(TestGame.RunUntil(() => UnionInfo.UserUnion.scienceList.Count == 1 && UnionInfo.UserUnion.scienceList[0].curExp == 300, 5f));
+            GameServer.Alliance.scienceSeconds[0] = 1;
+            try
+            {
+                UnionInfo.SendScienceLevelUpMessage(union.sciences[0].id);
+                Assert.True(TestGame.RunUntil(() => UnionInfo.UserUnion.scienceList[0].isLevelUp, 5f));
+                Program.Tap("allianceView(Clone)/btn_donate");
+                Assert.True(Active("panel_upgrading"));
+                Assert.False(Active("Panel_unlock") || Active("Panel_max"));
+                AUIManager.CloseDialog("allianceScience_store");
+                // nothing is asked: the server ends it when its time is up and pushes the sciences
+                Assert.True(TestGame.RunUntil(() => UnionInfo.UserUnion.scienceList[0].level == 1 && !UnionInfo.UserUnion.scienceList[0].isLevelUp, 5f));
+            }
+            finally
+            {
+                GameServer.Alliance.scienceSeconds[0] = seconds;
+            }
+        }
+
+        [Fact]
         public void RaisingAFullScienceFromItsDonationScreenClosesTheWaitingSpinner()
         {
             GameServer.Union union = FoundAlliance();
@@ -735,6 +764,7 @@ namespace Framework.Tests
             Program.Tap("btn_buy");
 
             Assert.True(TestGame.RunUntil(() => !AUIManager.IsDialogOpen("alliance_storeBuy"), 5f));
+            Assert.False(AUIManager.IsDialogOpen("SpinnerSun"));
             Assert.Equal(60, union.Member(me.id).score);
             Assert.Equal(GameServer.Alliance.goodsStock - 2, union.goods["steel_1"]);
             Assert.Equal(had + 2, GameServer.Items.Find(me, "steel_1").count);
