@@ -264,7 +264,7 @@ namespace GameServer
                 foreach (WorldObject city in cities)
                 {
                     Union holder = Alliance.Find(city.unionId);
-                    w.WriteString16(Kingdom.NpcCityTitle());
+                    w.WriteString16(Kingdom.npcCityTitle);
                     w.WriteString16("Held by your alliance: a reward for each member");
                     w.WriteString16(cityShownReward);
                     w.WriteString16(cityReward);

@@ -4,8 +4,6 @@
 // names the alliance's members to its posts (the Npccity row's post list) and other players to its low posts;
 // request 303 (Kingdom.Request: read, name, dismiss), answered as Kingdom.Respond reads it.
 using System.Collections.Generic;
-using System.IO;
-using System.Text.Json;
 using NetLibrary.src;
 
 namespace GameServer
@@ -16,31 +14,14 @@ namespace GameServer
         public const int TYPE_NPC_CITY = 8;
         public const string npcCityKey = "npccity_1";
         public const string npcCityName = "npc_city_1";
+        // its name as the client shows it (the string npc_city_1), for texts shown as sent
+        public const string npcCityTitle = "Iron Hold";
         public static int npcCityPosition = 93 + 99 * GameRules.worldCalcWidth;
         // the Npccity row's posts: the king's first, then the officials'; the low posts (prisoners)
         public static string[] posts = new string[] { "King", "post_general", "post_minister", "post_judge", "post_treasurer" };
         public static string[] lowPosts = new string[] { "slave_1", "slave_2", "slave_3", "slave_4" };
         // who holds the posts of each city (its object id): post -> player id (under Players.sync)
         public static Dictionary<long, Dictionary<string, long>> holders = new Dictionary<long, Dictionary<string, long>>();
-
-        /// <summary>
-        /// The city's name as the client's data gives it (DataAtlas, StringcontentList), for texts shown as sent.
-        /// </summary>
-        public static string NpcCityTitle()
-        {
-            string path = Path.Combine(NetConfig.folder, "..", "Game", "Data", "DataAtlas.asset.json");
-            using (JsonDocument data = JsonDocument.Parse(File.ReadAllText(path)))
-            {
-                foreach (JsonElement row in data.RootElement.GetProperty("fields").GetProperty("StringcontentList").EnumerateArray())
-                {
-                    if (row.GetProperty("id").GetString() == npcCityName)
-                    {
-                        return row.GetProperty("content").GetString();
-                    }
-                }
-            }
-            return npcCityName;
-        }
 
         /// <summary>
         /// The map's NPC city, put on its tile the first time (under Players.sync).

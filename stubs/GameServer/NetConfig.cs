@@ -9,13 +9,10 @@ namespace GameServer
     public static class NetConfig
     {
         static Dictionary<string, string> values = new Dictionary<string, string>();
-        // the folder of the settings file, in the client's Resources (its data is at ../Game/Data)
-        public static string folder;
 
         public static void Load(string path)
         {
             values.Clear();
-            folder = Path.GetDirectoryName(path);
             foreach (string raw in File.ReadAllLines(path))
             {
                 string line = raw.Trim();
