@@ -14,6 +14,8 @@ namespace GameServer
         public const int TYPE_NPC_CITY = 8;
         public const string npcCityKey = "npccity_1";
         public const string npcCityName = "npc_city_1";
+        // its name as the client shows it (the string npc_city_1), for texts shown as sent
+        public const string npcCityTitle = "Iron Hold";
         public static int npcCityPosition = 93 + 99 * GameRules.worldCalcWidth;
         // the Npccity row's posts: the king's first, then the officials'; the low posts (prisoners)
         public static string[] posts = new string[] { "King", "post_general", "post_minister", "post_judge", "post_treasurer" };
