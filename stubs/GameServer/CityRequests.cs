@@ -663,9 +663,9 @@ namespace GameServer
             long now = Players.Now();
             Building b;
             City city = CityOf(p, dataBaseId, out b);
-            if (b != null && b.research != null && b.research.state == 1)
+            if (b != null && b.research != null && b.research.state == 1 && type != 0)
             {
-                // a research under way: the research's speed-up (Research.cs)
+                // a research under way: the research's speed-up with gold (Research.cs); a free one is the building's
                 r.Position = start;
                 Research.OnSpeedUp(s, r);
                 return;

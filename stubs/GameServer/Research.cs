@@ -187,7 +187,6 @@ namespace GameServer
                 {
                     building.research.state = 1;
                     building.research.techID = techID;
-                    building.timers.Clear();
                     building.timers.Add(new TimerState(GameRules.researchQueueType, now, rule.seconds));
                     BuildQueue queue = city.researchQueues[0];
                     queue.start = now;
@@ -247,7 +246,7 @@ namespace GameServer
             byte result = RESULT_FAILED;
             if (kind == 1 && building != null && building.research != null && building.research.state == 1)
             {
-                TimerState timer = building.timers[0];
+                TimerState timer = building.timers.Find((t) => t.type == GameRules.researchQueueType);
                 int gold = TimeGold(timer.start + timer.last - now);
                 if (p.money < gold)
                 {
@@ -270,7 +269,7 @@ namespace GameServer
         {
             building.research.state = 0;
             building.research.techID = "";
-            building.timers.Clear();
+            building.timers.RemoveAll((t) => t.type == GameRules.researchQueueType);
             BuildQueue queue = city.researchQueues[0];
             queue.start = 0;
             queue.last = 0;

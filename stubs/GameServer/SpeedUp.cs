@@ -324,7 +324,7 @@ namespace GameServer
             p.techs[techID] = Research.Level(p, techID) + 1;
             b.research.state = 0;
             b.research.techID = "";
-            b.timers.Clear();
+            b.timers.RemoveAll((t) => t.type == GameRules.researchQueueType);
             BuildQueue queue = city.researchQueues[0];
             queue.start = 0;
             queue.last = 0;

@@ -85,6 +85,30 @@ namespace Framework.Tests
             Assert.Equal("1/2", TestGame.Find("tech_food_1").transform.Find("TechTreeVertex/cell_level").GetComponent<Text>().text);
         }
 
+        static BuildingInfo TechCenter()
+        {
+            return ZaldeVexTools.GetBuildingInfo("TechCenter");
+        }
+
+        [Fact]
+        public void AResearchDuringTheTechCentersUpgradeLeavesTheUpgradeToItsFreeSpeedUp()
+        {
+            LoginNewAccount();
+            ANetModulesDataAtlas.currentBuilding = TechCenter();
+            ViewLevelUpLogic.SendLevelUpMessage(0);
+            Assert.True(TestGame.RunUntil(() => TechCenter().serverState == 2, 5f));
+            OpenTech("tech_food_1");
+            Program.Tap("btn_study");
+            Assert.True(TestGame.RunUntil(() => ResearchState() == 1, 5f));
+            Assert.Contains(TechCenter().TimerArray, t => t.type == "LEVEL");
+
+            // the upgrade's free speed-up while the research goes on
+            Assert.True(TestGame.RunUntil(() => ButtonBuilding.clickTime <= 0, 2f));
+            Program.Tap("slotLayer/" + TechCenter().dataBaseId);
+            Assert.True(TestGame.RunUntil(() => TechCenter().level == 2, 5f));
+            Assert.Contains(TechCenter().TimerArray, t => t.type == GameRules.researchQueueType);
+        }
+
         [Fact]
         public void CancellingAResearchGivesItsCostBack()
         {
