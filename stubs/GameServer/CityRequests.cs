@@ -883,8 +883,8 @@ namespace GameServer
 
         /// <summary>
         /// Request 6: Int32 city id, Int64 barracks. Reply: Byte result (0 collected, 1 nothing trained) and, when
-        /// collected, Int64 barracks. The soldiers join their card and the city's defending army; the cards and the
-        /// city are pushed.
+        /// collected, Int64 barracks. The soldiers join their card and the city's defending army; the cards, their troop
+        /// groups and the city are pushed.
         /// </summary>
         public static void OnCollectTroops(Session s, ProtocolStream r)
         {
@@ -938,6 +938,14 @@ namespace GameServer
                 train.armyID = "";
                 train.trainCount = 0;
                 Troops.PushCards(s, cards);
+                foreach (CardState card in cards)
+                {
+                    TroopGroupState troop = Troops.FindTroop(p, card.troopId);
+                    if (troop != null)
+                    {
+                        Troops.PushTroop(s, p, troop);
+                    }
+                }
                 PushCity(s, city, now);
             }
         }

@@ -144,7 +144,7 @@ namespace GameServer
             return null;
         }
 
-        static TroopGroupState FindTroop(Player p, int troopId)
+        public static TroopGroupState FindTroop(Player p, int troopId)
         {
             foreach (TroopGroupState troop in p.troops)
             {

@@ -102,6 +102,17 @@ namespace Framework.Tests
         }
 
         [Fact]
+        public void TheBarracksTrainedSoldiersCountInTheirTroopOnceCollected()
+        {
+            LogIn();
+            Program.Tap("slotLayer/" + ZaldeVexTools.GetBuildingInfo("SoldiersCamp").dataBaseId);
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.userArmys["Army_1"].count == 60, 5f));
+            Assert.True(TestGame.RunUntil(() => ArmyTroopManager.Instance.ArmyTroopDict[1].ArmyCount == 60, 5f));
+            Program.Tap("btn_soldierBtn");
+            Assert.Equal("60", TestGame.Find("text_armyCnt").GetComponent<Text>().text);
+        }
+
+        [Fact]
         public void ConscriptionTakesTimeAndTheQuickScreenBringsTheSoldiersAtOnce()
         {
             GameServer.Player player = LogIn();
