@@ -1,7 +1,7 @@
 // Part of the game's server stand-in: the city's buildings: build (request 3), upgrade (4), speed up (9), cancel a build
 // (24) or an upgrade (25), remove (15) and cancel the removal (83), collect a resource building's output (7) and a
-// barracks' trained soldiers (6), unlock a locked area (90), hire the second build queue (73), repair the city wall
-// (14) and put out the city's fire (22).
+// barracks' trained soldiers (6), unlock a locked area (90), hire the second build queue (73, or 13 with its item),
+// repair the city wall (14) and put out the city's fire (22).
 // After each, and when a build, upgrade or removal ends, the server pushes the whole city and the player's gold
 // (Research.SC_CITY 10009, the client's ResearchNet.ReadCity). The building table mirrors the client's Building and Buildinglevel rows.
 using System;
@@ -74,6 +74,8 @@ namespace GameServer
         public static string[] startTrained = new string[] { "Army_1", "10" };
         // The name (timerType) of the build queue bought with gold (ViewHUDHireLogic's "QUEUE").
         public const string hiredQueueType = "QUEUE";
+        // The item that hires it (Item.itemType add_build_task, the city buff QUEUE_ADD's item): OnUseQueueItem.
+        public const string hireQueueItem = "builder_2d";
         // The removal of a building takes this many seconds a level.
         public const long removeSecondsPerLevel = 30;
 
@@ -968,21 +970,60 @@ namespace GameServer
             else
             {
                 p.money -= GameRules.specialBuildQueueCost;
-                BuildQueue hired = city.buildQueues.Find((q) => q.timerType == hiredQueueType);
-                if (hired == null)
-                {
-                    hired = new BuildQueue(hiredQueueType);
-                    city.buildQueues.Add(hired);
-                }
-                if (hired.start + hired.last <= now)
-                {
-                    hired.start = now;
-                    hired.last = 0;
-                }
-                hired.last += GameRules.specialBuildQueueTime;
+                HireQueue(city, GameRules.specialBuildQueueTime, now);
             }
             Program.Log("hire build queue: " + (refused ?? "ok"));
             PushCity(s, city, now);
+        }
+
+        // The second build queue ("QUEUE") is hired for seconds more (from now if its hire had run out).
+        static void HireQueue(City city, long seconds, long now)
+        {
+            BuildQueue hired = city.buildQueues.Find((q) => q.timerType == hiredQueueType);
+            if (hired == null)
+            {
+                hired = new BuildQueue(hiredQueueType);
+                city.buildQueues.Add(hired);
+            }
+            if (hired.start + hired.last <= now)
+            {
+                hired.start = now;
+                hired.last = 0;
+            }
+            hired.last += seconds;
+        }
+
+        /// <summary>
+        /// Request 13 with the builder item (SpeedUp.OnUseItem sends it here): Int64 count, Byte isUseGold (1: bought
+        /// for GameRules.specialBuildQueueCost gold each, its Shop row's price). Each hires the second build queue for
+        /// GameRules.specialBuildQueueTime seconds, as OnHireQueue does. Refused (Byte 1) when not held in that count or
+        /// with too little gold. Else the city (and the stack) are pushed, then the reply: Byte 0, String16 item id.
+        /// </summary>
+        public static void OnUseQueueItem(Session s, string id, long count, byte isUseGold)
+        {
+            Player p = s.player;
+            long now = Players.Now();
+            ItemState item = Items.Find(p, id);
+            long gold = isUseGold != 0 ? GameRules.specialBuildQueueCost * count : 0;
+            if (count < 1 || (isUseGold == 0 && (item == null || count > item.count)) || p.money < gold)
+            {
+                Program.Log("use " + id + " x" + count + ": refused");
+                s.Reply(Items.USE_ITEM, (w) => w.WriteByte(1));
+                return;
+            }
+            p.money -= (int)gold;
+            HireQueue(p.cities[0], GameRules.specialBuildQueueTime * count, now);
+            PushCity(s, p.cities[0], now);
+            if (isUseGold == 0)
+            {
+                Items.Take(s, item, count);
+            }
+            Program.Log("use " + id + " x" + count + (isUseGold != 0 ? " for " + gold + " gold" : "") + ": build queue hired");
+            s.Reply(Items.USE_ITEM, (w) =>
+            {
+                w.WriteByte(0);
+                w.WriteString16(id);
+            });
         }
 
         public static WallState DamagedWall()

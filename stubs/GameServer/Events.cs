@@ -123,6 +123,7 @@ namespace GameServer
             { "METALGIFT", new string[][] { new string[] { "metal_1000", "1" } } },
             { "VIPTRIAL", new string[][] { new string[] { "vip_day_1", "1" } } },
             { "CHRONOSPHERE", new string[][] { new string[] { CityMove.MOVE_ITEM, "1" } } },
+            { "BUILDER", new string[][] { new string[] { CityRequests.hireQueueItem, "1" } } },
         };
 
         /// <summary>

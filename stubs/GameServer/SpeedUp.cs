@@ -2,7 +2,8 @@
 // ViewGeneraUseLogic.ItemUseHandler) with a speed-up prop and a building as its target: the building's running timer
 // (build, upgrade, removal, research or healing) loses the prop's seconds x count; work whose time is up ends at once.
 // A buff prop (the client's Citybuff rows: its buff is the hero's city skill of that id) puts the buff into effect as
-// the skill's use from the HUD does (Heroes.OnSkillUse). A nuclear fuel goes to Nuclear.OnUseFuel, any other item to Items.OnUse.
+// the skill's use from the HUD does (Heroes.OnSkillUse). A nuclear fuel goes to Nuclear.OnUseFuel, the builder item to
+// CityRequests.OnUseQueueItem, any other item to Items.OnUse.
 // Also request 321 (a commander's details, answered by UnionInfo.GetOtherPlayerDetail): the statistics of the
 // commander's effect list and the medals of his honour wall (the achievements with a stage claimed).
 using System.Collections.Generic;
@@ -170,6 +171,11 @@ namespace GameServer
             if (id == Ruins.RESET_ITEM)
             {
                 Ruins.OnResetItem(s, count, target);
+                return;
+            }
+            if (id == CityRequests.hireQueueItem)
+            {
+                CityRequests.OnUseQueueItem(s, id, count, isUseGold);
                 return;
             }
             if (Nuclear.fuels.ContainsKey(id))

@@ -362,6 +362,38 @@ namespace Framework.Tests
             Assert.True(TestGame.RunUntil(() => ViewHUDHireLogic.Instance == null, 5f));
         }
 
+        [Fact]
+        public void WithEveryBuilderBusyTheUpgradeOffersTheBuilderItemThatHiresTheSecond()
+        {
+            LoginNewAccount();
+            ViewCodeInputLogic.SendCode("BUILDER", 1);
+            GameItem builder;
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.userInfo.TryGetItemWithItemId(CityRequests.hireQueueItem, out builder), 5f));
+            TapModule("1", "btn_levelUp");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("levelUpDialog"), 5f));
+            Program.Tap("btn_training");
+            Assert.True(TestGame.RunUntil(() => BuildingOn("1").serverState == 1, 5f));
+
+            TapModule("5", "btn_levelUp");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("levelUpDialog"), 5f));
+            Program.Tap("btn_training");
+            Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("CityBuffPropView") && TestGame.Find("buffProp_num") != null, 5f));
+            Assert.Equal("Second builder, 2 days", TestGame.Find("buffProp_name").GetComponent<Text>().text);
+            Assert.Equal("1", TestGame.Find("buffProp_num").GetComponent<Text>().text);
+            Program.Tap("btn_use");
+            Assert.True(TestGame.RunUntil(() => City().buildQueueList.Count == 2, 5f));
+
+            // none left: the view shows its gold price; bought with it, it hires the builder two days more
+            Assert.True(TestGame.RunUntil(() => TestGame.Find("prize_buy") != null, 5f));
+            Assert.Equal("100", TestGame.Find("prize_buy").GetComponent<Text>().text);
+            ViewGeneraUseLogic.SendUseItemMessage(CityRequests.hireQueueItem, 1, 1, -1);
+            Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.userInfo.money == 400, 5f));
+            lock (Players.sync)
+            {
+                Assert.Equal(2L * GameRules.specialBuildQueueTime, ServerCity().buildQueues.Find(q => q.timerType == CityRequests.hiredQueueType).last);
+            }
+        }
+
         static Wall TheWall()
         {
             return (Wall)BuildingOn("7").componentDic["wall"];
