@@ -33,6 +33,17 @@ public static partial class ACustomExpression
         }
         return 0;
     }
+
+    /// <summary>
+    /// A list's "buy and use" (the builders' item not held): buys the item that the cell picked
+    /// (ViewItemMoreInfoLogic.fixedItemInfo) with gold and uses it.
+    /// </summary>
+    public static object BuyAndUseItem(params object[] args)
+    {
+        ProtoExpression.CheckArgCount("BuyAndUseItem", args);
+        ViewGeneraUseLogic.SendUseItemMessage(ViewItemMoreInfoLogic.fixedItemInfo.id, 1, 1, -1);
+        return 0;
+    }
     #endregion
 
     #region Storage box

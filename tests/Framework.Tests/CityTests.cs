@@ -386,7 +386,7 @@ namespace Framework.Tests
             // none left: the view shows its gold price; bought with it, it hires the builder two days more
             Assert.True(TestGame.RunUntil(() => TestGame.Find("prize_buy") != null, 5f));
             Assert.Equal("100", TestGame.Find("prize_buy").GetComponent<Text>().text);
-            ViewGeneraUseLogic.SendUseItemMessage(CityRequests.hireQueueItem, 1, 1, -1);
+            Program.Tap("btn_buyAndUse");
             Assert.True(TestGame.RunUntil(() => ANetModulesDataAtlas.userInfo.money == 400, 5f));
             lock (Players.sync)
             {
