@@ -1145,12 +1145,13 @@ public static partial class ACustomExpression
         if (ANetModulesDataAtlas.activityInfo.chargeRewardActivityInfo != null)
         {
             var list = ANetModulesDataAtlas.activityInfo.chargeRewardActivityInfo.chargeRewardInnerInfos;
+            result = list.Count > 0;
             for (int i = 0; i < list.Count; i++)
             {
                 ChargeRewardInnerInfo data = list[i];
                 if (data.rewardState != RewardState.received)
                 {
-                    result = true;
+                    result = false;
                     break;
                 }
             }
