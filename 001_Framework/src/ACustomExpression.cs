@@ -77,7 +77,7 @@ public static partial class ACustomExpression
     {        
         bool ret = ViewLevelUpLogic.isPowerLack;
         ViewLevelUpLogic.isPowerLack = false;
-        return true;
+        return ret;
     }
 
     [ProtoAttribute(false)]
