@@ -145,6 +145,20 @@ public static class ADataAtlasManager
         }
 
         string shippedPath = Path.Combine(Application.streamingAssetsPath, BundleFilesJsonPath);
+        if (Application.platform == RuntimePlatform.Android)
+        {
+            using (WWW request = new WWW(shippedPath))
+            {
+                while (!request.isDone)
+                {
+                }
+                if (string.IsNullOrEmpty(request.error))
+                {
+                    return request.bytes;
+                }
+            }
+            return null;
+        }
         if (File.Exists(shippedPath))
         {
             return File.ReadAllBytes(shippedPath);

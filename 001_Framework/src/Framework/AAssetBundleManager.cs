@@ -30,6 +30,16 @@ namespace Framework
                 return File.ReadAllBytes(patchedPath);
             }
             string shippedPath = Path.Combine(Path.Combine(Application.streamingAssetsPath, BundleDir), assetBundleName);
+            if (Application.platform == RuntimePlatform.Android)
+            {
+                using (WWW request = new WWW(shippedPath))
+                {
+                    while (!request.isDone)
+                    {
+                    }
+                    return string.IsNullOrEmpty(request.error) ? request.bytes : null;
+                }
+            }
             if (File.Exists(shippedPath))
             {
                 return File.ReadAllBytes(shippedPath);
