@@ -238,7 +238,7 @@ public class AListView : LayoutGroup
 				var cellwidth = cellSizes[index].x;
 
 				float startX = -width / 2f + cellwidth / 2f + padding.left + padding.right;
-				for( int j = 0; j < constrain; j++ )
+				for( int j = 0; j < constrain && i + j < CellsCount; j++ )
 				{
 					Vector3 pos = new Vector3( startX, totalSize / 2 - childPos - cellheight / 2, 0 );
 					cellsPosInfo.Add( new IndexAndPos( i + j, pos ) );
@@ -416,11 +416,12 @@ public class AListView : LayoutGroup
 			}
 
 			var vp = transform.parent.GetComponent<RectTransform>();
-			if( masterChildPos >= vp.sizeDelta.y )
+			if( masterChildPos < vp.sizeDelta.y )
 			{
-				masterChildPos = ( rectTransform.sizeDelta.y - vp.sizeDelta.y ) / 2 - masterChildPos;
-				transform.DOLocalMoveY( -masterChildPos, duration );
+				masterChildPos = 0;
 			}
+			masterChildPos = ( rectTransform.sizeDelta.y - vp.sizeDelta.y ) / 2 - masterChildPos;
+			transform.DOLocalMoveY( -masterChildPos, duration );
 		}
 		else if( scrollRect.horizontal )
 		{
