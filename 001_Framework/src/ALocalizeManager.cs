@@ -44,7 +44,7 @@ public class ALocalizeManager : Singleton<ALocalizeManager> {
             case SystemLanguage.ChineseTraditional:
                 break;
             default:
-                lang = SystemLanguage.English;
+                if (!PlayerPrefs.HasKey(LanguageKey)) lang = SystemLanguage.English;
                 break;
         }
         CurrentLanguage = lang;
