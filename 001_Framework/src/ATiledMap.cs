@@ -2105,7 +2105,7 @@ public class ATiledMap : MonoBehaviour
         {
             int tempX = tPosX + MapTool.circleWidth;
             int tempY = tPosY + MapTool.circleWidth;
-            if (tPosX >= 0 && tPosX < width && tPosY >= 0 && tPosY < height )
+            if (tempX >= 0 && tempX < width && tempY >= 0 && tempY < height )
             {
                 int cullLayerIndex = layerIndex / 4;
                 int realPos = tempY * height + tempX;
