@@ -26,7 +26,7 @@ public class ATiledMapOptimize : ATiledMap
                     using (var intBuffer = new AndroidJavaClass("java.nio.IntBuffer"))
                     {
                         var result = intBuffer.CallStatic<AndroidJavaObject>("allocate", 1);
-                        var max_image_units = gles.GetStatic<int>("GL_MAX_VERTEX_TEXTURE_IMAGE_UNITS");
+                        var max_image_units = gles.GetStatic<int>("GL_MAX_TEXTURE_IMAGE_UNITS");
 
                         gles.CallStatic("glGetIntegerv", max_image_units, result);
                         return result.Call<int>("get", 0);
