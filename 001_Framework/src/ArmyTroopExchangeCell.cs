@@ -49,7 +49,7 @@ public class ArmyTroopExchangeCell : UIViewDataBind
 
         for (int i = 0; i < 3; i++)
         {
-            if (_ArmyGObjects[i] != null) GameObject.Destroy(_ArmyGObjects[i]);
+            if (_ArmyGObjects[i] != null) GameObject.Destroy(_ArmyGObjects[i].gameObject);
             _ArmyGObjects[i] = ArmyTroopGroupCell.Create(troopId, i+1);
             _ArmyGObjects[i].SetToggleEnable(true);
             ZaldeVexTools.SetParent(_ArmyGObjects[i].transform, _ArmyParentTrans[i]);
