@@ -26,6 +26,7 @@ public class ArmyTroopGroupCell : UIViewDataBind
     [HideInInspector][UIBind("state_injured")] public GameObject _InjuredState;
     [HideInInspector][UIBind("state_fatigue")] public GameObject _FatigueState;
     [HideInInspector][UIBind("state_conscription")] public GameObject _ConscriptionState;
+    private Action _UnbindTimer;
 
     public static ArmyTroopGroupCell Create(int troopId, int slotId)
     {
@@ -71,6 +72,11 @@ public class ArmyTroopGroupCell : UIViewDataBind
     {
         TroopId = troopId;
         SlotId = slotId;
+        if (_UnbindTimer != null)
+        {
+            _UnbindTimer();
+            _UnbindTimer = null;
+        }
         TroopSlot slot = Singleton<ArmyTroopManager>.Instance.ArmyTroopDict[(byte)troopId].TroopSlotDict[slotId];
 
         //未解锁
@@ -101,17 +107,23 @@ public class ArmyTroopGroupCell : UIViewDataBind
         if (userArmy.countDown.ContainsKey("ARMY_CONSTRIPT"))
         {
             SetStateEnable(_ConscriptionState);
-            userArmy.countDown["ARMY_CONSTRIPT"].AddSingleDoEverySecondEvent(SetTimerRefreshEvent);
+            var cd = userArmy.countDown["ARMY_CONSTRIPT"];
+            cd.AddSingleDoEverySecondEvent(SetTimerRefreshEvent);
+            _UnbindTimer = () => cd.doEverySecond -= SetTimerRefreshEvent;
         }
         else if (userArmy.countDown.ContainsKey("ARMY_INJURED"))
         {
             SetStateEnable(_InjuredState);
-            userArmy.countDown["ARMY_INJURED"].AddSingleDoEverySecondEvent(SetTimerRefreshEvent);
+            var cd = userArmy.countDown["ARMY_INJURED"];
+            cd.AddSingleDoEverySecondEvent(SetTimerRefreshEvent);
+            _UnbindTimer = () => cd.doEverySecond -= SetTimerRefreshEvent;
         }
         else if (userArmy.countDown.ContainsKey("ARMY_TIRED"))
         {
             SetStateEnable(_FatigueState);
-            userArmy.countDown["ARMY_TIRED"].AddSingleDoEverySecondEvent(SetTimerRefreshEvent);
+            var cd = userArmy.countDown["ARMY_TIRED"];
+            cd.AddSingleDoEverySecondEvent(SetTimerRefreshEvent);
+            _UnbindTimer = () => cd.doEverySecond -= SetTimerRefreshEvent;
         }
         else
         {

@@ -115,6 +115,7 @@ public class ArmyTroopSoldierSelectCell : UIViewDataBind
     }
 
     public string ArmyId { get; private set; }
+    private Action _UnbindTimer;
 
     public Action<string> OnCellClick { get; set; }
     #endregion
@@ -193,6 +194,11 @@ public class ArmyTroopSoldierSelectCell : UIViewDataBind
 
     public void UpdateUI(string armyId)
     {
+        if (_UnbindTimer != null)
+        {
+            _UnbindTimer();
+            _UnbindTimer = null;
+        }
         ArmyId = armyId;
         if (string.IsNullOrEmpty(armyId)) return;
         SetPanelEnable(_InfoPanel);
@@ -249,19 +255,25 @@ public class ArmyTroopSoldierSelectCell : UIViewDataBind
         {
             _LeftTimeText.SetActive(true);
             SetStateEnable(_ConscriptionPanel);
-            army.countDown["ARMY_CONSTRIPT"].AddSingleDoEverySecondEvent(SetTimerRefreshEvent);
+            var cd = army.countDown["ARMY_CONSTRIPT"];
+            cd.AddSingleDoEverySecondEvent(SetTimerRefreshEvent);
+            _UnbindTimer = () => cd.doEverySecond -= SetTimerRefreshEvent;
         }
         else if (army.countDown.ContainsKey("ARMY_INJURED"))
         {
             _LeftTimeText.SetActive(true);
             SetStateEnable(_InjuredPanel);
-            army.countDown["ARMY_INJURED"].AddSingleDoEverySecondEvent(SetTimerRefreshEvent);
+            var cd = army.countDown["ARMY_INJURED"];
+            cd.AddSingleDoEverySecondEvent(SetTimerRefreshEvent);
+            _UnbindTimer = () => cd.doEverySecond -= SetTimerRefreshEvent;
         }
         else if (army.countDown.ContainsKey("ARMY_TIRED"))
         {
             _LeftTimeText.SetActive(true);
             SetStateEnable(_FatiguePanel);
-            army.countDown["ARMY_TIRED"].AddSingleDoEverySecondEvent(SetTimerRefreshEvent);
+            var cd = army.countDown["ARMY_TIRED"];
+            cd.AddSingleDoEverySecondEvent(SetTimerRefreshEvent);
+            _UnbindTimer = () => cd.doEverySecond -= SetTimerRefreshEvent;
         }
         else if (group != null && group.State != TroopState.Free)
         {
