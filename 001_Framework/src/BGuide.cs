@@ -213,6 +213,7 @@ public partial class TaskGuide : MonoBehaviour
 
                         SetPlayerInput(true);
                     });
+                    HangupGuideStep();
                     break;
             }
 
@@ -280,6 +281,7 @@ public partial class TaskGuide : MonoBehaviour
                     {
                         WaitPlayerInput();
                     });
+                    WaitPlayerInput();
                     break;
             }
 
