@@ -1366,7 +1366,8 @@ public class ButtonBuilding : Button
 			if (buildingInfo.level < building.maxLevel)
 			{
 				Buildinglevel data = ADataAtlasManager.GetDataWithTypeById<Buildinglevel>(building.levelDataList[buildingInfo.level]);
-				if(ViewLevelUpLogic.TrySearchForPreBuilding(ADataAtlasManager.GetDataWithTypeById<Buildinglevel>(data.needBuildingIDList[0]).buildingID,
+				if(ADataAtlasManager.GetDataWithTypeById<Buildinglevel>(data.needBuildingIDList[0]) != null
+				&& ViewLevelUpLogic.TrySearchForPreBuilding(ADataAtlasManager.GetDataWithTypeById<Buildinglevel>(data.needBuildingIDList[0]).buildingID,
 				                     int.Parse(ZaldeVexTools.Convert(data.needBuildingIDList[0]))))
 				{
 					upgrade.gameObject.SetActive(true);

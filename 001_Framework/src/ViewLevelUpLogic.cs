@@ -243,7 +243,7 @@ public class ViewLevelUpLogic : UIViewDataBind
             var currentBuildLevel = ADataAtlasManager.GetDataWithTypeById<Buildinglevel>(building.levelDataList[buildingInfo.level]);
             int needPreBuildingLevel = int.Parse(ZaldeVexTools.Convert(currentBuildLevel.needBuildingIDList[0]));
             Buildinglevel needBuildLevel = ADataAtlasManager.GetDataWithTypeById<Buildinglevel>(currentBuildLevel.needBuildingIDList[0]);
-            if (TrySearchForPreBuilding(needBuildLevel.buildingID, needPreBuildingLevel))
+            if (needBuildLevel != null && TrySearchForPreBuilding(needBuildLevel.buildingID, needPreBuildingLevel))
             { return true; }
             else
             { return false; }
