@@ -119,6 +119,11 @@ public class CameraGestureEvent : GestureActionListener
             worldUIButton.interactable = false;
         }
         
+        if (dragGesture.Phase == ContinuousGesturePhase.Ended && worldUIButton != null)
+        {
+            worldUIButton.interactable = true;
+        }
+
         if (hit.transform == null)
         {
             isInside = false;
