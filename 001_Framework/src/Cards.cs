@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Framework;
 
 public class Cards
@@ -239,7 +240,7 @@ public class Cards
         this.troopId = reader.ReadByte();
         this.troopSlotId = reader.ReadByte();
         this.consNumber = reader.ReadInt32();
-        this.consTime = float.Parse(reader.ReadString16());
+        this.consTime = float.Parse(reader.ReadString16(), CultureInfo.InvariantCulture);
 
         int timerCount = reader.ReadInt32();
         this.countDown.Clear();
@@ -251,6 +252,7 @@ public class Cards
             this.countDown[buildingTimer.type] = TimerManager.SetNoBuildingTimer(buildingTimer, this.cardId + buildingTimer.type);
         }
 
+        this.skillSlots.Clear();
         for (int i = 0; i < 3; i++)
         {
             skillSlot ss = new skillSlot();
