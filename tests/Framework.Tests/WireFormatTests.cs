@@ -1,6 +1,9 @@
 using System;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
 using NetLibrary.src;
 using Xunit;
 
@@ -34,6 +37,17 @@ namespace Framework.Tests
             Assert.Equal("", reader.ReadString32());
             Assert.True(reader.IsEnd);
             Assert.Throws<System.IO.EndOfStreamException>(() => reader.ReadInt32());
+        }
+
+        [Fact]
+        public void AConnectionThatTheServerClosesIsNoLongerConnected()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            ANetManager.Connect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+            listener.AcceptTcpClient().Close();
+            listener.Stop();
+            Assert.True(SpinWait.SpinUntil(() => !ANetManager.IsConnected, 5000));
         }
 
         [Fact]

@@ -129,7 +129,13 @@ namespace Framework
             }
             catch (Exception)
             {
-                // The connection closed; IsConnected says so.
+                // The connection closed or sent a bad frame; drop it so IsConnected says so.
+                stream.Close();
+                if (socket == stream)
+                {
+                    client = null;
+                    socket = null;
+                }
             }
         }
 
