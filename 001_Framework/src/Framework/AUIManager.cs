@@ -130,7 +130,7 @@ namespace Framework
 
             UIDepth depth = dialog.container.AddComponentSafe<UIDepth>();
             depth.isUI = true;
-            depth.order = dialogStack.Count * depthStep;
+            depth.order = NextDepthOrder(dialog);
 
             if (onCreated != null)
             {
@@ -141,6 +141,25 @@ namespace Framework
             depth.Apply();
             dialog.Open();
             return dialog;
+        }
+
+        private static int NextDepthOrder(Dialog dialog)
+        {
+            int order = 0;
+            for (int i = 0; i < dialogStack.Count; i++)
+            {
+                Dialog other = dialogStack[i];
+                if (other == null || other == dialog || other.container == null)
+                {
+                    continue;
+                }
+                UIDepth otherDepth = other.container.GetComponent<UIDepth>();
+                if (otherDepth != null && otherDepth.order > order)
+                {
+                    order = otherDepth.order;
+                }
+            }
+            return order + depthStep;
         }
 
         public static void CloseDialog(string dialogName, bool useTransition = true)
