@@ -26,6 +26,11 @@ namespace Framework
             }
         }
 
+        private void OnDisable()
+        {
+            isLoading = false;
+        }
+
         private void OnScroll(Vector2 position)
         {
             bool atEnd = isHorizontal ? position.x >= 1f : position.y <= 0f;
