@@ -22,6 +22,11 @@ namespace Framework
         private Material grayMaterial;
 
         /// <summary>
+        /// 最近一次请求的网络图片名
+        /// </summary>
+        private string netImageName;
+
+        /// <summary>
         /// 置灰：换用_IsGray为1的材质
         /// </summary>
         public void SetGray(bool isGray)
@@ -63,6 +68,7 @@ namespace Framework
         /// </summary>
         public void SetNetImage(string url, string imageName, Action onComplete)
         {
+            netImageName = imageName;
             Sprite cached;
             if (netSprites.TryGetValue(imageName, out cached) && cached != null)
             {
@@ -81,7 +87,7 @@ namespace Framework
                 {
                     Sprite loaded = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
                     netSprites[imageName] = loaded;
-                    if (this != null)
+                    if (this != null && netImageName == imageName)
                     {
                         sprite = loaded;
                     }
