@@ -359,7 +359,7 @@ public class ListViewForActivityPersonalRaceInfo : LayoutGroup
                                 MyRewardRushCell.panelGo[i2].SetActive(false);
                             }
                         }
-                        MyRewardRushCell.process.text = data.processAll + "/" + data.processCur;
+                        MyRewardRushCell.process.text = data.processCur + "/" + data.processAll;
                         MyRewardRushCell.processBar.minValue = 0;
                         MyRewardRushCell.processBar.maxValue = data.processAll;
                         MyRewardRushCell.processBar.value = data.processCur;
