@@ -41,6 +41,18 @@ public class ListViewGallery : LayoutGroup
         GetCoffeeBuffs();
         var length = transform.childCount;
 
+        if (length != coffeeBuffList.Count)
+        {
+            for (int i = length - 1; i >= 0; i--)
+            {
+                var oldNode = transform.GetChild(i);
+                oldNode.SetParent(null);
+                GameObject.Destroy(oldNode.gameObject);
+            }
+            FillData();
+            return;
+        }
+
         for(int i= 0;i<length;i++){
             var node = transform.GetChild(i);
             var cell =node.GetComponent<CoffeeCellMapper>();
