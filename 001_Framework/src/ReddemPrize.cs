@@ -383,6 +383,7 @@ public class ViewUnionStoreGoodAdapter : ListViewAdapter
             cell.items[0].SetActive(false);
             return;
         }
+        cell.items[0].SetActive(true);
         cell.FillData(UnionInfo.shopGoodsInfoList[cellindex], 0, gameObject);
     }
 
@@ -393,6 +394,7 @@ public class ViewUnionStoreGoodAdapter : ListViewAdapter
             cell.items[1].SetActive(false);
             return;
         }
+        cell.items[1].SetActive(true);
         cell.FillData(UnionInfo.shopGoodsInfoList[cellindex], 1, gameObject);
 
     }
@@ -404,6 +406,7 @@ public class ViewUnionStoreGoodAdapter : ListViewAdapter
             cell.items[2].SetActive(false);
             return;
         }
+        cell.items[2].SetActive(true);
         cell.FillData(UnionInfo.shopGoodsInfoList[cellindex], 2, gameObject);
     }
 }
