@@ -41,7 +41,7 @@ public class ViewGeneraBuyLogic : UIViewDataBind
             prePrice = selectedShopItem.normalPrice;
         }
         //可购买数量（除以0）
-        maxBuyCount = ANetModulesDataAtlas.userInfo.money / prePrice;
+        maxBuyCount = prePrice > 0 ? ANetModulesDataAtlas.userInfo.money / prePrice : 0;
 
         maxBuyCount = maxBuyCount == 0 ? 1 : maxBuyCount;
 
