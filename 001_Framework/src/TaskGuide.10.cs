@@ -127,6 +127,7 @@ public partial class TaskGuide : MonoBehaviour
                     else
                     {
                         MoveToBuilding(buildingInfo, GuterRepairStopMove);
+                        HangupGuideStep();
                     }
 
                     break;
@@ -251,8 +252,6 @@ public partial class TaskGuide : MonoBehaviour
                                 BreakTaskGuide();
                             }
                         }
-
-                        WaitPlayerInput();
                     }
 
                     break;
