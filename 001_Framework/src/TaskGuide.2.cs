@@ -6,6 +6,7 @@ using Framework;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.Events;
 
 public partial class TaskGuide : MonoBehaviour
 {
@@ -80,13 +81,17 @@ public partial class TaskGuide : MonoBehaviour
     {
         ClearGuideMask();
         guideMask = GuideMask.SetRectCenter(new Vector2(bubbleRt.position.x, bubbleRt.position.y + 120), new Vector2(bubbleRt.sizeDelta.x * 1.5f, bubbleRt.sizeDelta.y * 1.5f), () => { }, false);
-        bubbleRt.GetComponentInChildren<Button>().onClick.AddListener(() => 
+        Button bubbleBtn = bubbleRt.GetComponentInChildren<Button>();
+        UnityAction onBubbleClick = null;
+        onBubbleClick = () => 
         { 
+            bubbleBtn.onClick.RemoveListener(onBubbleClick);
             if (onStepComplete != null)
                 onStepComplete();
             guideMask.gameObject.SetActive(false);
             ClearArrow();
-        });
+        };
+        bubbleBtn.onClick.AddListener(onBubbleClick);
         ClearArrow();
         arrowGo = SetArrow(guideMask.eventArea.gameObject, offset, (ZaldeVexConst.ArrowDirection)arrowDirection, "arrow");
     }
@@ -269,7 +274,7 @@ public partial class TaskGuide : MonoBehaviour
 
     private IEnumerator GuideGotoWorldCoroutine()
     {
-        while(TaskGuide.Instance.guideStep != GuideStep.none && !ASceneManager.Instance.isInCity)
+        while(TaskGuide.Instance.guideStep != GuideStep.none && ASceneManager.Instance.isInCity)
         {
             yield return null;
         }
@@ -728,15 +733,24 @@ public partial class TaskGuide : MonoBehaviour
                 break;
             }
         }
+        if(targetGo == null)
+        {
+            BreakTaskGuide();
+            return;
+        }
         buildingRt = targetGo.GetComponent<RectTransform>();
         ClearGuideMask();
         guideMask = GuideMask.SetRectCenter(new Vector2(buildingRt.position.x, buildingRt.position.y), new Vector2(buildingRt.sizeDelta.x*0.8f, buildingRt.sizeDelta.y*0.8f), () => { }, false);
-        buildingRt.GetComponentInChildren<ButtonBuilding>().onClick.AddListener(() => 
+        ButtonBuilding buildingBtn = buildingRt.GetComponentInChildren<ButtonBuilding>();
+        UnityAction onBuildingClick = null;
+        onBuildingClick = () => 
         { 
+            buildingBtn.onClick.RemoveListener(onBuildingClick);
             if (onStepComplete != null)
                 onStepComplete();
             guideMask.ClearGuideMask();
-        });
+        };
+        buildingBtn.onClick.AddListener(onBuildingClick);
         ClearArrow();
         arrowGo = SetArrow(guideMask.eventArea.gameObject, offset, (ZaldeVexConst.ArrowDirection)arrowDirection, "arrow");
         sparkGo = SetHighLightSpark(guideMask.eventArea.gameObject, "guideSpark", BtnShapeType.rect);
