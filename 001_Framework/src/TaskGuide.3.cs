@@ -217,7 +217,7 @@ public partial class TaskGuide : MonoBehaviour
 			if (ViewCardsListAdapter.instance.IsVisible)
 			{
 				RectTransform rectTrans;
-				TryGetArmyRect("proto_card01", out rectTrans);
+				if (!TryGetArmyRect("proto_card01", out rectTrans)) continue;
 				SetGuideMask(rectTrans.localPosition, rectTrans.sizeDelta, MaskType.RecTrans);
 				break;
 			}
@@ -319,7 +319,7 @@ public partial class TaskGuide : MonoBehaviour
 
 	IEnumerator GuideConscription2LimitCoroutine(TroopGroup maxArmyCountGroup, int limit)
 	{
-		while (stepStateMachine != null && guideStep == GuideStep.step01)
+		while (guideStep == GuideStep.step01)
 		{
 			yield return null;
 			if (UIWindowSystem.IsPresent(typeof(ViewPanelArmies)))
@@ -859,7 +859,7 @@ public partial class TaskGuide : MonoBehaviour
 				if (UIWindowSystem.IsPresent(typeof(ViewWelfareCenter)))
 				{
 					Transform tran = ViewWelfareCenter.instance.transform.FindChild("SubTabBtn");
-					if (tran != null)
+					if (tran == null)
 					{
 						yield break;
 					}
@@ -1415,7 +1415,7 @@ public partial class TaskGuide : MonoBehaviour
 			if (ViewCardsListAdapter.instance.IsVisible)
 			{
 				RectTransform rectTrans;
-				TryGetArmyRect(armyId, out rectTrans);
+				if (!TryGetArmyRect(armyId, out rectTrans)) continue;
 				SetGuideMask(rectTrans.localPosition, rectTrans.sizeDelta, MaskType.RecTrans);
 				break;
 			}
@@ -1578,7 +1578,7 @@ public partial class TaskGuide : MonoBehaviour
 			if (ViewCardsListAdapter.instance.IsVisible && ViewArmySkillBackpack.instance.gotoTarget)
 			{
 				RectTransform rectTrans;
-				TryGetArmyRect(armyID, out rectTrans);
+				if (!TryGetArmyRect(armyID, out rectTrans)) continue;
 				SetGuideMask(rectTrans.localPosition, rectTrans.sizeDelta, MaskType.RecTrans);
 				SetArrow(rectTrans.localPosition + new Vector3(rectTrans.sizeDelta.x * 0.15f, 0, 0), 33);
 				break;
@@ -1602,7 +1602,7 @@ public partial class TaskGuide : MonoBehaviour
 			    null != ViewCardsListAdapter.instance._cardSelectedData)
 			{
 				RectTransform rectTrans;
-				TryGetArmyRect(armyID, out rectTrans);
+				if (!TryGetArmyRect(armyID, out rectTrans)) continue;
 				SetGuideMask(rectTrans.localPosition, rectTrans.sizeDelta, MaskType.RecTrans);
 				break;
 			}
