@@ -130,6 +130,7 @@ public partial class TaskGuide : MonoBehaviour
                 {
                     yield return new WaitForSeconds(guideStepInterval);
 
+                    tempMapper = ViewEquMakeListLogic.instance != null ? ViewEquMakeListLogic.instance.GetComponentInChildren<EquInfoCellMapper>() : null;
                     if (tempMapper != null)
                     {
                         var operateCell = tempMapper.GetComponentInChildren<EquOperateCellMapper>();
