@@ -349,6 +349,8 @@ public partial class TaskGuide : MonoBehaviour
 
     IEnumerator FirstUseSingle(string itemId)
     {
+        while (true)
+        {
         switch (guideStep)
         {
             case GuideStep.step01:
@@ -450,6 +452,8 @@ public partial class TaskGuide : MonoBehaviour
         {
             GuideCloseAllDialogs();
             SetGuideStep(GuideStep.step01);
+        }
+        yield return null;
         }
     }
 
