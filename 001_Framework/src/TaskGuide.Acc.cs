@@ -43,6 +43,10 @@ public partial class TaskGuide : MonoBehaviour {
                         BreakTaskGuide();
                     }
                     break;
+
+                case GuideStep.acc04:
+                    BreakTaskGuide();
+                    yield break;
             }
             yield return null;
 
