@@ -10,7 +10,7 @@ public partial class TaskGuide : MonoBehaviour {
                 case GuideStep.branch01:
                     if (HasSoldiersCollect(buildingInfo)) {
                         MoveToBuilding(buildingInfo, () => {
-                            SetGuideStep(GuideStep.branch02);
+                            SetGuideStep(GuideStep.branch03);
                         });
                         HangupGuideStep();
                     } else {
