@@ -636,15 +636,17 @@ public partial class TaskGuide : MonoBehaviour
         guideMask = GuideMask.SetRectCenter(new Vector2(rt.position.x, rt.position.y),
 				new Vector2(rt.sizeDelta.x, rt.sizeDelta.y), () => { }, false);
 
-        rt.GetComponent<Button>().onClick.AddListener(
-	        () =>
+        var button = rt.GetComponent<Button>();
+        UnityEngine.Events.UnityAction listener = null;
+        listener = () =>
 	        {
+		        button.onClick.RemoveListener(listener);
 		        if (onStepComplete != null)
 		        {
 			        onStepComplete();
 		        }
-            }
-        );
+            };
+        button.onClick.AddListener(listener);
 
         //指示箭头
         ClearArrow();
@@ -704,15 +706,17 @@ public partial class TaskGuide : MonoBehaviour
         guideMask = GuideMask.SetRectCenter(new Vector2(rt.position.x, rt.position.y),
                 new Vector2(rt.sizeDelta.x, rt.sizeDelta.y), () => { }, false);
 
-        rt.GetComponent<Toggle>().onValueChanged.AddListener(
-	        (bool isOnValueChanged) =>
+        var toggle = rt.GetComponent<Toggle>();
+        UnityEngine.Events.UnityAction<bool> listener = null;
+        listener = (bool isOnValueChanged) =>
 			{
+				toggle.onValueChanged.RemoveListener(listener);
 				if (onStepComplete != null)
 				{
 					onStepComplete();
 				}
-			}
-		);
+			};
+		toggle.onValueChanged.AddListener(listener);
 
 		//指示箭头
 		ClearArrow();
@@ -843,11 +847,12 @@ public partial class TaskGuide : MonoBehaviour
             {
                 SetGuideStep(GuideStep.newbieProtectionTips01);
 
-                GuideDialog("guide_dialog", "1512", "1525");//Dialog
+                Dialogue("guide_dialog", "1512", "1525");//Dialog
                 yield return new WaitUntil(() => IsCurrentDialogOpend());
                 ClickButton("guide_dialog(Clone)", "btn_close", (int)ZaldeVexConst.ArrowDirection.Down, 100, () => SetGuideStep(GuideStep.newbieProtectionTips02));
 
                 yield return new WaitUntil(() => IsGuideStepWaitPlayerInput(GuideStep.newbieProtectionTips02));
+                SetGuideStep(GuideStep.step01);
             }
         }
 
@@ -1097,7 +1102,7 @@ public partial class TaskGuide : MonoBehaviour
             yield return new WaitUntil(() => IsCurrentDialogValid("generalTips_yesORno"));//Dialog
             GuideDialog("guide_dialog", "1528", "1522");
             yield return new WaitUntil(() => IsCurrentDialogOpend());
-            ClickButton("guide_dialog(Clone)", "btn_close", (int)ZaldeVexConst.ArrowDirection.Up, 60, () => { SetGuideStep(GuideStep.acc07); okfun(); });
+            ClickButton("guide_dialog(Clone)", "btn_close", (int)ZaldeVexConst.ArrowDirection.Up, 60, () => { okfun(); SetGuideStep(GuideStep.acc07); });
 
             yield return new WaitUntil(() => IsGuideStepWaitPlayerInput(GuideStep.acc07));
             yield return new WaitUntil(() => IsCurrentDialogValid("generalTips_yesORno"));//Dialog
