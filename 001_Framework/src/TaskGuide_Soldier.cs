@@ -185,7 +185,7 @@ partial class TaskGuide : MonoBehaviour
                 case GuideStep.step01:
                     if (!ViewHUDLogic.Instance.isOut)
                     {
-                        TroopGroup troopGroup = ArmyTroopManager.Instance.ArmyTroopDict[1];
+                        TroopGroup troopGroup = ArmyTroopManager.Instance.ArmyTroopDict[troopID];
                         if(!troopGroup.BusyInWorld())
                         {
                             BuildingInfo bInfo = ZaldeVexTools.GetBuildingInfo("Banner");
