@@ -60,8 +60,11 @@ public class UnionBuilding
         {
             ADebug.Log("Worldbuildinglevel" + name + level.ToString(), new object[0]);
         }
-        this.buildType = (UBuildingType)wbl.type;
-        if (buildType == UBuildingType.DefenseBuilding)
+        if (wbl != null)
+        {
+            this.buildType = (UBuildingType)wbl.type;
+        }
+        if (wbl != null && buildType == UBuildingType.DefenseBuilding)
         {
             int len = wbl.paramList.Count;
             rangeX = int.Parse(wbl.paramList[len - 2]);
@@ -110,7 +113,10 @@ public class UnionBuilding
         }
 
         //建筑icon
-        icon = wbl.buildingIconID;
+        if (wbl != null)
+        {
+            icon = wbl.buildingIconID;
+        }
 
         int hasTimer = reader.ReadInt32();
         if (hasTimer == 1)
@@ -121,6 +127,11 @@ public class UnionBuilding
         else
         {
             timer = null;
+        }
+
+        if (wbl == null)
+        {
+            return;
         }
 
         this.contructionPrefab = wbl.buildingmodelID;
