@@ -1992,7 +1992,7 @@ public class UnionInfo
                 ArmyGridMember leaderGrid = battleInfo.GetAttackLeader();
                 if (leaderGrid == null)
                 {
-                    return;
+                    continue;
                 }
 
                 BuildingTimer leaderTimer = null;
