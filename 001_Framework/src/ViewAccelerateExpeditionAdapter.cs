@@ -37,7 +37,7 @@ public class ViewAccelerateExpeditionAdapter : ListDataAdapter
         ZaldeVexTools.SetImageSprite(itemCell.icon, ADataAtlasManager.GetDataWithTypeById<Iconlist>(props.fixedItem.iconId));
         itemCell.num.text = props.gameItem.count.ToString();
         itemCell.panelSelected.SetActive(false);
-        if (cellindex == 0)
+        if ((cellindex == 0 && selectedItem == null) || selectedItem == props.gameItem)
         {
             Select(itemCell, props.gameItem);
         }
