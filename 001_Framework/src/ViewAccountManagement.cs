@@ -24,7 +24,7 @@ public class ViewAccountServersListAdapter : ListViewAdapter
 	public override void FillItemData (GameObject item, int cellindex)
 	{
 		ViewAccountManaSerListTitleMapper titlemapper = item.GetComponent<ViewAccountManaSerListTitleMapper> ();
-		List<ServerListInfo> serverList = diffServers [diffServers.Count - cellindex - 1];
+		List<ServerListInfo> serverList = diffServers [cellindex];
 		if (serverList.Count == 1) {
 			titlemapper.title_serverarea.text = serverList [0].serverIndex.ToString ();
 		} else {
@@ -471,6 +471,9 @@ public class ViewAchievementBadgeCellAdapter : ListDataAdapter
 				if (honorList [3 * cellindex + i].completeIndex < 5) {
 					mapper.cellIcon [i].SetGray (true);
 					mapper.cellIconBg [i].SetGray (true);
+				} else {
+					mapper.cellIcon [i].SetGray (false);
+					mapper.cellIconBg [i].SetGray (false);
 				}
 			} else {
 				mapper.panelBadge [i].SetActive (false);
