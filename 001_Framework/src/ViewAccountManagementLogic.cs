@@ -139,6 +139,7 @@ public class ViewAccountManagementLogic : UIViewDataBind
     {
         Debug.Log(string.Format("FB请求绑定信息 {0}  {1}", type, id));
         WebHttp webHttp = null;
+        bool retried = false;
         webHttp = new WebHttp(GetUrl(type, id)).SetCompleteCallback(wParam =>
         {
             Debug.Log("FB回调成功");
@@ -224,7 +225,13 @@ public class ViewAccountManagementLogic : UIViewDataBind
         }).SetFailedCallback(wParam =>
         {
             Debug.Log("FB回调失败");
-            Singleton<WebHttpManager>.Instance.AddRequest(WebHttp.Create(webHttp));
+            if (!retried)
+            {
+                retried = true;
+                Singleton<WebHttpManager>.Instance.AddRequest(WebHttp.Create(webHttp));
+                return;
+            }
+            AUIManager.SetDialogActive("SpinnerSun", false);
         }).SetUseAsync(true);
         AUIManager.SetDialogActive("SpinnerSun", true);
         Singleton<WebHttpManager>.Instance.AddRequest(webHttp);
