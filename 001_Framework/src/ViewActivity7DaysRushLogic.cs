@@ -213,6 +213,8 @@ public class ViewActivity7DaysRushLogic : UIViewDataBind
 
         if (timer != null)
         {
+            timer.doEveryFrame -= SetTimer;
+            timer.doTimerDone -= RefreshData;
             timer.doEveryFrame += SetTimer;
             timer.doTimerDone += RefreshData;
         }            
