@@ -98,6 +98,7 @@ public class ViewActivityAddStrengthLogic : UIViewDataBind
                     ZaldeVexTools.MakeButtonGrey(btnLeft);
                 }
 
+                btnLeft.onClick.RemoveAllListeners();
                 btnLeft.onClick.AddListener(() =>
                 {
                     ViewActivityCenterLogic.rewardList = "#" + vigorSupplyInfo.rewardItemId1 + "#" + vigorSupplyInfo.count1;
@@ -112,6 +113,7 @@ public class ViewActivityAddStrengthLogic : UIViewDataBind
                     ZaldeVexTools.MakeButtonGrey(btnRight);
                 }
 
+                btnRight.onClick.RemoveAllListeners();
                 btnRight.onClick.AddListener(() =>
                 {
                     ViewActivityCenterLogic.rewardList = "#" + vigorSupplyInfo.rewardItemId2 + "#" + vigorSupplyInfo.count2;
