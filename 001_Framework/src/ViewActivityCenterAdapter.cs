@@ -30,6 +30,11 @@ public class ViewActivityCenterAdapter : ListDataAdapter
 
     public override void FillItemData(GameObject item, int cellindex)
     {
+        if (cellindex == 0 && onDestroyAction != null)
+        {
+            onDestroyAction();
+            onDestroyAction = null;
+        }
         ViewActivityCenterCellMapper cellMapper = item.GetComponent<ViewActivityCenterCellMapper>();
         if (cellMapper == null || cellMapper.icon == null || cellMapper.cellName == null || cellMapper.desc == null || cellMapper.timer == null)
         {
@@ -138,6 +143,7 @@ public class ViewActivityCenterAdapter : ListDataAdapter
             cellMapper.panelProcess.SetActive(!string.IsNullOrEmpty(info.process));
 
         int temp = cellindex;
+        cellMapper.btnGetDetail.onClick.RemoveAllListeners();
         cellMapper.btnGetDetail.onClick.AddListener(() =>
         {
             if (this.activityList == null || temp >= this.activityList.Count || null == this.activityList[temp])
