@@ -39,6 +39,7 @@ public class ViewAllianceBuildingCellMapper : UIViewDataBind
             case "alliancebuilding_icon":
                 {
                     jumpButton = dataBind.GetComponent<Button>();
+                    jumpButton.onClick.RemoveAllListeners();
 
                     //建筑未建造时不允许点击跳转
                     if (uBuildingInfo.buildState != UnionBuilding.UBuildingState.Lock
@@ -264,6 +265,7 @@ public class ViewAllianceBuildingCellMapper : UIViewDataBind
             case "Btn_build":
                 {
                     Button clickBtn = dataBind.GetComponent<Button>();
+                    clickBtn.onClick.RemoveListener(OnClickBuild);
                     clickBtn.onClick.AddListener(OnClickBuild);
                 }
                 break;
