@@ -51,7 +51,7 @@ public class ViewAllianceWarReportCellMapper : ListViewCell
 				Stringcontent content = ADataAtlasManager.GetDataWithTypeById<Stringcontent>(battleReport.defenseUserName);
 				if(battleReport.defenseUnionAbb == "---")
 				{
-					defenseUserNameText.text = content.content;
+					defenseUserNameText.text = content != null ? content.content : battleReport.defenseUserName;
 				}
 				else if(content == null)
 				{
