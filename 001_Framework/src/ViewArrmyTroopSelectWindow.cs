@@ -173,6 +173,13 @@ public class ArmyTroopSoldierSelectCell : UIViewDataBind
                 if(card.countDown.ContainsKey("ARMY_CONSTRIPT")) card.countDown["ARMY_CONSTRIPT"].doEverySecond -= SetTimerRefreshEvent;
             }
         }
+        else if (!string.IsNullOrEmpty(ArmyId) && ANetModulesDataAtlas.userArmys.ContainsKey(ArmyId))
+        {
+            Cards card = ANetModulesDataAtlas.userArmys[ArmyId];
+            if(card.countDown.ContainsKey("ARMY_INJURED")) card.countDown["ARMY_INJURED"].doEverySecond -= SetTimerRefreshEvent;
+            if(card.countDown.ContainsKey("ARMY_TIRED")) card.countDown["ARMY_TIRED"].doEverySecond -= SetTimerRefreshEvent;
+            if(card.countDown.ContainsKey("ARMY_CONSTRIPT")) card.countDown["ARMY_CONSTRIPT"].doEverySecond -= SetTimerRefreshEvent;
+        }
 
         EventDispatcher.RemoveEventListener<int,int>("ArmyDataChanged",Event_ArmyDataChanged);
         EventDispatcher.RemoveEventListener<int>("ArmyGroupChanged",Event_ArmyGroupChanged);
