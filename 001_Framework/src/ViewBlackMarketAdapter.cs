@@ -6,7 +6,6 @@ public class ViewBlackMarketAdapter : ListDataAdapter {
     public List<BlackMarketInnerInfo> itemList = new List<BlackMarketInnerInfo>();
     public List<Transform> flashTransform = new List<Transform>();
     public override void Initialize() {
-        itemList.Clear();
         itemList = ANetModulesDataAtlas.blackMarketInfo.blackMarketItemList;
     }
 
