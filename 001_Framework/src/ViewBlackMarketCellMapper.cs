@@ -31,6 +31,8 @@ public class ViewBlackMarketCellMapper : ListViewCell {
     public Button btnBuySp;
     public GameObject[] panelEffect;
     public Action clickCell;
+    private UnityEngine.Events.UnityAction spPanelAction;
+    private UnityEngine.Events.UnityAction spBuyAction;
 
    
 
@@ -140,14 +142,18 @@ public class ViewBlackMarketCellMapper : ListViewCell {
         var button = GetDataBind("Panel_sp").GetComponent<Button>();
         var chargeObj = GetDataBind("prize_exchangesp").Text;
         chargeObj.text = ZaldeVexTools.GetStringContentFormat("price_shop", sci.chargePrice);
-        button.onClick.AddListener(() =>
+        if (spPanelAction != null) button.onClick.RemoveListener(spPanelAction);
+        spPanelAction = () =>
         {
             ViewTreasureBoxDetailLogic.ShopChargeInfo = sci;
             var view = ADataAtlasManager.GetDataWithTypeById<View>("giftView_SpecialSurprise");
             Dialog dialog = AUIManager.OpenDialog(view.path + view.uID,
                 null, null);
-        });
+        };
+        button.onClick.AddListener(spPanelAction);
         Button buySp = GetDataBind("btn_buysp").GetComponent<Button>();
-        buySp.onClick.AddListener(() => ListViewForChargesShop.BuyShopEntry(banner,sci));
+        if (spBuyAction != null) buySp.onClick.RemoveListener(spBuyAction);
+        spBuyAction = () => ListViewForChargesShop.BuyShopEntry(banner,sci);
+        buySp.onClick.AddListener(spBuyAction);
     }
 }
