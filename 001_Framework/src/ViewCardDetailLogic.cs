@@ -385,6 +385,7 @@ public class ViewCardDetailLogic : UIViewDataBind
         if (ANetModulesDataAtlas.userArmys.ContainsKey(id)) {
             currentArmy = ANetModulesDataAtlas.userArmys[id];
         } else {
+            currentArmy = new Cards();
             currentArmy.cardId = id;
         }
         AUIManager.OpenDialog("default/Game/Prefabs/UIView/New1000soldierOperationView");
