@@ -34,7 +34,9 @@ public class ViewChangeHeadListAdapter : ListViewAdapter {
         mapper.id = byte.Parse(heroIconsList[cellindex].id);
         mapper.selectBtn.onClick.AddListener(() => {
             selectIconId = mapper.id;
-            lastSelet.SetActive(false);
+            if (lastSelet != null) {
+                lastSelet.SetActive(false);
+            }
             mapper.select.SetActive(true);
 
             lastSelet = mapper.select;
