@@ -520,6 +520,7 @@ public class ViewConfirmExpeditionLogic : UIViewDataBind
                             break;
                         }
                     }
+                    ReleaseRow(soldierRow);
                 });
                 break;
             }
@@ -540,6 +541,7 @@ public class ViewConfirmExpeditionLogic : UIViewDataBind
                             break;
                         }
                     }
+                    ReleaseRow(soldierRow);
                 });
                 break;
             }
@@ -560,6 +562,7 @@ public class ViewConfirmExpeditionLogic : UIViewDataBind
                             break;
                         }
                     }
+                    ReleaseRow(soldierRow);
                 });
                 break;
             }
@@ -580,6 +583,7 @@ public class ViewConfirmExpeditionLogic : UIViewDataBind
                             break;
                         }
                     }
+                    ReleaseRow(soldierRow);
                 });
                 break;
             }
@@ -1067,9 +1071,12 @@ public class ViewConfirmExpeditionLogic : UIViewDataBind
             if (roleArmyBuckets[i].Count > 0)
             {
                 RoleArmy last = roleArmyBuckets[i].Last();
-                results.Add(last);
                 Army armyItemInfo = ADataAtlasManager.GetDataWithTypeById<Army>(last.ID);
-                marchCount -= last.count * armyItemInfo.rank;
+                RoleArmy picked = new RoleArmy(last);
+                picked.preferredRow = last.preferredRow;
+                picked.count = Mathf.Max(0, Mathf.Min(last.count, Mathf.Max(marchCount, 0) / armyItemInfo.rank));
+                results.Add(picked);
+                marchCount -= picked.count * armyItemInfo.rank;
                 for (int j = i + 1; j < roleArmyBuckets.Count; j++)
                 {
                     roleArmyBuckets[j].Remove(last);
@@ -1097,6 +1104,18 @@ public class ViewConfirmExpeditionLogic : UIViewDataBind
             ClearRow(i);
         }
 
+        OnExpeditionTroopChange();
+    }
+
+    private void ReleaseRow(ViewConfirmExpeditionLogic.SoldierRowUI soldierRow)
+    {
+        int used = soldierRow.soldierPrevCount * soldierRow.soldierPrevSpace;
+        currentMarchCount -= used;
+        remainder += used;
+        soldierRow.soldierPrevSpace = soldierRow.soldierPrevCount = 0;
+        soldierRow.soldierPrevWeight = 0f;
+        soldierRow.soldierType = 0;
+        ChangeEnableFillArea(soldierRow);
         OnExpeditionTroopChange();
     }
 

@@ -218,6 +218,7 @@ public class ViewForceFormationLogic : UIViewDataBind
                             break;
                         }
                     }
+                    instance.ReleaseRow(row);
                 });
                 break;
             case "btn_delete_mid":
@@ -236,6 +237,7 @@ public class ViewForceFormationLogic : UIViewDataBind
                             break;
                         }
                     }
+                    instance.ReleaseRow(row);
                 });
                 break;
             case "btn_delete_bottom":
@@ -254,6 +256,7 @@ public class ViewForceFormationLogic : UIViewDataBind
                             break;
                         }
                     }
+                    instance.ReleaseRow(row);
                 });
                 break;
             case "btn_delete_fly":
@@ -272,6 +275,7 @@ public class ViewForceFormationLogic : UIViewDataBind
                             break;
                         }
                     }
+                    instance.ReleaseRow(row);
                 });
                 break;
             case "btn_add_Army_cap":    //增加部队上限按键监听
@@ -462,6 +466,16 @@ public class ViewForceFormationLogic : UIViewDataBind
         // 清空属性
         soldierRow.soldierPrevSpace = soldierRow.soldierPrevCount = 0;
         soldierRow.soldierPrevWeight = 0f;
+    }
+
+    private void ReleaseRow(SoldierRowUI soldierRow)
+    {
+        int used = soldierRow.soldierPrevCount * soldierRow.soldierPrevSpace;
+        currentMarchCount -= used;
+        remainder += used;
+        soldierRow.soldierPrevSpace = soldierRow.soldierPrevCount = 0;
+        soldierRow.soldierPrevWeight = 0f;
+        OnExpeditionTroopChange();
     }
     #endregion
 
