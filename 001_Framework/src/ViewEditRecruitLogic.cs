@@ -103,8 +103,10 @@ public class ViewEditRecruitLogic : UIViewDataBind
 			case "btn_save":
 				buttonSave = button;
 				buttonSave.onClick.AddListener(() => {
-					int.TryParse(levelInput.text, out minLevel);
-					int.TryParse(fightInput.text, out minFight);
+					if(!int.TryParse(levelInput.text, out minLevel))
+						int.TryParse(defaultLevel, out minLevel);
+					if(!int.TryParse(fightInput.text, out minFight))
+						int.TryParse(defaultFight, out minFight);
 				});
 				ZaldeVexTools.MakeButtonGrey(buttonSave);
 				break;

@@ -537,6 +537,13 @@ namespace Framework.Tests
             Assert.True(TestGame.RunUntil(() => UnionInfo.UserUnion.recruitLimitLevel == 5, 5f));
             Program.Tap("btn_ok");
             Assert.False(AUIManager.IsDialogOpen("alliance_recruit"));
+
+            // a field left empty keeps the saved limit that its placeholder shows
+            Program.Tap("btn_recruit");
+            Program.Tap("btn_off");
+            Program.TypeText("powerInput 2000");
+            Program.Tap("btn_save");
+            Assert.True(TestGame.RunUntil(() => union.recruitCondition == "getBuilding('uid','0','CityCenter')>=5&&getFight('uid')>=2000", 5f));
         }
 
         // Opens the invitation screen from the manage screen and searches players by name.
