@@ -18,6 +18,10 @@ public class MultiEqupInfo
 }
 
 public class ViewEquUpgradeOkAdapter : ListDataAdapter {
+
+    private bool defaultColorsSaved;
+    private Color defaultBeforeColor;
+    private Color defaultAfterColor;
 	
 	public override void Initialize() {
 		
@@ -34,6 +38,15 @@ public class ViewEquUpgradeOkAdapter : ListDataAdapter {
             ADebug.Log("some component is miss");
             return;
         }
+        if (!defaultColorsSaved)
+        {
+            defaultBeforeColor = viewEquUpgradeOkMapper.valueBefore.color;
+            defaultAfterColor = viewEquUpgradeOkMapper.valueAfter.color;
+            defaultColorsSaved = true;
+        }
+        viewEquUpgradeOkMapper.valueBefore.color = defaultBeforeColor;
+        viewEquUpgradeOkMapper.valueAfter.color = defaultAfterColor;
+        viewEquUpgradeOkMapper.valueAfter.gameObject.SetActive(true);
         Buff buff=ADataAtlasManager.GetDataWithTypeById<Buff>(ViewEquUpgradeOkLogic.currentEquipBuff[cellindex].id);
         viewEquUpgradeOkMapper.propertyName.text = ZaldeVexTools.GetStringContentFormat(buff.buffName);
         float result;
