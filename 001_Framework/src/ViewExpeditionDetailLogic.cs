@@ -42,6 +42,10 @@ public class ViewExpeditionDetailLogic : UIViewDataBind {
         UpdateArrivedTimeEveryFrame();
     }
 
+    void OnDestroy() {
+        if (ANetModulesDataAtlas.userInfo.attackMonstTimer != null) ANetModulesDataAtlas.userInfo.attackMonstTimer.doEveryFrame = null;
+    }
+
     public override void StartBegin() {
         worldBaseObject = ANetModulesDataAtlas.currentWorldObject;
         tileDetailInfo = ANetModulesDataAtlas.currentTileDetailInfo;
@@ -344,6 +348,7 @@ public class ViewExpeditionDetailLogic : UIViewDataBind {
         }
         else {
             button.gameObject.SetActive(true);
+            button.onClick.RemoveListener(BuyAttackMonsterCount);
             button.onClick.AddListener(BuyAttackMonsterCount);
         }
     }
@@ -355,11 +360,11 @@ public class ViewExpeditionDetailLogic : UIViewDataBind {
             string[] itemTypeAndId = droppool.itemWeight[i].Split(':');
             if (itemTypeAndId[0] == "item") {
                 var item = ADataAtlasManager.GetDataWithTypeById<Item>(itemTypeAndId[1]);
-                MyImage icon = GetDataBind(string.Format("rewardItemIcon{0}", 1 + i)).GetComponent<MyImage>();
+                MyImage icon = GetDataBind(string.Format("rewardItemIcon{0}", 1 + showCount)).GetComponent<MyImage>();
                 ZaldeVexTools.SetImageSprite(icon, item.iconId);
-                Text itemFaceValue = GetDataBind(string.Format("rewardItemFaceValue{0}", 1 + i)).GetComponent<Text>();
+                Text itemFaceValue = GetDataBind(string.Format("rewardItemFaceValue{0}", 1 + showCount)).GetComponent<Text>();
                 ZaldeVexTools.SetFaceValue(item, itemFaceValue, null);
-                GetDataBind(string.Format("rewardItemCount{0}", 1 + i)).GetComponent<Text>().text = itemTypeAndId[3];
+                GetDataBind(string.Format("rewardItemCount{0}", 1 + showCount)).GetComponent<Text>().text = itemTypeAndId[3];
                 showCount++;
             }
         }
