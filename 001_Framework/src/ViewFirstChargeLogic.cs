@@ -163,6 +163,7 @@ public class ViewFirstChargeLogic : UIViewDataBind
 			Item dataWithTypeById = ADataAtlasManager.GetDataWithTypeById<Item>(array2[1]);
 			MyImage component = base.GetDataBind("itemicon" + (i + 1)).GetComponent<MyImage>();
 			MyImage component2 = base.GetDataBind("itembg" + (i + 1)).GetComponent<MyImage>();
+			component2.gameObject.SetActive(true);
 			ZaldeVexTools.SetImageSprite(component, dataWithTypeById.iconId);
 			ZaldeVexTools.SetImageSprite(component2, ADataAtlasManager.GetDataWithTypeById<Itemquality>(dataWithTypeById.itemLevel.ToString()).bottom);
 			Text component3 = base.GetDataBind("itemnum" + (i + 1)).GetComponent<Text>();
