@@ -33,7 +33,7 @@ public class ViewForceDetailCellMapper : ListViewCell
 	public override void Awake ()
 	{
 		forceIcon = new MyImage[4];
-		soldierClassPic = new MyImage[4];
+		soldierClassPic = new MyImage[5];
 		nameBG = new MyImage[4];
 		forceName = new Text[4];
 		forceNum = new Text[4];
