@@ -224,6 +224,7 @@ public class ViewFortressLevelUpLogic : UIViewDataBind
                         }
 
                         requireContent = requireContent.Remove(requireContent.Length - 1, 1);
+                        isRequire1OK = true;
 
                         for (int i = 0; i < tempList.Count && isRequire1OK; ++i)
                         {
