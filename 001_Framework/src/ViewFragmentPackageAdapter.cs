@@ -57,7 +57,7 @@ public class ViewFragmentPackageAdapter : ListDataAdapter
         cellMapper.OnToggleValueChange = OnToggleChange;
         if (OnItemClick == null)
         {
-            cellMapper.onClick += (fdata) =>
+            cellMapper.onClick = (fdata) =>
             {
                 Dialog dialog = AUIManager.OpenDialog("default/Game/Prefabs/UIView/New1000soldierFragmentSourceView", null, null);
                 var fragmentLogic = dialog.GetComponent<ViewFragmentInfoLogic>();
