@@ -175,9 +175,13 @@ public class ViewFragmentPackageCellMapper : ListViewCell
 				dbind.SetActive(false);
 			}
 		}
+		else
+		{
+			dbind.SetActive(false);
+		}
 		toggles[value].onValueChanged.RemoveAllListeners();
 		toggles[value].onValueChanged.AddListener((on)=> {
-			if (OnToggleValueChange != null)
+			if (OnToggleValueChange != null && fragmentDatas.Count > value)
 			{
 				OnToggleValueChange(fragmentDatas[value]);
 			}
