@@ -22,7 +22,7 @@ public class ViewGMMailLogic : UIViewDataBind
 					}
 					else
 					{
-						str = ViewGMMailLogic.content;
+						content.text = ViewGMMailLogic.content;
 					}
 				});
 				break;
