@@ -192,7 +192,11 @@ public class ViewHUDExpeditionTroopsAdapter : ListViewAdapter
             for (int i = 0; i < instance.outsideTroopsList.Count; i++)
             {
                 WorldTroop troop = instance.outsideTroopsList[i];
-                WorldResourceField resourceField = (WorldResourceField)troop.linkedWorldObj;
+                WorldResourceField resourceField = troop.linkedWorldObj as WorldResourceField;
+                if (resourceField == null)
+                {
+                    continue;
+                }
                 for (int j = 0; j < idArray.Length; j++)
                 {
                     Resourcefield dataRigid = ADataAtlasManager.GetDataWithTypeById<Resourcefield>(idArray[j]);
