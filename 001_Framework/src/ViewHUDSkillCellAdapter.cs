@@ -105,6 +105,7 @@ public class ViewHUDSkillCellAdapter : ListDataAdapter
         }
 
         var temp = cellindex;
+        HUDSkillCell.cellBtn.onClick.RemoveAllListeners();
         HUDSkillCell.cellBtn.onClick.AddListener(() =>
         {
             if (preSelect != null)
