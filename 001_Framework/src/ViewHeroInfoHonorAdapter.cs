@@ -22,6 +22,11 @@ public class ViewHeroInfoHonorAdapter : ListViewAdapter
             mapper.icon.SetGray(true);
             mapper.particles.SetActive(false);
         }
+        else
+        {
+            mapper.icon.SetGray(false);
+            mapper.particles.SetActive(true);
+        }
     }
 
     public override void Initialize()
