@@ -228,7 +228,7 @@ public class ViewInvestigationReportLogic : UIViewDataBind
 			string defaultStr = "default";
             string npcName = string.Empty;
 			Npccity fortresscity = ADataAtlasManager.GetDataWithTypeById<Npccity>(npcName);
-            npcName = RedAlertTools.GetStringContentSafe(fortresscity.cityname);
+            npcName = fortresscity != null ? RedAlertTools.GetStringContentSafe(fortresscity.cityname) : npcName;
             Stringcontent scoutedTitleStringContent = ADataAtlasManager.GetDataWithTypeById<Stringcontent>(scoutedTitleTag);
             ADebug.Assert(scoutedTitleStringContent != null, "策划未填表");
             uiNode.scoutedTitle.text = scoutedTitleStringContent != null ? string.Format(scoutedTitleStringContent.content, npcName) : defaultStr;
