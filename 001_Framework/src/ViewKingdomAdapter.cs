@@ -25,7 +25,7 @@ public class ViewKingdomAdapter : ListViewAdapter
             {
                 return 0;
             }
-            return (ViewKingdomLogic.Instance.npccity.lowpost.Count - 2) / 4 + 1;
+            return (ViewKingdomLogic.Instance.npccity.lowpost.Count - 1) / 4 + 1;
         }
     }
 
@@ -65,7 +65,7 @@ public class ViewKingdomAdapter : ListViewAdapter
         if (mainIndex == 0)
         {
             var start = 1 + (cellIndex) * 4;
-            var end = start + 4;
+            var end = Math.Min(start + 4, ViewKingdomLogic.Instance.npccity.post.Count);
             var officialCell = item.GetComponent<ViewKingdomOfficialCell>();
             for (int i = start; i < end; i++)
             {
@@ -77,7 +77,7 @@ public class ViewKingdomAdapter : ListViewAdapter
         else
         {
             var start = cellIndex * 4;
-            var end = start + 4;
+            var end = Math.Min(start + 4, ViewKingdomLogic.Instance.npccity.lowpost.Count);
             var slaveCell = item.GetComponent<ViewKingdomSlaveCell>();
             for (int i = start; i < end; i++)
             {
