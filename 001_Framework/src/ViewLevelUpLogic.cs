@@ -1042,7 +1042,7 @@ public class ViewLevelUpLogic : UIViewDataBind
             case "attackRange2":
                 if (nextLevelInfoType == 1 && armyList.Count >= 2)
                 {
-                    Iconlist iconlist = ADataAtlasManager.GetDataWithTypeById<Iconlist>("attackRange_" + armyList[1].range);
+                    Iconlist iconlist = ADataAtlasManager.GetDataWithTypeById<Iconlist>("attackRange_" + armyList[1].id);
                     dataBind.MyImage.sprite = AResource.LoadSpriteFromPrefab(iconlist.foldername, iconlist.uID);
                 }
                 break;
