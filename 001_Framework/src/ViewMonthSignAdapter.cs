@@ -67,6 +67,7 @@ public class ViewMonthSignAdapter : ListDataAdapter
 
 
 
+				cellMapper.cellBtn.onClick.RemoveAllListeners();
 				cellMapper.cellBtn.onClick.AddListener(delegate()
 				{
                     ViewSignInItemDetailLogic.fixedItemId = fixedItem.id;
@@ -95,6 +96,8 @@ public class ViewMonthSignAdapter : ListDataAdapter
 				else
 				{
 					cellMapper.signed.SetActive(false);
+					cellMapper.cellBG.SetGray(false);
+					cellMapper.cellIcon.SetGray(false);
 				}
 
 				//显示VIP奖励标记
