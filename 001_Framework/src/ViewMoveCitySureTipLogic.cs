@@ -249,6 +249,8 @@ public class ViewMoveCitySureTipLogic : UIViewDataBind
 		}
 		else
 		{
+			((Component)this.resourceIcon2.transform.parent).gameObject.SetActive(true);
+			((Component)this.resourceCost2).gameObject.SetActive(true);
 			SoldierHelper.SetI18NName(this.sureButtonText, "atlas_removal");
 		}
 	}
