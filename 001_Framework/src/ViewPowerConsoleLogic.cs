@@ -125,7 +125,7 @@ public class ViewPowerConsoleLogic : UIViewDataBind
 			if (ViewPowerConsoleListLogic.instance != null)
 			{
 				CityInfo cityInfo = ANetModulesDataAtlas.cityDic[ANetModulesDataAtlas.currentCityId];
-				instance.freePower = cityInfo.allPower - cityInfo.freePower;
+				if (instance != null) instance.freePower = cityInfo.allPower - cityInfo.freePower;
 				ViewPowerConsoleListLogic.instance.RefreshDataBind("powernum_free");
 				ListView componentInChildren = ViewPowerConsoleListLogic.instance.GetDataBind("buffProp_list").GetComponentInChildren<ListView>();
 				ViewPowerConsoleAdapter viewPowerConsoleAdapter = (ViewPowerConsoleAdapter)componentInChildren.Adapter;
@@ -152,7 +152,7 @@ public class ViewPowerConsoleLogic : UIViewDataBind
 			if (ViewPowerConsoleListLogic.instance != null)
 			{
 				CityInfo cityInfo2 = ANetModulesDataAtlas.cityDic[ANetModulesDataAtlas.currentCityId];
-				instance.freePower = cityInfo2.allPower - cityInfo2.freePower;
+				if (instance != null) instance.freePower = cityInfo2.allPower - cityInfo2.freePower;
 				ViewPowerConsoleListLogic.instance.RefreshDataBind("powernum_free");
 				ListView componentInChildren4 = ViewPowerConsoleListLogic.instance.GetDataBind("buffProp_list").GetComponentInChildren<ListView>();
 				ViewPowerConsoleAdapter viewPowerConsoleAdapter4 = (ViewPowerConsoleAdapter)componentInChildren4.Adapter;
