@@ -10,6 +10,8 @@ public class ViewRadarCellAdapter : ListDataAdapter
 
 	public System.Action onDestroyAction;
 
+	private Dictionary<GameObject, System.Action> cellTimerUnsubscribe = new Dictionary<GameObject, System.Action>();
+
 	public static List<WorldExpeditionTroop> attackMeExpeditionTroopList = new List<WorldExpeditionTroop>();
 
 	public static void ClearData()
@@ -37,6 +39,12 @@ public class ViewRadarCellAdapter : ListDataAdapter
 
 	public override void FillItemData(GameObject item, int cellindex)
 	{
+		System.Action previousUnsubscribe;
+		if (this.cellTimerUnsubscribe.TryGetValue(item, out previousUnsubscribe))
+		{
+			previousUnsubscribe();
+			this.cellTimerUnsubscribe.Remove(item);
+		}
 		ViewRadarCellMapper radarCell = item.GetComponent<ViewRadarCellMapper>();
 		if (radarCell.icon == null || radarCell.playerName == null || radarCell.btnMoreInfo == null || radarCell.playerLv == null || cellindex >= attackMeExpeditionTroopList.Count)
 		{
@@ -137,10 +145,12 @@ public class ViewRadarCellAdapter : ListDataAdapter
 			};
 			DoEveryFrameHandler setTimer = doEveryFrame;
 			timer2.doEveryFrame += setTimer;
-			this.onDestroyAction = (System.Action)Delegate.Combine(this.onDestroyAction, new System.Action(delegate()
+			System.Action unsubscribe = delegate()
 			{
 				timer2.doEveryFrame -= setTimer;
-			}));
+			};
+			this.onDestroyAction = (System.Action)Delegate.Combine(this.onDestroyAction, unsubscribe);
+			this.cellTimerUnsubscribe[item] = unsubscribe;
 			if (ACustomExpression.isGuideRaderWarning)
 			{
 				ZaldeVexTools.SetPlayerInput(false);
