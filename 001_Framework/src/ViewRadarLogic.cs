@@ -139,7 +139,7 @@ public class ViewRadarLogic : UIViewDataBind
             }
         }
 
-        if (ViewRadarInfoLogic.instance != null)
+        if (ViewRadarInfoLogic.instance != null && ViewRadarInfoLogic.worldExpeditionTroop.troopDataBaseId.ToString() == timer.databaseId)
         {
             ViewRadarInfoLogic viewRadarInfoLogic = ViewRadarInfoLogic.instance;
             
