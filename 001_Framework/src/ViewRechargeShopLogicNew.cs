@@ -431,7 +431,7 @@ public class ViewRechargeShopLogicNew : UIViewDataBind
                 {
                     if (unlockBanners[i].bannerId == bannerId)
                     {
-                        instance.hotList.GotoIndex(unlockBanners.Count - i - 1);
+                        instance.hotList.GotoIndex(Singleton<ALocalizeManager>.Instance.IsRtl ? unlockBanners.Count - i - 1 : i);
                         return true;
                     }
                 }
@@ -459,7 +459,7 @@ public class ViewRechargeShopLogicNew : UIViewDataBind
                             instance.recommendToggleBtn.isOn = true;
                             instance.ClearCellsAndAdapter(instance.recommendList);
                             instance.SetComplexList(instance.recommendRowBlock, instance.recommendList, instance.recommendToggles, instance.recommendFrontBtn, instance.recommendBehindBtn, true);
-                            instance.recommendList.GotoIndex(unlockBanners.Count - i - 1);                         
+                            instance.recommendList.GotoIndex(Singleton<ALocalizeManager>.Instance.IsRtl ? unlockBanners.Count - i - 1 : i);                         
                             return true;
                         }
                     }
