@@ -21,10 +21,7 @@ public class ViewReportListAdapter : ListViewAdapter
         ViewReportCellMapper mapper = item.GetComponent<ViewReportCellMapper>();
         mapper.chatInfo = reports[cellindex];
         mapper.time.text = ZaldeVexTools.ServerTime2ClientTime(mapper.chatInfo.time).ToString("yyyy/MM/dd HH:mm");
-        if (mapper.chatInfo.isRead)
-        {
-            mapper.unreadTag.SetActive(false);
-        }
+        mapper.unreadTag.SetActive(!mapper.chatInfo.isRead);
         switch (mapper.chatInfo.reportType)
         {
             case 4:
@@ -64,7 +61,7 @@ public class ViewReportListAdapter : ListViewAdapter
 
         VHScrollRect scroll = item.GetComponentInChildren<VHScrollRect>();
         scroll.parentScroll = scrollRect;
-        reportsDict.Add(reports[cellindex].msgId, mapper);
+        reportsDict[reports[cellindex].msgId] = mapper;
     }
 
     public void InsertAtIndex(int index, ChatInfo.Chat chatInfo)
