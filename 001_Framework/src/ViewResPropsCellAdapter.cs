@@ -81,6 +81,8 @@ public class ViewResPropsCellAdapter:ListDataAdapter
 			cell.pannelUse.SetActive(true);
 			cell.pannelBuy.SetActive(false);
 			cell.num.text=resPropsList[cellindex].count.ToString();
+			cell.num.gameObject.SetActive(true);
+			cell.numBg.gameObject.SetActive(true);
 		}
 		else
 		{
@@ -93,7 +95,7 @@ public class ViewResPropsCellAdapter:ListDataAdapter
 			{
 				cell.cost.text=shophere.normalPrice.ToString();
 			}
-			if (ADataAtlasManager.GetDataWithTypeById<Shop>(resPropsList[cellindex].item.goldPrice).normalPrice>ANetModulesDataAtlas.userInfo.money)
+			if (shophere!=null&&shophere.normalPrice>ANetModulesDataAtlas.userInfo.money)
 			{
 				cell.cost.color=new Color(0xA7/255f,0x43/255f,0x43/255f,1);
 				Object.Destroy(cell.cost.GetComponent<Shadow>());
