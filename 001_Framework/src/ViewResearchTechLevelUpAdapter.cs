@@ -138,6 +138,8 @@ public class ViewResearchTechLevelUpAdapter : ListDataAdapter
             timerText = mapper.timeResearching;
             if (timer != null)
             {
+                timer.doEveryFrame -= SetTimer;
+                timer.doTimerDone -= Refresh;
                 timer.doEveryFrame += SetTimer;
                 timer.doTimerDone += Refresh;
             }
