@@ -32,6 +32,7 @@ public class ViewChangeHeadListAdapter : ListViewAdapter {
         }
 
         mapper.id = byte.Parse(heroIconsList[cellindex].id);
+        mapper.selectBtn.onClick.RemoveAllListeners();
         mapper.selectBtn.onClick.AddListener(() => {
             selectIconId = mapper.id;
             if (lastSelet != null) {

@@ -74,6 +74,7 @@ public class ViewCityBuffAdapter : Framework.ListDataAdapter
 
             int temp = cellindex;
 
+            cellMapper.btnShowBuffPropList.onClick.RemoveAllListeners();
             cellMapper.btnShowBuffPropList.onClick.AddListener(() =>
             {
                 ViewCityBuffPropAdapter.citybuffId = citybuffList[temp].id;

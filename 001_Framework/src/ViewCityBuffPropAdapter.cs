@@ -68,6 +68,7 @@ public class ViewCityBuffPropAdapter : Framework.ListDataAdapter
             Framework.ZaldeVexTools.SetImageSprite(cellMapper.iconBg, ADataAtlasManager.GetDataWithTypeById<Itemquality>(buffItemList[cellindex].item.itemLevel.ToString()).bottom);
 
             int temp = cellindex;
+            cellMapper.btnUse.onClick.RemoveAllListeners();
             cellMapper.btnUse.onClick.AddListener(() =>
             {
                 ViewGeneraUseLogic.SendUseItemMessage(buffItemList[temp].item.id, 1, 0, -1);

@@ -90,6 +90,7 @@ public class ViewFortressTroopsAdapter : ListViewAdapter
                 mapper.troopID.text = tempString = (cellindex+1).ToString();
                 mapper.troopID1.text = tempString;
                 
+                mapper.allotButton.onClick.RemoveAllListeners();
                 mapper.allotButton.onClick.AddListener(delegate(){
                     ViewConfirmExpeditionLogic.SetExpeditionType(ViewConfirmExpeditionLogic.ExpeditionType.Expedition_Allot, null, null, null);
                 });

@@ -108,6 +108,7 @@ public class ViewSelectEquipmentAdapter : ListDataAdapter
 		}
 		//装备点击效果
 		int temp = cellindex;
+		cell.cellBtn.onClick.RemoveAllListeners ();
 		cell.cellBtn.onClick.AddListener (delegate() {
 
 			if (itemType == ZaldeVexConst.ItemType.equipment) {
