@@ -12,7 +12,7 @@ public class ViewSelectEquipmentMapper : ListViewCell
 	public GameObject cellTag;
 	public GameObject panelSelect;
 	public GameObject panelStar;
-	public GameObject[] stars;
+	public GameObject[] stars = new GameObject[5];
 	public Button cellBtn;
 
 
@@ -81,7 +81,7 @@ public class ViewSelectEquipmentMapper : ListViewCell
 	public override void StartBegin ()
 	{
 		instance = this;
-		stars = new GameObject[5]; 
+		if (stars == null) stars = new GameObject[5]; 
 	}
 	
 	public override void OnSpawn ()
