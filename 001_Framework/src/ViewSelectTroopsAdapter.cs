@@ -52,6 +52,8 @@ public class ViewSelectTroopsAdapter : ListViewAdapter
             mapper.enableLevel = cellindex;
             WorldTroop tmpInfo = amryList[cellindex];
             mapper.garssionInfo = tmpInfo;
+            mapper.armyInfoDic.Clear();
+            mapper.armyCountDic.Clear();
 
             for (int i = 0; i < tmpInfo.playerArmy.troopList.Count; i++)
             {
