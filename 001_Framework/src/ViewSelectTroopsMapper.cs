@@ -37,6 +37,7 @@ public class ViewSelectTroopsMapper : Framework.ListViewCell
                 if(showType==0)
                 {
                     ANetModulesDataAtlas.startTile = MapTool.Position2Coordinate(ANetModulesDataAtlas.cityDic[ANetModulesDataAtlas.currentCityId].position); //获取出发点位置 
+                    dataBind.GetComponent<Button>().onClick.RemoveAllListeners();
                     dataBind.GetComponent<Button>().onClick.AddListener( () =>
                     {
                         ViewConfirmExpeditionLogic.SetExpeditionType(ViewConfirmExpeditionLogic.GetExpeditionType(),null,null,null);
@@ -101,6 +102,7 @@ public class ViewSelectTroopsMapper : Framework.ListViewCell
                 {
                     show = ( garssionInfo.GetState()!=WorldTroop.GarrisonInfoType.ZhuZha);
                 }
+                dataBind.GetComponent<Button>().onClick.RemoveAllListeners();
                 if(!show)
                 {
                     dataBind.GetComponent<Button>().onClick.AddListener( () =>
