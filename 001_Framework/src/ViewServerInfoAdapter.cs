@@ -23,11 +23,16 @@ public class ViewServerInfoAdapter : ListViewAdapter
         mapper.serverName.text = temp.name;
         mapper.ServerNum.text = temp.serviceId.ToString();
 
-        if (temp.record != 0)
-            mapper.TagSign.SetActive(true);
+        mapper.TagSign.SetActive(temp.record != 0);
         
         MyImage toggleImage = mapper.toggle.GetComponent<MyImage>();
         toggleImage.SetGray(false);
+        mapper.TagClose.SetActive(false);
+        mapper.TagNew.SetActive(false);
+        mapper.TagMaintain.SetActive(false);
+        mapper.TagBusy.SetActive(false);
+        mapper.TagFull.SetActive(false);
+        mapper.TagPrepare.SetActive(false);
         switch (temp.state)
         {
             case 0:
@@ -57,6 +62,7 @@ public class ViewServerInfoAdapter : ListViewAdapter
                 break;
         }
 
+        mapper.toggle.onValueChanged.RemoveAllListeners();
         mapper.toggle.isOn = false;
         mapper.toggle.group = this.gameObject.GetComponent<ToggleGroup>();
         var serverid = temp.serviceId.ToString();

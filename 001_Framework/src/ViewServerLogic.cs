@@ -81,6 +81,7 @@ public class ViewServerLogic : UIViewDataBind
 			}
 			break;
 		case "toggle_server1":
+			dataBind.GetComponent<Toggle> ().onValueChanged.RemoveAllListeners ();
 			dataBind.GetComponent<Toggle> ().isOn = false;
 			var toggle = dataBind.GetComponent<Toggle>();
 			dataBind.GetComponent<Toggle> ().onValueChanged.AddListener ((bool isON) => {
@@ -88,6 +89,7 @@ public class ViewServerLogic : UIViewDataBind
 				});
 			break;
 		case "toggle_server2":
+			dataBind.GetComponent<Toggle> ().onValueChanged.RemoveAllListeners ();
 			dataBind.GetComponent<Toggle> ().isOn = false;
 			toggle = dataBind.GetComponent<Toggle>();
 			dataBind.GetComponent<Toggle> ().onValueChanged.AddListener ((bool isON) => {
