@@ -255,7 +255,7 @@ public class ViewSoldierSkillLearnLogic : UIViewDataBind
                     max = builddata.Value.level;
                 }
             }
-            if (exist && max < int.Parse(item[1]))
+            if (!exist || max < int.Parse(item[1]))
             {
                 return false;
             }
