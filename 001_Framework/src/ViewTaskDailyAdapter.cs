@@ -59,6 +59,7 @@ public class ViewTaskDailyAdapter : ListDataAdapter
         }
         else
         {
+            cell.iconCornor.gameObject.SetActive(true);
             ZaldeVexTools.SetImageSprite(cell.iconCornor, taskDailyInfoList[cellindex].extraInfo.icon);
         }
 
@@ -74,6 +75,9 @@ public class ViewTaskDailyAdapter : ListDataAdapter
         }
         else
         {
+            cell.icon.SetGray(false);
+            cell.iconCornor.SetGray(false);
+            cell.points.color = Color.white;
             if (taskDailyInfoList[cellindex].isCompleted == (int)TaskDailyState.Closed)
             {
                 cell.panelCompleted.SetActive(true);
@@ -95,6 +99,7 @@ public class ViewTaskDailyAdapter : ListDataAdapter
         cell.processImage.fillAmount = temp;
 
         //***注册：点击打开弹出窗*** 
+        cell.cellBtn.onClick.RemoveAllListeners();
         cell.cellBtn.onClick.AddListener(() =>
         {
             if (taskDailyInfoList[cellindex].isOpened == (int)TaskDailyState.Opened)

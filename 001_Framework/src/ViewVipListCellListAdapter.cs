@@ -34,6 +34,11 @@ public class ViewVipListCellListAdapter : ListViewAdapter {
 			mapper.icon1.SetGray(true);
 			mapper.value1.color = Color.gray;
 		}
+		else{
+			mapper.leftPanel.SetGray(false);
+			mapper.icon1.SetGray(false);
+			mapper.value1.color = Color.white;
+		}
 		if(buffValue[cellindex]>preBuffValue[cellindex])
 			mapper.arraw.SetActive(true);
 		else
