@@ -28,6 +28,7 @@ public class ViewTaskDailyLogic : UIViewDataBind
 		treasureBoxCount = activeRewardMapper.Count;
 		totalPoints = ANetModulesDataAtlas.missionList.gainTotalPoints;
 		int num = 1;
+		endIndexOfEnableTreasureBox = treasureBoxCount;
 		foreach (KeyValuePair<string, Activereward> item in activeRewardMapper)
 		{
 			if (item.Value.points > totalPoints)
