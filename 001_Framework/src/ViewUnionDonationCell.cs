@@ -19,6 +19,7 @@ public class ViewUnionDonationCell : ListViewCell {
   public Text scienceCountdown;
   public List<GameObject> starList = new List<GameObject>();
   public UnionScienceInfo science;
+  private string lockInfoFormat;
 
   public override void StartBegin()
   {
@@ -72,6 +73,7 @@ public class ViewUnionDonationCell : ListViewCell {
       case "Panel_normal":
         starPanel = dataBind.gameObject;
         Transform starParent = starPanel.transform.GetChild(0);
+        starList.Clear();
         for (int index = 0; index < starParent.childCount; index++)
         {
           starList.Add(starParent.GetChild(index).gameObject);
@@ -110,6 +112,7 @@ public class ViewUnionDonationCell : ListViewCell {
     {
       case "lock_level":
         scienceLockInfo = databind.GetComponent<Text>();
+        lockInfoFormat = ZaldeVexTools.GetStringContentFormat(databind.stringID);
         break;
 
       case "science_level":
@@ -161,6 +164,8 @@ public class ViewUnionDonationCell : ListViewCell {
     {
       starPanel.SetActive(false);
       levelUpPanel.SetActive(false);
+      maxPanel.SetActive(false);
+      lockedPanel.SetActive(false);
       upgradingPanel.SetActive(true);
       scienceCanLevelUpButton.interactable = false;
     }
@@ -171,8 +176,12 @@ public class ViewUnionDonationCell : ListViewCell {
       if (lockUnionVipLevel > UnionInfo.UserUnion.level)
       {
         lockedPanel.SetActive(true);
+        maxPanel.SetActive(false);
+        starPanel.SetActive(false);
+        levelUpPanel.SetActive(false);
+        upgradingPanel.SetActive(false);
 
-        scienceLockInfo.text = string.Format(scienceLockInfo.text, lockUnionVipLevel);
+        scienceLockInfo.text = string.Format(lockInfoFormat ?? scienceLockInfo.text, lockUnionVipLevel);
       }
       else
       {
@@ -231,9 +240,9 @@ public class ViewUnionDonationCell : ListViewCell {
       ZaldeVexTools.FindDeepChild(starList[starIndex].transform, "complete").gameObject.SetActive(false);
     }
 
-    for (int index = totalFlameCount; index < starList.Count; index++)
+    for (int index = 0; index < starList.Count; index++)
     {
-      starList[index].transform.gameObject.SetActive(false);
+      starList[index].transform.gameObject.SetActive(index < totalFlameCount);
     }
 
     ZaldeVexTools.FindDeepChild(starList[conductingStarCount].transform, "conduct").gameObject.SetActive(true);
@@ -259,6 +268,8 @@ public class ViewUnionDonationCell : ListViewCell {
     {
       starPanel.SetActive(false);
       levelUpPanel.SetActive(false);
+      maxPanel.SetActive(false);
+      lockedPanel.SetActive(false);
       upgradingPanel.SetActive(true);
       scienceCanLevelUpButton.interactable = false;
     }
@@ -269,8 +280,12 @@ public class ViewUnionDonationCell : ListViewCell {
       if (lockUnionVipLevel > UnionInfo.UserUnion.level)
       {
         lockedPanel.SetActive(true);
+        maxPanel.SetActive(false);
+        starPanel.SetActive(false);
+        levelUpPanel.SetActive(false);
+        upgradingPanel.SetActive(false);
 
-        scienceLockInfo.text = string.Format(scienceLockInfo.text, lockUnionVipLevel);
+        scienceLockInfo.text = string.Format(lockInfoFormat ?? scienceLockInfo.text, lockUnionVipLevel);
       }
       else
       {
