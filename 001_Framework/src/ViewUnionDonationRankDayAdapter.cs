@@ -53,6 +53,10 @@ public class ViewUnionDonationRankDayAdapter : ListViewAdapter
     mapper.scienceDonation.text = donationDayRankList[cellindex].scienceDonationDaily.ToString();
     mapper.unionDonation.text = donationDayRankList[cellindex].scoreDaily.ToString();
 
+    mapper.first.SetActive(cellindex == 0);
+    mapper.second.SetActive(cellindex == 1);
+    mapper.third.SetActive(cellindex == 2);
+    mapper.normal.SetActive(cellindex > 2);
     if (cellindex == 0)
     {
       mapper.first.SetActive(true);
