@@ -53,6 +53,11 @@ public class ViewUnionDonationRankHistoryAdapter : ListViewAdapter
     mapper.scienceDonation.text = donationHistoryRankList[cellindex].scienceDonationRecord.ToString();
     mapper.unionDonation.text = donationHistoryRankList[cellindex].scoreRecord.ToString();
 
+    mapper.first.SetActive(false);
+    mapper.second.SetActive(false);
+    mapper.third.SetActive(false);
+    mapper.normal.SetActive(false);
+
     if (cellindex == 0)
     {
       mapper.first.SetActive(true);
