@@ -49,6 +49,10 @@ public class ViewUnionDonationRankWeekAdapter : ListViewAdapter
 		mapper.scienceDonation.text = donationWeekRankList [cellindex].scienceDonationWeekly.ToString ();
 		mapper.unionDonation.text = donationWeekRankList [cellindex].scoreWeekly.ToString ();
 
+		mapper.first.SetActive (false);
+		mapper.second.SetActive (false);
+		mapper.third.SetActive (false);
+		mapper.normal.SetActive (false);
 		if (cellindex == 0) {
 			mapper.first.SetActive (true);
 		} else if (cellindex == 1) {
