@@ -27,6 +27,7 @@ public class ViewUnionInfoLogic : UIViewDataBind
     {
         base.OnDisable();
         UnionInfo.OnGetUnionMemberListSuccess -= OnSearchResultReceived;
+        UnionInfo.OnSearchUnionListDataUpdate -= OnSearchUnionResultReceived;
     }
 
     public override void StartBegin()
