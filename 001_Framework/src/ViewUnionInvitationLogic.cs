@@ -83,7 +83,7 @@ public class ViewUnionInvitationLogic : UIViewDataBind
             case "btn_invitation":
                 button.onClick.AddListener(() =>
                 {
-                    AUILogic.cost = 200;
+                    AUILogic.cost = GameConfig.unionInvitationPrice;
                 });
                 break;
             case "btn_search":
