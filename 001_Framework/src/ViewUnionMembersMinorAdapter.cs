@@ -65,6 +65,7 @@ public class ViewUnionMembersMinorAdapter : ListViewAdapter
 			});
 			ViewUnionMembersMapperPlus.heroIconLeftMapper [(int)unionMembers [2 * cellindex].iconID].SetActive (true);
 			if (2 * cellindex + 1 < unionMembers.Count) {
+				member.panelRight.SetActive (true);
 				member.unionMemberInfo = unionMembers [2 * cellindex + 1];
 				member.memberNameRight.text = unionMembers [2 * cellindex + 1].name;
 				member.memberFightRight.text = unionMembers [2 * cellindex + 1].fight.ToString ();
