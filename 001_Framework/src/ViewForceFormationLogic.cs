@@ -312,7 +312,7 @@ public class ViewForceFormationLogic : UIViewDataBind
                 dataBind.Text.text = string.Format("{0},{1}", (int)ul.x, (int)ul.y);
                 break;
             case "num_Army_cap":            //队伍容量上限
-                dataBind.Text.text = string.Format("{1}/{0}", currentMarchCount, marchCountMax);
+                dataBind.Text.text = string.Format("{0}/{1}", currentMarchCount, marchCountMax);
                 break;
             case "num_Weight":              //队伍负重
                 uiNode.FuZhong = dataBind.GetComponent<Text>();

@@ -50,7 +50,7 @@ public class ViewUnionStorageLevelUpLogic: UIViewDataBind
 				yield break;
 			}
 			dataBind.gameObject.SetActive(true);
-			dataBind.Text.text = string.Format("{1}/{0}", currentLevel, maxLevel);
+			dataBind.Text.text = string.Format("{0}/{1}", currentLevel, maxLevel);
 			break;
 		case "requirelayout":
 			if (ANetModulesDataAtlas.currentWorldObject.GetLevel () < maxLevel) {
@@ -129,15 +129,15 @@ public class ViewUnionStorageLevelUpLogic: UIViewDataBind
 	public override void StartEnd()
 	{
 		Text upandLowText = ZaldeVexTools.FindDeepChild (transform, "info").GetComponent<Text> ();
+		if (isRequireOK) {
+			ZaldeVexTools.MakeButtonNormal (upgradeButton);
+		} else {
+			ZaldeVexTools.MakeButtonGrey (upgradeButton);
+		}
 		if (ANetModulesDataAtlas.currentWorldObject.GetLevel () < maxLevel) {
 			string content = RedAlertTools.GetStringContentSafe("txt_storehouse");
 			upandLowText.text = string.Format(content, currentLevel + 1);
 		} else {
-			if (isRequireOK) {
-				ZaldeVexTools.MakeButtonNormal (upgradeButton);
-			} else {
-				ZaldeVexTools.MakeButtonGrey (upgradeButton);
-			}
 			if(ANetModulesDataAtlas.currentWorldObject.GetLevel () >= maxLevel)
 			{
 				ZaldeVexTools.MakeButtonGrey (upgradeButton);

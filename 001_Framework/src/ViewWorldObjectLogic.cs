@@ -1621,7 +1621,7 @@ public class ViewWorldObjectLogic : UIViewDataBind
             WorldUnionBaseBuilding building = (WorldUnionBaseBuilding)currentWorldObject;
 
             uiNode.defenseUnionShortName.text = building.GetUnionShortName();
-            uiNode.defenseTroopCount.text = string.Format("{1}/{0}", building.aliveTroops, building.maxTroops);
+            uiNode.defenseTroopCount.text = string.Format("{0}/{1}", building.aliveTroops, building.maxTroops);
             Worldbuilding data = ADataAtlasManager.GetDataWithTypeById<Worldbuilding>(building.dataKey);
             Worldbuildinglevel subLevelData = ADataAtlasManager.GetDataWithTypeById<Worldbuildinglevel>(building.dataKey + building.level.ToString());
             if(data.buildingType == (int)WorldObstructionType.Obstruction)//侦察中心
@@ -1705,7 +1705,7 @@ public class ViewWorldObjectLogic : UIViewDataBind
 			WorldCamp wc = (WorldCamp)currentWorldObject;
 			uiNode.barrackState.text = wc.GetOwnerState();
 			uiNode.barracksName.text = wc.GetName();
-            uiNode.barrackInfo2.text = string.Format("{1}/{0}", wc.aliveNpc, wc.maxNpcSize);
+            uiNode.barrackInfo2.text = string.Format("{0}/{1}", wc.aliveNpc, wc.maxNpcSize);
 
             uiNode.barrackCoordinate.text = currentWorldObject.linkedTile.ToCoordinateText();
         }
@@ -1720,7 +1720,7 @@ public class ViewWorldObjectLogic : UIViewDataBind
             WorldFortress wc = (WorldFortress)currentWorldObject;
             uiNode.barrackState.text = wc.GetOwnerState();
             uiNode.barracksName.text = wc.GetName();
-            uiNode.barrackInfo2.text = string.Format("{1}/{0}", wc.aliveNpc, wc.maxNpcSize);
+            uiNode.barrackInfo2.text = string.Format("{0}/{1}", wc.aliveNpc, wc.maxNpcSize);
 
             uiNode.barrackCoordinate.text = currentWorldObject.linkedTile.ToCoordinateText();
         }
