@@ -71,8 +71,7 @@ public class ViewUnionStoreItemLogic : UIViewDataBind
 
         Allianceshop allianceshop = ADataAtlasManager.GetDataWithTypeById<Allianceshop>(itemID);
         int limitLevel = allianceshop.allianceLv;
-        if (limitLevel > UnionInfo.UserUnion.level)
-            this.isLocked = true;
+        this.isLocked = limitLevel > UnionInfo.UserUnion.level;
     }
 
     //将数据与UI绑定
@@ -151,6 +150,7 @@ public class ViewUnionStoreItemLogic : UIViewDataBind
                 break;
             case "select_slider": //滑动条
                 this.itemSlider = dataBind.GetComponent<Slider>();
+                this.itemSlider.interactable = !this.isLocked;
                 if (this.isLocked)
                 {
                     itemSlider.interactable = false;
@@ -180,11 +180,13 @@ public class ViewUnionStoreItemLogic : UIViewDataBind
                 break;
             case "btn_reduce": //减按钮
                 this.itemReduceButton = dataBind.GetComponent<Button>();
+                this.itemReduceButton.interactable = !this.isLocked;
                 if (this.isLocked)
                 {
                     itemReduceButton.interactable = false;
                     break;
                 }
+                this.itemReduceButton.onClick.RemoveAllListeners();
                 this.itemReduceButton.onClick.AddListener(() =>
                 {
                     OnClickReduceItem();
@@ -192,11 +194,13 @@ public class ViewUnionStoreItemLogic : UIViewDataBind
                 break;
             case "btn_add": //加按钮
                 this.itemAddButton = dataBind.GetComponent<Button>();
+                this.itemAddButton.interactable = !this.isLocked;
                 if (this.isLocked)
                 {
                     itemAddButton.interactable = false;
                     break;
                 }
+                this.itemAddButton.onClick.RemoveAllListeners();
                 this.itemAddButton.onClick.AddListener(() =>
                 {
                     OnClickAddItem();
@@ -204,6 +208,7 @@ public class ViewUnionStoreItemLogic : UIViewDataBind
                 break;
             case "num_input": //购买数量输入区域
                 this.itemInputField = dataBind.GetComponent<InputField>();
+                this.itemInputField.interactable = !this.isLocked;
                 if (this.isLocked)
                 {
                     itemInputField.interactable = false;
@@ -211,6 +216,7 @@ public class ViewUnionStoreItemLogic : UIViewDataBind
                 }
                 this.itemInputField.onValueChanged.RemoveAllListeners();
                 this.itemInputField.characterValidation = InputField.CharacterValidation.Integer;
+                this.itemInputField.onValidateInput -= this.OnValidateInput;
                 this.itemInputField.onValidateInput += this.OnValidateInput;
                 this.itemInputField.onValueChanged.AddListener((string value) =>
                 {
@@ -220,6 +226,7 @@ public class ViewUnionStoreItemLogic : UIViewDataBind
                     JudgeBuyButton();
                     RefreshDataBind("prize_num");
                 });
+                this.itemInputField.onEndEdit.RemoveAllListeners();
                 this.itemInputField.onEndEdit.AddListener((string value) =>
                 {
                     int count = 0;
