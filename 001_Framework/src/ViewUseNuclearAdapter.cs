@@ -17,6 +17,7 @@ public class ViewUseNuclearAdapter : ListDataAdapter
 
     public override void Initialize()
     {
+        selectedItem = null;
         IsContainValidAccProps();
     }
 
@@ -59,7 +60,7 @@ public class ViewUseNuclearAdapter : ListDataAdapter
 
         ZaldeVexTools.SetFaceValue(itemList[cellindex].fixedItem, itemCell.faceValue, itemCell.panelFaceValue);
 
-        if (cellindex == 0)
+        if (cellindex == 0 && selectedItem == null)
         {
             itemCell.panelSelected.SetActive(true);
             selectedItem = itemList[cellindex].gameItem;
@@ -69,6 +70,7 @@ public class ViewUseNuclearAdapter : ListDataAdapter
 
         int temp = cellindex;
 
+        itemCell.selectedBtn.onClick.RemoveAllListeners();
         itemCell.selectedBtn.onClick.AddListener(
             () =>
             {
