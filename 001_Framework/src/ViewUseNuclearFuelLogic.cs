@@ -105,6 +105,8 @@ public class ViewUseNuclearFuelLogic : UIViewDataBind
                     timerText = dataBind.GetComponent<Text>();
                     if (currentTimer != null)
                     {
+                        currentTimer.doEveryFrame -= new DoEveryFrameHandler(this.SetTimer);
+                        currentTimer.doTimerDone -= new DoTimerDone(this.CloseThisDialog);
                         currentTimer.doEveryFrame += new DoEveryFrameHandler(this.SetTimer);
                         currentTimer.doTimerDone += new DoTimerDone(this.CloseThisDialog);
                     }
@@ -132,6 +134,7 @@ public class ViewUseNuclearFuelLogic : UIViewDataBind
                         ViewUseNuclearFuelLogic.accTime = instance.GetDataBind("accelerationhold").GetComponent<Text>();
 
                         var slider = instance.GetDataBind("select_slider").GetComponent<Slider>();
+                        slider.onValueChanged.RemoveAllListeners();
                         slider.onValueChanged.AddListener(value =>
                         {
 
@@ -150,6 +153,7 @@ public class ViewUseNuclearFuelLogic : UIViewDataBind
                         numInputField.text = ((int)slider.value).ToString();
                         useCount = maxUseCount;
                         // 监听输入框
+                        numInputField.onEndEdit.RemoveAllListeners();
                         numInputField.onEndEdit.AddListener(str =>
                         {
                             int tempInputNum = 0;
@@ -228,6 +232,7 @@ public class ViewUseNuclearFuelLogic : UIViewDataBind
     {
         Destroy();
         instance.StartBegin();
+        instance.RefreshDataBind("time");
         instance.RefreshDataBind("training_num");
         instance.RefreshDataBind("select_slider");
         instance.RefreshDataBind("accelerationhold");
