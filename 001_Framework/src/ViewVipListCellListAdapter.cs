@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Framework;
 using System.Linq;
+using System.Globalization;
 
 public class ViewVipListCellListAdapter : ListViewAdapter {
 	public List<string> buffId = new List<string>();
@@ -62,12 +63,12 @@ public class ViewVipListCellListAdapter : ListViewAdapter {
 			if (!preVipLevelInfos.ContainsKey (key)) {
 				buffId.Insert(0, key);
 				preBuffValue.Insert(0,0f);
-				buffValue.Insert(0, float.Parse(vipLevelInfos[key]));
+				buffValue.Insert(0, float.Parse(vipLevelInfos[key], CultureInfo.InvariantCulture));
 			}
 			else {
 				buffId.Add (key);
-				preBuffValue.Add(float.Parse(preVipLevelInfos[key]));
-				buffValue.Add(float.Parse(vipLevelInfos[key]));
+				preBuffValue.Add(float.Parse(preVipLevelInfos[key], CultureInfo.InvariantCulture));
+				buffValue.Add(float.Parse(vipLevelInfos[key], CultureInfo.InvariantCulture));
 			}
 		}
 	}
