@@ -63,9 +63,10 @@ public class ViewFragmentProductCellInfoMapper : ListViewCell
                 }
             case "Panel_btngo":
                 goBtn = dataBind.GetComponent<Button>();
+                goBtn.onClick.RemoveAllListeners();
                 if (produceInfo.state == 1)
                 {
-                    unOpenbtn.SetActive(true);
+                    if (unOpenbtn != null) unOpenbtn.SetActive(false);
                     goBtn.onClick.AddListener(ul = () =>
                     {
                         Vector2 coordinate = MapTool.Position2Coordinate(produceInfo.position);
@@ -75,7 +76,7 @@ public class ViewFragmentProductCellInfoMapper : ListViewCell
                 }
                 else
                 {
-                    unOpenbtn.SetActive(false);
+                    if (unOpenbtn != null) unOpenbtn.SetActive(true);
                 }
                 break;
             case "Panel_unopen":
