@@ -118,7 +118,7 @@ public class ViewWorldObjectDetailLogic : UIViewDataBind
                 {
 
                     InfoListCell listCell = dataBind.GetComponent<InfoListCell>();
-                    listCell.InitCellBox(mainCastleList[0].paramList.Count + 1, false);
+                    listCell.InitCellBox(mainCastle.paramNameList.Count + 1, false);
                     listCell.boxTextList[0].text = RedAlertTools.GetStringContentSafe("lv");
                     for (int i = 1; i <= mainCastle.paramNameList.Count; i++)
                     {
