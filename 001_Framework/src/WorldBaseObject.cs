@@ -551,6 +551,9 @@ public abstract class WorldBaseObject
         zhuZhaTroopList.Clear();
         zhuFangTroopList.Clear();
         collectionTroops.Clear();
+        leaderTroop = null;
+        creationTroop = null;
+        ruinsTroop = null;
 
         if (troopList.Count == 0)
         {
