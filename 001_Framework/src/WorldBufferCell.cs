@@ -66,6 +66,7 @@ public class WorldBufferCell
                 if (prefab == null)
                 {
                     Debug.LogError(string.Format("can not find:{0}.prefab", typestr));
+                    typeString = typestr;
                     return;
                 }
                 //减少延时设置SetActive true 导致的卡顿
