@@ -215,8 +215,11 @@ public class WorldCamp : WorldBaseGarrison
                 }
             }
         }
-        AWorldMapLogic.instance.SetMapDirty(true);
-        ATiledMap.Instance.SetMapDirty();
+        if (AWorldMapLogic.instance != null)
+        {
+            AWorldMapLogic.instance.SetMapDirty(true);
+            ATiledMap.Instance.SetMapDirty();
+        }
     }
 
     #endregion
