@@ -87,6 +87,9 @@ public class WorldContructionObject : MonoBehaviour
     }
     void Start()
     {
+        colors = new Color32[contructionSizeX * contructionSizeY * 4];
+        contructionSize.x = contructionSizeX * actualTileWidth;
+        contructionSize.y = contructionSizeY * actualTileHeight;
         CreateMesh(contructionSizeX, contructionSizeY, true);
 
     }
