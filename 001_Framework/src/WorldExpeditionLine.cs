@@ -646,8 +646,8 @@ public class WorldExpeditionLine : WorldBaseObject
     //显示时间逻辑
     public string ToShowTime()
     {
-        DateTime countTime = new DateTime((int)this.leftTime);
-        DateTime fullTime = new DateTime((int)this.totalTime);
+        DateTime countTime = new DateTime(TimeSpan.FromSeconds((int)this.leftTime).Ticks);
+        DateTime fullTime = new DateTime(TimeSpan.FromSeconds((int)this.totalTime).Ticks);
         string fullStr = fullTime.ToLongTimeString();
         string leftStr = countTime.ToLongTimeString();
         return leftStr + "/" + fullStr;
@@ -1443,6 +1443,7 @@ public class WorldExpeditionLine : WorldBaseObject
                     {
                         return WorldBaseObject.WorldObjectBelong.allys;
                     }
+                    return WorldBaseObject.WorldObjectBelong.emeny;
                 }
                 else
                 {
