@@ -239,8 +239,11 @@ public class WorldFortress : WorldBaseGarrison
                 }
             }
         }
-        AWorldMapLogic.instance.SetMapDirty(true);
-        ATiledMap.Instance.SetMapDirty();
+        if (AWorldMapLogic.instance != null)
+        {
+            AWorldMapLogic.instance.SetMapDirty(true);
+            ATiledMap.Instance.SetMapDirty();
+        }
     }
     #endregion
     public override string GetWorldExplainID()
