@@ -82,13 +82,13 @@ public partial class WorldFoundtionGestureEvent : GestureActionListener
             {
                 moveBoundsMin.y = (sizeY - 1) / 2;
             }
-            if (moveBoundsMax.x > mapWidth - 1 + (sizeX - 1) / 2)
+            if (moveBoundsMax.x > mapWidth - 1 - (sizeX - 1) / 2)
             {
-                moveBoundsMax.x = mapWidth - 1 + (sizeX - 1) / 2;
+                moveBoundsMax.x = mapWidth - 1 - (sizeX - 1) / 2;
             }
-            if (moveBoundsMax.y > mapHeight - 1 + (sizeY - 1) / 2)
+            if (moveBoundsMax.y > mapHeight - 1 - (sizeY - 1) / 2)
             {
-                moveBoundsMax.y = mapHeight - 1 + (sizeY - 1) / 2;
+                moveBoundsMax.y = mapHeight - 1 - (sizeY - 1) / 2;
             }
         }
 
