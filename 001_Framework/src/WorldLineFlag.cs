@@ -264,7 +264,7 @@ public class WorldExpeditionTroop
                     float tempY = (x - point1CenterX) * (point2CenterY - point1CenterY) / (point2CenterX - point1CenterX) + point1CenterY;
                     Vector2 tempVector2 = new Vector2(x, tempY);
                     LinePointInfo tmeplinePointInfo = new LinePointInfo(tempVector2);
-                    float WorldDistance = Vector2.Distance(tempVector2, point2Tile);
+                    float WorldDistance = Vector2.Distance(tempVector2, point1Tile);
                     tmeplinePointInfo.gridDistance = WorldDistance;
                     crossCoords.Add(tmeplinePointInfo);
                 }
