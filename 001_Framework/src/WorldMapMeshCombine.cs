@@ -28,6 +28,7 @@ public  class WorldMapMeshCombine : MonoBehaviour
 		Dictionary<string,int> matAndIdx = new Dictionary<string, int> ();
 		List<Material> materiles = new List<Material> ();
 		List<CombineInstance> combineers = new List<CombineInstance> ();
+		List<Material> subMaterials = new List<Material> ();
 
 		//build the texture list
 		int matCount = 0;
@@ -54,12 +55,15 @@ public  class WorldMapMeshCombine : MonoBehaviour
 				//material and transform
 				Transform trans = meshFilters[j].transform;
 				Material mat = meshRenderers[j].material;
+				if (mat == null || mat.mainTexture == null)
+					continue;
 				string texName = mat.mainTexture.name;
 
 				//combine instance 
 				CombineInstance ci = new CombineInstance ();
 				ci.mesh = meshFilters [j].sharedMesh;
 				int idx = matAndIdx [texName];
+				subMaterials.Add (materiles [idx]);
 				ci.transform = trans.localToWorldMatrix;
 				ci.subMeshIndex = 0;
 				combineers.Add (ci);
@@ -82,6 +86,6 @@ public  class WorldMapMeshCombine : MonoBehaviour
 		filter.mesh.CombineMeshes (combineers.ToArray(), false, true);
 		filter.name = "combineMesh";
 
-		render.materials = materiles.ToArray ();
+		render.materials = subMaterials.ToArray ();
 	}
 }
