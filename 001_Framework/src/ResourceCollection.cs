@@ -10,10 +10,10 @@ public class ResourceCollection {
     public float collectedCount;
     public void ReadFromNet(NetStream reader) {
         troopId = reader.ReadInt64();
-        collectSpeed = float.Parse(reader.ReadString16());
-        collectBuffEffect = float.Parse(reader.ReadString16());
+        collectSpeed = float.Parse(reader.ReadString16(), System.Globalization.CultureInfo.InvariantCulture);
+        collectBuffEffect = float.Parse(reader.ReadString16(), System.Globalization.CultureInfo.InvariantCulture);
         collectedTime = reader.ReadInt64();
-        collectedCount = float.Parse(reader.ReadString16());
+        collectedCount = float.Parse(reader.ReadString16(), System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public float GetEffect(int resLevel,WorldTroop worldTroop) {

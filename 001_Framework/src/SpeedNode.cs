@@ -11,6 +11,6 @@ public class SpeedNode
 	public virtual void ReadFromNet(NetStream reader)
 	{
 		this.time = reader.ReadInt64();
-		this.speed = float.Parse(reader.ReadString16());
+		this.speed = float.Parse(reader.ReadString16(), System.Globalization.CultureInfo.InvariantCulture);
 	}
 }

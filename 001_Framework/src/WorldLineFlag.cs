@@ -204,7 +204,7 @@ public class WorldExpeditionTroop
         targetPosition = reader.ReadInt32();
         isTargetPosition4Tile = reader.ReadByte() == 1;
         string strSpeed = reader.ReadString16();
-        float.TryParse(strSpeed, out speed);
+        float.TryParse(strSpeed, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out speed);
         speedNodeList.Clear();
         playerTroopCount = reader.ReadInt32();
         for (int i = 0; i < playerTroopCount; i++)

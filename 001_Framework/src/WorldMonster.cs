@@ -34,7 +34,7 @@ public class WorldMonster : WorldBaseObject
         //Monster
         fixedID = reader.ReadString16();
         level = reader.ReadInt32();
-        float.TryParse(reader.ReadString16(), out healthPercentage);
+        float.TryParse(reader.ReadString16(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out healthPercentage);
         remainingMonsters.Clear();
         int remainingCount = reader.ReadInt32();
         for (int j = 0; j < remainingCount; ++j)
@@ -162,7 +162,7 @@ public class TheMonster
         //Monster
         fixedID = reader.ReadString16();
         level = reader.ReadInt32();
-        float.TryParse(reader.ReadString16(), out healthPercentage);
+        float.TryParse(reader.ReadString16(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out healthPercentage);
         remainingMonsters.Clear();
         int remainingCount = reader.ReadInt32();
         for (int j = 0; j < remainingCount; ++j)

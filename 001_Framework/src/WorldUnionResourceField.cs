@@ -11,7 +11,7 @@ public class WorldUnionResourceField : WorldUnionBaseBuilding
     public override void ReadFromNet(NetStream reader)
     {
         base.ReadFromNet(reader);
-        outPut = float.Parse(reader.ReadString16());
+        outPut = float.Parse(reader.ReadString16(), System.Globalization.CultureInfo.InvariantCulture);
 
         int raiseCellLength = reader.ReadInt32();
         for (int i = 0; i < raiseCellLength; i++)
