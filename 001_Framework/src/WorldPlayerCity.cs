@@ -181,8 +181,8 @@ public class WorldPlayerCity: WorldBaseObject {
         int maxX = (int)tilePos.x + PLAYER_CITY_EDGE / 2;
         int maxY = (int)tilePos.y + PLAYER_CITY_EDGE / 2;
         int minY = (int)tilePos.y - PLAYER_CITY_EDGE / 2;
-        for (int i = minX; i < maxX; ++i) {
-            for (int j = minY; j < maxY; ++j) {
+        for (int i = minX; i <= maxX; ++i) {
+            for (int j = minY; j <= maxY; ++j) {
                 if (i >= 0 && j >= 0) {  //x,y任意一个小于0都是错误的
                     long tileId = MapTool.MakeKey(i, j);
                     tileIds.Add(tileId);
