@@ -46,6 +46,7 @@ public class WorldResourceField : WorldBaseObject {
     public override void ReadFromNet(NetStream reader) {
         byte beCovered = reader.ReadByte();
         base.BeCovered = beCovered == 1;
+        this.beCovered = beCovered == 1;
         base.ReadFromNet(reader);
         byte landBelongByte = reader.ReadByte();
         landBelong = (WorldObjectBelong)landBelongByte;
