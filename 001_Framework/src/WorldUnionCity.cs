@@ -382,6 +382,10 @@ public class WorldUnionCity : WorldBaseObject
     {
         if (needUpdateMesh)
         {
+            if (mesh != null)
+            {
+                UnityEngine.Object.Destroy(mesh);
+            }
             mesh = CreateRangeMesh(rColor);
         }
         return mesh;

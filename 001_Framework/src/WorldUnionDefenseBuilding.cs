@@ -97,6 +97,10 @@ public class WorldUnionDefenseBuilding : WorldUnionBaseBuilding
     {
         if (needUpdateMesh)
         {
+            if (mesh != null)
+            {
+                Object.Destroy(mesh);
+            }
             mesh = CreateRangeMesh(rColor);
         }
         return mesh;
