@@ -13,6 +13,7 @@ public class WorldUnionResourceField : WorldUnionBaseBuilding
         base.ReadFromNet(reader);
         outPut = float.Parse(reader.ReadString16(), System.Globalization.CultureInfo.InvariantCulture);
 
+        resCollectionList.Clear();
         int raiseCellLength = reader.ReadInt32();
         for (int i = 0; i < raiseCellLength; i++)
         {
