@@ -34,7 +34,7 @@ namespace TransportStructLib
         /// <returns></returns>
         public bool IsTimeOut()
         {
-            return lastReceive + TIMEOUT < DateTime.Now.Ticks;
+            return lastReceive + TIMEOUT * TimeSpan.TicksPerMillisecond < DateTime.Now.Ticks;
         }
     }
 }
