@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using NetLibrary;
 using NetLibrary.src;
 namespace TransportStructLib
@@ -32,7 +33,7 @@ namespace TransportStructLib
             isJiJie = reader.ReadBool();
             startPosition = reader.ReadInt32();
             targetPosition = reader.ReadInt32();
-            speed = float.Parse(reader.ReadString16());
+            speed = float.Parse(reader.ReadString16(), CultureInfo.InvariantCulture);
             countdownInfo.DeSerialize(reader);
         }
         public void Serialize(ProtocolStream writer)
@@ -47,7 +48,7 @@ namespace TransportStructLib
             writer.WriteBool(isJiJie);
             writer.WriteInt32(startPosition);
             writer.WriteInt32(targetPosition);
-            writer.WriteString16(speed.ToString("f2"));
+            writer.WriteString16(speed.ToString("f2", CultureInfo.InvariantCulture));
             countdownInfo.Serialize(writer);
         }
 
