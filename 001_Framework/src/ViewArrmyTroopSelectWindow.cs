@@ -115,6 +115,7 @@ public class ArmyTroopSoldierSelectCell : UIViewDataBind
     }
 
     public string ArmyId { get; private set; }
+    private Action _UnbindTimer;
 
     public Action<string> OnCellClick { get; set; }
     #endregion
@@ -172,6 +173,13 @@ public class ArmyTroopSoldierSelectCell : UIViewDataBind
                 if(card.countDown.ContainsKey("ARMY_CONSTRIPT")) card.countDown["ARMY_CONSTRIPT"].doEverySecond -= SetTimerRefreshEvent;
             }
         }
+        else if (!string.IsNullOrEmpty(ArmyId) && ANetModulesDataAtlas.userArmys.ContainsKey(ArmyId))
+        {
+            Cards card = ANetModulesDataAtlas.userArmys[ArmyId];
+            if(card.countDown.ContainsKey("ARMY_INJURED")) card.countDown["ARMY_INJURED"].doEverySecond -= SetTimerRefreshEvent;
+            if(card.countDown.ContainsKey("ARMY_TIRED")) card.countDown["ARMY_TIRED"].doEverySecond -= SetTimerRefreshEvent;
+            if(card.countDown.ContainsKey("ARMY_CONSTRIPT")) card.countDown["ARMY_CONSTRIPT"].doEverySecond -= SetTimerRefreshEvent;
+        }
 
         EventDispatcher.RemoveEventListener<int,int>("ArmyDataChanged",Event_ArmyDataChanged);
         EventDispatcher.RemoveEventListener<int>("ArmyGroupChanged",Event_ArmyGroupChanged);
@@ -193,6 +201,11 @@ public class ArmyTroopSoldierSelectCell : UIViewDataBind
 
     public void UpdateUI(string armyId)
     {
+        if (_UnbindTimer != null)
+        {
+            _UnbindTimer();
+            _UnbindTimer = null;
+        }
         ArmyId = armyId;
         if (string.IsNullOrEmpty(armyId)) return;
         SetPanelEnable(_InfoPanel);
@@ -249,19 +262,25 @@ public class ArmyTroopSoldierSelectCell : UIViewDataBind
         {
             _LeftTimeText.SetActive(true);
             SetStateEnable(_ConscriptionPanel);
-            army.countDown["ARMY_CONSTRIPT"].AddSingleDoEverySecondEvent(SetTimerRefreshEvent);
+            var cd = army.countDown["ARMY_CONSTRIPT"];
+            cd.AddSingleDoEverySecondEvent(SetTimerRefreshEvent);
+            _UnbindTimer = () => cd.doEverySecond -= SetTimerRefreshEvent;
         }
         else if (army.countDown.ContainsKey("ARMY_INJURED"))
         {
             _LeftTimeText.SetActive(true);
             SetStateEnable(_InjuredPanel);
-            army.countDown["ARMY_INJURED"].AddSingleDoEverySecondEvent(SetTimerRefreshEvent);
+            var cd = army.countDown["ARMY_INJURED"];
+            cd.AddSingleDoEverySecondEvent(SetTimerRefreshEvent);
+            _UnbindTimer = () => cd.doEverySecond -= SetTimerRefreshEvent;
         }
         else if (army.countDown.ContainsKey("ARMY_TIRED"))
         {
             _LeftTimeText.SetActive(true);
             SetStateEnable(_FatiguePanel);
-            army.countDown["ARMY_TIRED"].AddSingleDoEverySecondEvent(SetTimerRefreshEvent);
+            var cd = army.countDown["ARMY_TIRED"];
+            cd.AddSingleDoEverySecondEvent(SetTimerRefreshEvent);
+            _UnbindTimer = () => cd.doEverySecond -= SetTimerRefreshEvent;
         }
         else if (group != null && group.State != TroopState.Free)
         {

@@ -218,6 +218,7 @@ public class ViewForceFormationLogic : UIViewDataBind
                             break;
                         }
                     }
+                    instance.ReleaseRow(row);
                 });
                 break;
             case "btn_delete_mid":
@@ -236,6 +237,7 @@ public class ViewForceFormationLogic : UIViewDataBind
                             break;
                         }
                     }
+                    instance.ReleaseRow(row);
                 });
                 break;
             case "btn_delete_bottom":
@@ -254,6 +256,7 @@ public class ViewForceFormationLogic : UIViewDataBind
                             break;
                         }
                     }
+                    instance.ReleaseRow(row);
                 });
                 break;
             case "btn_delete_fly":
@@ -272,6 +275,7 @@ public class ViewForceFormationLogic : UIViewDataBind
                             break;
                         }
                     }
+                    instance.ReleaseRow(row);
                 });
                 break;
             case "btn_add_Army_cap":    //增加部队上限按键监听
@@ -308,7 +312,7 @@ public class ViewForceFormationLogic : UIViewDataBind
                 dataBind.Text.text = string.Format("{0},{1}", (int)ul.x, (int)ul.y);
                 break;
             case "num_Army_cap":            //队伍容量上限
-                dataBind.Text.text = string.Format("{1}/{0}", currentMarchCount, marchCountMax);
+                dataBind.Text.text = string.Format("{0}/{1}", currentMarchCount, marchCountMax);
                 break;
             case "num_Weight":              //队伍负重
                 uiNode.FuZhong = dataBind.GetComponent<Text>();
@@ -462,6 +466,16 @@ public class ViewForceFormationLogic : UIViewDataBind
         // 清空属性
         soldierRow.soldierPrevSpace = soldierRow.soldierPrevCount = 0;
         soldierRow.soldierPrevWeight = 0f;
+    }
+
+    private void ReleaseRow(SoldierRowUI soldierRow)
+    {
+        int used = soldierRow.soldierPrevCount * soldierRow.soldierPrevSpace;
+        currentMarchCount -= used;
+        remainder += used;
+        soldierRow.soldierPrevSpace = soldierRow.soldierPrevCount = 0;
+        soldierRow.soldierPrevWeight = 0f;
+        OnExpeditionTroopChange();
     }
     #endregion
 

@@ -204,7 +204,7 @@ public class WorldExpeditionTroop
         targetPosition = reader.ReadInt32();
         isTargetPosition4Tile = reader.ReadByte() == 1;
         string strSpeed = reader.ReadString16();
-        float.TryParse(strSpeed, out speed);
+        float.TryParse(strSpeed, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out speed);
         speedNodeList.Clear();
         playerTroopCount = reader.ReadInt32();
         for (int i = 0; i < playerTroopCount; i++)
@@ -264,7 +264,7 @@ public class WorldExpeditionTroop
                     float tempY = (x - point1CenterX) * (point2CenterY - point1CenterY) / (point2CenterX - point1CenterX) + point1CenterY;
                     Vector2 tempVector2 = new Vector2(x, tempY);
                     LinePointInfo tmeplinePointInfo = new LinePointInfo(tempVector2);
-                    float WorldDistance = Vector2.Distance(tempVector2, point2Tile);
+                    float WorldDistance = Vector2.Distance(tempVector2, point1Tile);
                     tmeplinePointInfo.gridDistance = WorldDistance;
                     crossCoords.Add(tmeplinePointInfo);
                 }
