@@ -1,5 +1,5 @@
 /// <summary>
-/// BGuide 是新手引导的旧名字：BGuide.cs/BGuide.2.cs 的代码就是 TaskGuide 的一部分，
+/// BGuide 是新手引导的旧名字：BGuide.cs/BGuide.CGSteps.cs 的代码就是 TaskGuide 的一部分，
 /// BGuide.Instance 就是 TaskGuide 的那个对象
 /// </summary>
 public static class BGuide

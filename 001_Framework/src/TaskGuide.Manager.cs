@@ -6,7 +6,7 @@ using UnityEngine;
 
 /// <summary>
 /// 引导的总开关与 CG（过场）入口：开始/停止引导、跳过 CG、已完成的引导、等待网络操作结果，
-/// 以及由功能表达式（ACustomExpression.4 的 New*CG、CG*）启动的各段 CG
+/// 以及由功能表达式（ACustomExpression.NewbieGuide 的 New*CG、CG*）启动的各段 CG
 /// </summary>
 public partial class TaskGuide : MonoBehaviour
 {
@@ -213,7 +213,7 @@ public partial class TaskGuide : MonoBehaviour
     }
 
     /// <summary>
-    /// 战斗 CG 第 type 段（动画 "cgworld" + type；第 5 段起见 BGuide.2 的 guideCG*）
+    /// 战斗 CG 第 type 段（动画 "cgworld" + type；第 5 段起见 BGuide.CGSteps 的 guideCG*）
     /// </summary>
     public void WorldWarCG(string type)
     {

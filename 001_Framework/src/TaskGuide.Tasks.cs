@@ -6,7 +6,7 @@ using UnityEngine;
 
 /// <summary>
 /// 新手引导的流程（登录后从第一个没完成的引导开始，完成一段就告诉服务器、接着下一段），
-/// 以及任务引导的功能表达式（ACustomExpression.4 的 Task*/Guide*）落在本游戏界面上的做法
+/// 以及任务引导的功能表达式（ACustomExpression.NewbieGuide 的 Task*/Guide*）落在本游戏界面上的做法
 /// </summary>
 public partial class TaskGuide : MonoBehaviour
 {
