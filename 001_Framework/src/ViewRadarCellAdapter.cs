@@ -143,13 +143,12 @@ public class ViewRadarCellAdapter : ListDataAdapter
 					radarCell.timeProcessBar.value = elapsedSeconds;
 				}
 			};
-			DoEveryFrameHandler setTimer = doEveryFrame;
-			timer2.doEveryFrame += setTimer;
+			timer2.doEveryFrame += doEveryFrame;
 			System.Action unsubscribe = delegate()
 			{
-				timer2.doEveryFrame -= setTimer;
+				timer2.doEveryFrame -= doEveryFrame;
 			};
-			this.onDestroyAction = (System.Action)Delegate.Combine(this.onDestroyAction, unsubscribe);
+			this.onDestroyAction += unsubscribe;
 			this.cellTimerUnsubscribe[item] = unsubscribe;
 			if (ACustomExpression.isGuideRaderWarning)
 			{
@@ -207,12 +206,11 @@ public class ViewRadarCellAdapter : ListDataAdapter
 		};
 		int temp = cellindex;
 		WorldExpeditionTroop expeditionTroopTemp = radarCell.worldExpeditionTroop;
-		System.Action value = delegate()
+		radarCell.clickCell += delegate()
 		{
 			ViewRadarInfoCellAdapter.selectedIndex = temp;
 			ViewRadarInfoLogic.worldExpeditionTroop = expeditionTroopTemp;
 		};
-		radarCell.clickCell = (System.Action)Delegate.Combine(radarCell.clickCell, value);
 	}
 
 	public void OnDestroy()
