@@ -159,15 +159,15 @@ public class SkillDetailView : UIViewDataBind {
 			Cards armyWithId = CardsManager.GetArmyWithId(this.ArmyId);
 			MireViaSkill skill = Framework.Singleton<LTSkillManager>.Instance.GetSkill(this.SkillId);
 			SecondConfirmView item = SecondConfirmView.Create().SetTitleUseStringContent("text_Prompt", new object[0]);
-			string text = "info_unloadskill";
-			object[] array = new object[2];
-			array[0] = RedAlertTools.GetStringContentSafe(armyWithId.army.armyName);
-			array[1] = RedAlertTools.GetStringContentSafe(skill.SkillData.skillName);
-			SecondConfirmView secondConfirmView = item.SetInfoUseStringContent(text, array);
-			string text2 = "tips_unloadskill";
-			array = new object[1];
-			array[0] = "80%";
-			secondConfirmView.SetTipsUseStringContent(text2, array).SetSureAction(delegate () {
+			string infoKey = "info_unloadskill";
+			object[] formatArgs = new object[2];
+			formatArgs[0] = RedAlertTools.GetStringContentSafe(armyWithId.army.armyName);
+			formatArgs[1] = RedAlertTools.GetStringContentSafe(skill.SkillData.skillName);
+			SecondConfirmView secondConfirmView = item.SetInfoUseStringContent(infoKey, formatArgs);
+			string tipsKey = "tips_unloadskill";
+			formatArgs = new object[1];
+			formatArgs[0] = "80%";
+			secondConfirmView.SetTipsUseStringContent(tipsKey, formatArgs).SetSureAction(delegate () {
 				LTSkillProto.SendInstruction_SkillOperation(1, this.ArmyId, this.SkillId, -1);
 				Framework.AUIManager.CloseDialog("SkillDetailView");
 			});
@@ -221,42 +221,42 @@ public class SkillDetailView : UIViewDataBind {
 	}
 
 	private void UpdateLevelDesc() {
-		int num = 1;
+		int skillLevel = 1;
 		if (this.ArmyId != null && SkillDetailView.STATE_EQUIP != this.State) {
 			Cards armyWithId = CardsManager.GetArmyWithId(this.ArmyId);
 			if (armyWithId != null) {
-				num = armyWithId.GetSkillSlot(this.SkillId).skillLevel;
+				skillLevel = armyWithId.GetSkillSlot(this.SkillId).skillLevel;
 			}
 		}
 		MireViaSkill skill = Framework.Singleton<LTSkillManager>.Instance.GetSkill(this.SkillId);
-		if (num + 1 > skill.SkillData.levelUpperLimit) {
+		if (skillLevel + 1 > skill.SkillData.levelUpperLimit) {
 			this._LevelUpState.SetActive(false);
 			this._LevelMaxState.SetActive(true);
 		} else {
 			this._LevelUpState.SetActive(true);
 			this._LevelMaxState.SetActive(false);
 		}
-		int num2 = num + 1;
-		this._CurrentSkillLevelText.text = "LV." + num;
-		this._NextSkillLevelText.text = "LV." + num2;
-		this._CurrentSkillLevelDescText.text = skill.GetDesc(num);
-		this._NextSkillLevelDescText.text = skill.GetDesc(num2);
-		this._NextLevelState.SetActive(skill.LevelUpCostDict.ContainsKey(num + 1));
+		int nextLevel = skillLevel + 1;
+		this._CurrentSkillLevelText.text = "LV." + skillLevel;
+		this._NextSkillLevelText.text = "LV." + nextLevel;
+		this._CurrentSkillLevelDescText.text = skill.GetDesc(skillLevel);
+		this._NextSkillLevelDescText.text = skill.GetDesc(nextLevel);
+		this._NextLevelState.SetActive(skill.LevelUpCostDict.ContainsKey(skillLevel + 1));
 		int count = skill.SkillData.assemblyUpperLimit - CardsManager.GetArmyIdWithSkillId(this.SkillId).Count;
 		this._SkillCountText.text = ((!(this.State == SkillDetailView.STATE_LOOKINTO) && !(this.State == SkillDetailView.STATE_UPGRADE)) ? L2RUtils.MergeStr(new object[]
 		{
 			count,
 			"/",
 			skill.SkillData.assemblyUpperLimit
-		}) : ("LV." + num));
-		this._UpgradeCostText.text = skill.LevelUpCostDict[num].ToString();
-		string hex = (skill.LevelUpCostDict[num] > ANetModulesDataAtlas.userInfo.ArmySkillExp) ? "FF0000FF" : "FFFFFFFF";
+		}) : ("LV." + skillLevel));
+		this._UpgradeCostText.text = skill.LevelUpCostDict[skillLevel].ToString();
+		string hex = (skill.LevelUpCostDict[skillLevel] > ANetModulesDataAtlas.userInfo.ArmySkillExp) ? "FF0000FF" : "FFFFFFFF";
 		this._SkillFragmentText.text = L2RUtils.MergeColorLabel(hex, ANetModulesDataAtlas.userInfo.ArmySkillExp.ToString());
-		this._BtnUpgrade.GetComponent<Framework.MyImage>().SetGray(ANetModulesDataAtlas.userInfo.ArmySkillExp < skill.LevelUpCostDict[num]);
+		this._BtnUpgrade.GetComponent<Framework.MyImage>().SetGray(ANetModulesDataAtlas.userInfo.ArmySkillExp < skill.LevelUpCostDict[skillLevel]);
 		if (SkillDetailView.STATE_UPGRADE == this.State && 1 == this.HoleId) {
 			this._BtnEquipOff.SetActive(false);
 			this._BtnUpgrade.transform.localPosition = new UnityEngine.Vector3(0f, this._BtnUpgradePos.y, this._BtnUpgradePos.z);
-		} else if (num + 1 > skill.SkillData.levelUpperLimit) {
+		} else if (skillLevel + 1 > skill.SkillData.levelUpperLimit) {
 			this._BtnEquipOff.SetActive(true);
 			this._BtnEquipOff.transform.localPosition = new UnityEngine.Vector3(0f, this._BtnEquipOffPos.y, this._BtnEquipOffPos.z);
 		} else {
