@@ -24,24 +24,24 @@ public class GameSwitch
 
 	public static List<string> GetButtonList(List<string> btnName)
 	{
-		List<KeyValuePair<string, int>> list = new List<KeyValuePair<string, int>>();
-		List<string> list2 = new List<string>();
+		List<KeyValuePair<string, int>> openSwitches = new List<KeyValuePair<string, int>>();
+		List<string> openButtons = new List<string>();
 		foreach (string item in btnName)
 		{
 			if (GameSwitches.ContainsKey(item) && GameSwitches[item].Key == 1)
 			{
-				list.Add(new KeyValuePair<string, int>(item, GameSwitches[item].Value));
+				openSwitches.Add(new KeyValuePair<string, int>(item, GameSwitches[item].Value));
 			}
 		}
-		list.Sort((KeyValuePair<string, int> kv1, KeyValuePair<string, int> kv2) => kv1.Value - kv2.Value);
-		using (List<KeyValuePair<string, int>>.Enumerator enumerator = list.GetEnumerator())
+		openSwitches.Sort((KeyValuePair<string, int> kv1, KeyValuePair<string, int> kv2) => kv1.Value - kv2.Value);
+		using (List<KeyValuePair<string, int>>.Enumerator enumerator = openSwitches.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
 				KeyValuePair<string, int> current = enumerator.Current;
-				list2.Add(current.Key);
+				openButtons.Add(current.Key);
 			}
-			return list2;
+			return openButtons;
 		}
 	}
 
