@@ -15,13 +15,13 @@ public class SoldierUnlockInfo
 	{
 		this.treeID = (int)reader.ReadInt32();
 		this.leftPoints = (int)reader.ReadInt32();
-		int num = (int)reader.ReadInt32();
-		for (int i = 0; i < num; i++)
+		int branchCount = (int)reader.ReadInt32();
+		for (int i = 0; i < branchCount; i++)
 		{
 			this.branchPointMapper.Add((int)reader.ReadInt32(), (int)reader.ReadInt32());
 		}
-		int num2 = (int)reader.ReadInt32();
-		for (int i = 0; i < num2; i++)
+		int armyCount = (int)reader.ReadInt32();
+		for (int i = 0; i < armyCount; i++)
 		{
 			InnerSoldierUnlockInfo innerSoldierUnlockInfo = new InnerSoldierUnlockInfo();
 			innerSoldierUnlockInfo.ReadFromNet(reader);
