@@ -190,27 +190,27 @@ public class ViewMoveCitySureTipLogic : UIViewDataBind
 			{
 				string id = "base" + worldPlayerCity.GetLevel().ToString();
 				Worldbuildinglevel dataWithTypeById = ADataAtlasManager.GetDataWithTypeById<Worldbuildinglevel>(id);
-				string text = dataWithTypeById.buildCostList[0];
-				string text2 = dataWithTypeById.buildCostList[1];
-				string[] array = text.Split(new char[]
+				string cost1 = dataWithTypeById.buildCostList[0];
+				string cost2 = dataWithTypeById.buildCostList[1];
+				string[] cost1Parts = cost1.Split(new char[]
 				{
 					':'
 				});
-				string[] array2 = text2.Split(new char[]
+				string[] cost2Parts = cost2.Split(new char[]
 				{
 					':'
 				});
-				Resourcestype dataWithTypeById2 = ADataAtlasManager.GetDataWithTypeById<Resourcestype>(array[0]);
-				Resourcestype dataWithTypeById3 = ADataAtlasManager.GetDataWithTypeById<Resourcestype>(array2[0]);
+				Resourcestype dataWithTypeById2 = ADataAtlasManager.GetDataWithTypeById<Resourcestype>(cost1Parts[0]);
+				Resourcestype dataWithTypeById3 = ADataAtlasManager.GetDataWithTypeById<Resourcestype>(cost2Parts[0]);
 				SoldierHelper.SetIcon(this.resourceIcon1, dataWithTypeById2.iconId);
 				SoldierHelper.SetIcon(this.resourceIcon2, dataWithTypeById3.iconId);
-				SoldierHelper.SetName(this.resourceCost1, array[1]);
-				SoldierHelper.SetName(this.resourceCost2, array2[1]);
-				if (!ZaldeVexTools.IsResourceSufficient(array[0], long.Parse(array[1])))
+				SoldierHelper.SetName(this.resourceCost1, cost1Parts[1]);
+				SoldierHelper.SetName(this.resourceCost2, cost2Parts[1]);
+				if (!ZaldeVexTools.IsResourceSufficient(cost1Parts[0], long.Parse(cost1Parts[1])))
 				{
 					ZaldeVexTools.SetPoorState(this.resourceCost1);
 				}
-				if (!ZaldeVexTools.IsResourceSufficient(array2[0], long.Parse(array2[1])))
+				if (!ZaldeVexTools.IsResourceSufficient(cost2Parts[0], long.Parse(cost2Parts[1])))
 				{
 					ZaldeVexTools.SetPoorState(this.resourceCost2);
 				}
@@ -222,8 +222,8 @@ public class ViewMoveCitySureTipLogic : UIViewDataBind
 			((Component)this.resourceCost2).gameObject.SetActive(false);
 			Item dataWithTypeById4 = ADataAtlasManager.GetDataWithTypeById<Item>("Accurate_Chronosphere");
 			ADebug.Assert(dataWithTypeById4 != null, "item表里没有高级迁城道具", new object[0]);
-			bool flag = (bool)ACustomExpression.IsMoveCityItemEnough(new object[0]);
-			if (flag)
+			bool itemEnough = (bool)ACustomExpression.IsMoveCityItemEnough(new object[0]);
+			if (itemEnough)
 			{
 				SoldierHelper.SetIcon(this.resourceIcon1, dataWithTypeById4.iconId);
 				SoldierHelper.SetName(this.resourceCost1, "1");
