@@ -365,11 +365,11 @@ public class ViewTaskDailyLogic : UIViewDataBind
 		case "point_progressBar":
 		{
 			MyImage component = dataBind.GetComponent<MyImage>();
-			int num = endIndexOfEnableTreasureBox;
-			int num2 = ((endIndexOfEnableTreasureBox + 1 <= treasureBoxCount) ? (endIndexOfEnableTreasureBox + 1) : treasureBoxCount);
-			float num3 = ((num == 0) ? 0 : activeRewardMapper[num.ToString()].points);
-			float num4 = activeRewardMapper[num2.ToString()].points;
-			float segment = (num4 == num3) ? 0f : (((float)totalPoints - num3) / (num4 - num3));
+			int reachedBox = endIndexOfEnableTreasureBox;
+			int nextBox = ((endIndexOfEnableTreasureBox + 1 <= treasureBoxCount) ? (endIndexOfEnableTreasureBox + 1) : treasureBoxCount);
+			float reachedPoints = ((reachedBox == 0) ? 0 : activeRewardMapper[reachedBox.ToString()].points);
+			float nextPoints = activeRewardMapper[nextBox.ToString()].points;
+			float segment = (nextPoints == reachedPoints) ? 0f : (((float)totalPoints - reachedPoints) / (nextPoints - reachedPoints));
 			component.fillAmount = 1f / (float)treasureBoxCount * ((float)endIndexOfEnableTreasureBox + segment);
 			break;
 		}
@@ -425,22 +425,22 @@ public class ViewTaskDailyLogic : UIViewDataBind
 		case 0:
 			if (AUIManager.IsDialogOpen("prizeInfo"))
 			{
-				List<Iconlist> list = new List<Iconlist>();
-				List<int> list2 = new List<int>();
+				List<Iconlist> rewardIcons = new List<Iconlist>();
+				List<int> rewardCounts = new List<int>();
 				for (int i = 0; i < ViewTaskPrizeCellAdapter.rewards.Count; )
 				{
-					list.Clear();
-					list2.Clear();
+					rewardIcons.Clear();
+					rewardCounts.Clear();
 					for (int j = 0; j < 4 && i < ViewTaskPrizeCellAdapter.rewards.Count; j++, i++)
 					{
-						string[] array = ViewTaskPrizeCellAdapter.rewards[i].Split(':');
-						string text = array[0];
-						string id = array[1];
-						string text2 = array[2];
-						if (text2 != "0")
+						string[] rewardParts = ViewTaskPrizeCellAdapter.rewards[i].Split(':');
+						string rewardType = rewardParts[0];
+						string id = rewardParts[1];
+						string rewardCount = rewardParts[2];
+						if (rewardCount != "0")
 						{
 							string id2 = string.Empty;
-							switch (text)
+							switch (rewardType)
 							{
 							case "material":
 							case "item":
@@ -456,11 +456,11 @@ public class ViewTaskDailyLogic : UIViewDataBind
 								break;
 							}
 							}
-							list.Add(ADataAtlasManager.GetDataWithTypeById<Iconlist>(id2));
-							list2.Add(int.Parse(text2));
+							rewardIcons.Add(ADataAtlasManager.GetDataWithTypeById<Iconlist>(id2));
+							rewardCounts.Add(int.Parse(rewardCount));
 						}
 					}
-					AUIManager.ShowRewardList(list, list2);
+					AUIManager.ShowRewardList(rewardIcons, rewardCounts);
 				}
 				AUIManager.CloseDialog("prizeInfo");
 			}
