@@ -73,11 +73,11 @@ public class ViewFightReportNewHeroCellMapper : UIViewDataBind
 		Vector2 vector = MapTool.Position2Coordinate(people1.p);
 		mapper.pos = vector;
 		mapper.position.text = "X：" + vector.x.ToString() + ",Y:" + vector.y.ToString();
-		int num;
-		int num2;
-		people1.GetArmyCountAndChange(out num, out num2);
-		mapper.armySum.text = num.ToString();
-		mapper.armyLossNum.text = "(-" + num2.ToString() + ")";
+		int armyCount;
+		int armyLost;
+		people1.GetArmyCountAndChange(out armyCount, out armyLost);
+		mapper.armySum.text = armyCount.ToString();
+		mapper.armyLossNum.text = "(-" + armyLost.ToString() + ")";
 	}
 
 	public override IEnumerator<float> Bind(DataBind dataBind)
