@@ -150,10 +150,10 @@ namespace Framework
 					ANotifications.OnUserHeadChanged();
 				}
 			}
-			int num = (int)reader.ReadByte();
-			if (this.userLevel != 0 && this.userLevel != num)
+			int newUserLevel = (int)reader.ReadByte();
+			if (this.userLevel != 0 && this.userLevel != newUserLevel)
 			{
-				this.userLevel = num;
+				this.userLevel = newUserLevel;
 				ANotifications.OnUserLevelUp();
 				if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.WindowsEditor)
 				{
@@ -163,14 +163,14 @@ namespace Framework
 				{
 					{
 						"fb_level",
-						num
+						newUserLevel
 					}
 				};
 				FacebookHelper.Instance.LogAppEvent("fb_mobile_level_achieved", null, eventParameters);
 			}
 			else
 			{
-				this.userLevel = num;
+				this.userLevel = newUserLevel;
 			}
 			this.userExperience = reader.ReadInt64();
 			this.stamina = (short)reader.ReadInt16();
@@ -185,9 +185,9 @@ namespace Framework
 			this.copper = (int)reader.ReadInt32();
 			this.silver = (int)reader.ReadInt32();
 			this.leftSkillPoints = (int)reader.ReadInt32();
-			int num2 = reader.ReadInt32();
+			int happenedGuideCount = reader.ReadInt32();
 			this.HappenedGuideList.Clear();
-			for (int i = 0; i < num2; i++)
+			for (int i = 0; i < happenedGuideCount; i++)
 			{
 				this.HappenedGuideList.Add(reader.ReadString16());
 			}
