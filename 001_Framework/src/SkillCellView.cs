@@ -54,11 +54,11 @@ public class SkillCellView : Framework.ListViewCell {
 		this.SkillId = skillId;
 		MireViaSkill skill = Framework.Singleton<LTSkillManager>.Instance.GetSkill(skillId);
 		UnityEngine.UI.Text skillCountText = this._SkillCountText;
-		object[] array = new object[3];
-		array[0] = skill.SkillData.assemblyUpperLimit - CardsManager.GetArmyIdWithSkillId(skillId).Count;
-		array[1] = "/";
-		array[2] = skill.SkillData.assemblyUpperLimit;
-		skillCountText.text = L2RUtils.MergeStr(array);
+		object[] countParts = new object[3];
+		countParts[0] = skill.SkillData.assemblyUpperLimit - CardsManager.GetArmyIdWithSkillId(skillId).Count;
+		countParts[1] = "/";
+		countParts[2] = skill.SkillData.assemblyUpperLimit;
+		skillCountText.text = L2RUtils.MergeStr(countParts);
 		this._SkillNameText.text = RedAlertTools.GetStringContentSafe(skill.SkillData.skillName);
 		Framework.ZaldeVexTools.SetImageSprite(this._SkillIcon, skill.Icon);
 		if (skill.IsActive) {
@@ -68,10 +68,10 @@ public class SkillCellView : Framework.ListViewCell {
 			this._SkillIcon.SetGray(true);
 			this._SkillProgressText.SetActive(true);
 			UnityEngine.UI.Text skillProgressText = this._SkillProgressText;
-			object[] array2 = new object[2];
-			array2[0] = skill.GetActiveProgress();
-			array2[1] = "%";
-			skillProgressText.text = L2RUtils.MergeStr(array2);
+			object[] progressParts = new object[2];
+			progressParts[0] = skill.GetActiveProgress();
+			progressParts[1] = "%";
+			skillProgressText.text = L2RUtils.MergeStr(progressParts);
 		}
 	}
 }
