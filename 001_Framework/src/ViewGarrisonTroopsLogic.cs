@@ -104,16 +104,16 @@ public class ViewGarrisonTroopsLogic : UIViewDataBind
         Vector3 result = Vector3.zero;
         float cameraDistance = AWorldMapLogic.instance.GetCameraDistance();
         RectTransform rectTransform = (RectTransform) base.transform;
-        float num = rectTransform.sizeDelta.y;
-        float num2 = Screen.height;
-        float num3 = Screen.width;
+        float viewHeight = rectTransform.sizeDelta.y;
+        float screenHeight = Screen.height;
+        float screenWidth = Screen.width;
         RectTransform backButton = (RectTransform) base.transform.FindChild("Button_back");
-        float num4 = backButton.sizeDelta.y;
+        float backButtonHeight = backButton.sizeDelta.y;
         RectTransform buildingAnchor = (RectTransform) base.transform.FindChild("BuildingAnchor");
-        float num5 = buildingAnchor.sizeDelta.y;
-        result.x = num3 / 2f;
-        result.y = (num4 + num5 / 2f) * num2 / num;
-        result.y = num2 - result.y;
+        float anchorHeight = buildingAnchor.sizeDelta.y;
+        result.x = screenWidth / 2f;
+        result.y = (backButtonHeight + anchorHeight / 2f) * screenHeight / viewHeight;
+        result.y = screenHeight - result.y;
         result.z = cameraDistance;
         return ZaldeVexTools.UIToWorld2(result);
     }
@@ -122,10 +122,10 @@ public class ViewGarrisonTroopsLogic : UIViewDataBind
     {
         Vector3 result = Vector3.zero;
         float cameraDistance = AWorldMapLogic.instance.GetCameraDistance();
-        float num = Screen.height;
-        float num2 = Screen.width;
-        result.x = num2 / 2f;
-        result.y = num / 2f;
+        float screenHeight = Screen.height;
+        float screenWidth = Screen.width;
+        result.x = screenWidth / 2f;
+        result.y = screenHeight / 2f;
         result.z = cameraDistance;
         return ZaldeVexTools.UIToWorld2(result);
     }
