@@ -348,13 +348,13 @@ public partial class TaskGuide : MonoBehaviour
                         TaskGuide bGuide = this;
                         string gameObjectPath = "HUD(Clone)";
                         string buttonName = "hud_task_btn";
-                        int num = 0;
-                        int num2 = 200;
+                        int arrowDirection = 0;
+                        int offset = 200;
                         action = delegate ()
                         {
                             SetGuideStep(GuideStep.step02);
                         };
-                        bGuide.ClickButton(gameObjectPath, buttonName, num, num2, action);
+                        bGuide.ClickButton(gameObjectPath, buttonName, arrowDirection, offset, action);
                         WaitPlayerInput();
                     }
                     break;
@@ -374,13 +374,13 @@ public partial class TaskGuide : MonoBehaviour
                         TaskGuide bGuide = this;
                         string gameObjectPath = "buildView(Clone)";
                         string buttonName = "btn_building2";
-                        int num = 0;
-                        int num2 = 200;
+                        int arrowDirection = 0;
+                        int offset = 200;
                         action = delegate
                         {
                             HangupGuideStepUnexpect();
                         };
-                        bGuide.ClickButton(gameObjectPath, buttonName, num, num2, action);
+                        bGuide.ClickButton(gameObjectPath, buttonName, arrowDirection, offset, action);
                         HangupGuideStep();
                     }
                     break;
