@@ -1,8 +1,8 @@
 internal class LTSkillProto {
 	[Framework.Net(1, 0, 10119)]
 	public static void ReceiveMoudle_AllSkill(Framework.NetStream reader) {
-		int num = ((Framework.HighPerformanceNetStream)reader).ReadInt32();
-		for (int num2 = 0; num2 < num; num2++) {
+		int skillCount = ((Framework.HighPerformanceNetStream)reader).ReadInt32();
+		for (int i = 0; i < skillCount; i++) {
 			LTSkillProto.ReceiveMoudle_OneSkill(reader);
 		}
 	}
@@ -17,8 +17,8 @@ internal class LTSkillProto {
 
 	[Framework.Net(1, 0, 10121)]
 	public static void ReceiveMoudle_PlayerParams(Framework.NetStream reader) {
-		int num = ((Framework.HighPerformanceNetStream)reader).ReadInt32();
-		for (int num2 = 0; num2 < num; num2++) {
+		int paramCount = ((Framework.HighPerformanceNetStream)reader).ReadInt32();
+		for (int i = 0; i < paramCount; i++) {
 			Framework.PlayerParam b = (Framework.PlayerParam)((Framework.HighPerformanceNetStream)reader).ReadByte();
 			if (b != Framework.PlayerParam.ArmySkillExp) {
 				if (b != Framework.PlayerParam.ConscriptionRemain) {
