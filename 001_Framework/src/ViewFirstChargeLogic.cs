@@ -149,29 +149,29 @@ public class ViewFirstChargeLogic : UIViewDataBind
 
 	private void SetRewardWithToggle(int index)
 	{
-		string[] array = this.firstCharge.rewards[index].Split(new char[]
+		string[] rewardEntries = this.firstCharge.rewards[index].Split(new char[]
 		{
 			','
 		});
 		int i;
-		for (i = 0; i < array.Length; i++)
+		for (i = 0; i < rewardEntries.Length; i++)
 		{
-			string[] array2 = array[i].Split(new char[]
+			string[] rewardParts = rewardEntries[i].Split(new char[]
 			{
 				'#'
 			});
-			Item dataWithTypeById = ADataAtlasManager.GetDataWithTypeById<Item>(array2[1]);
+			Item dataWithTypeById = ADataAtlasManager.GetDataWithTypeById<Item>(rewardParts[1]);
 			MyImage component = base.GetDataBind("itemicon" + (i + 1)).GetComponent<MyImage>();
 			MyImage component2 = base.GetDataBind("itembg" + (i + 1)).GetComponent<MyImage>();
 			component2.gameObject.SetActive(true);
 			ZaldeVexTools.SetImageSprite(component, dataWithTypeById.iconId);
 			ZaldeVexTools.SetImageSprite(component2, ADataAtlasManager.GetDataWithTypeById<Itemquality>(dataWithTypeById.itemLevel.ToString()).bottom);
 			Text component3 = base.GetDataBind("itemnum" + (i + 1)).GetComponent<Text>();
-			component3.text = array2[2];
+			component3.text = rewardParts[2];
 			Text component4 = base.GetDataBind("face_value" + (i + 1)).GetComponent<Text>();
 			ZaldeVexTools.SetFaceValue(dataWithTypeById, component4, null);
-			this.rewardId[i] = array2[1];
-			this.rewardCount[i] = long.Parse(array2[2]);
+			this.rewardId[i] = rewardParts[1];
+			this.rewardCount[i] = long.Parse(rewardParts[2]);
 		}
 		while (i < 3)
 		{
