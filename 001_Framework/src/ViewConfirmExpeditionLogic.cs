@@ -1073,7 +1073,6 @@ public class ViewConfirmExpeditionLogic : UIViewDataBind
                 RoleArmy last = roleArmyBuckets[i].Last();
                 Army armyItemInfo = ADataAtlasManager.GetDataWithTypeById<Army>(last.ID);
                 RoleArmy picked = new RoleArmy(last);
-                picked.preferredRow = last.preferredRow;
                 picked.count = Mathf.Max(0, Mathf.Min(last.count, Mathf.Max(marchCount, 0) / armyItemInfo.rank));
                 results.Add(picked);
                 marchCount -= picked.count * armyItemInfo.rank;
