@@ -145,7 +145,7 @@ public class ViewRegLogic : UIViewDataBind
 	public void EnsureReg()
 	{
 		if(passwordAgain != password || !isPasswordOk || !isAccountOk) return;
-		LTHttp.SendGetRequest(ANetConfig.GetStrValue("userServerLogin",""),
+		LTHttp.SendPostRequest(ANetConfig.GetStrValue("userServerLogin",""),
 		                      delegate (WWW www) {
 			SimpleMyJson.JsonNodeObject root = SimpleMyJson.Parse(www.text) as SimpleMyJson.JsonNodeObject;
 									     	if (www.error == null) {
@@ -184,7 +184,7 @@ public class ViewRegLogic : UIViewDataBind
 									     		ADebug.Log("request accounts.example failed");
 									     	}
 									     },
-		                         "uname", account, "password", password);//2015/10/27 接口修改，添加password参数
+		                         new Dictionary<string, object> { { "uname", account }, { "password", password } });//2015/10/27 接口修改，添加password参数
 	}
 
 }

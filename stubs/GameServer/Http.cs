@@ -1,5 +1,5 @@
 // Part of the game's server stand-in: the account and info server over HTTP, at the urls of the client's settings:
-//   userServerLogin  GET  ?uname=&password=       register an account
+//   userServerLogin  POST uname=&password=        register an account
 //   httpChangeServer GET  ?logic=HttpServerList... the server list; ?logic=HttpChangeServer&uid=&serverId=
 //   httpFBInfoGet    GET  ?logic=HttpPlayerAccounts&type=&fbIdOrJoyId=&language=   the roles bound to an external account
 //   httpServer       POST logic=HttpClientError&clientError=...   a client's error report

@@ -21,6 +21,8 @@ namespace Framework.Tests
             Program.TypeText("inout_passwrod secret1");
             Program.TypeText("input_sure secret1");
             Program.Tap("Btn_sure");
+            // the password goes in the request's body: the request's url holds none
+            Assert.NotNull(TestGame.Find(ANetConfig.GetStrValue("userServerLogin", "")));
 
             Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("HUD"), 20f));
             Assert.False(AUIManager.IsDialogOpen("login"));
