@@ -377,7 +377,7 @@ public class ViewTaskDailyLogic : UIViewDataBind
 			dataBind.Text.text = ZaldeVexTools.GetStringContentFormat("myDailyPoint", ANetModulesDataAtlas.missionList.gainTotalPoints.ToString());
 			break;
 		case "cd_time":
-			dataBind.Text.text = ZaldeVexTools.GetStringContentFormat("afterTimeRefresh", ANetModulesDataAtlas.missionList.gainTotalPoints.ToString());
+			dataBind.Text.text = ZaldeVexTools.GetStringContentFormat("afterTimeRefresh", RATime.SecondsAsFormattedString(24 * 60 * 60 - (long)(Global.serverTime - System.DateTime.Today).TotalSeconds));
 			break;
 		}
 		yield break;

@@ -367,6 +367,7 @@ namespace Framework.Tests
             Program.Tap("btn_dailyTask");
             Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("taskDailyView"), 5f));
             Assert.Equal("Points today: 30", TestGame.Find("my_point").GetComponent<Text>().text);
+            Assert.Matches(@"^Refreshes in \d\d:\d\d:\d\d$", TestGame.Find("cd_time").GetComponent<Text>().text);
             Program.Tap("btn_box1");
             Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("prizeInfo"), 5f));
             Assert.Equal("x1000", TestGame.Find("prize_item_num").GetComponent<Text>().text);
