@@ -112,7 +112,7 @@ public class ViewRadarLogic : UIViewDataBind
                 {
                     Transform child = viewRadarLogic.adapter.transform.GetChild(i);
                     ViewRadarCellMapper cellMapper = child.GetComponent<ViewRadarCellMapper>();
-                    if (cellMapper != null && cellMapper.worldExpeditionTroop != null && cellMapper.worldExpeditionTroop.troopDataBaseId.ToString() == timer.databaseId)
+                    if (cellMapper != null && cellMapper.worldExpeditionTroop != null && cellMapper.worldExpeditionTroop.troopDataBaseId.ToString() == timer.databaseId && (ViewRadarCellAdapter.radarInfo.marchfunction.Contains("3") || ACustomExpression.isGuideRaderWarning))
                     {
                         WorldExpeditionTroop worldExpeditionTroop = cellMapper.worldExpeditionTroop;
                         WorldObjectType worldObjectType = ZaldeVexTools.GetWorldObjectType(worldExpeditionTroop.targetPosition);
@@ -139,7 +139,7 @@ public class ViewRadarLogic : UIViewDataBind
             }
         }
 
-        if (ViewRadarInfoLogic.instance != null && ViewRadarInfoLogic.worldExpeditionTroop.troopDataBaseId.ToString() == timer.databaseId)
+        if (ViewRadarInfoLogic.instance != null && ViewRadarCellAdapter.radarInfo.marchfunction.Contains("3") && ViewRadarInfoLogic.worldExpeditionTroop.troopDataBaseId.ToString() == timer.databaseId)
         {
             ViewRadarInfoLogic viewRadarInfoLogic = ViewRadarInfoLogic.instance;
             

@@ -481,7 +481,10 @@ namespace Framework.Tests
             }
             Assert.True(TestGame.RunUntil(() => TestGame.Find("panel_warning") != null, 5f));
 
-            // the radar's menu button lists it, and its detail shows the troops
+            // the radar's menu button lists it, and its detail shows the troops; a radar without the march time (function 3)
+            // keeps the time hidden while the march's timer runs
+            List<string> functions = ADataAtlasManager.GetDataWithTypeById<Radar>("Radar1").marchfunction;
+            functions.Remove("3");
             Program.Tap("slotLayer/" + radar.dataBaseId);
             Assert.True(TestGame.RunUntil(() => TestGame.Find("btn_radar") != null, 5f));
             Program.Tap("btn_radar");
@@ -492,6 +495,15 @@ namespace Framework.Tests
             Assert.True(TestGame.RunUntil(() => AUIManager.IsDialogOpen("radarInfo_view"), 5f));
             Assert.Equal("50", TestGame.Find("troops_nmb").GetComponent<Text>().text);
             Assert.Equal(foe.name, TestGame.Find("enemy_name").GetComponent<Text>().text);
+            TestGame.RunUntil(() => false, 0.5f);
+            foreach (GameObject go in PlayerLoopRunner.AllSceneObjects())
+            {
+                if (go.name == "detect_info" && go.activeInHierarchy)
+                {
+                    Assert.Equal("??:??:??", go.GetComponent<Text>().text);
+                }
+            }
+            functions.Add("3");
 
             // called back (41), the march leaves the radar and the warning goes
             NetLibrary.src.ProtocolStream retreat = new NetLibrary.src.ProtocolStream();
