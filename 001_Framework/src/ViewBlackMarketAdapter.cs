@@ -129,6 +129,13 @@ public class ViewBlackMarketAdapter : ListDataAdapter {
             ZaldeVexTools.MakeButtonGrey(viewBlackMarketCellMapper.btnBuyWithGold);
             ZaldeVexTools.MakeButtonGrey(viewBlackMarketCellMapper.btnExchangeWithGoods);
             ZaldeVexTools.MakeButtonGrey(viewBlackMarketCellMapper.btnBuySp);
+        } else {
+            viewBlackMarketCellMapper.btnBuyWithGold.enabled = true;
+            viewBlackMarketCellMapper.btnExchangeWithGoods.enabled = true;
+            viewBlackMarketCellMapper.btnBuySp.enabled = true;
+            ZaldeVexTools.MakeButtonNormal(viewBlackMarketCellMapper.btnBuyWithGold);
+            ZaldeVexTools.MakeButtonNormal(viewBlackMarketCellMapper.btnExchangeWithGoods);
+            ZaldeVexTools.MakeButtonNormal(viewBlackMarketCellMapper.btnBuySp);
         }
 
 
