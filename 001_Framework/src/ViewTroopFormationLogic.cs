@@ -25,9 +25,9 @@ public class ViewTroopFormationLogic : UIViewDataBind
 
     void OpenSelectView(Button button,byte index)
     {
-        ViewArmySelectListAdapter.SetClickData(troopId, index);
         button.onClick.AddListener(delegate
         {
+            ViewArmySelectListAdapter.SetClickData(troopId, index);
             AUIManager.OpenDialog("default/Game/Prefabs/UIView/New1000soldierSelectView", null, null);
         });
     }
