@@ -707,6 +707,7 @@ public partial class TaskGuide : MonoBehaviour
 				else
 				{
 					SetGuideStep(GuideStep.step01);
+					stepStateMachine = StartCoroutine(GuideCG2Coroutine());
 				}
 			}
 			else
