@@ -310,7 +310,7 @@ public class ViewRuinsCarbonView : UIViewDataBind
             Army data = ADataAtlasManager.GetDataWithTypeById<Army>(list[k].key);
 
             icons[k].sprite = ZaldeVexTools.GetSpriteWithIconListId(data.id);
-            armyTypes[k].sprite = ZaldeVexTools.GetSpriteWithIconListId(data.id);
+            armyTypes[k].sprite = ZaldeVexTools.GetSpriteWithIconListId(ZaldeVexConst.typeIconName[data.armyType]);
             bgs[k].sprite = ZaldeVexTools.GetSpriteWithIconListId(data.id);
             armyNums[k].text = list[k].sane.ToString();
             if(list[k].sane > 0)

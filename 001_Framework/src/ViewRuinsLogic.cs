@@ -347,7 +347,7 @@ public class ViewRuinsLogic : UIViewDataBind
             panelObjs[i].SetActive(true);
             Army m = ADataAtlasManager.GetDataWithTypeById<Army>(troopList[troopList.Count - i - 1].armyFixedId);
             icons[i].sprite = ZaldeVexTools.GetSpriteWithIconListId(m.id);
-            ZaldeVexTools.SetImageSprite(armyTypes[i], (m.id));
+            ZaldeVexTools.SetImageSprite(armyTypes[i], ZaldeVexConst.typeIconName[m.armyType]);
             bgs[i].sprite = ZaldeVexTools.GetSpriteWithIconListId(m.id);
             armyNames[i].text = ZaldeVexTools.GetStringContentFormat(m.armyName);
             attakRanges[i].sprite = ZaldeVexTools.GetSpriteWithIconListId("attackRange_" + m.id);
