@@ -43,9 +43,9 @@ public static class SoldierHelper
     /// <summary>
     /// 射程图标
     /// </summary>
-    public static void SetAttackRange(Image image, int range)
+    public static void SetAttackRange(Image image, string armyId)
     {
-        SetIcon(image, "attackRange_" + range);
+        SetIcon(image, "attackRange_" + armyId);
     }
 
     /// <summary>
@@ -103,7 +103,7 @@ public static class SoldierHelper
         SetI18NName(soldier.name, army.armyName);
         SetIcon(soldier.armyType, "armyType_" + army.armyType);
         SetQuality(soldier.quality, army.id);
-        SetAttackRange(soldier.attackRange, army.rank);
+        SetAttackRange(soldier.attackRange, army.id);
         SetLevel(soldier.level, army.rank);
         SetName(soldier.count, troop.count.ToString());
     }

@@ -324,7 +324,7 @@ public class ViewSelectTroopsMapper : Framework.ListViewCell
         if(armyInfoDic.ContainsKey(pType)) {
             Army army = armyInfoDic[pType];
             MyImage image = dataBind.gameObject.GetComponent<MyImage>();
-            SoldierHelper.SetAttackRange(image, army.rank);
+            SoldierHelper.SetAttackRange(image, army.id);
         }
     }
     void SetTroopBG(DataBind dataBind, PositionType pType) {
